@@ -1,8 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Oklabi.NET;
-using ProcessSpine;
-using ProcessSpine.CRS;
 
 namespace Testdaten
 {

@@ -1,4 +1,3 @@
-using Oklabi;
 using Oklabi_NET;
 using System;
 using System.Drawing;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using Oklabi_NET;
-using Oklabi_Forms;
 
 namespace OKSTRAWerkzeug
 {

@@ -7,7 +7,7 @@ using Oklabi_NET;
 
 namespace OKSTRAWerkzeug
 {
-    public partial class Navigator : Oklabi_NET_Forms.ExplorerDialog
+    public partial class Navigator : ExplorerDialog
     {
         /// <summary>
         /// Adds the entries of a lookup table or enumeration below knoten, for an object type or a

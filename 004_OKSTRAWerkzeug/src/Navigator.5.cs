@@ -4,7 +4,6 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Drawing;
 using Oklabi_NET;
-using Oklabi_NET.Forms;
 
 namespace OKSTRAWerkzeug
 {

@@ -1,5 +1,4 @@
 using Oklabi_NET;
-using OklabiPruef;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -238,7 +238,6 @@ namespace OKSTRAWerkzeug
     }//Leere
 
     // Ereignisse zur  Publikation von Attributsänderungen
-    public delegate void AttributGeändert(object o, AttributGeändertEventArgs e);
 
     /// <summary>
     /// The event is static, so subscribers stay referenced until they are removed explicitly.
@@ -251,7 +250,6 @@ namespace OKSTRAWerkzeug
         OnAttributGeändert(obj, new AttributGeändertEventArgs(att, wert));
     }//SendeAttributEreignis
 
-    public delegate void WertGeändert(object o, WertGeändertEventArgs e);
 
     public static event WertGeändert OnWertGeändert;
 

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Oklabi_NET;
+using OKSTRAWerkzeug.Properties;
 
 namespace OKSTRAWerkzeug
 {

@@ -17,10 +17,6 @@ namespace OKSTRAWerkzeug
 	/// </summary>
 	public partial class OKSTRAWerkzeug : NavigatorForm
     {
-        /// <summary>
-        /// mögliche Transformationsarten.
-        /// </summary>
-        private enum Transformationsart { initialisieren, transformieren, entfernen, austauschen };
 
         /// <summary>
         /// lesende Schleife über <see cref="Enumerator" />.

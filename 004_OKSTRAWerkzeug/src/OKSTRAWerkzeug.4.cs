@@ -3,14 +3,8 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using OklabiPrüf.NET;
 using Oklabi_NET;
 
-using trv = Oklabi_NET.TempRV;
-using maa = Oklabi_NET.ManagerAttributArt;
-using maa_P = Oklabi_NET.ManagerAttributArt_P;
-using ta = Oklabi_NET.TypAttribut;
-using ta_P = Oklabi_NET.TypAttribut_P;
 
 namespace OKSTRAWerkzeug
 {

@@ -1,15 +1,4 @@
-using GemeinsameDelegaten;
-using Transaktion.DLL;
 using System.Windows.Forms;
-using FeatureLookup;
-using Oklabi.DB;
-using Oklabi;
-using static Oklabi.OL_Base;
-using static Oklabi.OL_GPOklabi;
-using static Oklabi.OL_VBDatenbanken;
-using static Oklabi.OL_VBFunktionen;
-using static Oklabi.OL_IVUndOklabi;
-using OklabiPruef;
 
 namespace OKSTRAWerkzeug
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Data;
 
 using Oklabi_NET;
-using Oklabi_NET.Forms;
 
 namespace OKSTRAWerkzeug
 {

@@ -1,0 +1,15 @@
+// Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
+using System;
+using System.Collections;
+
+namespace Oklabi_NET
+{
+    public partial class CTEEingabeKonverter : EingabeKonverter
+    {
+        public static CTEEingabeKonverter Erzeuge(DateiEingabe p1) { throw new NotImplementedException(); }
+        public FblVersion GibFblVersion() { throw new NotImplementedException(); }
+        public Datenbestand Lade(object p1, Objektartfilter p2) { throw new NotImplementedException(); }
+        public void SetzeProfilerkennung(bool p1) { throw new NotImplementedException(); }
+        protected CTEEingabeKonverter() { }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
+using System;
+using System.Collections;
+
+namespace Oklabi_NET
+{
+    public partial class GeoFlaeche : Geometrie
+    {
+        public static GeoFlaeche Erzeuge(GeoLinie p1) { throw new NotImplementedException(); }
+        public int GibAnzahlPunkte() { throw new NotImplementedException(); }
+        protected GeoFlaeche() { }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
+using System;
+using System.Collections;
+
+namespace Oklabi_NET
+{
+    public partial class TextpufferProtokollant : Protokollant
+    {
+        public static TextpufferProtokollant Erzeuge(Ausgabe p1) { throw new NotImplementedException(); }
+        protected TextpufferProtokollant() { }
+    }
+}

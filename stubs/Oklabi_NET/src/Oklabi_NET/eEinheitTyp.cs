@@ -1,0 +1,44 @@
+// Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
+using System;
+using System.Collections;
+
+namespace Oklabi_NET
+{
+    public enum eEinheitTyp
+    {
+        BFLAECHE,
+        BKOERPER,
+        BLINIE,
+        BPUNKT,
+        DATENSATZ,
+        DATUM,
+        EBArbeitszeit_DatumZeitwert,
+        eDatum,
+        EFLAECHE,
+        EINZELMASS,
+        EKOERPER,
+        ELINIE,
+        EPUNKT,
+        ETY_FLAECHE,
+        ETY_GEOFLAECHE,
+        ETY_GEOPUNKT,
+        ETY_GEOSTRECKE,
+        ETY_PUNKT,
+        ETY_STRECKE,
+        FLAECHE,
+        Flaeche_2D,
+        Flaeche_3D,
+        GEOMETRIE_2_5D,
+        GEOMETRIE_2D,
+        GEOMETRIE_3D,
+        LINIE,
+        Linie_2D,
+        Linie_3D,
+        PUNKT,
+        Punktgeometrie_2D,
+        Punktgeometrie_3D,
+        Volumen_3D,
+        Volumen_4D,
+        ZEIT
+    }
+}

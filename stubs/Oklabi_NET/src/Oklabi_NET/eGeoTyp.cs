@@ -1,0 +1,23 @@
+// Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
+using System;
+using System.Collections;
+
+namespace Oklabi_NET
+{
+    public enum eGeoTyp
+    {
+        eGeoKurve,
+        Flaeche,
+        FLAECHE,
+        keine,
+        KOERPER,
+        Linie,
+        LINIE,
+        MultiLinie,
+        Punkt,
+        PUNKT,
+        STRECKE,
+        text,
+        Volumen
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
+using System;
+using System.Collections;
+
+namespace Oklabi_NET
+{
+    public enum eTypkennzeichner
+    {
+        MASSEINHEIT,
+        UOMURI
+    }
+}
