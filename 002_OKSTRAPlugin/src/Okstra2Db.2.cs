@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Oklabi_NET;
+using Version = Oklabi_NET.Version;
 using OKSTRAWerkzeug;
 
 namespace OKSTRAPlugin {

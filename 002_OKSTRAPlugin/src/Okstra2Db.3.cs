@@ -6,6 +6,7 @@ using NpgsqlTypes;
 
 using OKSTRAWerkzeug;
 using Oklabi_NET;
+using Version = Oklabi_NET.Version;
 using System.Threading;
 
 namespace OKSTRAPlugin

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace OKSTRAPlugin
 {
-    public partial class Okstra2Db : Oklabi_NET.IPlugin
+    public partial class Okstra2Db : IPlugin
     {
         /// <summary>
         /// One link row for zwischentab. count starts at 1.

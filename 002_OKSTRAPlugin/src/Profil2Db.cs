@@ -14,7 +14,7 @@ namespace OKSTRAPlugin
 	/// PlugIn für den Konvertierer zum Erzeugen von Tabellenlayouts einer PostgreSQL-Datenbank, so dass später ordentliche
 	/// Dateikonvertierung möglich ist
 	/// </summary>
-	public class Profil2Db : OKSTRAWerkzeug.IPlugin
+	public class Profil2Db : IPlugin
 	{
 		#region Private Felder
 

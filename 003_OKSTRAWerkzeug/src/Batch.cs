@@ -765,8 +765,8 @@ namespace OKSTRAWerkzeug {
                                             oper.Kompression.ToString(), eMeldTyp.Warnung);
                                     }
                                     oper.Kompression = "komprimiert".StartsWith(opt) ? 
-                                        Datenkompression.Komprimiert : 
-                                        Datenkompression.Unkomprimiert;
+                                        Datenkompression.gz : 
+                                        Datenkompression.Ohne;
                                 } else {
                                     Melde("Datenkompression angegeben, Operation unbekannt.", eMeldTyp.Fehler);
                                     b = false;
@@ -1000,7 +1000,7 @@ namespace OKSTRAWerkzeug {
                                     if (oper.Daten == Datenart.Unbekannt) oper.Daten = Datenart.Datenbank;
                                     else if (oper.Daten == Datenart.Datenbank || (
                                                 oper.Daten == Datenart.Datei && oper.Format == Datenformat.SQLite)) {
-                                        if (oper.Kodierung != Zeichenkodierung.Undefiniert) Melde(
+                                        if (oper.Kodierung != Zeichenkodierung.Unbekannt) Melde(
                                             "Zeichenkodierung mehrfach angegeben, ignoriere " + 
                                             oper.Kodierung.ToString(), eMeldTyp.Warnung);
                                     } else {
@@ -1013,8 +1013,8 @@ namespace OKSTRAWerkzeug {
                                         oper.Kodierung = (enc == eKodierung.Latin1) ?
                                             Zeichenkodierung.Latin1 :
                                             (enc == eKodierung.UTF8) ? Zeichenkodierung.UTF8 :
-                                            (enc == eKodierung.Cp1252) ? Zeichenkodierung.Cp1252 :
-                                            Zeichenkodierung.Undefiniert;
+                                            (enc == eKodierung.Cp1252) ? Zeichenkodierung.Windows1252 :
+                                            Zeichenkodierung.Unbekannt;
                                     } catch (Exception ex) {
                                         string tt = Ausnahme.GibAusnahmeText(ex);
                                         Melde("Ungültige Zeichenkodierung angegeben: " + dbenc, eMeldTyp.Fehler);

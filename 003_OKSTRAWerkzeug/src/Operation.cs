@@ -1,5 +1,6 @@
 using System;
 using Oklabi_NET;
+using Version = Oklabi_NET.Version;
 
 namespace OKSTRAWerkzeug
 {

@@ -127,6 +127,28 @@ namespace OKSTRAWerkzeug
     }
 
     /// <summary>
+    /// Werte für Operation.LokaleId
+    /// </summary>
+    public static class Identifikatoren
+    {
+        /// <summary>
+        /// Lokale Objektidentifikatoren beibehalten
+        /// </summary>
+        public const int KeepLocal = 1;
+    }
+
+    /// <summary>
+    /// Werte für Operation.Textpool
+    /// </summary>
+    public static class Texte
+    {
+        /// <summary>
+        /// Texte im Textpool ablegen
+        /// </summary>
+        public const int KeepPool = 1;
+    }
+
+    /// <summary>
     /// Ein Exekutor für die verschiedenen BatchOperationen.
     /// </summary>
     public interface IExekutor

@@ -553,6 +553,7 @@ namespace OKSTRAWerkzeug
 		private enum ObjektartBezug
 		{
 			Ohne = 0,
+			Nichts = Ohne,
 			Herkunft = 1,
 			Verweis = 2,
 			Definition = 3

@@ -761,6 +761,7 @@ namespace OKSTRAWerkzeug
 			}
 		}
 
+		private TreeNode ErzeugeUnterKnoten(TreeNode knoten, object tag, string name, bool bFlag) { return ErzeugeUnterKnoten(knoten, tag, name, bFlag, true, false); }
 		private TreeNode ErzeugeUnterKnoten(TreeNode knoten, object tag, string name, bool bFlag, bool bLast, bool bProfile) { return ErzeugeUnterKnoten(knoten, tag, name, bFlag, bLast, bProfile, false); }
 		private TreeNode ErzeugeUnterKnoten(TreeNode knoten, object tag, string name, bool bFlag, bool bLast, bool bProfile, bool bAdded)
 		{ 

@@ -26,7 +26,7 @@ namespace OKSTRAWerkzeug
         /// <param name="bMove">Soll das Fortschreiten mit <c>MoveNext()</c> oder mit <c>Weiter()</c> durchgeführt werden?</param>
         /// <param name="str">Textdarstellung der enumerierten Objekten.</param>
         /// <returns>Anzahl der durchgegangenen Elemente.</returns>
-        private int loopEnumerator(Enumerator enumer, bool bReset, bool bMove, out string str)
+        private int loopEnumerator(Enumerator enumer, bool bReset, bool bMove, ref string str)
         {
             str = "";
             int ret = 0;

@@ -475,7 +475,7 @@ namespace OKSTRAWerkzeug
                 // The first call creates an empty list. Later calls empty it only when the cached
                 // capabilities were discarded, so stale types are not kept.
                 if (oaliste == null) oaliste = new Objektartliste(null);
-                else if (capabilities == null) oaliste.Fülle(null);
+                else if (capabilities == null) oaliste.Fülle((Datenbestand)null);
 
                 string pfad;
                 // Exactly Shift+Ctrl, with no other modifier, loads the capabilities from a chosen

@@ -122,7 +122,7 @@ namespace OKSTRAWerkzeug
                 }
                 else
                 {
-                    Protokoll.Schreibe(e.ToString(), Protokoll.Ebene.FEHLER);
+                    Protokoll.Schreibe(e.ToString(), Protokoll.Ebene.Fehler);
                 }
 
                 // The log is closed before the main form is closed.
