@@ -42,6 +42,20 @@ namespace OKSTRAPlugin
         private CheckBox checkBoxGeoReduz;
 
         /// <summary>
+        /// Erzeugt den Auswahldialog für die Datenbank.
+        /// </summary>
+        /// <param name="beschreibung">Beschreibung der verbundenen Datenbank</param>
+        /// <param name="bSchreiben">Es wird in die Datenbank geschrieben (Überschreiben wird angezeigt)</param>
+        /// <param name="werkzeug">das OKSTRA-Werkzeug für die Dateiauswahl</param>
+        public DBAuswahl(string beschreibung, bool bSchreiben, OKSTRAWerkzeug.OKSTRAWerkzeug werkzeug)
+        {
+            InitializeComponent();
+            labelDatenbank.Text += beschreibung;
+            checkBoxReset.Visible = bSchreiben;
+            tool = werkzeug;
+        }
+
+        /// <summary>
         /// Setzt die Anzeige zu den Metadaten der DB einer dieser Instanz.
         /// </summary>
         /// <param name="meta">DBMetadaten-Instanz</param>

@@ -979,7 +979,7 @@ namespace OKSTRAPlugin
 
             // Betrachtung Eigenschaftsliste
             Eigenschaft e = null;
-            Enumerator oi = Navigator.GibEigenschaftsEnumerator(eigList, profil, ref e);
+            Enumerator oi = Navigator.GibEigenschaftsEnumerator(eigList, profil, out e);
             bool inEigList = Navigator.IstInEnumerator(oi, prop, eigList);
 
             // Betrachtung Unterklassen
