@@ -1,15 +1,32 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
 using System;
 using System.Collections;
+using System.Diagnostics;
+using System.IO;
 using Oklabi_NET;
 
 namespace OklabiPruefNET
 {
+    /// <summary>Shows an SVG file: URL is its file:// address, Zeige opens it with the system's
+    /// ordinary call. DateiHalten records whether the caller wants the file kept.</summary>
     public partial class Geometrieanzeige
     {
-        public Geometrieanzeige(string p1) { }
-        public void Zeige() { throw new NotImplementedException(); }
+        private readonly string datei;
+
+        public Geometrieanzeige(string p1)
+        {
+            if (string.IsNullOrWhiteSpace(p1)) throw new Ausnahme("Es wurde keine SVG-Datei angegeben.", eMeldTyp.Fehler);
+            datei = Path.GetFullPath(Umgebung.Pfad(p1));
+        }
+
+        public void Zeige()
+        {
+            if (!File.Exists(datei)) throw new Ausnahme("Die Datei \"" + datei + "\" existiert nicht.", eMeldTyp.Fehler);
+            try { Process.Start(new ProcessStartInfo(datei) { UseShellExecute = true }); }
+            catch (Exception ex) { throw Ausnahme.Verpacke("Die Datei \"" + datei + "\" kann nicht angezeigt werden", ex); }
+        }
+
         public bool DateiHalten { get; set; }
-        public string URL { get; }
+        public string URL { get { return new Uri(datei).AbsoluteUri; } }
     }
 }

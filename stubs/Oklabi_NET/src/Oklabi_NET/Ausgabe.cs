@@ -4,8 +4,12 @@ using System.Collections;
 
 namespace Oklabi_NET
 {
+    /// <summary>A text sink (the stand-in has one kind: TextpufferAusgabe).</summary>
     public partial class Ausgabe
     {
         protected Ausgabe() { }
+
+        /// <summary>Appends one line.</summary>
+        internal virtual void SchreibeZeile(string zeile) { }
     }
 }

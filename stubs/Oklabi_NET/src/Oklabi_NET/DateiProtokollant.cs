@@ -4,9 +4,33 @@ using System.Collections;
 
 namespace Oklabi_NET
 {
+    /// <summary>Writes every non-empty message as one line into a DateiAusgabe and flushes it.
+    /// Vernichte leaves the DateiAusgabe open; its owner closes it.</summary>
     public partial class DateiProtokollant : Protokollant
     {
-        public static DateiProtokollant Erzeuge(DateiAusgabe p1) { throw new NotImplementedException(); }
+        private DateiAusgabe ausgabe;
+
+        public static DateiProtokollant Erzeuge(DateiAusgabe p1)
+        {
+            if (p1 == null) throw new Ausnahme("DateiProtokollant ohne Datei", eMeldTyp.Fehler);
+            return new DateiProtokollant { ausgabe = p1 };
+        }
         protected DateiProtokollant() { }
+
+        public override eKodierung GibKodierung() { return ausgabe != null ? ausgabe.GibKodierung() : base.GibKodierung(); }
+
+        public override void Melde(int p1, string p2, eMeldTyp p3)
+        {
+            DateiAusgabe a = ausgabe;
+            if (a == null || string.IsNullOrEmpty(p2)) return;
+            a.SchreibeZeile(Zeile(p2, p3));
+            a.Leere();
+        }
+
+        public override void Vernichte()
+        {
+            ausgabe = null;
+            base.Vernichte();
+        }
     }
 }

@@ -4,9 +4,14 @@ using System.Collections;
 
 namespace Oklabi_NET
 {
+    /// <summary>Thrown when something read-only is to be changed.</summary>
     public partial class NurLesen : System.Exception
     {
-        public string GibMeldungstext() { throw new NotImplementedException(); }
+        private readonly string text = "";
+
         protected NurLesen() { }
+        internal NurLesen(string meldungstext) : base(meldungstext) { text = meldungstext ?? ""; }
+
+        public string GibMeldungstext() { return text; }
     }
 }

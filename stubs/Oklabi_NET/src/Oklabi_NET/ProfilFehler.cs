@@ -4,9 +4,14 @@ using System.Collections;
 
 namespace Oklabi_NET
 {
+    /// <summary>Thrown when a profile cannot be read or does not fit.</summary>
     public partial class ProfilFehler : System.Exception
     {
-        public string GibMeldungstext() { throw new NotImplementedException(); }
+        private readonly string text = "";
+
         protected ProfilFehler() { }
+        internal ProfilFehler(string meldungstext) : base(meldungstext) { text = meldungstext ?? ""; }
+
+        public string GibMeldungstext() { return text; }
     }
 }

@@ -4,10 +4,13 @@ using System.Collections;
 
 namespace Oklabi_NET
 {
+    /// <summary>An in-memory text buffer; its Ausgabe is a TextpufferAusgabe.</summary>
     public partial class Textpuffer
     {
-        public static Textpuffer Erzeuge() { throw new NotImplementedException(); }
-        public Ausgabe GibAusgabe() { throw new NotImplementedException(); }
+        private TextpufferAusgabe ausgabe;
+
+        public static Textpuffer Erzeuge() { return new Textpuffer { ausgabe = TextpufferAusgabe.Erzeuge() }; }
+        public Ausgabe GibAusgabe() { return ausgabe; }
         protected Textpuffer() { }
     }
 }

@@ -4,9 +4,21 @@ using System.Collections;
 
 namespace Oklabi_NET
 {
+    /// <summary>Writes the text of every non-empty message as one line into an Ausgabe.</summary>
     public partial class TextpufferProtokollant : Protokollant
     {
-        public static TextpufferProtokollant Erzeuge(Ausgabe p1) { throw new NotImplementedException(); }
+        private Ausgabe ausgabe;
+
+        public static TextpufferProtokollant Erzeuge(Ausgabe p1)
+        {
+            if (p1 == null) throw new Ausnahme("TextpufferProtokollant ohne Ausgabe", eMeldTyp.Fehler);
+            return new TextpufferProtokollant { ausgabe = p1 };
+        }
         protected TextpufferProtokollant() { }
+
+        public override void Melde(int p1, string p2, eMeldTyp p3)
+        {
+            if (ausgabe != null && !string.IsNullOrEmpty(p2)) ausgabe.SchreibeZeile(p2);
+        }
     }
 }
