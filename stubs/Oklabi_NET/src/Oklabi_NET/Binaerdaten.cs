@@ -6,7 +6,11 @@ namespace Oklabi_NET
 {
     public partial class Binaerdaten
     {
-        public string GibText() { throw new NotImplementedException(); }
+        internal byte[] Daten = new byte[0];
+
+        internal static Binaerdaten Aus(byte[] b) { return new Binaerdaten { Daten = b ?? new byte[0] }; }
+        /// <summary>The bytes as Base64 text.</summary>
+        public string GibText() { return Convert.ToBase64String(Daten); }
         protected Binaerdaten() { }
     }
 }

@@ -4,16 +4,26 @@ using System.Collections;
 
 namespace Oklabi_NET
 {
+    /// <summary>A date, optionally with time (the 7-argument form's last value is milliseconds).</summary>
     public partial class Datum
     {
-        public static Datum Erzeuge(int p1, int p2, int p3) { throw new NotImplementedException(); }
-        public static Datum Erzeuge(int p1, int p2, int p3, int p4, int p5, int p6, int p7) { throw new NotImplementedException(); }
-        public int Jahr() { throw new NotImplementedException(); }
-        public int Minute() { throw new NotImplementedException(); }
-        public int Monat() { throw new NotImplementedException(); }
-        public int Sekunde() { throw new NotImplementedException(); }
-        public int Stunde() { throw new NotImplementedException(); }
-        public int Tag() { throw new NotImplementedException(); }
+        DateTime wert;
+        bool mitZeit;
+
+        internal static Datum Aus(DateTime d, bool mitZeit) { return new Datum { wert = d, mitZeit = mitZeit }; }
+        internal DateTime Wert { get { return wert; } }
+        /// <summary>ISO text: "yyyy-MM-dd" or "yyyy-MM-ddTHH:mm:ss".</summary>
+        internal string GibText() { return wert.ToString(mitZeit ? "yyyy-MM-dd'T'HH:mm:ss" : "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture); }
+        public override string ToString() { return GibText(); }
+
+        public static Datum Erzeuge(int p1, int p2, int p3) { return Aus(new DateTime(p1, p2, p3), false); }
+        public static Datum Erzeuge(int p1, int p2, int p3, int p4, int p5, int p6, int p7) { return Aus(new DateTime(p1, p2, p3, p4, p5, p6, p7), true); }
+        public int Jahr() { return wert.Year; }
+        public int Minute() { return wert.Minute; }
+        public int Monat() { return wert.Month; }
+        public int Sekunde() { return wert.Second; }
+        public int Stunde() { return wert.Hour; }
+        public int Tag() { return wert.Day; }
         protected Datum() { }
     }
 }

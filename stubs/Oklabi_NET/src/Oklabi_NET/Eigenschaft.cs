@@ -1,47 +1,154 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Xml;
 
 namespace Oklabi_NET
 {
+    /// <summary>A property of an object type, as declared in data/schema.xml.</summary>
     public partial class Eigenschaft
     {
-        public int CompareTo(Eigenschaft p1) { throw new NotImplementedException(); }
-        public static Eigenschaft Gib(string p1, Objektart p2) { throw new NotImplementedException(); }
-        public ArrayList GibAggregatKardinalitaet() { throw new NotImplementedException(); }
-        public Objektart GibAssoziation() { throw new NotImplementedException(); }
-        public eEinheitTyp GibEinheit() { throw new NotImplementedException(); }
-        public Objektart GibFachdatentyp() { throw new NotImplementedException(); }
-        public Objektart GibHerkunft() { throw new NotImplementedException(); }
-        public string GibInverse() { throw new NotImplementedException(); }
-        public ArrayList GibKardinalitaet() { throw new NotImplementedException(); }
-        public int GibLaenge() { throw new NotImplementedException(); }
-        public int GibLaengeMin() { throw new NotImplementedException(); }
-        public string GibMuster() { throw new NotImplementedException(); }
-        public string GibName() { throw new NotImplementedException(); }
-        public ArrayList GibObergrenze() { throw new NotImplementedException(); }
-        public Objektart GibObjektart() { throw new NotImplementedException(); }
-        public int GibOID() { throw new NotImplementedException(); }
-        public AnyType GibTabellenwert(int p1) { throw new NotImplementedException(); }
-        public AnyType GibTabellenwert(string p1) { throw new NotImplementedException(); }
-        public AnyType GibTabellenwerte() { throw new NotImplementedException(); }
-        public eTyp GibTyp() { throw new NotImplementedException(); }
-        public ArrayList GibUntergrenze() { throw new NotImplementedException(); }
-        public Version GibVersion() { throw new NotImplementedException(); }
-        public bool HatFachbedeutung() { throw new NotImplementedException(); }
-        public bool HatVariableLaenge() { throw new NotImplementedException(); }
-        public bool IstAggregatGeordnet() { throw new NotImplementedException(); }
-        public bool IstAggregatMehrwertig() { throw new NotImplementedException(); }
-        public bool IstEindeutig() { throw new NotImplementedException(); }
-        public bool IstGeordnet() { throw new NotImplementedException(); }
-        public bool IstImplizit() { throw new NotImplementedException(); }
-        public bool IstInvers() { throw new NotImplementedException(); }
-        public bool IstKennung() { throw new NotImplementedException(); }
-        public bool IstKuenstlich() { throw new NotImplementedException(); }
-        public bool IstLangtext() { throw new NotImplementedException(); }
-        public bool IstMehrwertig() { throw new NotImplementedException(); }
-        public bool IstNurLesbar() { throw new NotImplementedException(); }
-        public bool IstOptional() { throw new NotImplementedException(); }
+        internal enum Wertart { Text, Ganzzahl, Real, Bool, Datum, Binaer, Punkt, Linie, Flaeche, Relation }
+
+        internal Wertart Art;
+        internal int Min, Max;
+        Objektart herkunft;
+        XmlElement def;
+        string name;
+        int oid;
+
+        internal static Eigenschaft AusSchema(Objektart oa, XmlElement e, int oid)
+        {
+            var ei = new Eigenschaft { herkunft = oa, def = e, name = e.GetAttribute("name"), oid = oid };
+            switch (e.GetAttribute("typ"))
+            {
+                case "text": ei.Art = Wertart.Text; break;
+                case "ganzzahl": ei.Art = Wertart.Ganzzahl; break;
+                case "real": ei.Art = Wertart.Real; break;
+                case "bool": ei.Art = Wertart.Bool; break;
+                case "datum": ei.Art = Wertart.Datum; break;
+                case "binaer": ei.Art = Wertart.Binaer; break;
+                case "punkt": ei.Art = Wertart.Punkt; break;
+                case "linie": ei.Art = Wertart.Linie; break;
+                case "flaeche": ei.Art = Wertart.Flaeche; break;
+                case "relation": ei.Art = Wertart.Relation; break;
+                default: throw Fehler.Neu("schema.xml: unbekannter Typ '" + e.GetAttribute("typ") + "' bei " + oa.GibName() + "." + ei.name);
+            }
+            string[] k = (e.GetAttribute("kard").Length > 0 ? e.GetAttribute("kard") : "0..1").Split(new[] { ".." }, StringSplitOptions.None);
+            ei.Min = int.Parse(k[0]);
+            ei.Max = k[1] == "n" ? int.MaxValue : int.Parse(k[1]);
+            return ei;
+        }
+
+        bool Flag(string a) { return def.GetAttribute(a) == "1"; }
+
+        internal eGeoTyp GeoTyp
+        {
+            get { return Art == Wertart.Punkt ? eGeoTyp.Punkt : Art == Wertart.Linie ? eGeoTyp.Linie : Art == Wertart.Flaeche ? eGeoTyp.Flaeche : eGeoTyp.keine; }
+        }
+
+        /// <summary>The target type of a relation, looked up in the property's version.</summary>
+        internal Objektart Ziel { get { return Art == Wertart.Relation ? Objektart.Finde(def.GetAttribute("ziel"), herkunft.Vdef) : null; } }
+
+        /// <summary>Checks a value against the property's kind and returns it as stored.</summary>
+        internal object Pruefe(object w)
+        {
+            bool ok;
+            switch (Art)
+            {
+                case Wertart.Text: return AnyType.Text(w);
+                case Wertart.Ganzzahl: ok = w is int || w is long || w is short; if (!ok && w is string) return AnyType.Wandle<int>(w); break;
+                case Wertart.Real: if (w is IConvertible && !(w is string) && !(w is bool)) return AnyType.Wandle<double>(w); ok = false; break;
+                case Wertart.Bool: ok = w is bool; break;
+                case Wertart.Datum: ok = w is Datum; break;
+                case Wertart.Binaer: ok = w is Binaerdaten; break;
+                case Wertart.Relation: ok = w is Fachobjekt f && (Ziel == null || f.GibObjektart().IstVon(Ziel) || f.GibObjektart().GibName() == Ziel.GibName()); break;
+                default: ok = w is Geometrie; break;
+            }
+            if (!ok) throw Fehler.Neu("Wert '" + AnyType.Text(w) + "' passt nicht zu " + herkunft.GibName() + "." + name + " (" + Art + ")");
+            return w;
+        }
+
+        public int CompareTo(Eigenschaft p1) { return p1 == null ? 1 : p1 == this ? 0 : oid.CompareTo(p1.oid); }
+        public static Eigenschaft Gib(string p1, Objektart p2)
+        {
+            Eigenschaft e = p2 == null ? null : p2.Alle.Find(x => x.name == p1);
+            if (e == null) throw Fehler.Neu("Eigenschaft '" + p1 + "' gibt es bei " + (p2 == null ? "?" : p2.GibName()) + " nicht");
+            return e;
+        }
+        public ArrayList GibAggregatKardinalitaet() { return GibKardinalitaet(); }
+        public Objektart GibAssoziation() { return Ziel; }
+        public eEinheitTyp GibEinheit()
+        {
+            switch (Art)
+            {
+                case Wertart.Punkt: return eEinheitTyp.PUNKT;
+                case Wertart.Linie: return eEinheitTyp.LINIE;
+                case Wertart.Flaeche: return eEinheitTyp.FLAECHE;
+                case Wertart.Datum: return eEinheitTyp.DATUM;
+                default: return eEinheitTyp.DATENSATZ;
+            }
+        }
+        public Objektart GibFachdatentyp() { Objektart z = Ziel; return z != null && z.IstFachdatentyp() ? z : null; }
+        public Objektart GibHerkunft() { return herkunft; }
+        public string GibInverse() { return def.GetAttribute("invers"); }
+        /// <summary>[min, max] as ints; max int.MaxValue = unbounded.</summary>
+        public ArrayList GibKardinalitaet() { return new ArrayList { Min, Max }; }
+        public int GibLaenge() { int l; return int.TryParse(def.GetAttribute("laenge"), out l) ? l : 0; }
+        public int GibLaengeMin() { return 0; }
+        public string GibMuster() { return def.GetAttribute("muster"); }
+        public string GibName() { return name; }
+        /// <summary>[bound, exclusive] like the profile bounds; no bound: [null, false].</summary>
+        public ArrayList GibObergrenze() { return new ArrayList { null, false }; }
+        public Objektart GibObjektart() { return herkunft; }
+        public int GibOID() { return oid; }
+        /// <summary>Property of a key table: its value in the entry with Kennung p1.</summary>
+        public AnyType GibTabellenwert(int p1) { return GibTabellenwert(p1.ToString()); }
+        public AnyType GibTabellenwert(string p1)
+        {
+            Fachobjekt f = herkunft.GibEintrag(p1);
+            return f == null ? AnyType.Erzeuge(null) : f.Gib(name);
+        }
+        /// <summary>Property of a key table: its values over all entries; key-table relation: the target's Kennungen.</summary>
+        public AnyType GibTabellenwerte()
+        {
+            if (Ziel != null && Ziel.IstSchluesseltabelle()) return Ziel.GibKennungen();
+            var l = new List<object>();
+            foreach (Fachobjekt f in herkunft.GibEintraege().Werte) l.AddRange(f.Gib(name).Werte);
+            return AnyType.Aus(l, true, true);
+        }
+        public eTyp GibTyp()
+        {
+            switch (Art)
+            {
+                case Wertart.Text: return eTyp.Zeichenkette;
+                case Wertart.Ganzzahl: return eTyp.Zdt;
+                case Wertart.Real: return eTyp.BereichFlt;
+                case Wertart.Bool: return eTyp.Wahrheitswert;
+                case Wertart.Datum: return eTyp.Datum;
+                case Wertart.Binaer: return eTyp.BINAER;
+                case Wertart.Relation: return eTyp.Fachobjekt;
+                default: return eTyp.Geometrie;
+            }
+        }
+        public ArrayList GibUntergrenze() { return new ArrayList { null, false }; }
+        public Version GibVersion() { return herkunft.GibVersion(); }
+        public bool HatFachbedeutung() { return name == "fachliche_Bedeutung"; }
+        public bool HatVariableLaenge() { return Art == Wertart.Text && GibLaenge() == 0; }
+        public bool IstAggregatGeordnet() { return IstGeordnet(); }
+        public bool IstAggregatMehrwertig() { return IstMehrwertig(); }
+        public bool IstEindeutig() { return IstKennung(); }
+        public bool IstGeordnet() { return Flag("geordnet"); }
+        public bool IstImplizit() { return false; }
+        /// <summary>True for the side of a relation pair whose name sorts after its inverse (the derived side).</summary>
+        public bool IstInvers() { return GibInverse().Length > 0 && string.CompareOrdinal(name, GibInverse()) > 0; }
+        public bool IstKennung() { return Flag("kennung"); }
+        public bool IstKuenstlich() { return false; }
+        public bool IstLangtext() { return Flag("langtext"); }
+        public bool IstMehrwertig() { return Max > 1; }
+        public bool IstNurLesbar() { return false; }
+        public bool IstOptional() { return Min == 0; }
         protected Eigenschaft() { }
     }
 }

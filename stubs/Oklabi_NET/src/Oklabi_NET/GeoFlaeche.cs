@@ -1,13 +1,24 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Oklabi_NET
 {
     public partial class GeoFlaeche : Geometrie
     {
-        public static GeoFlaeche Erzeuge(GeoLinie p1) { throw new NotImplementedException(); }
-        public int GibAnzahlPunkte() { throw new NotImplementedException(); }
-        protected GeoFlaeche() { }
+        /// <summary>An area bounded by the line (closed if it is not).</summary>
+        public static GeoFlaeche Erzeuge(GeoLinie p1)
+        {
+            var g = (GeoFlaeche)Neu(eGeoTyp.Flaeche);
+            g.Krs = p1.GibKoordRefSys(); g.Hoehe = p1.Hoehe;
+            var ring = p1.Punkte.Select(c => (double[])c.Clone()).ToList();
+            if (ring.Count > 0 && (ring[0][0] != ring[ring.Count - 1][0] || ring[0][1] != ring[ring.Count - 1][1])) ring.Add((double[])ring[0].Clone());
+            g.Teile.Add(ring);
+            return g;
+        }
+        public int GibAnzahlPunkte() { return Punkte.Count(); }
+        internal protected GeoFlaeche() { }
     }
 }

@@ -1,16 +1,26 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace Oklabi_NET
 {
     public partial class GeoPunkt : Geometrie
     {
-        public static GeoPunkt Erzeuge(Koordinate p1) { throw new NotImplementedException(); }
-        public eKoordRefSys GibHoehensystem() { throw new NotImplementedException(); }
-        public double X() { throw new NotImplementedException(); }
-        public double Y() { throw new NotImplementedException(); }
-        public double Z() { throw new NotImplementedException(); }
-        protected GeoPunkt() { }
+        double[] P { get { return Teile.Count > 0 && Teile[0].Count > 0 ? Teile[0][0] : new[] { double.NaN, double.NaN, double.NaN }; } }
+
+        public static GeoPunkt Erzeuge(Koordinate p1)
+        {
+            var g = (GeoPunkt)Neu(eGeoTyp.Punkt);
+            g.Krs = p1.GibKoordRefSys(); g.Hoehe = p1.GibHoehensystem();
+            g.Teile.Add(new List<double[]> { new[] { p1.X(), p1.Y(), p1.ZRoh } });
+            return g;
+        }
+        public eKoordRefSys GibHoehensystem() { return Hoehe; }
+        public double X() { return P[0]; }
+        public double Y() { return P[1]; }
+        /// <summary>The height; 0 when the point has none.</summary>
+        public double Z() { return double.IsNaN(P[2]) ? 0 : P[2]; }
+        internal protected GeoPunkt() { }
     }
 }

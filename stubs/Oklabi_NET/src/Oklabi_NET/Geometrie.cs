@@ -1,25 +1,150 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
 
 namespace Oklabi_NET
 {
+    /// <summary>A geometry: parts of coordinates (x, y, z; z NaN = none) in a reference system.
+    /// Punkt: one part of one position; Linie: one part; MultiLinie: several parts; Flaeche: rings.</summary>
     public partial class Geometrie
     {
-        public static Geometrie Erzeuge(eGeoTyp p1, eKoordRefSys p2, string p3) { throw new NotImplementedException(); }
-        public static Geometrie Erzeuge(eGeoTyp p1, eKoordRefSys p2, string p3, eLinientyp p4) { throw new NotImplementedException(); }
-        public Enumerator GibEnumerator() { throw new NotImplementedException(); }
-        public eGeoTyp GibGeometrietyp() { throw new NotImplementedException(); }
-        public eKoordRefSys GibKoordRefSys() { throw new NotImplementedException(); }
-        public double GibLaenge() { throw new NotImplementedException(); }
-        public string GibText() { throw new NotImplementedException(); }
-        public string GibWKB() { throw new NotImplementedException(); }
-        public string GibWKT() { throw new NotImplementedException(); }
-        public Geometrie Interpoliere(double p1) { throw new NotImplementedException(); }
-        public bool IstLeer() { throw new NotImplementedException(); }
-        public Geometrie Transformiere(eKoordRefSys p1) { throw new NotImplementedException(); }
-        public void Vernichte() { throw new NotImplementedException(); }
-        public Geometrie Wandle2D() { throw new NotImplementedException(); }
+        internal eGeoTyp Typ;
+        internal eKoordRefSys Krs = eKoordRefSys.Unbestimmt, Hoehe = eKoordRefSys.Unbestimmt;
+        internal List<List<double[]>> Teile = new List<List<double[]>>();
+        static readonly CultureInfo inv = CultureInfo.InvariantCulture;
+
+        internal static Geometrie Neu(eGeoTyp t)
+        {
+            Geometrie g = t == eGeoTyp.Punkt ? new GeoPunkt() : t == eGeoTyp.Flaeche ? new GeoFlaeche() : t == eGeoTyp.Linie || t == eGeoTyp.MultiLinie ? (Geometrie)new GeoLinie() : new Geometrie();
+            g.Typ = t;
+            return g;
+        }
+        internal IEnumerable<double[]> Punkte { get { return Teile.SelectMany(p => p); } }
+        internal Geometrie Kopiere()
+        {
+            Geometrie g = Neu(Typ);
+            g.Krs = Krs; g.Hoehe = Hoehe;
+            g.Teile = Teile.Select(p => p.Select(c => (double[])c.Clone()).ToList()).ToList();
+            return g;
+        }
+        internal void SetzeKoordRefSys(eKoordRefSys k) { Krs = k; }
+        internal void SetzeHoehensystem(eKoordRefSys k) { Hoehe = k; }
+        internal void SetzeFehlendeHoehe(double z) { foreach (double[] c in Punkte) if (double.IsNaN(c[2])) c[2] = z; }
+
+        /// <summary>p3 is WKT: POINT, LINESTRING, MULTILINESTRING or POLYGON, 2D or 3D.</summary>
+        public static Geometrie Erzeuge(eGeoTyp p1, eKoordRefSys p2, string p3)
+        {
+            Geometrie g = Neu(p1);
+            g.Krs = p2;
+            string s = (p3 ?? "").Trim();
+            int a = s.IndexOf('(');
+            if (a >= 0)
+            {
+                string kopf = s.Substring(0, a).Trim().ToUpper();
+                if (p1 == eGeoTyp.Linie && kopf.StartsWith("MULTI")) g.Typ = eGeoTyp.MultiLinie;
+                string innen = s.Substring(a).Replace("(", " ( ").Replace(")", " ) ").Replace(",", " , ");
+                List<double[]> teil = null; var zahlen = new List<double>();
+                Action schliesse = () => { if (zahlen.Count > 0) { teil.Add(new[] { zahlen[0], zahlen[1], zahlen.Count > 2 ? zahlen[2] : double.NaN }); zahlen.Clear(); } };
+                foreach (string w in innen.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    if (w == "(") { if (teil == null || teil.Count > 0) { teil = new List<double[]>(); g.Teile.Add(teil); } }
+                    else if (w == ",") schliesse();
+                    else if (w == ")") schliesse();
+                    else zahlen.Add(double.Parse(w, inv));
+                }
+                g.Teile.RemoveAll(t => t.Count == 0);
+            }
+            return g;
+        }
+        public static Geometrie Erzeuge(eGeoTyp p1, eKoordRefSys p2, string p3, eLinientyp p4) { return Erzeuge(p1, p2, p3); }
+        /// <summary>Over the positions, as GeoPunkte.</summary>
+        public Enumerator GibEnumerator()
+        {
+            var l = new ArrayList();
+            foreach (double[] c in Punkte) l.Add(GeoPunkt.Erzeuge(Koordinate.Erzeuge(c[0], c[1], c[2], Krs, Hoehe)));
+            return Enumerator.Aus(l);
+        }
+        public eGeoTyp GibGeometrietyp() { return Typ; }
+        public eKoordRefSys GibKoordRefSys() { return Krs; }
+        /// <summary>Length of lines and ring perimeters (2D); 0 for a point.</summary>
+        public double GibLaenge()
+        {
+            double l = 0;
+            foreach (var t in Teile) for (int i = 1; i < t.Count; i++) l += Math.Sqrt(Math.Pow(t[i][0] - t[i - 1][0], 2) + Math.Pow(t[i][1] - t[i - 1][1], 2));
+            return l;
+        }
+        /// <summary>"EPSG:code;WKT" (without code when the reference system is not set).</summary>
+        public string GibText() { int c = OklabiObjekt.GibEpsgCode(Krs); return (c != 0 ? "EPSG:" + c + ";" : "") + GibWKT(); }
+        /// <summary>Hex text of the well-known binary form (little endian, 2D or 3D).</summary>
+        public string GibWKB()
+        {
+            bool z = Punkte.Any(c => !double.IsNaN(c[2]));
+            var b = new List<byte>();
+            Action<uint> u = x => b.AddRange(BitConverter.GetBytes(x));
+            Action<List<double[]>> pts = t => { foreach (double[] c in t) { b.AddRange(BitConverter.GetBytes(c[0])); b.AddRange(BitConverter.GetBytes(c[1])); if (z) b.AddRange(BitConverter.GetBytes(double.IsNaN(c[2]) ? 0 : c[2])); } };
+            uint zz = z ? 1000u : 0u;
+            b.Add(1);
+            switch (Typ)
+            {
+                case eGeoTyp.Punkt: u(1 + zz); pts(Teile.Count > 0 ? Teile[0] : new List<double[]> { new[] { double.NaN, double.NaN, double.NaN } }); break;
+                case eGeoTyp.Linie: u(2 + zz); u((uint)(Teile.Count > 0 ? Teile[0].Count : 0)); if (Teile.Count > 0) pts(Teile[0]); break;
+                case eGeoTyp.Flaeche: u(3 + zz); u((uint)Teile.Count); foreach (var t in Teile) { u((uint)t.Count); pts(t); } break;
+                default: u(5 + zz); u((uint)Teile.Count); foreach (var t in Teile) { b.Add(1); u(2 + zz); u((uint)t.Count); pts(t); } break;
+            }
+            return string.Concat(b.Select(x => x.ToString("X2")));
+        }
+        public string GibWKT()
+        {
+            bool z = Punkte.Any(c => !double.IsNaN(c[2]));
+            Func<double[], string> p = c => c[0].ToString("R", inv) + " " + c[1].ToString("R", inv) + (z ? " " + (double.IsNaN(c[2]) ? 0 : c[2]).ToString("R", inv) : "");
+            Func<List<double[]>, string> t = l => "(" + string.Join(", ", l.Select(p)) + ")";
+            string k = z ? " Z" : "";
+            if (IstLeer()) return (Typ == eGeoTyp.Punkt ? "POINT" : Typ == eGeoTyp.Flaeche ? "POLYGON" : Typ == eGeoTyp.MultiLinie ? "MULTILINESTRING" : "LINESTRING") + " EMPTY";
+            switch (Typ)
+            {
+                case eGeoTyp.Punkt: return "POINT" + k + " " + t(Teile[0]);
+                case eGeoTyp.Linie: return "LINESTRING" + k + " " + t(Teile[0]);
+                case eGeoTyp.Flaeche: return "POLYGON" + k + " (" + string.Join(", ", Teile.Select(t)) + ")";
+                default: return "MULTILINESTRING" + k + " (" + string.Join(", ", Teile.Select(t)) + ")";
+            }
+        }
+        /// <summary>The line with extra positions inserted so that no step is longer than p1.</summary>
+        public Geometrie Interpoliere(double p1)
+        {
+            Geometrie g = Kopiere();
+            if (p1 <= 0) return g;
+            foreach (var t in g.Teile)
+                for (int i = t.Count - 1; i > 0; i--)
+                {
+                    double[] a = t[i - 1], e = t[i];
+                    int n = (int)Math.Ceiling(Math.Sqrt(Math.Pow(e[0] - a[0], 2) + Math.Pow(e[1] - a[1], 2)) / p1);
+                    for (int j = n - 1; j >= 1; j--)
+                    {
+                        double f = (double)j / n;
+                        t.Insert(i, new[] { a[0] + f * (e[0] - a[0]), a[1] + f * (e[1] - a[1]), a[2] + f * (e[2] - a[2]) });
+                    }
+                }
+            return g;
+        }
+        public bool IstLeer() { return !Punkte.Any(); }
+        /// <summary>Only to the same reference system (a copy); other transformations are not implemented yet.</summary>
+        public Geometrie Transformiere(eKoordRefSys p1)
+        {
+            if (p1 == Krs) return Kopiere();
+            throw new NotImplementedException();
+        }
+        public void Vernichte() { }
+        public Geometrie Wandle2D()
+        {
+            Geometrie g = Kopiere();
+            foreach (double[] c in g.Punkte) c[2] = double.NaN;
+            g.Hoehe = eKoordRefSys.Unbestimmt;
+            return g;
+        }
         protected Geometrie() { }
     }
 }

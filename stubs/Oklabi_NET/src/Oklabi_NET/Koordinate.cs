@@ -1,20 +1,31 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
 using System;
 using System.Collections;
+using System.Globalization;
 
 namespace Oklabi_NET
 {
     public partial class Koordinate
     {
-        public static Koordinate Erzeuge(double p1, double p2, eKoordRefSys p3) { throw new NotImplementedException(); }
-        public static Koordinate Erzeuge(double p1, double p2, double p3, eKoordRefSys p4) { throw new NotImplementedException(); }
-        public static Koordinate Erzeuge(double p1, double p2, double p3, eKoordRefSys p4, eKoordRefSys p5) { throw new NotImplementedException(); }
-        public eKoordRefSys GibHoehensystem() { throw new NotImplementedException(); }
-        public eKoordRefSys GibKoordRefSys() { throw new NotImplementedException(); }
-        public string GibText() { throw new NotImplementedException(); }
-        public double X() { throw new NotImplementedException(); }
-        public double Y() { throw new NotImplementedException(); }
-        public double Z() { throw new NotImplementedException(); }
+        double x, y, z = double.NaN;
+        eKoordRefSys krs = eKoordRefSys.Unbestimmt, hoehe = eKoordRefSys.Unbestimmt;
+        internal double ZRoh { get { return z; } }
+
+        public static Koordinate Erzeuge(double p1, double p2, eKoordRefSys p3) { return new Koordinate { x = p1, y = p2, krs = p3 }; }
+        public static Koordinate Erzeuge(double p1, double p2, double p3, eKoordRefSys p4) { return new Koordinate { x = p1, y = p2, z = p3, krs = p4 }; }
+        public static Koordinate Erzeuge(double p1, double p2, double p3, eKoordRefSys p4, eKoordRefSys p5) { return new Koordinate { x = p1, y = p2, z = p3, krs = p4, hoehe = p5 }; }
+        public eKoordRefSys GibHoehensystem() { return hoehe; }
+        public eKoordRefSys GibKoordRefSys() { return krs; }
+        /// <summary>"x y" or "x y z" (invariant culture).</summary>
+        public string GibText()
+        {
+            var c = CultureInfo.InvariantCulture;
+            return x.ToString("R", c) + " " + y.ToString("R", c) + (double.IsNaN(z) ? "" : " " + z.ToString("R", c));
+        }
+        public double X() { return x; }
+        public double Y() { return y; }
+        /// <summary>The height; 0 when there is none.</summary>
+        public double Z() { return double.IsNaN(z) ? 0 : z; }
         protected Koordinate() { }
     }
 }

@@ -1,46 +1,135 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Xml;
 
 namespace Oklabi_NET
 {
+    /// <summary>An object type of one version, as declared in data/schema.xml. One instance per name and version.</summary>
     public partial class Objektart
     {
-        public int CompareTo(Objektart p1) { throw new NotImplementedException(); }
-        public static Objektart Gib(string p1, Version p2) { throw new NotImplementedException(); }
-        public ArrayList GibBasisobjektarten() { throw new NotImplementedException(); }
-        public Enumerator GibEigenschaften() { throw new NotImplementedException(); }
-        public ArrayList GibEigenschaften(bool p1) { throw new NotImplementedException(); }
-        public AnyType GibEintraege() { throw new NotImplementedException(); }
-        public Fachobjekt GibEintrag<T>(T p1) { throw new NotImplementedException(); }
-        public Enumerator GibEnumerator() { throw new NotImplementedException(); }
-        public static Enumerator GibEnumerator(Version p1) { throw new NotImplementedException(); }
-        public ulong GibIdentifizierer() { throw new NotImplementedException(); }
-        public Fachobjekt GibInstanz() { throw new NotImplementedException(); }
-        public AnyType GibKennungen() { throw new NotImplementedException(); }
-        public string GibName() { throw new NotImplementedException(); }
-        public int GibOID() { throw new NotImplementedException(); }
-        public string GibSchemaname() { throw new NotImplementedException(); }
-        public eFbGeoTyp GibSymbolart() { throw new NotImplementedException(); }
-        public T GibTypkennzeichner<T>(eTypkennzeichner p1) { throw new NotImplementedException(); }
-        public ArrayList GibUnterobjektarten() { throw new NotImplementedException(); }
-        public Version GibVersion() { throw new NotImplementedException(); }
-        public bool HatFachbedeutung() { throw new NotImplementedException(); }
-        public bool HatFachkennung() { throw new NotImplementedException(); }
-        public bool HatGeometrie() { throw new NotImplementedException(); }
-        public bool HatGeometrie(eGeoTyp p1) { throw new NotImplementedException(); }
-        public bool HatGeometrie(eGeoTyp p1, bool p2) { throw new NotImplementedException(); }
-        public bool IstAbstrakt() { throw new NotImplementedException(); }
-        public bool IstAufzaehlung() { throw new NotImplementedException(); }
-        public bool IstErweiterbar() { throw new NotImplementedException(); }
-        public bool IstFachdatentyp() { throw new NotImplementedException(); }
-        public bool IstGeometriemodell() { throw new NotImplementedException(); }
-        public bool IstInstanzierbar() { throw new NotImplementedException(); }
-        public bool IstKonfiguriert() { throw new NotImplementedException(); }
-        public bool IstKonzeptionell() { throw new NotImplementedException(); }
-        public bool IstSchluesseltabelle() { throw new NotImplementedException(); }
-        public bool IstSymbol() { throw new NotImplementedException(); }
-        public bool IstVereinigungstyp() { throw new NotImplementedException(); }
+        internal VersionsDef Vdef;
+        internal XmlElement Definition;
+        internal readonly List<Eigenschaft> Eigene = new List<Eigenschaft>();
+        string name, schema, basis;
+        int oid;
+
+        bool Flag(string a) { return Definition.GetAttribute(a) == "1"; }
+
+        internal static Objektart AusSchema(VersionsDef v, string schema, XmlElement e, string wurzel, int oid)
+        {
+            var oa = new Objektart { Vdef = v, Definition = e, name = e.GetAttribute("name"), schema = schema, basis = e.GetAttribute("basis"), oid = oid };
+            bool tabelle = e.Name == "schluesseltabelle";
+            if (oa.basis.Length == 0 && !tabelle && oa.name != wurzel && !oa.Flag("fachdatentyp")) oa.basis = wurzel;
+            if (tabelle)
+            {
+                // Every key table has its Kennung (identifying) and Langtext.
+                XmlElement k = e.OwnerDocument.CreateElement("eigenschaft");
+                k.SetAttribute("name", "Kennung"); k.SetAttribute("typ", e.GetAttribute("kennung")); k.SetAttribute("kard", "1..1"); k.SetAttribute("kennung", "1");
+                XmlElement l = e.OwnerDocument.CreateElement("eigenschaft");
+                l.SetAttribute("name", "Langtext"); l.SetAttribute("typ", "text"); l.SetAttribute("langtext", "1");
+                oa.Eigene.Add(Eigenschaft.AusSchema(oa, k, oid * 100 + 1));
+                oa.Eigene.Add(Eigenschaft.AusSchema(oa, l, oid * 100 + 2));
+            }
+            return oa;
+        }
+
+        internal void FuegeEigenschaftHinzu(Eigenschaft e) { Eigene.Add(e); }
+
+        internal Objektart Basis { get { Objektart b; return basis.Length > 0 && Vdef.NachName.TryGetValue(basis, out b) ? b : null; } }
+
+        /// <summary>All properties, inherited first.</summary>
+        internal List<Eigenschaft> Alle
+        {
+            get
+            {
+                var l = Basis != null ? Basis.Alle : new List<Eigenschaft>();
+                foreach (Eigenschaft e in Eigene) { l.RemoveAll(x => x.GibName() == e.GibName()); l.Add(e); }
+                return l;
+            }
+        }
+
+        internal bool IstVon(Objektart o) { for (Objektart a = this; a != null; a = a.Basis) if (a == o) return true; return false; }
+
+        public int CompareTo(Objektart p1) { return p1 == null ? 1 : string.CompareOrdinal(name, p1.name); }
+        public static Objektart Gib(string p1, Version p2)
+        {
+            Objektart oa;
+            if (p2 != null && p2.Def != null && p1 != null && p2.Def.NachName.TryGetValue(p1, out oa)) return oa;
+            throw Fehler.Neu("Objektart '" + p1 + "' gibt es in Version " + (p2 == null ? "?" : p2.GibText(true)) + " nicht");
+        }
+        internal static Objektart Finde(string name, VersionsDef v) { Objektart oa; return v.NachName.TryGetValue(name, out oa) ? oa : null; }
+        public ArrayList GibBasisobjektarten() { var l = new ArrayList(); for (Objektart a = Basis; a != null; a = a.Basis) l.Add(a); return l; }
+        public Enumerator GibEigenschaften() { return Enumerator.Aus(Alle); }
+        /// <summary>true: with inherited properties; false: only the type's own.</summary>
+        public ArrayList GibEigenschaften(bool p1) { return new ArrayList(p1 ? Alle : Eigene); }
+        /// <summary>Key table: its entries (Fachobjekte).</summary>
+        public AnyType GibEintraege()
+        {
+            var l = new List<object>();
+            foreach (Fachobjekt f in Vdef.Katalog.Objekte) if (f.GibObjektart() == this) l.Add(f);
+            return AnyType.Aus(l, true, true);
+        }
+        public Fachobjekt GibEintrag<T>(T p1)
+        {
+            foreach (Fachobjekt f in GibEintraege().Werte)
+                if (AnyType.Text(f.Gib("Kennung").Gib<object>()) == AnyType.Text(p1)) return f;
+            return null;
+        }
+        /// <summary>The type's own properties (the main schema only).</summary>
+        public Enumerator GibEnumerator() { return Enumerator.Aus(Eigene); }
+        public static Enumerator GibEnumerator(Version p1) { return Enumerator.Aus(p1.Definition.Arten); }
+        public ulong GibIdentifizierer() { return (ulong)oid; }
+        /// <summary>A new object of this type that belongs to no data set yet (Datenbestand.Verschiebe takes it in).</summary>
+        public Fachobjekt GibInstanz() { return Fachobjekt.Neu(this, null); }
+        public AnyType GibKennungen()
+        {
+            var l = new List<object>();
+            foreach (Fachobjekt f in GibEintraege().Werte) l.AddRange(f.Gib("Kennung").Werte);
+            return AnyType.Aus(l, true, true);
+        }
+        public string GibName() { return name; }
+        public int GibOID() { return oid; }
+        public string GibSchemaname() { return schema; }
+        public eFbGeoTyp GibSymbolart()
+        {
+            return HatGeometrie(eGeoTyp.Flaeche) ? eFbGeoTyp.Flaeche : HatGeometrie(eGeoTyp.Linie) ? eFbGeoTyp.Linie : HatGeometrie(eGeoTyp.Punkt) ? eFbGeoTyp.Punkt : eFbGeoTyp.Text;
+        }
+        public T GibTypkennzeichner<T>(eTypkennzeichner p1) { return AnyType.Wandle<T>(Definition.GetAttribute(p1 == eTypkennzeichner.UOMURI ? "uom" : "einheit")); }
+        public ArrayList GibUnterobjektarten()
+        {
+            var l = new ArrayList();
+            foreach (Objektart a in Vdef.Arten) if (a != this && a.IstVon(this)) l.Add(a);
+            return l;
+        }
+        public Version GibVersion() { return Version.Aus(Vdef); }
+        public bool HatFachbedeutung() { return Alle.Exists(e => e.GibName() == "fachliche_Bedeutung"); }
+        public bool HatFachkennung() { return Alle.Exists(e => e.IstKennung()); }
+        public bool HatGeometrie() { return Alle.Exists(e => e.GeoTyp != eGeoTyp.keine); }
+        public bool HatGeometrie(eGeoTyp p1) { return HatGeometrie(p1, true); }
+        /// <summary>p2: also count geometry reached through a relation to a geometry object (dargestellt_von_*).</summary>
+        public bool HatGeometrie(eGeoTyp p1, bool p2)
+        {
+            foreach (Eigenschaft e in Alle)
+            {
+                if (e.GeoTyp == p1 || (p1 == eGeoTyp.MultiLinie && e.GeoTyp == eGeoTyp.Linie)) return true;
+                if (p2 && e.Art == Eigenschaft.Wertart.Relation && e.GibName().StartsWith("dargestellt_von_")
+                    && e.GibName().EndsWith(p1 == eGeoTyp.Punkt ? "Punkt" : p1 == eGeoTyp.Flaeche ? "Flaeche" : "Linie")) return true;
+            }
+            return false;
+        }
+        public bool IstAbstrakt() { return Flag("abstrakt"); }
+        public bool IstAufzaehlung() { return false; }
+        public bool IstErweiterbar() { return Flag("erweiterbar"); }
+        public bool IstFachdatentyp() { return Flag("fachdatentyp"); }
+        public bool IstGeometriemodell() { return schema == "Geometrie"; }
+        public bool IstInstanzierbar() { return !IstAbstrakt(); }
+        public bool IstKonfiguriert() { return true; }
+        public bool IstKonzeptionell() { return Flag("konzeptionell"); }
+        public bool IstSchluesseltabelle() { return Definition.Name == "schluesseltabelle"; }
+        public bool IstSymbol() { return name.EndsWith("_Symbol"); }
+        public bool IstVereinigungstyp() { return false; }
         protected Objektart() { }
     }
 }

@@ -1,60 +1,187 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
 
 namespace Oklabi_NET
 {
+    /// <summary>A profile: which object types, properties (with cardinalities) and key-table entries are allowed.
+    /// File format (profile folder = setting pfadProfile):
+    /// &lt;profil name=".." modell="OKSTRA" modellversion="2.021"&gt; &lt;objektart name=".." [min max]&gt;
+    /// [&lt;eigenschaft name=".." [min max]/&gt;... (none listed = all)] [&lt;wert kennung=".."/&gt;... for key tables (none = all)]
+    /// &lt;/objektart&gt; &lt;koordrefsys&gt;ETRS89_UTM32&lt;/koordrefsys&gt; &lt;fbl&gt;Fachbedeutungen 1.6&lt;/fbl&gt; &lt;/profil&gt;.
+    /// The standard profile of a version allows everything.</summary>
     public partial class Profil
     {
-        public bool ErlaubtNurFachkennung(Eigenschaft p1) { throw new NotImplementedException(); }
-        public bool ErlaubtNurFachkennung(Enumerator p1) { throw new NotImplementedException(); }
-        public bool ErlaubtNurFachobjekt(Eigenschaft p1) { throw new NotImplementedException(); }
-        public bool ErlaubtNurFachobjekt(Enumerator p1) { throw new NotImplementedException(); }
-        public int GibAnzahlEintraege(Objektart p1) { throw new NotImplementedException(); }
-        public int GibAnzahlEintraege(Objektart p1, Eigenschaft p2) { throw new NotImplementedException(); }
-        public int GibAnzahlEintraege(Objektart p1, Enumerator p2) { throw new NotImplementedException(); }
-        public int GibAnzahlObjektarten() { throw new NotImplementedException(); }
-        public string GibDateiname() { throw new NotImplementedException(); }
-        public Enumerator GibEigenschaften(Eigenschaft p1) { throw new NotImplementedException(); }
-        public Enumerator GibEigenschaften(Objektart p1) { throw new NotImplementedException(); }
-        public AnyType GibEintraege(Objektart p1, Eigenschaft p2) { throw new NotImplementedException(); }
-        public AnyType GibEintraege(Objektart p1, Enumerator p2) { throw new NotImplementedException(); }
-        public Fachobjekt GibEintrag<T>(Objektart p1, T p2) { throw new NotImplementedException(); }
-        public ArrayList GibFblVersionen() { throw new NotImplementedException(); }
-        public ulong GibIdentifizierer() { throw new NotImplementedException(); }
-        public ArrayList GibKardinalitaet(Eigenschaft p1) { throw new NotImplementedException(); }
-        public ArrayList GibKardinalitaet(Enumerator p1) { throw new NotImplementedException(); }
-        public ArrayList GibKardinalitaet(Objektart p1) { throw new NotImplementedException(); }
-        public AnyType GibKennungen(Objektart p1) { throw new NotImplementedException(); }
-        public AnyType GibKennungen(Objektart p1, Eigenschaft p2) { throw new NotImplementedException(); }
-        public AnyType GibKennungen(Objektart p1, Enumerator p2) { throw new NotImplementedException(); }
-        public ArrayList GibKoordRefSys() { throw new NotImplementedException(); }
-        public int GibLaenge(Eigenschaft p1) { throw new NotImplementedException(); }
-        public int GibLaenge(Enumerator p1) { throw new NotImplementedException(); }
-        public int GibLaengeMin(Eigenschaft p1) { throw new NotImplementedException(); }
-        public int GibLaengeMin(Enumerator p1) { throw new NotImplementedException(); }
-        public string GibMuster(Eigenschaft p1) { throw new NotImplementedException(); }
-        public string GibMuster(Enumerator p1) { throw new NotImplementedException(); }
-        public string GibName() { throw new NotImplementedException(); }
-        public ArrayList GibObergrenze(Eigenschaft p1) { throw new NotImplementedException(); }
-        public ArrayList GibObergrenze(Enumerator p1) { throw new NotImplementedException(); }
-        public Enumerator GibObjektarten() { throw new NotImplementedException(); }
-        public static Enumerator GibProfile() { throw new NotImplementedException(); }
-        public static Profil GibStandardprofil(Version p1) { throw new NotImplementedException(); }
-        public ArrayList GibUntergrenze(Eigenschaft p1) { throw new NotImplementedException(); }
-        public ArrayList GibUntergrenze(Enumerator p1) { throw new NotImplementedException(); }
-        public Version GibVersion() { throw new NotImplementedException(); }
-        public bool IstErweiterbar(Objektart p1) { throw new NotImplementedException(); }
-        public bool IstStandardprofil() { throw new NotImplementedException(); }
-        public bool IstZugelassen(Eigenschaft p1) { throw new NotImplementedException(); }
-        public bool IstZugelassen(Objektart p1) { throw new NotImplementedException(); }
-        public bool IstZugelassen<T>(T p1) { throw new NotImplementedException(); }
-        public bool IstZugelassen(Objektart p1, Eigenschaft p2) { throw new NotImplementedException(); }
-        public bool IstZugelassen(Objektart p1, Enumerator p2) { throw new NotImplementedException(); }
-        public bool IstZugelassen<T>(T p1, Eigenschaft p2) { throw new NotImplementedException(); }
-        public bool IstZugelassen<T>(T p1, Enumerator p2) { throw new NotImplementedException(); }
-        public static void SetzeProfildatei(string p1) { throw new NotImplementedException(); }
-        public void Vernichte() { throw new NotImplementedException(); }
+        class Art { internal int Min, Max = int.MaxValue; internal Dictionary<string, int[]> Eig; internal List<string> Werte; }
+
+        string name, datei;
+        Version version;
+        Dictionary<string, Art> arten; // null: everything allowed
+        readonly ArrayList krs = new ArrayList(), fbl = new ArrayList();
+        static readonly List<string> zusatzDateien = new List<string>();
+        static ulong zaehler;
+        readonly ulong id = ++zaehler;
+
+        static int Zahl(XmlElement e, string a, int vorgabe)
+        {
+            string s = e.GetAttribute(a);
+            return s == "n" ? int.MaxValue : s.Length > 0 ? int.Parse(s) : vorgabe;
+        }
+
+        internal static Profil Lies(string pfad)
+        {
+            var doc = new XmlDocument();
+            doc.Load(pfad);
+            XmlElement r = doc.DocumentElement;
+            string[] v = r.GetAttribute("modellversion").Split('.');
+            var p = new Profil
+            {
+                name = r.GetAttribute("name"), datei = pfad, arten = new Dictionary<string, Art>(),
+                version = Version.Erzeuge(int.Parse(v[0]), int.Parse(v[1]), v.Length > 2 ? int.Parse(v[2]) : 0, Fachmodell.Gib(r.GetAttribute("modell")))
+            };
+            foreach (XmlElement o in r.SelectNodes("objektart"))
+            {
+                var a = new Art { Min = Zahl(o, "min", 0), Max = Zahl(o, "max", int.MaxValue) };
+                if (o.SelectNodes("eigenschaft").Count > 0) a.Eig = new Dictionary<string, int[]>();
+                foreach (XmlElement e in o.SelectNodes("eigenschaft")) a.Eig[e.GetAttribute("name")] = new[] { Zahl(e, "min", -1), Zahl(e, "max", -1) };
+                if (o.SelectNodes("wert").Count > 0) a.Werte = o.SelectNodes("wert").Cast<XmlElement>().Select(w => w.GetAttribute("kennung")).ToList();
+                p.arten[o.GetAttribute("name")] = a;
+            }
+            foreach (XmlElement k in r.SelectNodes("koordrefsys")) p.krs.Add((eKoordRefSys)Enum.Parse(typeof(eKoordRefSys), k.InnerText.Trim()));
+            foreach (XmlElement f in r.SelectNodes("fbl")) p.fbl.Add(FblVersion.Erzeuge(f.InnerText.Trim()));
+            return p;
+        }
+
+        Art GibArt(Objektart oa) { Art a; return arten == null ? new Art() : oa != null && arten.TryGetValue(oa.GibName(), out a) ? a : null; }
+        static Eigenschaft Von(Enumerator e) { return e == null || e.IstBeendet() ? null : e.Current as Eigenschaft; }
+        int[] Kard(Eigenschaft e)
+        {
+            Art a = e == null ? null : GibArt(e.GibObjektart());
+            int[] k = null;
+            if (a != null && a.Eig != null) a.Eig.TryGetValue(e.GibName(), out k);
+            return new[] { k != null && k[0] >= 0 ? k[0] : e.Min, k != null && k[1] >= 0 ? k[1] : e.Max };
+        }
+        /// <summary>Entries of a key table the profile allows.</summary>
+        AnyType Eintraege(Objektart oa)
+        {
+            Art a = GibArt(oa);
+            var l = oa.GibEintraege().Werte.Where(f => a != null && (a.Werte == null || a.Werte.Contains(AnyType.Text(((Fachobjekt)f).Liste("Kennung").FirstOrDefault()))));
+            return AnyType.Aus(l, true, true);
+        }
+
+        public bool ErlaubtNurFachkennung(Eigenschaft p1) { return p1 != null && p1.GibAssoziation() != null && p1.GibAssoziation().IstSchluesseltabelle(); }
+        public bool ErlaubtNurFachkennung(Enumerator p1) { return ErlaubtNurFachkennung(Von(p1)); }
+        public bool ErlaubtNurFachobjekt(Eigenschaft p1) { return p1 != null && p1.GibAssoziation() != null && !p1.GibAssoziation().IstSchluesseltabelle(); }
+        public bool ErlaubtNurFachobjekt(Enumerator p1) { return ErlaubtNurFachobjekt(Von(p1)); }
+        public int GibAnzahlEintraege(Objektart p1) { return Eintraege(p1).GibAnzahl(); }
+        public int GibAnzahlEintraege(Objektart p1, Eigenschaft p2) { return GibEintraege(p1, p2).GibAnzahl(); }
+        public int GibAnzahlEintraege(Objektart p1, Enumerator p2) { return GibEintraege(p1, p2).GibAnzahl(); }
+        public int GibAnzahlObjektarten() { return arten == null ? version.Definition.Arten.Count : arten.Count; }
+        public string GibDateiname() { return datei ?? ""; }
+        /// <summary>The allowed properties of the relation's target type.</summary>
+        public Enumerator GibEigenschaften(Eigenschaft p1) { return GibEigenschaften(p1.GibAssoziation()); }
+        public Enumerator GibEigenschaften(Objektart p1) { return Enumerator.Aus(p1 == null ? new List<Eigenschaft>() : p1.Alle.Where(e => IstZugelassen(p1, e)).ToList()); }
+        /// <summary>Allowed entries of the key table p1 (the target of p2 when p2 is a key-table relation).</summary>
+        public AnyType GibEintraege(Objektart p1, Eigenschaft p2)
+        {
+            Objektart z = p2 != null && p2.GibAssoziation() != null && p2.GibAssoziation().IstSchluesseltabelle() ? p2.GibAssoziation() : p1;
+            return Eintraege(z);
+        }
+        public AnyType GibEintraege(Objektart p1, Enumerator p2) { return GibEintraege(p1, Von(p2)); }
+        public Fachobjekt GibEintrag<T>(Objektart p1, T p2)
+        {
+            return Eintraege(p1).Werte.Cast<Fachobjekt>().FirstOrDefault(f => AnyType.Text(f.Liste("Kennung").FirstOrDefault()) == AnyType.Text(p2));
+        }
+        public ArrayList GibFblVersionen() { return new ArrayList(fbl); }
+        public ulong GibIdentifizierer() { return id; }
+        public ArrayList GibKardinalitaet(Eigenschaft p1) { int[] k = Kard(p1); return new ArrayList { k[0], k[1] }; }
+        public ArrayList GibKardinalitaet(Enumerator p1) { return GibKardinalitaet(Von(p1)); }
+        /// <summary>How many objects of the type the profile asks for: [min, max].</summary>
+        public ArrayList GibKardinalitaet(Objektart p1) { Art a = GibArt(p1); return new ArrayList { a == null ? 0 : a.Min, a == null ? 0 : a.Max }; }
+        public AnyType GibKennungen(Objektart p1)
+        {
+            return AnyType.Aus(Eintraege(p1).Werte.SelectMany(f => ((Fachobjekt)f).Liste("Kennung")), true, true);
+        }
+        public AnyType GibKennungen(Objektart p1, Eigenschaft p2) { return GibKennungen(p2 != null && p2.GibAssoziation() != null ? p2.GibAssoziation() : p1); }
+        public AnyType GibKennungen(Objektart p1, Enumerator p2) { return GibKennungen(p1, Von(p2)); }
+        public ArrayList GibKoordRefSys() { return new ArrayList(krs); }
+        public int GibLaenge(Eigenschaft p1) { return p1 == null ? 0 : p1.GibLaenge(); }
+        public int GibLaenge(Enumerator p1) { return GibLaenge(Von(p1)); }
+        public int GibLaengeMin(Eigenschaft p1) { return p1 == null ? 0 : p1.GibLaengeMin(); }
+        public int GibLaengeMin(Enumerator p1) { return GibLaengeMin(Von(p1)); }
+        public string GibMuster(Eigenschaft p1) { return p1 == null ? "" : p1.GibMuster(); }
+        public string GibMuster(Enumerator p1) { return GibMuster(Von(p1)); }
+        public string GibName() { return name; }
+        public ArrayList GibObergrenze(Eigenschaft p1) { return p1 == null ? new ArrayList { null, false } : p1.GibObergrenze(); }
+        public ArrayList GibObergrenze(Enumerator p1) { return GibObergrenze(Von(p1)); }
+        public Enumerator GibObjektarten()
+        {
+            return Enumerator.Aus(arten == null ? version.Definition.Arten : version.Definition.Arten.Where(o => arten.ContainsKey(o.GibName())).ToList());
+        }
+        /// <summary>The profiles in the profile folder (setting pfadProfile) and those named by SetzeProfildatei.</summary>
+        public static Enumerator GibProfile()
+        {
+            var dateien = new List<string>();
+            string dir = Umgebung.GibEinstellung<string>(eEinstellung.pfadProfile);
+            if (!string.IsNullOrEmpty(dir) && Directory.Exists(dir)) dateien.AddRange(Directory.GetFiles(dir, "*.xml").OrderBy(d => d));
+            lock (zusatzDateien) foreach (string d in zusatzDateien) if (!dateien.Contains(d)) dateien.Add(d);
+            var l = new ArrayList();
+            foreach (string d in dateien)
+            {
+                try { l.Add(Lies(d)); }
+                catch (Exception ex) { Fehler.Melde("Profil " + d + " nicht lesbar: " + ex.Message, eMeldTyp.Warnung); }
+            }
+            return Enumerator.Aus(l);
+        }
+        public static Profil GibStandardprofil(Version p1) { return new Profil { name = "Standardprofil", version = p1 }; }
+        public ArrayList GibUntergrenze(Eigenschaft p1) { return p1 == null ? new ArrayList { null, false } : p1.GibUntergrenze(); }
+        public ArrayList GibUntergrenze(Enumerator p1) { return GibUntergrenze(Von(p1)); }
+        public Version GibVersion() { return version; }
+        public bool IstErweiterbar(Objektart p1) { return p1 != null && p1.IstErweiterbar() && IstZugelassen(p1); }
+        public bool IstStandardprofil() { return arten == null; }
+        public bool IstZugelassen(Eigenschaft p1) { return p1 != null && IstZugelassen(p1.GibObjektart(), p1); }
+        /// <summary>The type, or one of its subtypes, is allowed.</summary>
+        public bool IstZugelassen(Objektart p1)
+        {
+            if (p1 == null) return false;
+            if (arten == null || arten.ContainsKey(p1.GibName())) return true;
+            return p1.GibUnterobjektarten().Cast<Objektart>().Any(u => arten.ContainsKey(u.GibName()));
+        }
+        public bool IstZugelassen<T>(T p1)
+        {
+            if (p1 is Fachobjekt f)
+            {
+                if (!IstZugelassen(f.GibObjektart())) return false;
+                if (!f.GibObjektart().IstSchluesseltabelle()) return true;
+                return GibEintrag(f.GibObjektart(), AnyType.Text(f.Liste("Kennung").FirstOrDefault())) != null;
+            }
+            return IstZugelassen(p1 as Objektart);
+        }
+        public bool IstZugelassen(Objektart p1, Eigenschaft p2)
+        {
+            if (p2 == null || !IstZugelassen(p1)) return false;
+            if (arten == null) return true;
+            for (Objektart a = p1; a != null; a = a.Basis)
+            {
+                Art x;
+                if (arten.TryGetValue(a.GibName(), out x)) return x.Eig == null || x.Eig.ContainsKey(p2.GibName());
+            }
+            return true;
+        }
+        public bool IstZugelassen(Objektart p1, Enumerator p2) { return IstZugelassen(p1, Von(p2)); }
+        public bool IstZugelassen<T>(T p1, Eigenschaft p2)
+        {
+            Objektart oa = p1 is Fachobjekt f ? f.GibObjektart() : p1 as Objektart;
+            return IstZugelassen(oa, p2);
+        }
+        public bool IstZugelassen<T>(T p1, Enumerator p2) { return IstZugelassen(p1, Von(p2)); }
+        /// <summary>Adds a profile file to those GibProfile lists.</summary>
+        public static void SetzeProfildatei(string p1) { lock (zusatzDateien) if (!string.IsNullOrEmpty(p1) && !zusatzDateien.Contains(p1)) zusatzDateien.Add(p1); }
+        public void Vernichte() { }
         protected Profil() { }
     }
 }

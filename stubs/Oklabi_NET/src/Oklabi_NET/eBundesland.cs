@@ -6,27 +6,28 @@ namespace Oklabi_NET
 {
     public enum eBundesland
     {
+        // Stand-in: the states lie between alle and andere (the callers loop over 1 .. andere-1).
         alle,
-        andere,
-        Autobahn,
-        BB,
-        BE,
         BW,
         BY,
+        BE,
+        BB,
         HB,
-        HE,
-        Hessen,
         HH,
-        keine,
+        HE,
         MV,
         NI,
         NW,
         RP,
-        SH,
         SL,
         SN,
         ST,
+        SH,
         TH,
-        UNBEKANNT
+        Autobahn,
+        andere,
+        keine,
+        UNBEKANNT,
+        Hessen = HE
     }
 }

@@ -6,18 +6,19 @@ namespace Oklabi_NET
 {
     public enum eGeoTyp
     {
-        eGeoKurve,
-        Flaeche,
-        FLAECHE,
+        // Stand-in: spellings of the same geometry kind share one number.
         keine,
-        KOERPER,
-        Linie,
-        LINIE,
-        MultiLinie,
         Punkt,
-        PUNKT,
-        STRECKE,
+        Linie,
+        MultiLinie,
+        Flaeche,
+        Volumen,
         text,
-        Volumen
+        PUNKT = Punkt,
+        LINIE = Linie,
+        STRECKE = Linie,
+        eGeoKurve = Linie,
+        FLAECHE = Flaeche,
+        KOERPER = Volumen
     }
 }
