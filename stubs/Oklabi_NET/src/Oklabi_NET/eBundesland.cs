@@ -28,6 +28,6 @@ namespace Oklabi_NET
         andere,
         keine,
         UNBEKANNT,
-        Hessen = HE
+        Hessen
     }
 }

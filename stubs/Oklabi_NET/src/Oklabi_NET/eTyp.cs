@@ -24,7 +24,6 @@ namespace Oklabi_NET
         Assoziation = Fachobjekt,
         BereichLng = LangeGanzeZahl,
         BereichNum = Gleitpunktzahl,
-        BINAERDATEI = BINAER,
         BINAERDATEN = BINAER,
         bool_ = Wahrheitswert,
         BOOLEAN = Wahrheitswert,
@@ -40,7 +39,6 @@ namespace Oklabi_NET
         Datentyp_Zeichenkette = Zeichenkette,
         DATUM = Datum,
         DatumUhrzeit = Datum,
-        DatumZeit = Datum,
         DATUMZEIT = Datum,
         DEZIMALZAHL = BereichFlt,
         DOUBLE = BereichFlt,
@@ -84,9 +82,9 @@ namespace Oklabi_NET
         OT_POINT = Koordinate,
         OT_STRING = Zeichenkette,
         OT_VOID = Nichts,
-        R = BereichFlt,
-        Real = BereichFlt,
-        REAL = BereichFlt,
+        R = Gleitpunktzahl,
+        Real = Gleitpunktzahl,
+        REAL = Gleitpunktzahl,
         Referenz = Fachobjekt,
         ReferenzObjekt = Fachobjekt,
         RELATION = Fachobjekt,
@@ -105,7 +103,7 @@ namespace Oklabi_NET
         Unbekannt = Nichts,
         unbekannt = Nichts,
         WERT = BereichFlt,
-        ZAHL = Zdt,
+        ZAHL = Gleitpunktzahl,
         ZAHLGROSS = LangeGanzeZahl,
         Zeichenfolge = Zeichenkette,
         aggregation = 12,
@@ -169,6 +167,8 @@ namespace Oklabi_NET
         Z = 70,
         Zahl = 71,
         ZEIT = 72,
-        Zeit = 73
+        Zeit = 73,
+        BINAERDATEI = 74,
+        DatumZeit = 75
     }
 }
