@@ -1,4 +1,4 @@
-// Stand-in for the outside OKSTRA class library (not the real library): see stubs/README.md.
+// Stand-in for the outside OKSTRA class library (not the real library): see stubs/Oklabi_NET/README.md.
 using System;
 using System.Collections;
 
