@@ -53,6 +53,21 @@ namespace OKSTRAPlugin
             labelDatenbank.Text += beschreibung;
             checkBoxReset.Visible = bSchreiben;
             tool = werkzeug;
+            // Werte zu den Einträgen der Auswahllisten (Reihenfolge wie im Designer); die
+            // Koordinatensysteme als Datenquelle, damit Befülle sie über SelectedValue wählen kann
+            eKoordRefSys[] srs = new eKoordRefSys[] { eKoordRefSys.EPSG31466, eKoordRefSys.EPSG31467, eKoordRefSys.EPSG31468,
+                eKoordRefSys.EPSG31469, eKoordRefSys.ETRS89_UTM31, eKoordRefSys.EPSG25832, eKoordRefSys.EPSG25833,
+                eKoordRefSys.EPSG2397, eKoordRefSys.EPSG2398, eKoordRefSys.EPSG2399, eKoordRefSys.EPSG4979, eKoordRefSys.EPSG4937, eKoordRefSys.EPSG0 };
+            List<KeyValuePair<string, eKoordRefSys>> einträge = new List<KeyValuePair<string, eKoordRefSys>>();
+            for (int i = 0; i < srs.Length; i++)
+                einträge.Add(new KeyValuePair<string, eKoordRefSys>(comboBoxSRS.Items[i].ToString(), srs[i]));
+            comboBoxSRS.DisplayMember = "Key";
+            comboBoxSRS.ValueMember = "Value";
+            comboBoxSRS.DataSource = einträge;
+            comboBoxSRS.Tag = srs;
+            comboBoxSRS.SelectedIndex = 5;
+            comboBoxKodierung.Tag = new string[] { "UTF8", "LATIN1" };
+            comboBoxKodierung.SelectedIndex = 0;
         }
 
         /// <summary>

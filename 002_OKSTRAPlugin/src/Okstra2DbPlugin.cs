@@ -58,7 +58,7 @@ namespace OKSTRAPlugin
 			}
 
 			Eigenschaft[] spalten = (Eigenschaft[])objektartSpalten[oaName];
-			Eigenschaft[] eigKey = keytableSpalten.ContainsKey( oaName ) ? (Eigenschaft[])keytableSpalten[oaName] : null;
+			Eigenschaft[] eigKey = keytableSpalten != null && keytableSpalten.ContainsKey( oaName ) ? (Eigenschaft[])keytableSpalten[oaName] : null;
 			bool insert = true;
 			bool ohneGeom = OhneGeometrie( oaName );
 			bool mitKey = false;

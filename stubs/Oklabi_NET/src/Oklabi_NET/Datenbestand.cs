@@ -35,7 +35,7 @@ namespace Oklabi_NET
         /// <summary>For the file readers: a new object with the given gml:id.</summary>
         internal Fachobjekt FuegeHinzu(Objektart oa, string gmlId)
         {
-            if (oa.Vdef != Vdef) oa = Objektart.Gib(oa.GibName(), GibVersion());
+            if (oa.Vdef != Vdef) oa = Objektart.Gib(oa.GibName(), GibVersion()) ?? throw Fehler.Neu("Objektart '" + oa.GibName() + "' gibt es in Version " + GibVersion().GibText(true) + " nicht");
             Fachobjekt f = Fachobjekt.Neu(oa, gmlId);
             Nimm(f, true);
             return f;

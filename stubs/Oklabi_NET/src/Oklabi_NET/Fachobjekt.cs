@@ -92,7 +92,11 @@ namespace Oklabi_NET
             k.benutzer = benutzer; k.referenz = referenz;
             return k;
         }
-        public void Loesche(string p1) { SetzeListe(Eigenschaft.Gib(p1, art), new List<object>()); }
+        public void Loesche(string p1)
+        {
+            if (p1 == "Fachkennung" && !HatEigenschaft(p1)) return; // derived from the Kennung (see Gib), nothing stored
+            SetzeListe(Eigenschaft.Gib(p1, art), new List<object>());
+        }
         public void Loesche(string p1, AnyType p2)
         {
             var l = new List<object>(Liste(p1));

@@ -102,7 +102,7 @@ namespace Oklabi_NET
             bool z = Punkte.Any(c => !double.IsNaN(c[2]));
             Func<double[], string> p = c => c[0].ToString("R", inv) + " " + c[1].ToString("R", inv) + (z ? " " + (double.IsNaN(c[2]) ? 0 : c[2]).ToString("R", inv) : "");
             Func<List<double[]>, string> t = l => "(" + string.Join(", ", l.Select(p)) + ")";
-            string k = z ? " Z" : "";
+            string k = ""; // 3D without the " Z" tag, as the callers expect ("POINT(x y z)")
             if (IstLeer()) return (Typ == eGeoTyp.Punkt ? "POINT" : Typ == eGeoTyp.Flaeche ? "POLYGON" : Typ == eGeoTyp.MultiLinie ? "MULTILINESTRING" : "LINESTRING") + " EMPTY";
             switch (Typ)
             {

@@ -53,11 +53,15 @@ namespace Oklabi_NET
         internal bool IstVon(Objektart o) { for (Objektart a = this; a != null; a = a.Basis) if (a == o) return true; return false; }
 
         public int CompareTo(Objektart p1) { return p1 == null ? 1 : string.CompareOrdinal(name, p1.name); }
+        /// <summary>The object type of that name in the version (a name differing only in case, as
+        /// database tables have it, also finds it), null if there is none (the callers test for null).</summary>
         public static Objektart Gib(string p1, Version p2)
         {
             Objektart oa;
-            if (p2 != null && p2.Def != null && p1 != null && p2.Def.NachName.TryGetValue(p1, out oa)) return oa;
-            throw Fehler.Neu("Objektart '" + p1 + "' gibt es in Version " + (p2 == null ? "?" : p2.GibText(true)) + " nicht");
+            if (p2 == null || p2.Def == null || p1 == null) return null;
+            if (p2.Def.NachName.TryGetValue(p1, out oa)) return oa;
+            foreach (var e in p2.Def.NachName) if (string.Equals(e.Key, p1, StringComparison.OrdinalIgnoreCase)) return e.Value;
+            return null;
         }
         internal static Objektart Finde(string name, VersionsDef v) { Objektart oa; return v.NachName.TryGetValue(name, out oa) ? oa : null; }
         public ArrayList GibBasisobjektarten() { var l = new ArrayList(); for (Objektart a = Basis; a != null; a = a.Basis) l.Add(a); return l; }

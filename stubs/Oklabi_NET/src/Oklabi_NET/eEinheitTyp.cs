@@ -14,11 +14,8 @@ namespace Oklabi_NET
         DATUM,
         EBArbeitszeit_DatumZeitwert,
         eDatum,
-        EFLAECHE,
         EINZELMASS,
         EKOERPER,
-        ELINIE,
-        EPUNKT,
         ETY_FLAECHE,
         ETY_GEOFLAECHE,
         ETY_GEOPUNKT,
@@ -39,6 +36,10 @@ namespace Oklabi_NET
         Punktgeometrie_3D,
         Volumen_3D,
         Volumen_4D,
-        ZEIT
+        ZEIT,
+        // the single geometry units are the geometry units (the database import asks for both names)
+        EFLAECHE = FLAECHE,
+        ELINIE = LINIE,
+        EPUNKT = PUNKT
     }
 }

@@ -4,9 +4,10 @@ using System.Collections;
 
 namespace Oklabi_NET
 {
+    /// <summary>Reference systems; the EPSG members carry their EPSG code as value (the project uses the value as SRID).</summary>
     public enum eKoordRefSys
     {
-        DHDN3GK2,
+        DHDN3GK2 = 1,
         DHDN3GK3,
         DHDN3GK4,
         DHDN3GK5,
@@ -17,20 +18,20 @@ namespace Oklabi_NET
         DHHN92,
         DHHN_2016,
         egalbzw,
-        EPSG0,
-        EPSG160,
-        EPSG170,
-        EPSG2397,
+        EPSG0 = 0,
+        EPSG160 = 160,
+        EPSG170 = 170,
+        EPSG2397 = 2397,
         EPSG2398,
         EPSG2399,
-        EPSG25832,
+        EPSG25832 = 25832,
         EPSG25833,
-        EPSG31466,
+        EPSG31466 = 31466,
         EPSG31467,
         EPSG31468,
         EPSG31469,
-        EPSG4937,
-        EPSG4979,
+        EPSG4937 = 4937,
+        EPSG4979 = 4979,
         ETRS89,
         ETRS89_LATLON,
         ETRS89_LATLONH,

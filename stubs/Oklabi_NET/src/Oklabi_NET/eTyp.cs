@@ -130,7 +130,7 @@ namespace Oklabi_NET
         ID = 33,
         Ignoriert = 34,
         Kolben = 35,
-        KURZTEXT = 36,
+        KURZTEXT = Zeichenkette,
         Kurztext = 37,
         kWertebereichTyp = 38,
         LagerKnotenSuchErgebnis = 39,
@@ -158,7 +158,7 @@ namespace Oklabi_NET
         textref = 61,
         TextWähler = 62,
         TFolgeObjekt = 63,
-        Trefferliste = 64,
+        Trefferliste = Fachobjekt,
         UNSIGNED_INTEGER = 65,
         Uri = 66,
         Volumen = 67,
@@ -168,7 +168,7 @@ namespace Oklabi_NET
         Zahl = 71,
         ZEIT = 72,
         Zeit = 73,
-        BINAERDATEI = 74,
+        BINAERDATEI = Geometrie,
         DatumZeit = 75
     }
 }
