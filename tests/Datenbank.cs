@@ -49,6 +49,7 @@ namespace OKSTRAWerkzeug.Tests
 			Fachobjekt n = b.FuegeHinzu(Objektart.Gib("Nullpunkt", v));
 			n.Setze("Kennung", AnyType.Erzeuge("A"));
 			n.Setze("in_Netzknoten", AnyType.Erzeuge(k));
+			b.FuegeHinzu(Objektart.Gib("Verwaltungsbezirk", v)).Setze("Bezeichnung", AnyType.Erzeuge("Kreis Süd"));
 			return b;
 		}
 
@@ -101,7 +102,7 @@ namespace OKSTRAWerkzeug.Tests
 			Datenbestand geladen = null;
 			string meldungen = Batch(tool => { tool.BatchDbImport(Steuerung("t_import"), null, null); geladen = tool.Bestand; });
 			Assert.NotNull(geladen);
-			Assert.Equal(2, geladen.GibAnzahl());
+			Assert.Equal(3, geladen.GibAnzahl());
 			Fachobjekt k = Objekte(geladen).Single(f => f.GibObjektartname() == "Netzknoten");
 			Fachobjekt n = Objekte(geladen).Single(f => f.GibObjektartname() == "Nullpunkt");
 			Assert.Equal("NK1", k.Gib("Kennung").GibText());
@@ -109,6 +110,122 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Equal("POINT (362000.5 5610000.25 101.5)", k.Gib("Punktgeometrie").Gib<Geometrie>().GibWKT());
 			Assert.Equal("A", n.Gib("Kennung").GibText());
 			Assert.Same(k, n.Gib("in_Netzknoten").Gib<Fachobjekt>());
+			Assert.Equal("Kreis Süd", Objekte(geladen).Single(f => f.GibObjektartname() == "Verwaltungsbezirk").Gib("Bezeichnung").GibText());
+		}
+
+		static Profil Beispielprofil()
+		{
+			Enumerator e = Profil.GibProfile();
+			while (e.MoveNext()) if (((Profil)e.Current).GibName() == "Beispielprofil") return (Profil)e.Current;
+			throw new InvalidOperationException("Beispielprofil fehlt");
+		}
+
+		[Fact]
+		public void ExportMitProfilLässtNichtZugelasseneObjektartenAus()
+		{
+			Psql("DROP SCHEMA IF EXISTS t_profilexport CASCADE; CREATE SCHEMA t_profilexport");
+			string meldungen = Batch(tool => { tool.Bestand = Beispielbestand(); tool.BatchDbExport(Steuerung("t_profilexport") + "\nprofil=true", Beispielprofil(), null); });
+			Assert.Contains("Objektart Verwaltungsbezirk ist im Profil nicht unterstützt", meldungen);
+			Assert.Equal("netzknoten\nnullpunkt", Psql("SELECT table_name FROM information_schema.tables WHERE table_schema='t_profilexport' AND table_name IN ('netzknoten','nullpunkt','verwaltungsbezirk') ORDER BY 1"));
+		}
+
+		[Fact]
+		public void FalschesPasswortEndetMitMeldung()
+		{
+			Psql("DROP SCHEMA IF EXISTS t_passwort CASCADE; CREATE SCHEMA t_passwort");
+			string meldungen = Batch(tool => { tool.Bestand = Beispielbestand(); tool.BatchDbExport(Steuerung("t_passwort", pass: "falsch"), null, null); });
+			Assert.Contains("password authentication failed", meldungen);
+			Assert.Contains("Fehler bei Verbindung mit der Datenbank.", meldungen);
+			Assert.Equal("0", Psql("SELECT count(*) FROM information_schema.tables WHERE table_schema='t_passwort'"));
+		}
+
+		[Fact]
+		public void GestoppterServerEndetMitMeldung()
+		{
+			Datenbestand geladen = null;
+			string meldungen = Batch(tool => { tool.BatchDbImport(Steuerung("public", port: "1"), null, null); geladen = tool.Bestand; });
+			Assert.Contains("Verbindung mit der Datenbank 'okstra' auf localhost ist fehlgeschlagen", meldungen);
+			Assert.Contains("Fehler bei Verbindung mit der Datenbank.", meldungen);
+			Assert.Null(geladen);
+		}
+
+		/// <summary>
+		/// Ruft im Menü Bearbeiten > Plugins... > Datenbank > Profil den Eintrag auf und bedient dabei die
+		/// Dialoge wie ein Benutzer: Anmeldung (DBParameter), Einstellungen (DBAuswahl), Rückfrage (Ja).
+		/// </summary>
+		static string Profil2Db(string eintrag, string schema)
+		{
+			Sammler s = new Sammler();
+			Umgebung.Registriere(s);
+			var timer = new System.Windows.Forms.Timer { Interval = 200 };
+			timer.Tick += (o, a) =>
+			{
+				foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+				{
+					Type t = f.GetType();
+					if (t.Name == "DBParameter")
+					{
+						foreach (var w in new[] { Tuple.Create("Server", (object)"localhost"), Tuple.Create("Datenbank", (object)Db), Tuple.Create("Schema", (object)schema),
+							Tuple.Create("Portnummer", (object)int.Parse(Port)), Tuple.Create("Benutzername", (object)User), Tuple.Create("Passwort", (object)Pass) })
+							t.GetProperty(w.Item1).SetValue(f, w.Item2);
+						Klicke(f, "buttonOK_Click");
+					}
+					else if (t.Name == "DBAuswahl") Klicke(f, "buttonSchliessen_Click");
+					else if (t.Name == "MessageBoxForm")
+					{
+						var text = t.GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+						s.Melde(0, f.Text + ": " + (text != null ? text.GetValue(f) : ""), eMeldTyp.Hinweis);
+						f.DialogResult = System.Windows.Forms.DialogResult.Yes;
+					}
+				}
+			};
+			try
+			{
+				timer.Start();
+				using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
+				{
+					// Einstellungen > Profile... > Beispielprofil
+					tool.LiesProfile();
+					tool.GewähltesProfil = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items)
+						.Select(i => i.Tag as Profil).First(p => p != null && p.GibName() == "Beispielprofil");
+					var item = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items).Single(i => i.Text == eintrag);
+					Klicke(tool, "WählePlugin", item);
+				}
+			}
+			finally { timer.Dispose(); s.Vernichte(); }
+			return s.Text.ToString();
+		}
+
+		static void Klicke(object form, string handler, object sender = null)
+		{
+			form.GetType().GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { sender ?? form, EventArgs.Empty });
+		}
+
+		static System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripMenuItem> Menüeinträge(System.Windows.Forms.ToolStripItemCollection items)
+		{
+			foreach (var i in items.OfType<System.Windows.Forms.ToolStripMenuItem>())
+			{
+				yield return i;
+				foreach (var u in Menüeinträge(i.DropDownItems)) yield return u;
+			}
+		}
+
+		[Fact]
+		public void ProfilTabellenWerdenErstellt()
+		{
+			Psql("DROP SCHEMA IF EXISTS t_profil CASCADE; CREATE SCHEMA t_profil");
+			string meldungen = Profil2Db("Tabellen für Profil erstellen (alle Eigenschaften)", "t_profil");
+			Assert.Contains("Beende Erzeugung der Datenbanktabellen für Profil \"Beispielprofil\"", meldungen);
+			Assert.Equal("art_pruefung\nstrassenpunkt", Psql("SELECT table_name FROM information_schema.tables WHERE table_schema='t_profil' AND table_name IN ('art_pruefung','strassenpunkt','verwaltungsbezirk') ORDER BY 1"));
+		}
+
+		[Fact]
+		public void PrüfungMeldetNichtZugelasseneTabelle()
+		{
+			Exportiere("t_pruefung");
+			string meldungen = Profil2Db("vorhandene Tabellen gegen Profil prüfen", "t_pruefung");
+			Assert.Contains("Objektart verwaltungsbezirk ist nicht zugelassen", meldungen);
+			Assert.DoesNotContain("Objektart netzknoten ist nicht zugelassen", meldungen);
 		}
 	}
 }
