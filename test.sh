@@ -4,8 +4,12 @@ cd "$(dirname "$0")"
 dotnet build OKSTRAWerkzeug.sln -nologo -v q || exit 1
 runner="$(dotnet nuget locals global-packages -l | sed 's/^[^:]*: *//')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
+# each run gets its own temp folder (program log) and the stand-in's default settings
+export TMPDIR=$(mktemp -d)
+rm -f ../TestResults.xml
 cd bin
-xvfb-run -a mono "$runner" tests.dll -noshadow -parallel none -nologo -xml ../TestResults.xml
+rm -f oklabi-einstellungen.ini
+timeout 1800 xvfb-run -a mono "$runner" tests.dll -noshadow -parallel none -nologo -xml ../TestResults.xml
 rc=$?
 python3 - ../TestResults.xml <<'PY'
 import sys, xml.etree.ElementTree as ET
