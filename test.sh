@@ -4,6 +4,8 @@ cd "$(dirname "$0")"
 dotnet build OKSTRAWerkzeug.sln -nologo -v q || exit 1
 runner="$(dotnet nuget locals global-packages -l | sed 's/^[^:]*: *//')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
+# xdg-open stand-in first on PATH: files and URLs the programs open are recorded, not shown
+export PATH="$PWD/stubs/xdg-open:$PATH"
 cd bin
 xvfb-run -a mono "$runner" tests.dll -noshadow -parallel none -nologo -xml ../TestResults.xml
 rc=$?

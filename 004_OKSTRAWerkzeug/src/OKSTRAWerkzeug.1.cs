@@ -114,6 +114,9 @@ namespace OKSTRAWerkzeug
 					else
 						Process.Start(pfad, args);
 				}
+				// Mono öffnet Dateien und URLs nicht selbst mit dem zugeordneten Programm
+				else if (Type.GetType("Mono.Runtime") != null)
+					Process.Start("xdg-open", "\"" + pfad + "\"");
 				else
 					Process.Start(pfad);
 			}

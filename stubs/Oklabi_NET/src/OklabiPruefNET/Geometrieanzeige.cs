@@ -8,7 +8,7 @@ using Oklabi_NET;
 namespace OklabiPruefNET
 {
     /// <summary>Shows an SVG file: URL is its file:// address, Zeige opens it with the system's
-    /// ordinary call. DateiHalten records whether the caller wants the file kept.</summary>
+    /// ordinary call (xdg-open off Windows). DateiHalten records whether the caller wants the file kept.</summary>
     public partial class Geometrieanzeige
     {
         private readonly string datei;
@@ -22,7 +22,9 @@ namespace OklabiPruefNET
         public void Zeige()
         {
             if (!File.Exists(datei)) throw new Ausnahme("Die Datei \"" + datei + "\" existiert nicht.", eMeldTyp.Fehler);
-            try { Process.Start(new ProcessStartInfo(datei) { UseShellExecute = true }); }
+            // Off Windows the desktop's opener is asked directly (Mono's shell execute finds no viewer for a file).
+            ProcessStartInfo start = Path.DirectorySeparatorChar == '\\' ? new ProcessStartInfo(datei) : new ProcessStartInfo("xdg-open", "\"" + datei + "\"");
+            try { start.UseShellExecute = true; Process.Start(start); }
             catch (Exception ex) { throw Ausnahme.Verpacke("Die Datei \"" + datei + "\" kann nicht angezeigt werden", ex); }
         }
 
