@@ -7,6 +7,8 @@ export MONO_IOMAP=all
 # each run gets its own temp folder (program log) and the stand-in's default settings
 export TMPDIR=$(mktemp -d)
 rm -f ../TestResults.xml
+# xdg-open stand-in first on PATH: files and URLs the programs open are recorded, not shown
+export PATH="$PWD/stubs/xdg-open:$PATH"
 cd bin
 rm -f oklabi-einstellungen.ini
 timeout 1800 xvfb-run -a mono "$runner" tests.dll -noshadow -parallel none -nologo -xml ../TestResults.xml
