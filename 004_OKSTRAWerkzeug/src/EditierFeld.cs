@@ -500,11 +500,12 @@ namespace OKSTRAWerkzeug
                                                             break;
                                                     }
                                                 }
-                                                // The edited node must have a parent here. It is
+                                                // Siblings are the parent's nodes, or the root
+                                                // nodes for a root object. The edited node is
                                                 // skipped by comparing its own text, so its current
                                                 // label never counts as a duplicate.
                                                 if (übernimm && editierterKnoten != null)
-                                                {   foreach (TreeNode node in editierterKnoten.Parent.Nodes)
+                                                {   foreach (TreeNode node in (editierterKnoten.Parent != null ? editierterKnoten.Parent.Nodes : editierterKnoten.TreeView.Nodes))
                                                     {   if (node.Text != editierterKnoten.Text) // nicht der aktuelle Objektschlüssel
                                                         {   if (node.Text == elemName) // bereits vorhanden
                                                             {   grund = "bereits vorhanden";
@@ -970,7 +971,8 @@ namespace OKSTRAWerkzeug
 			{	case eTyp.Wahrheitswert: return AnyType.Erzeuge(wert.ToLower()=="ja");
 				case eTyp.LangesDatum:
 					try
-					{	DateTime t = DateTime.Parse(wert);
+					{	// Das Datumfeld liefert dd.MM.yyyy, unabhängig von der Ländereinstellung
+						DateTime t = DateTime.Parse(wert, new CultureInfo("de-DE"));
 						return AnyType.Erzeuge(Datum.Erzeuge(t.Year, t.Month, t.Day));
 					}
 					catch (Exception e) { string m = e.Message; }

@@ -822,9 +822,9 @@ namespace OKSTRAWerkzeug
 
                         if (o != null)
                         {
-                            // The parent menu's Tag holds the owning object at index 0 and the
-                            // relation property at index 1.
-                            object[] info = (object[])(sender as ToolStripMenuItem).GetCurrentParent().Tag;
+                            // The parent menu item's Tag holds the owning object at index 0 and
+                            // the relation property at index 1.
+                            object[] info = (object[])(sender as ToolStripMenuItem).OwnerItem.Tag;
 
                             if (info != null)
                             {
@@ -900,7 +900,7 @@ namespace OKSTRAWerkzeug
                         Fachobjekt nf = (sender as ToolStripMenuItem).Tag as Fachobjekt;
                         // Here the owner/relation pair is read one level higher than in the string
                         // case.
-                        object[] info = (object[])(sender as ToolStripMenuItem).GetCurrentParent().Parent.Tag;
+                        object[] info = (object[])(sender as ToolStripMenuItem).OwnerItem.OwnerItem.Tag;
 
                         if (info != null)
                         {

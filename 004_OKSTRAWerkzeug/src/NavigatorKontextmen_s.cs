@@ -185,10 +185,13 @@ namespace OKSTRAWerkzeug
         // Besondere Kontextmenüfunktion in ExplorerDialog
         private void setzeZurück_Click(object sender, EventArgs e)
         {
-            if (targetItem != null && NavigatorObjekt.PrüfeTyp(targetItem.Tag, typeof(Eigenschaft)))
+            // Die Zeilen der Liste tragen die Eigenschaft in einem Profileintrag.
+            object tag = (targetItem != null) ? targetItem.Tag : null;
+            if (NavigatorObjekt.PrüfeTyp(tag, typeof(ProfilEintrag))) tag = (tag as ProfilEintrag).Eintrag;
+            if (NavigatorObjekt.PrüfeTyp(tag, typeof(Eigenschaft)))
             {
                 Fachobjekt fo_selektiert = (Fachobjekt)explorerDialogBaum.SelectedNode.Tag;
-                Eigenschaft eig_selektiert = (Eigenschaft)targetItem.Tag;
+                Eigenschaft eig_selektiert = (Eigenschaft)tag;
 
                 if (eig_selektiert.GibTyp() != eTyp.Assoziation && !eig_selektiert.IstKuenstlich()
                     && !eig_selektiert.IstNurLesbar())

@@ -13,7 +13,7 @@ namespace Oklabi_NET_Forms
     /// (one per line, values separated by blanks, tabs or ';', decimal point or comma) in a chosen
     /// coordinate reference system. After ShowDialog, Validiere is true if the user confirmed and the
     /// input is numeric and complete (a point may be left entirely empty: Lage is then null; a line
-    /// needs at least two points).</summary>
+    /// needs at least two points). Invalid input is refused on OK: the dialog stays open and names the fault.</summary>
     public partial class KoordinatenEingabe
     {
         private readonly string titel;
@@ -30,7 +30,7 @@ namespace Oklabi_NET_Forms
 
         public void ShowDialog(System.Windows.Forms.IWin32Window p1)
         {
-            using (Form f = BaueDialog(out TextBox x, out TextBox y, out TextBox z, out TextBox verlauf, out ComboBox krs, out Button ok))
+            using (Form f = BaueDialog(out TextBox x, out TextBox y, out TextBox z, out TextBox verlauf, out ComboBox krs, out Button ok, out Label meldung))
             {
                 ok.Click += (s, e) =>
                 {
@@ -40,7 +40,7 @@ namespace Oklabi_NET_Forms
                     try { gut = Lies(out fehler); }
                     catch (Exception ex) { gut = false; fehler = Ausnahme.GibAusnahmeText(ex); }
                     if (gut) { f.DialogResult = DialogResult.OK; f.Close(); }
-                    else MessageBox.Show(f, fehler, "Eingabe prüfen", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    else meldung.Text = fehler;
                 };
                 bestaetigt = f.ShowDialog(p1) == DialogResult.OK;
                 Uebernimm(x, y, z, verlauf, krs);
@@ -106,14 +106,14 @@ namespace Oklabi_NET_Forms
             return double.TryParse(t, NumberStyles.Float, CultureInfo.InvariantCulture, out d) && !double.IsNaN(d) && !double.IsInfinity(d);
         }
 
-        private Form BaueDialog(out TextBox x, out TextBox y, out TextBox z, out TextBox verlauf, out ComboBox krs, out Button ok)
+        private Form BaueDialog(out TextBox x, out TextBox y, out TextBox z, out TextBox verlauf, out ComboBox krs, out Button ok, out Label meldung)
         {
             Form f = new Form
             {
                 Text = (linie ? "Linie" : "Punkt") + (titel.Length > 0 ? ": " + titel : ""),
                 FormBorderStyle = FormBorderStyle.FixedDialog, MaximizeBox = false, MinimizeBox = false,
                 StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false,
-                ClientSize = new Size(360, linie ? 300 : 170)
+                ClientSize = new Size(360, linie ? 330 : 200)
             };
             int oben = 10;
             x = y = z = verlauf = null;
@@ -155,8 +155,10 @@ namespace Oklabi_NET_Forms
             oben += 34;
             ok = new Button { Text = "OK", Location = new Point(190, oben), Size = new Size(75, 25) };
             Button abbruch = new Button { Text = "Abbrechen", DialogResult = DialogResult.Cancel, Location = new Point(275, oben), Size = new Size(75, 25) };
+            meldung = new Label { Name = "meldung", ForeColor = Color.Red, Location = new Point(10, oben + 32), Size = new Size(340, 26) };
             f.Controls.Add(ok);
             f.Controls.Add(abbruch);
+            f.Controls.Add(meldung);
             if (!linie) f.AcceptButton = ok;
             f.CancelButton = abbruch;
             return f;
