@@ -438,13 +438,14 @@ namespace OKSTRAWerkzeug.Tests
 			Öffne();
 			tool.Show();
 			tool.SetzeInfo("/tmp/netz.xml", ".xml");
-			Rufe(tool, "buttonInfoDropOut_Click", tool, EventArgs.Empty);
+			Button knopf = Feld<Button>(tool, "buttonInfoDropOut");
+			knopf.PerformClick();
 			ListView info = Feld<ListView>(tool, "listViewInfoBox");
 			string[] zeilen = info.Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text).ToArray();
 			Assert.Contains("Datei=/tmp/netz.xml", zeilen);
 			Assert.Contains("Version=OKSTRA-1.014", zeilen);
 			Assert.Contains("Objekte=" + b.GibAnzahl(), zeilen);
-			Rufe(tool, "buttonInfoDropOut_Click", tool, EventArgs.Empty);
+			knopf.PerformClick();
 			Assert.False(info.Visible);
 		}
 	}

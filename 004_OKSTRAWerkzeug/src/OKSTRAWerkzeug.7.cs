@@ -657,7 +657,8 @@ namespace OKSTRAWerkzeug
 
 		public void ZeigeInfoBox()
 		{
-			panelInfoBoxOben.Visible = Umgebung.GibEinstellung<bool>(eEinstellung.LIEFERE_SLODLSTRING_UND_FASST_ZUSAMMEN);
+			// Einstellung "Infobox anzeigen"
+			panelInfoBoxOben.Visible = Umgebung.GibEinstellung<bool>(eEinstellung.infoboxAnzeigen);
 		}
 
 
