@@ -107,6 +107,7 @@ namespace Testdaten
         if (prms.Abgebrochen)
         {
           Umgebung.Melde(-1, "Herstellung von Testdaten wurde abgebrochen.", (eMeldTyp)MeldenTyp.LOKAL, (eProtokollTyp)ProtMeldenTyp.NORMAL);
+          Ergebnis = null; // kein (leerer) Datenbestand als Ergebnis
           return dummy;
         }
 

@@ -345,9 +345,10 @@ namespace OKSTRAWerkzeug
 			if (!Directory.Exists(pluginsVerzeichnis))
 			{
 				System.Reflection.Assembly ass = System.Reflection.Assembly.GetAssembly(this.GetType());
-				// The replace only strips the exact name "\OKSTRAWerkzeug.dll". For any other file
-				// name the path does not exist and the resource directory is used.
-				pluginsVerzeichnis = ass.Location.Replace("\\OKSTRAWerkzeug.dll","") + "\\plugins";
+				// The replace only strips the exact name "OKSTRAWerkzeug.dll" after the platform's
+				// separator. For any other file name the path does not exist and the resource
+				// directory is used.
+				pluginsVerzeichnis = ass.Location.Replace(Path.DirectorySeparatorChar + "OKSTRAWerkzeug.dll","") + "\\plugins";
 				if (!Directory.Exists(pluginsVerzeichnis)) pluginsVerzeichnis = Umgebung.GibRessourcenVerzeichnis() + "\\plugins";
 			}
 			ArrayList dlls = new ArrayList();

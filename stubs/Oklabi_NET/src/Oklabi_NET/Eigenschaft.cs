@@ -99,8 +99,9 @@ namespace Oklabi_NET
         public int GibLaengeMin() { return 0; }
         public string GibMuster() { return def.GetAttribute("muster"); }
         public string GibName() { return name; }
-        /// <summary>[bound, exclusive] like the profile bounds; no bound: [null, false].</summary>
-        public ArrayList GibObergrenze() { return new ArrayList { null, false }; }
+        /// <summary>[bound, exclusive] like the profile bounds; the schema declares none, so an integer or real gives
+        /// its open bound (int.MinValue/int.MaxValue, double.MinValue/double.MaxValue exclusive), other types [null, false].</summary>
+        public ArrayList GibObergrenze() { return Grenze(int.MaxValue, double.MaxValue); }
         public Objektart GibObjektart() { return herkunft; }
         public int GibOID() { return oid; }
         /// <summary>Property of a key table: its value in the entry with Kennung p1.</summary>
@@ -132,7 +133,8 @@ namespace Oklabi_NET
                 default: return eTyp.Geometrie;
             }
         }
-        public ArrayList GibUntergrenze() { return new ArrayList { null, false }; }
+        public ArrayList GibUntergrenze() { return Grenze(int.MinValue, double.MinValue); }
+        ArrayList Grenze(int i, double d) { return Art == Wertart.Ganzzahl ? new ArrayList { i, false } : Art == Wertart.Real ? new ArrayList { d, true } : new ArrayList { null, false }; }
         public Version GibVersion() { return herkunft.GibVersion(); }
         public bool HatFachbedeutung() { return name == "fachliche_Bedeutung"; }
         public bool HatVariableLaenge() { return Art == Wertart.Text && GibLaenge() == 0; }

@@ -102,6 +102,7 @@ namespace Oklabi_NET
         public void Setze(string p1, AnyType p2)
         {
             if (p1 == "InternId" || p1 == "Oklabinummer") throw Fehler.Neu(p1 + " ist nur lesbar");
+            if (p1 == "Fachkennung" && !HatEigenschaft(p1) && art.Alle.Exists(x => x.IstKennung())) p1 = art.Alle.Find(x => x.IstKennung()).GibName(); // as Gib reads it
             SetzeListe(Eigenschaft.Gib(p1, art), p2 == null ? new List<object>() : new List<object>(p2.Werte));
         }
         public void SetzeBenutzerattribut(long p1) { benutzer = p1; }

@@ -6,6 +6,6 @@ namespace Oklabi_NET
 {
     public enum MeldenTyp
     {
-        LOKAL
+        LOKAL = (int)eMeldTyp.Hinweis // callers cast it to eMeldTyp: a local note, no error
     }
 }

@@ -73,9 +73,15 @@ namespace Oklabi_NET
             return AnyType.Aus(l, true, true);
         }
 
-        public bool ErlaubtNurFachkennung(Eigenschaft p1) { return p1 != null && p1.GibAssoziation() != null && p1.GibAssoziation().IstSchluesseltabelle(); }
+        /// <summary>Relations to key tables and to conceptual types with an identifying property (the network
+        /// objects) carry only the key; other relations only objects.</summary>
+        public bool ErlaubtNurFachkennung(Eigenschaft p1)
+        {
+            Objektart z = p1 == null ? null : p1.GibAssoziation();
+            return z != null && (z.IstSchluesseltabelle() || z.IstKonzeptionell() && z.HatFachkennung());
+        }
         public bool ErlaubtNurFachkennung(Enumerator p1) { return ErlaubtNurFachkennung(Von(p1)); }
-        public bool ErlaubtNurFachobjekt(Eigenschaft p1) { return p1 != null && p1.GibAssoziation() != null && !p1.GibAssoziation().IstSchluesseltabelle(); }
+        public bool ErlaubtNurFachobjekt(Eigenschaft p1) { return p1 != null && p1.GibAssoziation() != null && !ErlaubtNurFachkennung(p1); }
         public bool ErlaubtNurFachobjekt(Enumerator p1) { return ErlaubtNurFachobjekt(Von(p1)); }
         public int GibAnzahlEintraege(Objektart p1) { return Eintraege(p1).GibAnzahl(); }
         public int GibAnzahlEintraege(Objektart p1, Eigenschaft p2) { return GibEintraege(p1, p2).GibAnzahl(); }
@@ -100,8 +106,9 @@ namespace Oklabi_NET
         public ulong GibIdentifizierer() { return id; }
         public ArrayList GibKardinalitaet(Eigenschaft p1) { int[] k = Kard(p1); return new ArrayList { k[0], k[1] }; }
         public ArrayList GibKardinalitaet(Enumerator p1) { return GibKardinalitaet(Von(p1)); }
-        /// <summary>How many objects of the type the profile asks for: [min, max].</summary>
-        public ArrayList GibKardinalitaet(Objektart p1) { Art a = GibArt(p1); return new ArrayList { a == null ? 0 : a.Min, a == null ? 0 : a.Max }; }
+        /// <summary>How many objects of the type the profile asks for: [min, max]; a type allowed only through its
+        /// subtypes (an abstract base) [0, n], a type not allowed [0, 0].</summary>
+        public ArrayList GibKardinalitaet(Objektart p1) { Art a = GibArt(p1); return new ArrayList { a == null ? 0 : a.Min, a == null ? (IstZugelassen(p1) ? int.MaxValue : 0) : a.Max }; }
         public AnyType GibKennungen(Objektart p1)
         {
             return AnyType.Aus(Eintraege(p1).Werte.SelectMany(f => ((Fachobjekt)f).Liste("Kennung")), true, true);
@@ -161,10 +168,13 @@ namespace Oklabi_NET
             }
             return IstZugelassen(p1 as Objektart);
         }
+        /// <summary>p2 a property of p1: allowed on it; p2 a relation of another type whose target p1 is (or
+        /// derives from): p1 allowed as its value, that is p2 allowed on its own type.</summary>
         public bool IstZugelassen(Objektart p1, Eigenschaft p2)
         {
             if (p2 == null || !IstZugelassen(p1)) return false;
             if (arten == null) return true;
+            if (p2.GibAssoziation() != null && !p1.IstVon(p2.GibObjektart()) && p1.IstVon(p2.GibAssoziation())) return IstZugelassen(p2);
             for (Objektart a = p1; a != null; a = a.Basis)
             {
                 Art x;
