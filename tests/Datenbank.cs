@@ -190,6 +190,9 @@ namespace OKSTRAWerkzeug.Tests
 						.Select(i => i.Tag as Profil).First(p => p != null && p.GibName() == "Beispielprofil");
 					var item = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items).Single(i => i.Text == eintrag);
 					Klicke(tool, "WählePlugin", item);
+					// wie Datei > Beenden: gibt das Programmprotokoll frei
+					tool.GetType().GetMethod("form_Closing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+						.Invoke(tool, new object[] { tool, new System.Windows.Forms.FormClosingEventArgs(System.Windows.Forms.CloseReason.UserClosing, false) });
 				}
 			}
 			finally { timer.Dispose(); s.Vernichte(); }

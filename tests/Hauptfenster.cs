@@ -14,10 +14,13 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
+				tool.Show();
 				MenuStrip menü = tool.Controls.OfType<MenuStrip>().Single();
 				string[] texte = menü.Items.OfType<ToolStripMenuItem>().Select(i => i.Text).ToArray();
 				Assert.Equal(new[] { "Datei", "Bearbeiten", "Einstellungen", "?" }, texte);
 				Assert.True(menü.Items.OfType<ToolStripMenuItem>().All(i => i.DropDownItems.Count > 0));
+				// Datei > Beenden gibt das Programmprotokoll frei
+				tool.Schließe();
 			}
 		}
 	}
