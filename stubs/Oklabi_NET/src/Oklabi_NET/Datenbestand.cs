@@ -58,7 +58,7 @@ namespace Oklabi_NET
         /// <summary>The set's reference system: the one initialised, else the first geometry's.</summary>
         public eKoordRefSys GibKoordRefSys()
         {
-            if (krs != eKoordRefSys.Unbestimmt) return krs;
+            if (!Transformierer.IstKeins(krs)) return krs;
             foreach (Geometrie g in Geometrien()) return g.GibKoordRefSys();
             return eKoordRefSys.Unbestimmt;
         }
@@ -73,16 +73,25 @@ namespace Oklabi_NET
             return d;
         }
         public Version GibVersion() { return Version.Aus(Vdef); }
+        /// <summary>Labels the heights without a height system with p1 (no transformation); no system (Unbestimmt ...) removes every label.</summary>
         public void InitialisiereHoehensystem(eKoordRefSys p1)
         {
-            hoehe = p1;
-            foreach (Geometrie g in Geometrien()) g.SetzeHoehensystem(p1);
+            bool weg = Transformierer.IstKeins(p1);
+            if (!weg) PruefeHoehensystem(p1);
+            if (weg || Transformierer.IstKeins(hoehe)) hoehe = p1;
+            foreach (Geometrie g in Geometrien()) if (weg || Transformierer.IstKeins(g.Hoehe)) g.SetzeHoehensystem(p1);
         }
-        /// <summary>Labels every geometry with p1 (no transformation); Unbestimmt removes the label.</summary>
+        /// <summary>Labels the geometries without a reference system with p1 (no transformation); no system (Unbestimmt ...) removes every label.</summary>
         public void InitialisiereKoordRefSys(eKoordRefSys p1)
         {
-            krs = p1;
-            foreach (Geometrie g in Geometrien()) g.SetzeKoordRefSys(p1);
+            bool weg = Transformierer.IstKeins(p1);
+            if (weg || Transformierer.IstKeins(krs)) krs = p1;
+            foreach (Geometrie g in Geometrien()) if (weg || Transformierer.IstKeins(g.Krs)) g.SetzeKoordRefSys(p1);
+        }
+        void PruefeHoehensystem(eKoordRefSys p1)
+        {
+            if (OklabiObjekt.IstHoehensystem(p1) && GibVersion().GibHauptversion() < 2)
+                throw Fehler.Neu("Höhensysteme gibt es erst ab OKSTRA-Version 2 (Datenbestand: " + GibVersion().GibText(true) + ")");
         }
         /// <summary>Copies the objects of p1 into p3 (of version p2) by same-named types and properties;
         /// what cannot be carried over is reported through Umgebung.Melde.</summary>
@@ -131,7 +140,30 @@ namespace Oklabi_NET
         public void SetzeProfil(Profil p1) { profil = p1; }
         /// <summary>Finds an object by its gml:id.</summary>
         public Fachobjekt Suche(string p1) { Fachobjekt f; return p1 != null && nachId.TryGetValue(p1, out f) ? f : null; }
-        public void Transformiere(eKoordRefSys p1) { throw new NotImplementedException(); }
+        /// <summary>Transforms every geometry into p1 with ProjNET; geometries without a system are only labelled.
+        /// A height system p1 only labels heights without one: height systems cannot be converted here.
+        /// What cannot be transformed is left as it is and reported.</summary>
+        public void Transformiere(eKoordRefSys p1)
+        {
+            string ziel = Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)p1);
+            bool hoehen = OklabiObjekt.IstHoehensystem(p1);
+            if (!hoehen && !Transformierer.Erzeuge().IstUnterstuetzt(p1)) throw Fehler.Neu("Die Transformation nach " + ziel + " wird nicht unterstützt");
+            PruefeHoehensystem(p1);
+            List<Geometrie> alle = Geometrien().ToList();
+            var fehler = new SortedDictionary<string, int>();
+            Umgebung.Fortschritt(0, eFortTyp.Neue_Phase_Prozent);
+            for (int i = 0; i < alle.Count && !Umgebung.IstAbgebrochen(); i++)
+            {
+                string von = Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)(hoehen ? alle[i].Hoehe : alle[i].Krs));
+                if (!alle[i].TransformiereHier(p1)) fehler[von] = fehler.ContainsKey(von) ? fehler[von] + 1 : 1;
+                Umgebung.Fortschritt(i + 1, alle.Count);
+            }
+            Umgebung.Fortschritt(0, eFortTyp.Ende_Phase);
+            foreach (var f in fehler)
+                Fehler.Melde("Es gab Fehler bei der Transformation: " + f.Value + " Geometrien in " + f.Key + " nicht nach " + ziel + " transformiert"
+                    + (hoehen ? " (Höhensysteme werden nicht umgerechnet)" : " (nicht unterstützt)"), eMeldTyp.Fehler);
+            if (fehler.Count == 0) { if (hoehen) hoehe = p1; else krs = p1; }
+        }
         /// <summary>Moves every object of p1 into this data set.</summary>
         public void Vereinige(Datenbestand p1)
         {

@@ -34,6 +34,25 @@ namespace Oklabi_NET
         internal void SetzeKoordRefSys(eKoordRefSys k) { Krs = k; }
         internal void SetzeHoehensystem(eKoordRefSys k) { Hoehe = k; }
         internal void SetzeFehlendeHoehe(double z) { foreach (double[] c in Punkte) if (double.IsNaN(c[2])) c[2] = z; }
+        /// <summary>In place into p1: a reference system transforms the positions (without one they are only
+        /// labelled), a height system labels heights without one (heights are never converted).
+        /// False if that cannot be done.</summary>
+        internal bool TransformiereHier(eKoordRefSys p1)
+        {
+            if (OklabiObjekt.IstHoehensystem(p1))
+            {
+                if (Transformierer.IstKeins(Hoehe)) Hoehe = p1;
+                return OklabiObjekt.GibEpsgCode(Hoehe) == OklabiObjekt.GibEpsgCode(p1);
+            }
+            Transformierer t = Transformierer.Erzeuge();
+            if (!Transformierer.IstKeins(Krs) && OklabiObjekt.GibEpsgCode(Krs) != OklabiObjekt.GibEpsgCode(p1))
+            {
+                if (!t.IstUnterstuetzt(Krs) || !t.IstUnterstuetzt(p1)) return false;
+                foreach (double[] c in Punkte) Transformierer.Transformiere(Krs, p1, c);
+            }
+            Krs = p1;
+            return true;
+        }
 
         /// <summary>p3 is WKT: POINT, LINESTRING, MULTILINESTRING or POLYGON, 2D or 3D.</summary>
         public static Geometrie Erzeuge(eGeoTyp p1, eKoordRefSys p2, string p3)
@@ -131,11 +150,14 @@ namespace Oklabi_NET
             return g;
         }
         public bool IstLeer() { return !Punkte.Any(); }
-        /// <summary>Only to the same reference system (a copy); other transformations are not implemented yet.</summary>
+        /// <summary>A copy transformed into p1 (see TransformiereHier).</summary>
         public Geometrie Transformiere(eKoordRefSys p1)
         {
-            if (p1 == Krs) return Kopiere();
-            throw new NotImplementedException();
+            Geometrie g = Kopiere();
+            if (!g.TransformiereHier(p1))
+                throw Fehler.Neu("Es gab Fehler bei der Transformation: " + Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)(OklabiObjekt.IstHoehensystem(p1) ? Hoehe : Krs))
+                    + " nach " + Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)p1) + " wird nicht unterstützt");
+            return g;
         }
         public void Vernichte() { }
         public Geometrie Wandle2D()

@@ -10,6 +10,7 @@ namespace Oklabi_NET
         double x, y, z = double.NaN;
         eKoordRefSys krs = eKoordRefSys.Unbestimmt, hoehe = eKoordRefSys.Unbestimmt;
         internal double ZRoh { get { return z; } }
+        internal void Setze(double x, double y, eKoordRefSys krs, eKoordRefSys hoehe) { this.x = x; this.y = y; this.krs = krs; this.hoehe = hoehe; }
 
         public static Koordinate Erzeuge(double p1, double p2, eKoordRefSys p3) { return new Koordinate { x = p1, y = p2, krs = p3 }; }
         public static Koordinate Erzeuge(double p1, double p2, double p3, eKoordRefSys p4) { return new Koordinate { x = p1, y = p2, z = p3, krs = p4 }; }

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 
@@ -254,7 +255,9 @@ namespace Oklabi_NET
                 case eAufzaehlungen.tEinheit: t = typeof(eEinheitTyp); break;
                 default: t = typeof(eKoordRefSys); break;
             }
-            return Enum.IsDefined(t, p2) ? Enum.GetName(t, p2) : "<" + p2 + ">";
+            if (!Enum.IsDefined(t, p2)) return "<" + p2 + ">";
+            // eKoordRefSys has aliases: the name declared first is shown
+            return t == typeof(eKoordRefSys) ? t.GetFields(BindingFlags.Public | BindingFlags.Static).First(f => (int)f.GetValue(null) == p2).Name : Enum.GetName(t, p2);
         }
 
         internal static bool ErweiterungenAktiv;
