@@ -56,7 +56,7 @@ namespace OKSTRAWerkzeug
 					ToolStripMenuItem delSubItem = new ToolStripMenuItem(
 																	"Höhensystem");
 					delItem.DropDownItems.Add(delSubItem);
-					delSubItem.Click += new System.EventHandler(initSRS_Click);
+					delSubItem.Click += new System.EventHandler(removeSRS_Click);
 					delSubItem.Tag = wert;
 					continue; }
 				if (wert == eKoordRefSys.undefiniert) continue;
