@@ -15,7 +15,7 @@ namespace Oklabi_NET
         readonly Dictionary<string, Fachobjekt> nachId = new Dictionary<string, Fachobjekt>();
         Profil profil;
         FblVersion fbl;
-        eKoordRefSys krs = eKoordRefSys.Unbestimmt, hoehe = eKoordRefSys.Unbestimmt;
+        eKoordRefSys krs = eKoordRefSys.Keine, hoehe = eKoordRefSys.Keine;
         static long zaehler;
         readonly long nr = Interlocked.Increment(ref zaehler);
 
@@ -60,7 +60,7 @@ namespace Oklabi_NET
         {
             if (!Transformierer.IstKeins(krs)) return krs;
             foreach (Geometrie g in Geometrien()) return g.GibKoordRefSys();
-            return eKoordRefSys.Unbestimmt;
+            return eKoordRefSys.Keine;
         }
         /// <summary>Names of the object types present, in first-seen order.</summary>
         public ArrayList GibObjektarten() { return new ArrayList(Objekte.Select(f => f.GibObjektartname()).Distinct().ToList()); }
@@ -73,18 +73,20 @@ namespace Oklabi_NET
             return d;
         }
         public Version GibVersion() { return Version.Aus(Vdef); }
-        /// <summary>Labels the heights without a height system with p1 (no transformation); no system (Unbestimmt ...) removes every label.</summary>
+        /// <summary>Labels the heights without a height system with p1 (no transformation); no system (Unbestimmt ...) removes every label (Keine).</summary>
         public void InitialisiereHoehensystem(eKoordRefSys p1)
         {
             bool weg = Transformierer.IstKeins(p1);
+            if (weg) p1 = eKoordRefSys.Keine;
             if (!weg) PruefeHoehensystem(p1);
             if (weg || Transformierer.IstKeins(hoehe)) hoehe = p1;
             foreach (Geometrie g in Geometrien()) if (weg || Transformierer.IstKeins(g.Hoehe)) g.SetzeHoehensystem(p1);
         }
-        /// <summary>Labels the geometries without a reference system with p1 (no transformation); no system (Unbestimmt ...) removes every label.</summary>
+        /// <summary>Labels the geometries without a reference system with p1 (no transformation); no system (Unbestimmt ...) removes every label (Keine).</summary>
         public void InitialisiereKoordRefSys(eKoordRefSys p1)
         {
             bool weg = Transformierer.IstKeins(p1);
+            if (weg) p1 = eKoordRefSys.Keine;
             if (weg || Transformierer.IstKeins(krs)) krs = p1;
             foreach (Geometrie g in Geometrien()) if (weg || Transformierer.IstKeins(g.Krs)) g.SetzeKoordRefSys(p1);
         }

@@ -13,7 +13,7 @@ namespace Oklabi_NET
     public partial class Geometrie
     {
         internal eGeoTyp Typ;
-        internal eKoordRefSys Krs = eKoordRefSys.Unbestimmt, Hoehe = eKoordRefSys.Unbestimmt;
+        internal eKoordRefSys Krs = eKoordRefSys.Keine, Hoehe = eKoordRefSys.Keine;
         internal List<List<double[]>> Teile = new List<List<double[]>>();
         static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
@@ -164,7 +164,7 @@ namespace Oklabi_NET
         {
             Geometrie g = Kopiere();
             foreach (double[] c in g.Punkte) c[2] = double.NaN;
-            g.Hoehe = eKoordRefSys.Unbestimmt;
+            g.Hoehe = eKoordRefSys.Keine;
             return g;
         }
         protected Geometrie() { }

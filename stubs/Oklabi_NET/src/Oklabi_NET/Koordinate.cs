@@ -8,7 +8,7 @@ namespace Oklabi_NET
     public partial class Koordinate
     {
         double x, y, z = double.NaN;
-        eKoordRefSys krs = eKoordRefSys.Unbestimmt, hoehe = eKoordRefSys.Unbestimmt;
+        eKoordRefSys krs = eKoordRefSys.Keine, hoehe = eKoordRefSys.Keine;
         internal double ZRoh { get { return z; } }
         internal void Setze(double x, double y, eKoordRefSys krs, eKoordRefSys hoehe) { this.x = x; this.y = y; this.krs = krs; this.hoehe = hoehe; }
 
