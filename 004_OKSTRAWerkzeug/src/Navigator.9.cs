@@ -711,6 +711,8 @@ namespace OKSTRAWerkzeug
         if (lit != null)
         {
           dateiToolStripMenuItem.DropDownItems.RemoveAt(0);
+          // Der entfernte Eintrag öffnet sein Untermenü nicht mehr (Mono sucht sonst dessen Position im Menü).
+          öffnenToolStripMenuItem.DropDownItems.Clear();
           dateiToolStripMenuItem.DropDownItems.Insert(0, lit);
           Tool.ProfilCallback = this.WähleProfil;
         }

@@ -102,6 +102,8 @@ namespace OKSTRAWerkzeug
 		{
 			try
 			{
+				// Unter Mono mit "/" im Pfad: Programme finden so ihre Bibliotheken, Dateien ihr Anzeigeprogramm
+				if (Type.GetType("Mono.Runtime") != null) pfad = pfad.Replace('\\', '/');
 				if (art == "Werkzeug" || art == "Profileditor")
 				{
 					string args = "";

@@ -9,14 +9,17 @@ using System.Xml;
 namespace Oklabi_NET
 {
     /// <summary>A profile: which object types, properties (with cardinalities) and key-table entries are allowed.
-    /// File format (profile folder = setting pfadProfile):
-    /// &lt;profil name=".." modell="OKSTRA" modellversion="2.021"&gt; &lt;objektart name=".." [min max]&gt;
-    /// [&lt;eigenschaft name=".." [min max]/&gt;... (none listed = all)] [&lt;wert kennung=".."/&gt;... for key tables (none = all)]
-    /// &lt;/objektart&gt; &lt;koordrefsys&gt;ETRS89_UTM32&lt;/koordrefsys&gt; &lt;fbl&gt;Fachbedeutungen 1.6&lt;/fbl&gt; &lt;/profil&gt;.
+    /// File format (profile folder = setting pfadProfile), the one the Navigator's ExportiereProfil writes:
+    /// &lt;profile&gt; &lt;profil name=".." modellversion="2.021" modell="OKSTRA"&gt; (one or more per file)
+    /// &lt;paket name="schema"&gt; (its object types are allowed; schemas not listed are not)
+    /// &lt;objektarten&gt; &lt;objektart name=".." [weg="1": not allowed] [min max]&gt; [&lt;eigenschaft name=".." [min max]/&gt;... (max="0": not allowed)]
+    /// &lt;/objektart&gt; &lt;/objektarten&gt; &lt;/paket&gt;
+    /// &lt;tabelle name="key table"&gt; &lt;werte&gt; &lt;wert kennung=".." [weg="1": not allowed]/&gt; &lt;/werte&gt; &lt;/tabelle&gt;
+    /// &lt;koordrefsys name="ETRS89_UTM32"/&gt; &lt;fbliste name="Fachbedeutungen NW 1.6"/&gt; &lt;/profil&gt; &lt;/profile&gt;.
     /// The standard profile of a version allows everything.</summary>
     public partial class Profil
     {
-        class Art { internal int Min, Max = int.MaxValue; internal Dictionary<string, int[]> Eig; internal List<string> Werte; }
+        class Art { internal int Min, Max = int.MaxValue; internal readonly Dictionary<string, int[]> Eig = new Dictionary<string, int[]>(); internal readonly List<string> Weg = new List<string>(); }
 
         string name, datei;
         Version version;
@@ -29,31 +32,48 @@ namespace Oklabi_NET
         static int Zahl(XmlElement e, string a, int vorgabe)
         {
             string s = e.GetAttribute(a);
-            return s == "n" ? int.MaxValue : s.Length > 0 ? int.Parse(s) : vorgabe;
+            return s == "n" || s == "*" ? int.MaxValue : s.Length > 0 ? int.Parse(s) : vorgabe;
         }
+        static IEnumerable<XmlElement> Kinder(XmlElement e, string name) { return e.ChildNodes.OfType<XmlElement>().Where(k => k.LocalName == name); }
+        static string Name(XmlElement e) { return e.HasAttribute("name") ? e.GetAttribute("name") : e.InnerText.Trim(); }
 
-        internal static Profil Lies(string pfad)
+        /// <summary>Reads the profiles of a profile file.</summary>
+        internal static List<Profil> Lies(string pfad)
         {
             var doc = new XmlDocument();
             doc.Load(pfad);
-            XmlElement r = doc.DocumentElement;
-            string[] v = r.GetAttribute("modellversion").Split('.');
-            var p = new Profil
+            var l = new List<Profil>();
+            XmlElement w = doc.DocumentElement;
+            foreach (XmlElement r in w.LocalName == "profil" ? new[] { w } : Kinder(w, "profil"))
             {
-                name = r.GetAttribute("name"), datei = pfad, arten = new Dictionary<string, Art>(),
-                version = Version.Erzeuge(int.Parse(v[0]), int.Parse(v[1]), v.Length > 2 ? int.Parse(v[2]) : 0, Fachmodell.Gib(r.GetAttribute("modell")))
-            };
-            foreach (XmlElement o in r.SelectNodes("objektart"))
-            {
-                var a = new Art { Min = Zahl(o, "min", 0), Max = Zahl(o, "max", int.MaxValue) };
-                if (o.SelectNodes("eigenschaft").Count > 0) a.Eig = new Dictionary<string, int[]>();
-                foreach (XmlElement e in o.SelectNodes("eigenschaft")) a.Eig[e.GetAttribute("name")] = new[] { Zahl(e, "min", -1), Zahl(e, "max", -1) };
-                if (o.SelectNodes("wert").Count > 0) a.Werte = o.SelectNodes("wert").Cast<XmlElement>().Select(w => w.GetAttribute("kennung")).ToList();
-                p.arten[o.GetAttribute("name")] = a;
+                string[] v = r.GetAttribute("modellversion").Split('.');
+                var p = new Profil
+                {
+                    name = r.GetAttribute("name"), datei = pfad, arten = new Dictionary<string, Art>(),
+                    version = Version.Erzeuge(int.Parse(v[0]), int.Parse(v[1]), v.Length > 2 ? int.Parse(v[2]) : 0, Fachmodell.Gib(r.GetAttribute("modell")))
+                };
+                foreach (XmlElement paket in Kinder(r, "paket"))
+                {
+                    foreach (Objektart oa in p.version.Definition.Arten.Where(o => o.GibSchemaname() == paket.GetAttribute("name"))) p.arten[oa.GibName()] = new Art();
+                    foreach (XmlElement o in Kinder(paket, "objektarten").SelectMany(x => Kinder(x, "objektart")))
+                    {
+                        Art a;
+                        if (o.GetAttribute("weg") == "1" || !p.arten.TryGetValue(o.GetAttribute("name"), out a)) { p.arten.Remove(o.GetAttribute("name")); continue; }
+                        a.Min = Zahl(o, "min", 0); a.Max = Zahl(o, "max", int.MaxValue);
+                        foreach (XmlElement e in Kinder(o, "eigenschaft")) a.Eig[e.GetAttribute("name")] = new[] { Zahl(e, "min", -1), Zahl(e, "max", -1) };
+                    }
+                }
+                foreach (XmlElement t in Kinder(r, "tabelle"))
+                {
+                    Art a;
+                    if (p.arten.TryGetValue(t.GetAttribute("name"), out a))
+                        a.Weg.AddRange(Kinder(t, "werte").SelectMany(x => Kinder(x, "wert")).Where(x => x.GetAttribute("weg") == "1").Select(x => x.GetAttribute("kennung")));
+                }
+                foreach (XmlElement k in Kinder(r, "koordrefsys")) p.krs.Add((eKoordRefSys)Enum.Parse(typeof(eKoordRefSys), Name(k)));
+                foreach (XmlElement f in Kinder(r, "fbliste")) p.fbl.Add(FblVersion.Erzeuge(Name(f)));
+                l.Add(p);
             }
-            foreach (XmlElement k in r.SelectNodes("koordrefsys")) p.krs.Add((eKoordRefSys)Enum.Parse(typeof(eKoordRefSys), k.InnerText.Trim()));
-            foreach (XmlElement f in r.SelectNodes("fbl")) p.fbl.Add(FblVersion.Erzeuge(f.InnerText.Trim()));
-            return p;
+            return l;
         }
 
         Art GibArt(Objektart oa) { Art a; return arten == null ? new Art() : oa != null && arten.TryGetValue(oa.GibName(), out a) ? a : null; }
@@ -62,14 +82,14 @@ namespace Oklabi_NET
         {
             Art a = e == null ? null : GibArt(e.GibObjektart());
             int[] k = null;
-            if (a != null && a.Eig != null) a.Eig.TryGetValue(e.GibName(), out k);
+            if (a != null) a.Eig.TryGetValue(e.GibName(), out k);
             return new[] { k != null && k[0] >= 0 ? k[0] : e.Min, k != null && k[1] >= 0 ? k[1] : e.Max };
         }
         /// <summary>Entries of a key table the profile allows.</summary>
         AnyType Eintraege(Objektart oa)
         {
             Art a = GibArt(oa);
-            var l = oa.GibEintraege().Werte.Where(f => a != null && (a.Werte == null || a.Werte.Contains(AnyType.Text(((Fachobjekt)f).Liste("Kennung").FirstOrDefault()))));
+            var l = oa.GibEintraege().Werte.Where(f => a != null && !a.Weg.Contains(AnyType.Text(((Fachobjekt)f).Liste("Kennung").FirstOrDefault())));
             return AnyType.Aus(l, true, true);
         }
 
@@ -132,7 +152,7 @@ namespace Oklabi_NET
             var l = new ArrayList();
             foreach (string d in dateien)
             {
-                try { l.Add(Lies(d)); }
+                try { l.AddRange(Lies(d)); }
                 catch (Exception ex) { Fehler.Melde("Profil " + d + " nicht lesbar: " + ex.Message, eMeldTyp.Warnung); }
             }
             return Enumerator.Aus(l);
@@ -168,7 +188,8 @@ namespace Oklabi_NET
             for (Objektart a = p1; a != null; a = a.Basis)
             {
                 Art x;
-                if (arten.TryGetValue(a.GibName(), out x)) return x.Eig == null || x.Eig.ContainsKey(p2.GibName());
+                int[] k;
+                if (arten.TryGetValue(a.GibName(), out x)) return !x.Eig.TryGetValue(p2.GibName(), out k) || k[1] != 0;
             }
             return true;
         }

@@ -1,0 +1,156 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Oklabi_NET;
+using Xunit;
+
+namespace OKSTRAWerkzeug.Tests
+{
+	/// <summary>
+	/// Profile, Fachbedeutungslisten, Umgebung, Hilfe und Info (Einstellungen, ?, Navigator im Profilmodus).
+	/// </summary>
+	public class Profile
+	{
+		static readonly string ordner = Path.Combine(Path.GetTempPath(), "okstra-profile-tests");
+
+		static object Feld(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+				if (f != null) return f.GetValue(o);
+			}
+			throw new MissingFieldException(name);
+		}
+		static object Rufe(object o, string name, params object[] a)
+		{
+			return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, a.Select(x => x.GetType()).ToArray(), null).Invoke(o, a);
+		}
+		static ToolStripMenuItem Eintrag(ToolStripMenuItem menü, params string[] pfad)
+		{
+			foreach (string t in pfad) menü = menü.DropDownItems.OfType<ToolStripMenuItem>().First(m => m.Text.StartsWith(t));
+			return menü;
+		}
+		/// <summary>Schließt das Hauptfenster wie beim Beenden (gibt das Protokoll frei).</summary>
+		static void Beende(OKSTRAWerkzeug tool) { Rufe(tool, "form_Closing", tool, new FormClosingEventArgs(CloseReason.UserClosing, false)); }
+		static string Datei(string name, string inhalt)
+		{
+			Directory.CreateDirectory(ordner);
+			string d = Path.Combine(ordner, name);
+			if (inhalt != null) File.WriteAllText(d, inhalt);
+			return d;
+		}
+
+		[Fact]
+		public void ProfilAusOrdnerUndEingebundenerDateiWählen()
+		{
+			string d = Datei("zusatz.xml", "<profile><profil name=\"Zusatzprofil\" modellversion=\"1.014\" modell=\"OKSTRA\"><paket name=\"Strassennetz\"/></profil></profile>");
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
+			{
+				ToolStripMenuItem profile = (ToolStripMenuItem)Feld(tool, "profileToolStripMenuItem");
+				TextBox anzeige = (TextBox)Feld(tool, "textBoxProfil");
+				tool.reset_profil_Click(tool, EventArgs.Empty);
+				Eintrag(profile, "Profildatei Beispielprofil.xml", "Beispielprofil").PerformClick();
+				Assert.Equal("Profil: Beispielprofil", anzeige.Text);
+				Assert.False(tool.GewähltesProfil.IstZugelassen(Objektart.Gib("Verwaltungsbezirk", tool.GewähltesProfil.GibVersion())));
+				// Profildatei einbinden...: nach der Dateiauswahl
+				Profil.SetzeProfildatei(d);
+				tool.reset_profil_Click(tool, EventArgs.Empty);
+				Assert.Null(tool.GewähltesProfil);
+				Eintrag(profile, "Profildatei zusatz.xml", "Zusatzprofil").PerformClick();
+				Assert.Equal("Profil: Zusatzprofil", anzeige.Text);
+				Assert.Equal("1.014", tool.GewähltesProfil.GibVersion().GibText());
+				Eintrag(profile, "Profilauswahl aufheben").PerformClick();
+				Assert.Null(tool.GewähltesProfil);
+				Beende(tool);
+			}
+		}
+
+		[Fact]
+		public void StandardprofilErlaubtAlles()
+		{
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
+			{
+				ToolStripMenuItem profile = (ToolStripMenuItem)Feld(tool, "profileToolStripMenuItem");
+				tool.reset_profil_Click(tool, EventArgs.Empty);
+				Eintrag(profile, "Standardprofil", "OKSTRA-2.021").PerformClick();
+				Profil p = tool.GewähltesProfil;
+				Assert.True(p.IstStandardprofil());
+				Assert.True(p.IstZugelassen(Objektart.Gib("Verwaltungsbezirk", p.GibVersion())));
+				Assert.Equal("Profil: Standardprofil OKSTRA-2.021", ((TextBox)Feld(tool, "textBoxProfil")).Text);
+				Beende(tool);
+			}
+		}
+
+		[Fact]
+		public void ProfilmodusÄndernPrüfenSpeichernUndWiederLaden()
+		{
+			string d = Datei("gespeichert.xml", null);
+			File.Delete(d);
+			// im Batch-Modus ohne Meldungsboxen; das Profil wie mit Einstellungen > Profile... gewählt
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+			{
+				Enumerator alle = Profil.GibProfile();
+				while (alle.MoveNext()) if (alle.GibObjekt<Profil>().GibName() == "Beispielprofil") tool.GewähltesProfil = alle.GibObjekt<Profil>();
+				Rufe(tool, "profilEditierenToolStripMenuItem_Click", tool, EventArgs.Empty);
+				Navigator nav = Navigator.GibNavigator;
+				TreeView baum = (TreeView)Feld(nav, "explorerDialogBaum");
+				// Kontextmenü "Ändere Verfügbarkeit": Objektart Nullpunkt und Schlüsseltabelle Art_Pruefung abwählen
+				TreeNode nullpunkt = Eintrag(baum, "Schema Strassennetz", "Nullpunkt");
+				TreeNode art = Eintrag(baum, "Schema Allgemeine_Objekte", "Art_Pruefung");
+				foreach (TreeNode n in new[] { nullpunkt, art })
+				{
+					baum.SelectedNode = n;
+					baum.Focus();
+					Rufe(nav, "toggleOa_Click", nav, EventArgs.Empty);
+				}
+				Assert.Equal(0, ((ProfilEintrag)art.Tag).Wert);
+				// Prüfe Profil: Pruefung verlangt Art_Pruefung
+				Rufe(nav, "prüfeToolStripMenuItem_Click", nav, EventArgs.Empty);
+				Assert.NotEmpty((IList)Feld(nav, "prüfKnoten"));
+				Rufe(nav, "schlüsseltabellenErgänzenToolStripMenuItem_Click", nav, EventArgs.Empty);
+				Assert.Equal(1, ((ProfilEintrag)art.Tag).Wert);
+				// Profil speichern: nach der Dateiauswahl
+				Rufe(nav, "ExportiereProfil", d, baum.Nodes);
+				Assert.False(nav.ProfilGeändert);
+				// Datei > Abbrechen: schließt ohne Rückfrage
+				Rufe(nav, "beendenToolStripMenuItem_Click", nav, EventArgs.Empty);
+			}
+			Profil.SetzeProfildatei(d);
+			Enumerator en = Profil.GibProfile();
+			Profil p = null;
+			while (en.MoveNext()) if (en.GibObjekt<Profil>().GibDateiname() == d) p = en.GibObjekt<Profil>();
+			Assert.Equal("Beispielprofil", p.GibName());
+			Oklabi_NET.Version v = p.GibVersion();
+			Assert.False(p.IstZugelassen(Objektart.Gib("Nullpunkt", v)));
+			Assert.False(p.IstZugelassen(Objektart.Gib("Verwaltungsbezirk", v)));
+			Assert.True(p.IstZugelassen(Objektart.Gib("Art_Pruefung", v)));
+			Assert.True(p.IstZugelassen(Objektart.Gib("Strasse", v)));
+		}
+
+		static TreeNode Eintrag(TreeView baum, string schema, string text)
+		{
+			return baum.Nodes.Cast<TreeNode>().First(n => n.Text == schema).Nodes.Cast<TreeNode>().First(n => n.Text == text);
+		}
+
+		[Fact]
+		public void FachbedeutungslisteWählen()
+		{
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
+			{
+				ToolStripMenuItem fb = (ToolStripMenuItem)Feld(tool, "fachbedeutungenToolStripMenuItem");
+				ToolStripMenuItem nw = fb.DropDownItems.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>())
+					.First(m => m.Tag is FblVersion && ((FblVersion)m.Tag).GibBundesland() == "NW");
+				nw.PerformClick();
+				FblVersion v = tool.GewählteFBListe.GibFblVersion();
+				Assert.Equal("NW", v.GibBundesland());
+				Assert.Equal(6, v.GibUnterversion());
+				Assert.True(nw.Checked);
+				Beende(tool);
+			}
+		}
+	}
+}
