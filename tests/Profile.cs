@@ -94,7 +94,7 @@ namespace OKSTRAWerkzeug.Tests
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
 			{
 				Enumerator alle = Profil.GibProfile();
-				while (alle.MoveNext()) if (alle.GibObjekt<Profil>().GibName() == "Beispielprofil") tool.GewähltesProfil = alle.GibObjekt<Profil>();
+				while (tool.GewähltesProfil == null && alle.MoveNext()) if (alle.GibObjekt<Profil>().GibName() == "Beispielprofil") tool.GewähltesProfil = alle.GibObjekt<Profil>();
 				Rufe(tool, "profilEditierenToolStripMenuItem_Click", tool, EventArgs.Empty);
 				Navigator nav = Navigator.GibNavigator;
 				TreeView baum = (TreeView)Feld(nav, "explorerDialogBaum");

@@ -201,7 +201,7 @@ namespace OKSTRAWerkzeug.Tests
 			Enumerator profile = Profil.GibProfile();
 			Profil profil = null;
 			while (profile.MoveNext())
-				if (((Profil)profile.Current).GibName() == "Beispielprofil")
+				if (profil == null && ((Profil)profile.Current).GibName() == "Beispielprofil")
 					profil = (Profil)profile.Current;
 			string db = Path.Combine(ordner, "profil.db");
 			var meldungen = new MeldungProtokoll();
@@ -215,7 +215,7 @@ namespace OKSTRAWerkzeug.Tests
 			}
 			finally { Schließe(tool); }
 			Assert.Empty(Texte(meldungen));
-			Assert.Equal("Abschnitt,Art_Pruefung,Ast,Netzknoten,Nullpunkt,Strasse,Strassenpunkt",
+			Assert.Equal("Abschnitt,Art_Pruefung,Ast,Netzknoten,Nullpunkt,Pruefung,Strasse,Strassenpunkt",
 				Sqlite3(db, "SELECT group_concat(name) FROM (SELECT name FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'oklabi%' ORDER BY name)"));
 			Assert.Equal("oklabi_id,Strassenbezeichnung,hat_Abschnitt_oder_Ast", Sqlite3(db, "SELECT group_concat(name) FROM pragma_table_info('Strasse')"));
 			Assert.Equal("0", Sqlite3(db, "SELECT count(*) FROM Strasse"));

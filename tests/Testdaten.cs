@@ -48,7 +48,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true);
 			Enumerator profile = Profil.GibProfile();
-			while (profile.MoveNext())
+			while (tool.GewähltesProfil == null && profile.MoveNext())
 				if (((Profil)profile.Current).GibName() == "Beispielprofil") tool.GewähltesProfil = (Profil)profile.Current;
 			return tool;
 		}
