@@ -86,6 +86,14 @@ namespace OKSTRAWerkzeug
             Entladen_Click(sender, e, bestand1, null, progressBar1, null);
         }
 
+        /// <summary>
+        /// "Daten ausgeben..." selbst gibt im zuletzt gewählten Format aus (die Haken der Einträge).
+        /// </summary>
+        private void ausgeben_Click(object sender, EventArgs e)
+        {
+            Entladen_Click(sender, e, bestand1, null, progressBar1, null);
+        }
+
         private void spatialiteEntladen_click(object sender, EventArgs e)
         {
             cTEFormatToolStripMenuItem.Checked = false;

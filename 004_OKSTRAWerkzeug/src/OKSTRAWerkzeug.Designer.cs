@@ -236,6 +236,7 @@ namespace OKSTRAWerkzeug
             this.ausgebenToolStripMenuItem.Size = new System.Drawing.Size(179, 22);
             this.ausgebenToolStripMenuItem.Text = "Daten ausgeben...";
             this.ausgebenToolStripMenuItem.DropDownOpening += new System.EventHandler(this.entladen_DropDownOpening);
+            this.ausgebenToolStripMenuItem.Click += new System.EventHandler(this.ausgeben_Click);
             // 
             // xMLFormatToolStripMenuItem
             // 

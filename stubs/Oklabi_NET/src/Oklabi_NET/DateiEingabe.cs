@@ -21,7 +21,18 @@ namespace Oklabi_NET
             if (!File.Exists(Umgebung.Pfad(p1))) throw new Ausnahme("Die Datei \"" + p1 + "\" existiert nicht.", eMeldTyp.Fehler);
             return new DateiEingabe { beschreibung = p1 };
         }
-        public bool VergleichePruefsumme(ref string p1, ref string p2) { throw new NotImplementedException(); }
+        /// <summary>p1 = the checksum written in the file's last line ("PRUEFSUMME hex", "" if none),
+        /// p2 = the MD5 checksum of the (decompressed) bytes before that line; true if both agree.</summary>
+        public bool VergleichePruefsumme(ref string p1, ref string p2)
+        {
+            byte[] b = LiesBytes();
+            int laenge;
+            string summe;
+            Dateiformat.TrennePruefsumme(b, out laenge, out summe);
+            p1 = summe;
+            p2 = Dateiformat.Pruefsumme(b, laenge);
+            return string.Equals(p1, p2, StringComparison.OrdinalIgnoreCase);
+        }
         /// <summary>Nothing stays open between reads, so there is nothing to release.</summary>
         public void Vernichte() { }
         protected DateiEingabe() { }
