@@ -53,7 +53,7 @@ namespace Oklabi_NET
             return m;
         }
 
-        internal override void Schreibe(Datenbestand d)
+        public override void Entlade(Datenbestand d)
         {
             bool lokal = Umgebung.GibEinstellung<bool>(eEinstellung.bLokaleId), pool = Umgebung.GibEinstellung<bool>(eEinstellung.bTextPool);
             Profil prof = Profilerkennung ? d.GibProfil() : null;
