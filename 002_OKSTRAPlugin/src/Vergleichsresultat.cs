@@ -71,10 +71,14 @@ namespace OKSTRAPlugin
 			int n = 0;
 			if (listViewVergleich.SelectedIndices != null  &&  listViewVergleich.SelectedIndices.Count > 0)
 				n = listViewVergleich.SelectedIndices[0];
+			// Die Suche beginnt hinter der gewählten Zeile.
 			if (listViewVergleich.Items.Count > n  &&  listViewVergleich.Items[n].Selected)
+			{
 				listViewVergleich.Items[n].Selected = false;
-			// Only rows tagged true stop the search, and it never goes past index Count-2.
-			while (n < listViewVergleich.Items.Count - 2)
+				if (n < listViewVergleich.Items.Count - 1) ++n;
+			}
+			// Only rows tagged true stop the search; without one it ends at the last row.
+			while (n < listViewVergleich.Items.Count - 1)
 			{
 				if (NavigatorObjekt.PrüfeTyp(listViewVergleich.Items[n].Tag, typeof (bool))  &&  (bool)listViewVergleich.Items[n].Tag)
 				{

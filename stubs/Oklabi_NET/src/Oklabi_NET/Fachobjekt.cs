@@ -114,7 +114,9 @@ namespace Oklabi_NET
         /// <summary>Puts a new GUID text into OKSTRA_ID.</summary>
         public void SetzeOKSTRAID() { Setze("OKSTRA_ID", AnyType.Erzeuge(Guid.NewGuid().ToString())); }
         public void SetzeReferenz(bool p1) { referenz = p1; }
-        public void Verknuepfe(Fremdobjekt p1) { throw new NotImplementedException(); }
+        /// <summary>Links an object of a neighbouring standard (see Fremdobjekt.Verknuepfe for the other way).</summary>
+        public void Verknuepfe(Fremdobjekt p1) { if (!Fremdobjekte.Contains(p1)) Fremdobjekte.Add(p1); }
+        internal readonly List<Fremdobjekt> Fremdobjekte = new List<Fremdobjekt>();
         protected Fachobjekt() { }
 
         internal void SetzeListe(Eigenschaft e, List<object> neu)

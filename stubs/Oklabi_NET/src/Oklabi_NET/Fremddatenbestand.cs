@@ -1,14 +1,18 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/Oklabi_NET/README.md.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace Oklabi_NET
 {
+    /// <summary>Objects of a neighbouring standard (ISYBAU), by their Objektbezeichnung.</summary>
     public partial class Fremddatenbestand
     {
-        public int GibAnzahl() { throw new NotImplementedException(); }
-        public Fremdobjekt Suche(string p1) { throw new NotImplementedException(); }
-        public void Vernichte() { throw new NotImplementedException(); }
-        protected Fremddatenbestand() { }
+        internal readonly Dictionary<string, Fremdobjekt> Objekte = new Dictionary<string, Fremdobjekt>();
+
+        public int GibAnzahl() { return Objekte.Count; }
+        public Fremdobjekt Suche(string p1) { Fremdobjekt f; return p1 != null && Objekte.TryGetValue(p1, out f) ? f : null; }
+        public void Vernichte() { Objekte.Clear(); }
+        internal Fremddatenbestand() { }
     }
 }

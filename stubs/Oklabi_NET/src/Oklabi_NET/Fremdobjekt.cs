@@ -1,12 +1,18 @@
 // Stand-in for the outside OKSTRA class library (not the real library): see stubs/Oklabi_NET/README.md.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace Oklabi_NET
 {
+    /// <summary>An object of a neighbouring standard: element name, Objektbezeichnung, simple values, linked Fachobjekte.</summary>
     public partial class Fremdobjekt
     {
-        public void Verknuepfe(Fachobjekt p1) { throw new NotImplementedException(); }
-        protected Fremdobjekt() { }
+        internal string Art, Kennung;
+        internal readonly Dictionary<string, string> Werte = new Dictionary<string, string>();
+        internal readonly List<Fachobjekt> Verknuepft = new List<Fachobjekt>();
+
+        public void Verknuepfe(Fachobjekt p1) { if (!Verknuepft.Contains(p1)) Verknuepft.Add(p1); }
+        internal Fremdobjekt() { }
     }
 }
