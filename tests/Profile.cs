@@ -152,5 +152,47 @@ namespace OKSTRAWerkzeug.Tests
 				Beende(tool);
 			}
 		}
+
+		[Fact]
+		public void ProfilBeiAusgabeLässtNichtZugelasseneObjekteAus()
+		{
+			string d = Datei("mitprofil.xml", null);
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+			{
+				Enumerator alle = Profil.GibProfile();
+				Profil p = null;
+				while (p == null && alle.MoveNext()) if (alle.GibObjekt<Profil>().GibName() == "Beispielprofil") p = alle.GibObjekt<Profil>();
+				Datenbestand b = Datenbestand.Erzeuge(p.GibVersion());
+				b.FuegeHinzu(Objektart.Gib("Strasse", p.GibVersion())).Setze("Strassenbezeichnung", AnyType.Erzeuge("B 51"));
+				b.FuegeHinzu(Objektart.Gib("Verwaltungsbezirk", p.GibVersion())).Setze("Bezeichnung", AnyType.Erzeuge("Nord"));
+				// wie die Ausgabe mit "Profil verwenden" (im Batch das Profil der Operation)
+				tool.Entlade_Bestand(b, true, false, false, d, -1, null, p);
+			}
+			string inhalt = File.ReadAllText(d);
+			Assert.Contains("B 51", inhalt);
+			Assert.DoesNotContain("Verwaltungsbezirk", inhalt);
+		}
+
+		[Fact]
+		public void HilfeÖffnetDieHilfeseite()
+		{
+			string log = Datei("xdg-open.log", "");
+			Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
+			string alt = Umgebung.GibEinstellung<string>(eEinstellung.eDokuPfad);
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+			{
+				try
+				{
+					Umgebung.SetzeEinstellung<string>(eEinstellung.eDokuPfad, Path.GetDirectoryName(typeof(OKSTRAWerkzeug).Assembly.Location));
+					// ? > Hilfe anzeigen...
+					Rufe(tool, "hilfeToolStripMenuItem_Click", tool, EventArgs.Empty);
+					for (int i = 0; i < 50 && File.ReadAllText(log).Length == 0; i++) System.Threading.Thread.Sleep(100);
+				}
+				finally { Umgebung.SetzeEinstellung<string>(eEinstellung.eDokuPfad, alt); Environment.SetEnvironmentVariable("XDG_OPEN_LOG", null); }
+			}
+			string geöffnet = File.ReadAllText(log).Trim().Replace('\\', '/');
+			Assert.EndsWith("OKSTRAWerkzeug.htm", geöffnet);
+			Assert.True(File.Exists(geöffnet));
+		}
 	}
 }
