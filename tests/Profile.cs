@@ -174,6 +174,26 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 		[Fact]
+		public void UmgebungÜbernimmtGeänderteEinstellung()
+		{
+			bool vorher = Umgebung.GibEinstellung<bool>(eEinstellung.schluesseltabellenPruefen);
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+			using (EinstellungenDialog dialog = new EinstellungenDialog(tool))
+			{
+				try
+				{
+					// Einstellungen > Umgebung...: Wert in der Liste geändert, dann "Übernehmen"
+					Einstellung e = ((ListView)Feld(dialog, "listViewEinstellungen")).Items.Cast<ListViewItem>()
+						.Select(i => i.Tag as Einstellung).First(x => x != null && x.Setzung == eEinstellung.schluesseltabellenPruefen);
+					e.Setting = !vorher;
+					Rufe(dialog, "buttonÜbernehmen_Click", dialog, EventArgs.Empty);
+					Assert.Equal(!vorher, Umgebung.GibEinstellung<bool>(eEinstellung.schluesseltabellenPruefen));
+				}
+				finally { Umgebung.SetzeEinstellung<bool>(eEinstellung.schluesseltabellenPruefen, vorher); }
+			}
+		}
+
+		[Fact]
 		public void HilfeÖffnetDieHilfeseite()
 		{
 			string log = Datei("xdg-open.log", "");
