@@ -108,7 +108,8 @@ namespace OKSTRAWerkzeug
 
         /// <summary>
         /// The flags only pick the menu item Entladen_Click dispatches on: SQLite wins over XML,
-        /// XML over CTE. Compression itself follows Komprimiere.
+        /// XML over CTE. Compression follows Komprimiere, i.e. the check mark of the compressing
+        /// item, which is set for the call like the SQLite one.
         /// </summary>
         public void Entlade_Bestand(Datenbestand export, bool bXML, bool bSqlite, bool bKomp, string file, int dimension, Fortschrittswaechter fortschr, Profil profil)
         {
@@ -128,6 +129,8 @@ namespace OKSTRAWerkzeug
             {
                 sentFrom = bKomp ? komprimierenCTEToolStripMenuItem : cTEFormatToolStripMenuItem;
             }
+            if (bKomp && !bSqlite)
+                sentFrom.Checked = true;
             // The batch progress and profile are visible to Entladen_Click only for this call. The
             // finally clears them even when unloading throws.
             batchProgress = fortschr;
@@ -142,6 +145,8 @@ namespace OKSTRAWerkzeug
                 batchProfil = null;
                 if (bSqlite)
                     sQLiteUnload.Checked = false;
+                else if (bKomp)
+                    sentFrom.Checked = false;
             }
         }
         /// <summary>
@@ -672,9 +677,9 @@ namespace OKSTRAWerkzeug
             {
                 try
                 {
+                    fileName = (string)sender;
                     if (!bSqlite)
                     {
-                        fileName = (string)sender;
                         if (fileName.ToLower().EndsWith(".db") || fileName.ToLower().EndsWith(".sqlite"))
                             bSource = true;
                     }

@@ -1,0 +1,150 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using Xunit;
+
+namespace OKSTRAWerkzeug.Tests
+{
+	/// <summary>
+	/// Das Batch-Programm OKSTRA-Skript: Batch.Main mit den Optionen von performBatch und seinen Exekutoren.
+	/// </summary>
+	public class Skript : IDisposable
+	{
+		static readonly Type batch = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OKSTRA-Skript.exe")).GetType("OKSTRAWerkzeug.Batch");
+		readonly string ordner = Path.Combine(Path.GetTempPath(), "batch-" + Guid.NewGuid().ToString("N"));
+		static string Env(string name, string vorgabe) { string w = Environment.GetEnvironmentVariable(name); return string.IsNullOrEmpty(w) ? vorgabe : w; }
+		static readonly string Port = Env("OKSTRA_PG_PORT", "5432"), Db = Env("OKSTRA_PG_DB", "okstra"),
+			User = Env("OKSTRA_PG_USER", "okstra"), Pass = Env("OKSTRA_PG_PASSWORD", "okstra");
+
+		public Skript()
+		{
+			Directory.CreateDirectory(ordner);
+			File.WriteAllText(Datei("a.xml"), Dateien.Xml);
+		}
+
+		public void Dispose() { Directory.Delete(ordner, true); }
+
+		string Datei(string name) { return Path.Combine(ordner, name); }
+
+		static void Setze(string feld, object wert) { batch.GetField(feld, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, wert); }
+
+		/// <summary>Startet Batch.Main wie das Programm und liefert die Konsolenausgabe.</summary>
+		static string Lauf(params string[] args)
+		{
+			// Das Programm läuft einmal je Prozess; die statischen Felder eines früheren Laufs werden geleert.
+			((IList)batch.GetField("operList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+			Setze("logfile", null);
+			Setze("mapVersion", null);
+			TextWriter alt = Console.Out;
+			StringWriter aus = new StringWriter();
+			Console.SetOut(aus);
+			try { batch.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args }); }
+			finally { Console.SetOut(alt); }
+			return aus.ToString();
+		}
+
+		static string Entpackt(string datei)
+		{
+			using (StreamReader r = new StreamReader(new GZipStream(File.OpenRead(datei), CompressionMode.Decompress)))
+				return r.ReadToEnd();
+		}
+
+		[Fact]
+		public void DateienÜberCteUndSqliteZurück()
+		{
+			Assert.Contains("---> Operation durchgeführt", Lauf("-import", "-datei", Datei("a.xml"), "-export", "-datei", Datei("b.cte"), "-format", "cte"));
+			Assert.StartsWith("OKSTRA-CTE OKSTRA 2.021", File.ReadAllText(Datei("b.cte")));
+			Lauf("-import", "-datei", Datei("b.cte"), "-export", "-datei", Datei("c.xml"), "-komprimiert");
+			Lauf("-import", "-datei", Datei("a.xml"), "-export", "-datei", Datei("d.db"), "-format", "sqlite");
+			// Die SQLite-Datei wird unter ihrem Namen geladen.
+			Lauf("-import", "-datei", Datei("d.db"), "-format", "sqlite", "-export", "-datei", Datei("e.xml"));
+			Assert.Contains("<okstra:Station>125.5</okstra:Station>", File.ReadAllText(Datei("e.xml")));
+			Assert.Equal(File.ReadAllText(Datei("e.xml")), Entpackt(Datei("c.xml.gz")));
+		}
+
+		[Fact]
+		public void PrüfungSchreibtGlobalesUndEigenesProtokoll()
+		{
+			// Kurzformen: -p ist protokoll, -i import, -d datei, -c check.
+			Lauf("-p", Datei("g.log"), "-i", "-d", Datei("a.xml"), "-c", "-protokoll", Datei("p.log"));
+			Assert.Contains("Prüfe geladenen Datenbestand auf Konsistenz", File.ReadAllText(Datei("g.log")));
+			Assert.Contains("Prüfung von 5 Objekten beendet: 0 Befunde", File.ReadAllText(Datei("p.log")));
+		}
+
+		[Fact]
+		public void KorrekturMigrationUndTransformation()
+		{
+			string aus = Lauf("-import", "-datei", Datei("a.xml"), "-k", "m", "-migriere", "1.014.0", "-transformiere", "GK3DHDN", "-export", "-datei", Datei("k.xml"));
+			Assert.Contains("Korrektur der Station an Strassenpunkten mit Faktor 0.001 für 2 (von 2) ausgeführt", aus);
+			string xml = File.ReadAllText(Datei("k.xml"));
+			Assert.Contains("<okstra:Station>0.1255</okstra:Station>", xml);
+			Assert.Contains("okstra/1.014", xml);
+			Assert.Contains("srsName=\"urn:adv:crs:GK3_DHDN", xml);
+		}
+
+		[Fact]
+		public void DatenbankExportUndImport()
+		{
+			string schema = "batch_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			File.WriteAllText(Datei("n.xml"), @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<okstra:OKSTRA_Daten xmlns:okstra=""http://www.okstra.de/okstra/2.021"" xmlns:gml=""http://www.opengis.net/gml/3.2"" xmlns:xlink=""http://www.w3.org/1999/xlink"">
+  <okstra:Netzknoten gml:id=""K1""><okstra:Kennung>NK1</okstra:Kennung>
+    <okstra:Punktgeometrie><gml:Point srsName=""urn:adv:crs:ETRS89_UTM32""><gml:pos>362000.5 5610000.25 101.5</gml:pos></gml:Point></okstra:Punktgeometrie></okstra:Netzknoten>
+  <okstra:Nullpunkt gml:id=""N1""><okstra:Kennung>A</okstra:Kennung><okstra:in_Netzknoten xlink:href=""#K1""/></okstra:Nullpunkt>
+</okstra:OKSTRA_Daten>");
+			string[] db = { "-host", "localhost", "-datenbank", Db, "-schema", schema, "-username", User, "-passwort", Pass, "-threads", "-1" };
+			var export = new System.Collections.Generic.List<string> { "-import", "-datei", Datei("n.xml"), "-export", "-dbsrs", "UTM32N" };
+			export.AddRange(db);
+			Lauf(export.ToArray());
+			var psi = new ProcessStartInfo("psql", "-h localhost -p " + Port + " -U " + User + " -d " + Db + " -At -c \"SELECT kennung FROM " + schema + ".netzknoten\"")
+				{ UseShellExecute = false, RedirectStandardOutput = true };
+			psi.EnvironmentVariables["PGPASSWORD"] = Pass;
+			using (Process p = Process.Start(psi)) Assert.Equal("NK1", p.StandardOutput.ReadToEnd().Trim());
+			var import = new System.Collections.Generic.List<string> { "-import", "-port", Port };
+			import.AddRange(db);
+			import.AddRange(new[] { "-export", "-datei", Datei("db.xml") });
+			Lauf(import.ToArray());
+			Assert.Contains("<okstra:Kennung>NK1</okstra:Kennung>", File.ReadAllText(Datei("db.xml")));
+		}
+
+		[Fact]
+		public void FehlerInDerKommandozeile()
+		{
+			Assert.Contains("Es wurden keine Parameter übergeben", Lauf());
+			Assert.Contains("Es fehlt ein Argument an Position 2.", Lauf("-import", "-datei"));
+			string aus = Lauf("-import", "-datei", Datei("a.xml"), "-format", "doc", "-x", "-export", "-host", "h", "-port", "x", "-dimension", "zwei", "-korrektur", "cm", "-passwort", "geheim");
+			foreach (string text in new[] { "Datenformat unbekannt: doc", "Operation \"-x\" unbekannt", "Ungültige Portnummer angegeben: x",
+				"Ungültige Dimension angegeben: zwei", "Ungültiger Parameter für Korrektur angegeben cm", "Fehler in Kommandozeile, es erfolgt keine Aktion." })
+				Assert.Contains(text, aus);
+			Assert.DoesNotContain("geheim", aus);
+			Assert.Contains("Importdatei " + Datei("fehlt.xml") + " existiert nicht", Lauf("-import", "-datei", Datei("fehlt.xml")));
+		}
+
+		[Fact]
+		public void ZweiterWertErsetztDenErsten()
+		{
+			File.WriteAllText(Datei("falsch.xml"), Dateien.Xml.Replace("<okstra:Laenge>1250", "<okstra:Laenge>lang"));
+			string aus = Lauf("-import", "-datei", Datei("a.xml"), "-datei", Datei("falsch.xml"), "-export", "-datei", Datei("x.xml"));
+			Assert.Contains("Dateiname mehrfach angegeben, ignoriere " + Datei("a.xml"), aus);
+			// Geladen wird die zweite Datei, ohne den Wert, der nicht ins Modell passt.
+			Assert.DoesNotContain("<okstra:Laenge>", File.ReadAllText(Datei("x.xml")));
+		}
+
+		[Fact]
+		public void ProgrammMitUmgeleiteterAusgabe()
+		{
+			string aus = Datei("aus.txt");
+			var psi = new ProcessStartInfo("sh", "-c \"mono OKSTRA-Skript.exe -import -datei '" + Datei("a.xml") + "' -export -datei '" + Datei("b.xml") + "' > '" + aus + "' 2>&1\"")
+				{ UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
+			using (Process p = Process.Start(psi)) p.WaitForExit();
+			string text = File.ReadAllText(aus);
+			Assert.StartsWith("OKSTRA-Skript (Version vom ", text);
+			Assert.Contains("Die Ausgabe wird umgelenkt. Die Fenstergröße wird nicht verändert.", text);
+			Assert.Contains("Importiere Datenbestand aus Datei " + Datei("a.xml"), text);
+			Assert.Contains("<okstra:Strassenbezeichnung>B 51</okstra:Strassenbezeichnung>", File.ReadAllText(Datei("b.xml")));
+		}
+	}
+}
