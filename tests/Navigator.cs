@@ -423,6 +423,31 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 		[Fact]
+		public void EntladenSchreibtMarkierteObjekteAlsXml()
+		{
+			string datei = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "navigator-entladen.xml");
+			System.IO.File.Delete(datei);
+			Öffne();
+			baum.SelectedNode = Knoten(nullpunkt);
+			Eintrag(Kontextmenü(baum), "Markiere").PerformClick();
+			// Dateiauswahl wie mit Klick auf Speichern
+			Beantworte("Speichern", f =>
+			{
+				BindingFlags privat = BindingFlags.Instance | BindingFlags.NonPublic;
+				object dialog = f.GetType().GetField("owner", privat).GetValue(f);
+				typeof(FileDialog).GetField("fileNames", privat).SetValue(dialog, new[] { datei });
+				typeof(FileDialog).GetField("disable_form_closed_event", privat).SetValue(dialog, true);
+				f.DialogResult = DialogResult.OK;
+			});
+			Feld<ToolStripMenuItem>(nav, "entladenToolStripMenuItem").PerformClick();
+			string xml = System.IO.File.ReadAllText(datei);
+			Assert.Contains(nullpunkt.Gib("InternId").GibText(), xml);
+			Assert.Contains(knoten.Gib("InternId").GibText(), xml);
+			Assert.DoesNotContain(abschnitt.Gib("InternId").GibText(), xml);
+			Assert.Same(b, nullpunkt.GibDatenbestand());
+		}
+
+		[Fact]
 		public void SpeichernUndBeendenBehältÄnderungen()
 		{
 			Öffne();
