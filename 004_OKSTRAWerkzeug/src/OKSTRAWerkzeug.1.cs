@@ -102,8 +102,9 @@ namespace OKSTRAWerkzeug
 		{
 			try
 			{
+				bool mono = Type.GetType("Mono.Runtime") != null;
 				// Unter Mono mit "/" im Pfad: Programme finden so ihre Bibliotheken, Dateien ihr Anzeigeprogramm
-				if (Type.GetType("Mono.Runtime") != null) pfad = pfad.Replace('\\', '/');
+				if (mono) pfad = pfad.Replace('\\', '/');
 				if (art == "Werkzeug" || art == "Profileditor")
 				{
 					string args = "";
@@ -111,13 +112,13 @@ namespace OKSTRAWerkzeug
 					if (art == "Werkzeug" && p != null && p.GibDateiname() != null)
 						args = "- depending -profildatei \"" + p.GibDateiname() + "\" -profilname \"" + p.GibName() + "\"";
 					// Unter Mono werden Programme über die Laufzeitumgebung gestartet
-					if (Type.GetType("Mono.Runtime") != null)
+					if (mono)
 						Process.Start("mono", "\"" + pfad + "\" " + args);
 					else
 						Process.Start(pfad, args);
 				}
 				// Mono öffnet Dateien und URLs nicht selbst mit dem zugeordneten Programm
-				else if (Type.GetType("Mono.Runtime") != null)
+				else if (mono)
 					Process.Start("xdg-open", "\"" + pfad + "\"");
 				else
 					Process.Start(pfad);
