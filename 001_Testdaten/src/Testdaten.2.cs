@@ -712,9 +712,10 @@ namespace Testdaten
                     break;
             }
             // Runs on every call except the first after a reset. The new point is pulled back
-            // toward the previous point, with separate random factors for x and y. Example:
-            // previous (100,200), drawn (103,204), so l = 5; with factors 50 and 20, x = 100 +
-            // 50*3/5 = 130 and y = 200 + 20*4/5 = 216.
+            // toward the previous point, with separate random factors for x and y, at most the
+            // whole step, so it stays between the previous and the drawn point inside the window.
+            // Example: previous (100,200), drawn (160,280), so l = 100; with factors 50 and 20,
+            // x = 100 + 50*60/100 = 130 and y = 200 + 20*80/100 = 216.
             if (lx != -1)
             {
                 double dx = x - lx;
@@ -724,11 +725,11 @@ namespace Testdaten
                 border.Add(0.0);
                 border.Add(97.0);
                 double msfak = prms.Zufallswert(border);
-                x = lx + msfak * dx / l;
+                x = lx + Math.Min(msfak, l) * dx / l;
                 border.Add(0.0);
                 border.Add(97.0);
                 msfak = prms.Zufallswert(border);
-                y = ly + msfak * dy / l;
+                y = ly + Math.Min(msfak, l) * dy / l;
             }
             return GeoPunkt.Erzeuge(Koordinate.Erzeuge(x, y, eKoordRefSys.ETRS89_UTM32));
         }
