@@ -17,7 +17,7 @@ namespace OKSTRAPlugin
 		private TextBox textBoxPasswort;
 		private Button buttonOK;
 		private Button buttonAbbrechen;
-		private bool abgebrochen = true;
+		private bool abgebrochen;
 		private bool lesemodus = true;
 
 		public DBParameter()
@@ -48,6 +48,12 @@ namespace OKSTRAPlugin
 		{
 			get { return lesemodus; }
 			set { lesemodus = value; Text = "Datenbankverbindung " + (value ? "(laden)" : "(entladen)"); }
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			abgebrochen = true;  // bis "Verbinden" gilt ein gezeigter Dialog als abgebrochen
+			base.OnLoad(e);
 		}
 
 		private void buttonOK_Click(object sender, EventArgs e)
