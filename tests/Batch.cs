@@ -46,6 +46,15 @@ namespace OKSTRAWerkzeug.Tests
 			return aus.ToString();
 		}
 
+		/// <summary>Startet OKSTRA-Skript.exe wie aus der Shell, die Ausgabe umgelenkt in die Datei aus.</summary>
+		static string Programm(string argumente, string aus)
+		{
+			var psi = new ProcessStartInfo("sh", "-c \"mono OKSTRA-Skript.exe " + argumente + " > '" + aus + "' 2>&1\"")
+				{ UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
+			using (Process p = Process.Start(psi)) p.WaitForExit();
+			return File.ReadAllText(aus);
+		}
+
 		static string Entpackt(string datei)
 		{
 			using (StreamReader r = new StreamReader(new GZipStream(File.OpenRead(datei), CompressionMode.Decompress)))
@@ -103,10 +112,8 @@ namespace OKSTRAWerkzeug.Tests
 				{ UseShellExecute = false, RedirectStandardOutput = true };
 			psi.EnvironmentVariables["PGPASSWORD"] = Pass;
 			using (Process p = Process.Start(psi)) Assert.Equal("NK1", p.StandardOutput.ReadToEnd().Trim());
-			var import = new System.Collections.Generic.List<string> { "-import", "-port", Port };
-			import.AddRange(db);
-			import.AddRange(new[] { "-export", "-datei", Datei("db.xml") });
-			Lauf(import.ToArray());
+			// Der Import läuft als eigenes Programm, wie aus der Shell.
+			Programm("-import -port " + Port + " " + string.Join(" ", db) + " -export -datei '" + Datei("db.xml") + "'", Datei("aus.txt"));
 			Assert.Contains("<okstra:Kennung>NK1</okstra:Kennung>", File.ReadAllText(Datei("db.xml")));
 		}
 
@@ -127,8 +134,9 @@ namespace OKSTRAWerkzeug.Tests
 		public void ZweiterWertErsetztDenErsten()
 		{
 			File.WriteAllText(Datei("falsch.xml"), Dateien.Xml.Replace("<okstra:Laenge>1250", "<okstra:Laenge>lang"));
-			string aus = Lauf("-import", "-datei", Datei("a.xml"), "-datei", Datei("falsch.xml"), "-export", "-datei", Datei("x.xml"));
+			string aus = Lauf("-protokoll", Datei("p.log"), "-import", "-datei", Datei("a.xml"), "-datei", Datei("falsch.xml"), "-ignoriereschemafehler", "-export", "-datei", Datei("x.xml"));
 			Assert.Contains("Dateiname mehrfach angegeben, ignoriere " + Datei("a.xml"), aus);
+			Assert.Contains("Schemafehler werden auf Anforderung ignoriert, Laden wird fortgesetzt.", File.ReadAllText(Datei("p.log")));
 			// Geladen wird die zweite Datei, ohne den Wert, der nicht ins Modell passt.
 			Assert.DoesNotContain("<okstra:Laenge>", File.ReadAllText(Datei("x.xml")));
 		}
@@ -137,14 +145,14 @@ namespace OKSTRAWerkzeug.Tests
 		public void ProgrammMitUmgeleiteterAusgabe()
 		{
 			string aus = Datei("aus.txt");
-			var psi = new ProcessStartInfo("sh", "-c \"mono OKSTRA-Skript.exe -import -datei '" + Datei("a.xml") + "' -export -datei '" + Datei("b.xml") + "' > '" + aus + "' 2>&1\"")
-				{ UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
-			using (Process p = Process.Start(psi)) p.WaitForExit();
-			string text = File.ReadAllText(aus);
+			File.WriteAllText(Datei("falsch.xml"), Dateien.Xml.Replace("<okstra:Laenge>1250", "<okstra:Laenge>lang"));
+			string text = Programm("-import -datei '" + Datei("a.xml") + "' -import -datei '" + Datei("falsch.xml") + "' -export -datei '" + Datei("b.xml") + "'", aus);
 			Assert.StartsWith("OKSTRA-Skript (Version vom ", text);
 			Assert.Contains("Die Ausgabe wird umgelenkt. Die Fenstergröße wird nicht verändert.", text);
 			Assert.Contains("Importiere Datenbestand aus Datei " + Datei("a.xml"), text);
-			Assert.Contains("<okstra:Strassenbezeichnung>B 51</okstra:Strassenbezeichnung>", File.ReadAllText(Datei("b.xml")));
+			// Auch ohne Konsolenfenster endet der Lauf nach der Operation mit Schemafehlern.
+			Assert.Contains("Es gab Fehler bei der Ausführung der Operation 2 von 3, die weitere Bearbeitung wird abgebrochen", text);
+			Assert.False(File.Exists(Datei("b.xml")));
 		}
 	}
 }

@@ -220,7 +220,7 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Contains("Abschnitt_oder_Ast:Laenge=100", Zeilen());
 			// Reelle Zahlen haben kein Editierfeld.
 			Assert.Null(Editiere(baum.Nodes.Cast<TreeNode>().Last(), "Station"));
-			Assert.Contains("Information: Wert kann nicht editiert werden.", meldungen);
+			Assert.Contains("Information Wert kann nicht editiert werden.", meldungen);
 		}
 
 		[Fact]

@@ -153,7 +153,7 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Same(strasse, block.Gib("auf_Strasse").Gib<Fachobjekt>());
 			Assert.All(ohne, x => Assert.Same(block, x.Gib("in_Block").Gib<Fachobjekt>()));
 			Assert.Same(alt, mit.Gib("in_Block").Gib<Fachobjekt>());
-			Assert.Contains("Information: Korrektur der Blockzuordnung  für 2 (von 3) ausgeführt", meldungen);
+			Assert.Contains("Information Korrektur der Blockzuordnung  für 2 (von 3) ausgeführt", meldungen);
 		}
 
 		[Fact]
@@ -169,7 +169,7 @@ namespace OKSTRAWerkzeug.Tests
 			});
 			Assert.Equal(leer.Gib("InternId").GibText(), leer.Gib("ID").GibText());
 			Assert.Equal("G7", gesetzt.Gib("ID").GibText());
-			Assert.Contains("Information: Korrektur der ID für 1 (von 2) ausgeführt", meldungen);
+			Assert.Contains("Information Korrektur der ID für 1 (von 2) ausgeführt", meldungen);
 		}
 
 		[Fact]
@@ -183,7 +183,7 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Equal("fest", s.Gib("OKSTRA_ID").GibText());
 			Klicke("Korrekturen", "OKSTRA_ID", "löschen");
 			Assert.True(k.Gib("OKSTRA_ID").IstUnbelegt() && s.Gib("OKSTRA_ID").IstUnbelegt());
-			Assert.Equal(new[] { "Information: OKSTRA_ID für 1 Fachobjekte (von 2) gesetzt", "Information: OKSTRA_ID für 2 Fachobjekte (von 2) gelöscht" }, meldungen);
+			Assert.Equal(new[] { "Information OKSTRA_ID für 1 Fachobjekte (von 2) gesetzt", "Information OKSTRA_ID für 2 Fachobjekte (von 2) gelöscht" }, meldungen);
 		}
 
 		[Fact]
@@ -300,7 +300,7 @@ namespace OKSTRAWerkzeug.Tests
 			Neu(b, "allgemeines_Punktobjekt", "Signatur", "A12");
 			Werkzeug(b);
 			Assert.Empty(Suche("A[1", "positiv") ?? new List<object>());
-			Assert.Contains(meldungen, m => m.StartsWith("Fehler: Fehler bei Suche mit Muster A[1 Meldung lautet:\n"));
+			Assert.Contains(meldungen, m => m.StartsWith("Fehler Fehler bei Suche mit Muster A[1 Meldung lautet:\n"));
 		}
 
 		[Fact]

@@ -162,7 +162,7 @@ namespace OKSTRAWerkzeug.Tests
 				var meldungen = new List<string>();
 				tool.Meldekanal = m => meldungen.Add(m);
 				tool.LadeOkstraDatei(db, false, null, null);
-				Assert.Contains(meldungen, m => m.StartsWith("Warnung: Es ist ein Fehler aufgetreten") && m.Contains("kaputt.db"));
+				Assert.Contains(meldungen, m => m.StartsWith("Warnung Es ist ein Fehler aufgetreten") && m.Contains("kaputt.db"));
 				Assert.Null(tool.Bestand);
 			}
 		}

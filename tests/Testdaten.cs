@@ -121,7 +121,7 @@ namespace OKSTRAWerkzeug.Tests
 				Erzeuge(tool, dialog => dialog.Close());
 				Assert.Null(tool.Bestand);
 			}
-			Assert.Contains("Information: Es wird ein Profil benötigt. Der Vorgang wird abgebrochen.", meldungen);
+			Assert.Contains("Information Es wird ein Profil benötigt. Der Vorgang wird abgebrochen.", meldungen);
 		}
 	}
 }

@@ -276,8 +276,6 @@ namespace OKSTRAWerkzeug {
                 // on the exact German wording, so a reworded library message goes unnoticed.
                 if (protokollTyp == eProtokollTyp.Protokoll)
                 {
-                    if (progress != null) progress.Infotext(text);
-
                     if (!schemaFehlerGemeldet && text.Contains("Es gab Fehler bei der Validierung")) {
                         schemaFehlerGemeldet = true;
                     }
@@ -289,6 +287,9 @@ namespace OKSTRAWerkzeug {
                     if (!ladeFehlerGemeldet && text.Contains("Es gab Fehler beim Laden der Daten")) {
                         ladeFehlerGemeldet = true;
                     }
+
+                    // Last: without a console window (output redirected) the bar cannot be drawn.
+                    if (progress != null) progress.Infotext(text);
                 }
             }
 

@@ -43,7 +43,7 @@ namespace OKSTRAWerkzeug
 			if (istBatch)
 			{
 				if (kanal != null)
-					kanal(titel + ": " + text);
+					kanal(titel + " " + text);
 				else
 					Umgebung.Melde(-1, titel + ": " + text, eMeldTyp.Hinweis, eProtokollTyp.UMGEBUNG);
 				return batchAntwort;

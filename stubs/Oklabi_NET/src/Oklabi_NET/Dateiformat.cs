@@ -77,8 +77,8 @@ namespace Oklabi_NET
         /// <summary>"urn:adv:crs:SYSTEM[*HOEHENSYSTEM]", or "" when the geometry has none.</summary>
         internal static string SrsText(Geometrie g)
         {
-            if (g.Krs == eKoordRefSys.Unbestimmt && g.Hoehe == eKoordRefSys.Unbestimmt) return "";
-            return "urn:adv:crs:" + g.Krs + (g.Hoehe != eKoordRefSys.Unbestimmt ? "*" + g.Hoehe : "");
+            if (Transformierer.IstKeins(g.Krs) && Transformierer.IstKeins(g.Hoehe)) return "";
+            return "urn:adv:crs:" + g.Krs + (!Transformierer.IstKeins(g.Hoehe) ? "*" + g.Hoehe : "");
         }
 
         /// <summary>Reads "urn:adv:crs:A[*B]", "EPSG:n" or "urn:ogc:def:crs:EPSG::n" into the geometry.</summary>

@@ -64,6 +64,11 @@ namespace Oklabi_NET
         {
             try { return f(); }
             catch (Ausnahme) { throw; }
+            catch (System.Xml.XmlException ex)
+            {
+                Fehler.Melde("Es gab Fehler bei der Validierung der Datei " + Eingabe.Beschreibung + ": " + ex.Message, eMeldTyp.Fehler);
+                throw Ausnahme.Verpacke("Die Datei \"" + Eingabe.Beschreibung + "\" ist nicht lesbar", ex);
+            }
             catch (Exception ex) { throw Ausnahme.Verpacke("Die Datei \"" + Eingabe.Beschreibung + "\" ist nicht lesbar", ex); }
         }
     }
