@@ -84,6 +84,21 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 		[Fact]
+		public void ProfilBeimLadenUndAusgeben()
+		{
+			string profil = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "oklabi", "profile", "Beispielprofil.xml");
+			File.WriteAllText(Datei("v.xml"), Dateien.Xml.Replace("</okstra:OKSTRA_Daten>",
+				"<okstra:Verwaltungsbezirk gml:id=\"V1\"><okstra:Bezeichnung>Nord</okstra:Bezeichnung></okstra:Verwaltungsbezirk></okstra:OKSTRA_Daten>"));
+			Lauf("-import", "-datei", Datei("v.xml"), "-export", "-datei", Datei("x.xml"), "-profildatei", profil, "-profilname", "Beispielprofil");
+			Assert.DoesNotContain("Verwaltungsbezirk", File.ReadAllText(Datei("x.xml")));
+			// Die Datei nennt ihr Profil: mit Profil beim Laden endet der Lauf nach den Profilfehlern.
+			File.WriteAllText(Datei("p.xml"), File.ReadAllText(Datei("v.xml")).Replace("<okstra:OKSTRA_Daten ", "<okstra:OKSTRA_Daten Profil=\"Beispielprofil\" "));
+			string aus = Lauf("-import", "-datei", Datei("p.xml"), "-profildatei", profil, "-profilname", "Beispielprofil", "-export", "-datei", Datei("y.xml"));
+			Assert.Contains("Bei der Anwendung des Profils sind Fehler gemeldet worden.", aus);
+			Assert.False(File.Exists(Datei("y.xml")));
+		}
+
+		[Fact]
 		public void KorrekturMigrationUndTransformation()
 		{
 			string aus = Lauf("-import", "-datei", Datei("a.xml"), "-k", "m", "-migriere", "1.014.0", "-transformiere", "GK3DHDN", "-export", "-datei", Datei("k.xml"));
