@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -213,6 +214,144 @@ namespace OKSTRAWerkzeug.Tests
 			string geöffnet = File.ReadAllText(log).Trim().Replace('\\', '/');
 			Assert.EndsWith("OKSTRAWerkzeug.htm", geöffnet);
 			Assert.True(File.Exists(geöffnet));
+		}
+
+		[Fact]
+		public void EinstellungGiltNachNeustart()
+		{
+			bool vorher = Umgebung.GibEinstellung<bool>(eEinstellung.fachbedeutungslistenPruefen);
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+			using (EinstellungenDialog dialog = new EinstellungenDialog(tool))
+			{
+				Einstellung e = ((ListView)Feld(dialog, "listViewEinstellungen")).Items.Cast<ListViewItem>()
+					.Select(i => i.Tag as Einstellung).First(x => x != null && x.Setzung == eEinstellung.fachbedeutungslistenPruefen);
+				AppDomain neustart = null;
+				try
+				{
+					// Einstellungen > Umgebung... (ZeigeAn ohne Anzeige), Wert geändert, "Speichern & Schließen"
+					dialog.Aktualisiere(true);
+					e.Setting = !vorher;
+					Rufe(dialog, "buttonSchliessen_Click", dialog, EventArgs.Empty);
+					// Neustart: die Bibliothek wird neu geladen und liest beim Start ihre Einstellungsdatei
+					neustart = AppDomain.CreateDomain("Neustart", null, AppDomain.CurrentDomain.SetupInformation);
+					neustart.DoCallBack(LiesEinstellungNachStart);
+					Assert.Equal(!vorher, (bool)neustart.GetData("wert"));
+				}
+				finally
+				{
+					if (neustart != null) AppDomain.Unload(neustart);
+					e.Setting = vorher;
+					e.Setze();
+				}
+			}
+		}
+		static void LiesEinstellungNachStart()
+		{
+			AppDomain.CurrentDomain.SetData("wert", Umgebung.GibEinstellung<bool>(eEinstellung.fachbedeutungslistenPruefen));
+		}
+
+		[Fact]
+		public void GewählteFachbedeutungslisteEntscheidetÜberDiePrüfung()
+		{
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+			{
+				Oklabi_NET.Version v = Oklabi_NET.Version.Erzeuge(2, 21, 0);
+				Datenbestand b = Datenbestand.Erzeuge(v);
+				foreach (string fb in new[] { "1001", "4711" })
+					b.FuegeHinzu(Objektart.Gib("allgemeines_Punktobjekt", v)).Setze("fachliche_Bedeutung", AnyType.Erzeuge(fb));
+				tool.Bestand = b;
+				Func<List<string>> prüfe = () =>
+				{
+					KopierProtokollant mithörer = new KopierProtokollant(null);
+					tool.prüfeBatch(null, null, null); // Bearbeiten > Prüfen mit der gewählten Liste
+					mithörer.Vernichte();
+					return mithörer.GibFehlerliste(eMeldTyp.Fehler).Cast<string>().ToList();
+				};
+				// Einstellungen > Fachbedeutungen > NW > Version 1.6 (fb-NW-16.csv kennt 1001, nicht 4711)
+				ToolStripMenuItem fbMenü = (ToolStripMenuItem)Feld(tool, "fachbedeutungenToolStripMenuItem");
+				Eintrag(fbMenü, "NW", "Version 1.6").PerformClick();
+				Assert.Collection(prüfe(), m => Assert.Contains("Fachbedeutung '4711' fehlt in der Liste Fachbedeutungen NW 1.6", m));
+				Eintrag(fbMenü, "ohne Prüfung").PerformClick();
+				Assert.Empty(prüfe());
+			}
+		}
+
+		[Fact]
+		public void ProfileditorUndWerkzeugStartenSichGegenseitig()
+		{
+			// "mono" im PATH zeichnet seine Argumente auf, je eines in einer Zeile
+			string aufruf = Datei("mono.log", ""), mono = Datei("mono", "#!/bin/sh\nprintf '%s\\n' \"$@\" >> '" + aufruf + "'\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + mono).WaitForExit();
+			string pfad = Environment.GetEnvironmentVariable("PATH"), bin = Path.GetDirectoryName(typeof(OKSTRAWerkzeug).Assembly.Location);
+			Environment.SetEnvironmentVariable("PATH", ordner + ":" + pfad);
+			try
+			{
+				Func<string[]> gestartet = () =>
+				{
+					for (int i = 0; i < 50 && File.ReadAllText(aufruf).Length == 0; i++) System.Threading.Thread.Sleep(100);
+					System.Threading.Thread.Sleep(200);
+					string[] z = File.ReadAllLines(aufruf);
+					File.WriteAllText(aufruf, "");
+					return z;
+				};
+				Profil beispiel = null;
+				using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+				{
+					// Bearbeiten > Profileditor... (openProfilEditor_Click mit dem Programmordner)
+					tool.ZeigeDateiAn(Path.Combine(bin, "OKSTRA-Profileditor.exe"), "Profileditor");
+					Assert.Equal(new[] { Path.Combine(bin, "OKSTRA-Profileditor.exe") }, gestartet());
+				}
+				using (OKSTRAWerkzeug editor = new OKSTRAWerkzeug(true, true))
+				{
+					Enumerator alle = Profil.GibProfile();
+					while (beispiel == null && alle.MoveNext()) if (alle.GibObjekt<Profil>().GibName() == "Beispielprofil") beispiel = alle.GibObjekt<Profil>();
+					editor.GewähltesProfil = beispiel;
+					// im Profileditor: Bearbeiten > OKSTRA-Werkzeug... (openOkstraWerkzeug_Click mit dem Programmordner)
+					editor.ZeigeDateiAn(Path.Combine(bin, "OKSTRA-Werkzeug.exe"), "Werkzeug");
+				}
+				string[] a = gestartet();
+				Assert.Equal(new[] { Path.Combine(bin, "OKSTRA-Werkzeug.exe"), "-", "depending", "-profildatei", beispiel.GibDateiname(), "-profilname", "Beispielprofil" }, a);
+				// wie Tools.Main die Argumente liest (Element 0 ist das Programm)
+				using (OKSTRAWerkzeug werkzeug = new OKSTRAWerkzeug(false, true) { IsDepending = a[2] == "depending", Profildatei = a[4], Profilname = a[6] })
+				{
+					Rufe(werkzeug, "OKSTRAWerkzeug_Load", werkzeug, EventArgs.Empty);
+					Assert.Equal("Beispielprofil", werkzeug.GewähltesProfil.GibName());
+				}
+			}
+			finally { Environment.SetEnvironmentVariable("PATH", pfad); }
+		}
+
+		[Fact]
+		public void InfoZeigtDieVersionsangaben()
+		{
+			// NavigatorInfo liest VersionInfo.txt im Programmordner (im Test der Ordner des Testprogramms)
+			string bin = Path.GetDirectoryName(typeof(OKSTRAWerkzeug).Assembly.Location);
+			string info = Path.Combine(Application.StartupPath, "VersionInfo.txt");
+			bool kopiert = !File.Exists(info);
+			if (kopiert) File.Copy(Path.Combine(bin, "VersionInfo.txt"), info);
+			try
+			{
+				using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+				{
+					string[] texte = null;
+					using (Timer uhr = new Timer { Interval = 100 })
+					{
+						uhr.Tick += (s, e) =>
+						{
+							NavigatorInfo f = Application.OpenForms.OfType<NavigatorInfo>().FirstOrDefault(x => x.Visible);
+							if (f == null) return;
+							texte = new[] { "textBoxÜberschrift1", "textBoxWerkzeug", "textBoxReleasedatum", "textBoxVersion" }.Select(n => ((TextBox)Feld(f, n)).Text).ToArray();
+							f.Close();
+						};
+						uhr.Start();
+						// ? > Info...
+						tool.ZeigeInfo_Click(tool, EventArgs.Empty);
+					}
+					Assert.Equal(new[] { "OKSTRA-Werkzeug", "Werkzeug-Version: 1.0 Entwicklungsstand", "Verteilt am: 15.12.2026",
+						"Oklabi-Version: " + Umgebung.GibOKLABIReleaseVersionURL() }, texte);
+				}
+			}
+			finally { if (kopiert) File.Delete(info); }
 		}
 	}
 }
