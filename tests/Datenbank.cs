@@ -50,6 +50,17 @@ namespace OKSTRAWerkzeug.Tests
 			n.Setze("Kennung", AnyType.Erzeuge("A"));
 			n.Setze("in_Netzknoten", AnyType.Erzeuge(k));
 			b.FuegeHinzu(Objektart.Gib("Verwaltungsbezirk", v)).Setze("Bezeichnung", AnyType.Erzeuge("Kreis Süd"));
+			Fachobjekt a = b.FuegeHinzu(Objektart.Gib("Abschnitt", v));
+			a.Setze("Kennung", AnyType.Erzeuge("AB1"));
+			a.Setze("Laenge", AnyType.Erzeuge(1500));
+			a.Setze("Liniengeometrie", AnyType.Erzeuge(Geometrie.Erzeuge(eGeoTyp.Linie, eKoordRefSys.EPSG25832, "LINESTRING (362000 5610000, 362100.5 5610050)")));
+			Fachobjekt sp = b.FuegeHinzu(Objektart.Gib("Strassenpunkt", v));
+			sp.Setze("Station", AnyType.Erzeuge(123.25));
+			sp.Setze("auf_Abschnitt_oder_Ast", AnyType.Erzeuge(a));
+			sp.Setze("Punktgeometrie", AnyType.Erzeuge(Geometrie.Erzeuge(eGeoTyp.Punkt, eKoordRefSys.EPSG25832, "POINT (362010 5610005)")));
+			Fachobjekt p = b.FuegeHinzu(Objektart.Gib("Pruefung", v));
+			p.Setze("Art_Pruefung", AnyType.Erzeuge(Objektart.Gib("Art_Pruefung", v).GibEintrag("H")));
+			p.Setze("Pruefdatum", AnyType.Erzeuge(Datum.Erzeuge(2024, 5, 6)));
 			return b;
 		}
 
@@ -91,7 +102,7 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Equal("NK1|4711|MULTIPOINT Z ((362000.5 5610000.25 101.5))|25832",
 				Psql("SELECT kennung, id, st_astext(punktgeometrie), st_srid(punktgeometrie) FROM t_export.netzknoten"));
 			Assert.Equal("A", Psql("SELECT kennung FROM t_export.nullpunkt"));
-			Assert.Equal("hat_Nullpunkt|netzknoten|nullpunkt", Psql("SELECT role, source, target FROM t_export.zwischentab"));
+			Assert.Equal("hat_Nullpunkt|netzknoten|nullpunkt", Psql("SELECT role, source, target FROM t_export.zwischentab WHERE id = (SELECT oid FROM t_export.netzknoten)"));
 			Assert.Equal("OKSTRA-2.021", Psql("SELECT value FROM t_export._metadaten_ WHERE key = 'version'"));
 		}
 
@@ -102,7 +113,7 @@ namespace OKSTRAWerkzeug.Tests
 			Datenbestand geladen = null;
 			string meldungen = Batch(tool => { tool.BatchDbImport(Steuerung("t_import"), null, null); geladen = tool.Bestand; });
 			Assert.NotNull(geladen);
-			Assert.Equal(3, geladen.GibAnzahl());
+			Assert.Equal(6, Objekte(geladen).Count(f => !f.GibObjektart().IstSchluesseltabelle()));
 			Fachobjekt k = Objekte(geladen).Single(f => f.GibObjektartname() == "Netzknoten");
 			Fachobjekt n = Objekte(geladen).Single(f => f.GibObjektartname() == "Nullpunkt");
 			Assert.Equal("NK1", k.Gib("Kennung").GibText());
@@ -111,6 +122,15 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Equal("A", n.Gib("Kennung").GibText());
 			Assert.Same(k, n.Gib("in_Netzknoten").Gib<Fachobjekt>());
 			Assert.Equal("Kreis Süd", Objekte(geladen).Single(f => f.GibObjektartname() == "Verwaltungsbezirk").Gib("Bezeichnung").GibText());
+			Fachobjekt a = Objekte(geladen).Single(f => f.GibObjektartname() == "Abschnitt"), sp = Objekte(geladen).Single(f => f.GibObjektartname() == "Strassenpunkt");
+			Assert.Equal(1500, a.Gib("Laenge").Gib<int>());
+			Assert.Equal("LINESTRING (362000 5610000, 362100.5 5610050)", a.Gib("Liniengeometrie").Gib<Geometrie>().GibWKT());
+			Assert.Equal(123.25, sp.Gib("Station").Gib<double>());
+			Assert.Equal("POINT (362010 5610005)", sp.Gib("Punktgeometrie").Gib<Geometrie>().GibWKT());
+			Assert.Same(a, sp.Gib("auf_Abschnitt_oder_Ast").Gib<Fachobjekt>());
+			Fachobjekt p = Objekte(geladen).Single(f => f.GibObjektartname() == "Pruefung");
+			Assert.Equal("H", p.Gib("Art_Pruefung").Gib<Fachobjekt>().Gib("Kennung").GibText());
+			Assert.Equal("2024-05-06", p.Gib("Pruefdatum").GibText());
 		}
 
 		static Profil Beispielprofil()

@@ -1475,7 +1475,7 @@ namespace OKSTRAPlugin
                     }
                 }
             }
-            else if (typ == eTyp.ZAHL)
+            else if (typ == eTyp.INTEGER)
             {
                 if (!ValueIsNull(val))
                 {

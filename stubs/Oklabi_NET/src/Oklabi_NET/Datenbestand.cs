@@ -50,10 +50,17 @@ namespace Oklabi_NET
         public static Datenbestand Erzeuge(Version p1) { return ErzeugeIntern(p1.Definition); }
         public Fachobjekt FuegeHinzu(Objektart p1) { return FuegeHinzu(p1, null); }
         public int GibAnzahl() { return Objekte.Count; }
-        public int GibAnzahlObjekte(string p1) { return Objekte.Count(f => f.GibObjektartname() == p1); }
+        public int GibAnzahlObjekte(string p1) { return MitSchluesseln().Count(f => f.GibObjektartname() == p1); }
         public string GibBeschreibung() { return "Datenbestand " + GibVersion().GibText(true) + ", " + Objekte.Count + " Objekte"; }
         public Enumerator GibEnumerator() { return Enumerator.Aus(new ArrayList(Objekte)); }
-        public Enumerator GibEnumerator(Objektartfilter p1) { return Enumerator.Aus(new ArrayList(Objekte.Where(f => f.HatTyp(p1)).ToList())); }
+        public Enumerator GibEnumerator(Objektartfilter p1) { return Enumerator.Aus(new ArrayList(MitSchluesseln().Where(f => f.HatTyp(p1)).ToList())); }
+        /// <summary>The objects, then the key-table entries (of the version's catalogue) they refer to:
+        /// the typed views (object types, counts, filtered enumeration) hold those entries as well.</summary>
+        IEnumerable<Fachobjekt> MitSchluesseln()
+        {
+            return Objekte.Concat(Objekte.SelectMany(f => f.Werte.Values.SelectMany(l => l.OfType<Fachobjekt>()))
+                .Where(z => z.Bestand != this && z.GibObjektart().IstSchluesseltabelle()).Distinct().ToList());
+        }
         public FblVersion GibFblVersion() { return fbl; }
         /// <summary>The set's reference system: the one initialised, else the first geometry's.</summary>
         public eKoordRefSys GibKoordRefSys()
@@ -62,8 +69,8 @@ namespace Oklabi_NET
             foreach (Geometrie g in Geometrien()) return g.GibKoordRefSys();
             return eKoordRefSys.Keine;
         }
-        /// <summary>Names of the object types present, in first-seen order.</summary>
-        public ArrayList GibObjektarten() { return new ArrayList(Objekte.Select(f => f.GibObjektartname()).Distinct().ToList()); }
+        /// <summary>Names of the object types present (key tables referred to included), in first-seen order.</summary>
+        public ArrayList GibObjektarten() { return new ArrayList(MitSchluesseln().Select(f => f.GibObjektartname()).Distinct().ToList()); }
         public Profil GibProfil() { return profil; }
         /// <summary>A new data set holding a copy of every key-table entry of the version.</summary>
         public static Datenbestand GibStandardbestand(Version p1)

@@ -64,7 +64,6 @@ namespace Oklabi_NET
             if (a >= 0)
             {
                 string kopf = s.Substring(0, a).Trim().ToUpper();
-                if (p1 == eGeoTyp.Linie && kopf.StartsWith("MULTI")) g.Typ = eGeoTyp.MultiLinie;
                 string innen = s.Substring(a).Replace("(", " ( ").Replace(")", " ) ").Replace(",", " , ");
                 List<double[]> teil = null; var zahlen = new List<double>();
                 Action schliesse = () => { if (zahlen.Count > 0) { teil.Add(new[] { zahlen[0], zahlen[1], zahlen.Count > 2 ? zahlen[2] : double.NaN }); zahlen.Clear(); } };
@@ -76,6 +75,7 @@ namespace Oklabi_NET
                     else zahlen.Add(double.Parse(w, inv));
                 }
                 g.Teile.RemoveAll(t => t.Count == 0);
+                if (p1 == eGeoTyp.Linie && kopf.StartsWith("MULTI") && g.Teile.Count > 1) g.Typ = eGeoTyp.MultiLinie; // one part is a line
             }
             return g;
         }

@@ -12,8 +12,6 @@ namespace Oklabi_NET
         BPUNKT,
         DATENSATZ,
         DATUM,
-        EBArbeitszeit_DatumZeitwert,
-        eDatum,
         EINZELMASS,
         EKOERPER,
         ETY_FLAECHE,
@@ -40,6 +38,9 @@ namespace Oklabi_NET
         // the single geometry units are the geometry units (the database import asks for both names)
         EFLAECHE = FLAECHE,
         ELINIE = LINIE,
-        EPUNKT = PUNKT
+        EPUNKT = PUNKT,
+        // the date unit: the database export asks for it under these names
+        eDatum = DATUM,
+        EBArbeitszeit_DatumZeitwert = DATUM
     }
 }
