@@ -17,10 +17,10 @@ namespace OKSTRAWerkzeug.Tests
 		static readonly string Port = Env("OKSTRA_PG_PORT", "5432"), Db = Env("OKSTRA_PG_DB", "okstra"),
 			User = Env("OKSTRA_PG_USER", "okstra"), Pass = Env("OKSTRA_PG_PASSWORD", "okstra");
 
-		static string Steuerung(string schema, string pass = null, string port = null)
+		static string Steuerung(string schema, string pass = null, string port = null, string threads = "-1")
 		{
 			return "server=localhost\ndatenbank=" + Db + "\nschema=" + schema + "\nport=" + (port ?? Port) + "\nuser=" + User +
-				"\npassword=" + (pass ?? Pass) + "\nthreads=-1\nencoding=UTF8\ndimension=3\ncoordrefsys=25832\ngenericgeometry=false\nexpress=true\nreducegeometry=false";
+				"\npassword=" + (pass ?? Pass) + "\nthreads=" + threads + "\nencoding=UTF8\ndimension=3\ncoordrefsys=25832\ngenericgeometry=false\nexpress=true\nreducegeometry=false";
 		}
 
 		static string Psql(string sql)
@@ -104,6 +104,24 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Equal("A", Psql("SELECT kennung FROM t_export.nullpunkt"));
 			Assert.Equal("hat_Nullpunkt|netzknoten|nullpunkt", Psql("SELECT role, source, target FROM t_export.zwischentab WHERE id = (SELECT oid FROM t_export.netzknoten)"));
 			Assert.Equal("OKSTRA-2.021", Psql("SELECT value FROM t_export._metadaten_ WHERE key = 'version'"));
+			// Zahlen, Schlüsselwert, Datum; 2D-Geometrie in der 3D-Spalte ohne Höhe (NaN)
+			Assert.Equal("1500|MULTILINESTRING Z ((362000 5610000 NaN,362100.5 5610050 NaN))|123.25|H|2024-05-06 00:00:00",
+				Psql("SELECT a.laenge, st_astext(a.liniengeometrie), s.station, k.kennung, p.pruefdatum FROM t_export.abschnitt a, t_export.strassenpunkt s, t_export.pruefung p JOIN t_export.art_pruefung k ON k.oid = p.art_pruefung"));
+		}
+
+		[Fact]
+		public void ExportMitThreadsDerEinstellung()
+		{
+			Psql("DROP SCHEMA IF EXISTS t_threads CASCADE; CREATE SCHEMA t_threads");
+			string meldungen = Batch(tool =>
+			{
+				tool.Bestand = Beispielbestand();
+				tool.Bestand.FuegeHinzu(Objektart.Gib("Verwaltungsbezirk", tool.Bestand.GibVersion())).Setze("Bezeichnung", AnyType.Erzeuge("Kreis Nord"));
+				tool.BatchDbExport(Steuerung("t_threads", threads: "0"), null, null);
+			});
+			Assert.Contains("parallele Übertragung", meldungen);
+			Assert.Equal("Kreis Nord\nKreis Süd", Psql("SELECT bezeichnung FROM t_threads.verwaltungsbezirk ORDER BY 1"));
+			Assert.Equal("1500|123.25|H", Psql("SELECT a.laenge, s.station, p.art_pruefung FROM t_threads.abschnitt a, t_threads.strassenpunkt s, t_threads.pruefung p").Replace("Art_Pruefung.", ""));
 		}
 
 		[Fact]

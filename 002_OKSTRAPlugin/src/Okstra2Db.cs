@@ -551,10 +551,10 @@ namespace OKSTRAPlugin
                 int running = 1;
                 // Because trips is pre-decremented, a value of 1 or less performs no check and
                 // returns 1 unchanged. A result above zero means workers were still active when
-                // the trips ran out.
+                // the trips ran out. Objects still queued for the workers count as running.
                 while (running > 0 && --trips > 0)
                 {
-                    running = this.ActiveThreads;
+                    running = this.ActiveThreads + this.listInfo.Count;
                     if (running > 0)
                     {
                         Thread.Sleep(sleep);

@@ -9,7 +9,7 @@ namespace Oklabi_NET
     /// <summary>An object of a data set: values per property; relations keep their declared inverse in step.
     /// Besides the schema's properties, Gib answers "InternId" (the gml:id text), "Oklabinummer" (a number)
     /// and "Fachkennung" (the text of the identifying property).</summary>
-    public partial class Fachobjekt : OklabiObjekt
+    public partial class Fachobjekt : OklabiObjekt, IComparable
     {
         Objektart art;
         internal Datenbestand Bestand;
