@@ -1321,7 +1321,7 @@ namespace OKSTRAPlugin
         /// <summary>
         /// Converts one column value into an AnyType according to the property type. For a null or
         /// DBNull value the passed wert is returned unchanged. Casts expect the exact CLR type
-        /// delivered by the reader, e.g. int for ZAHL, Int64 for GANZE_ZAHL, double for REAL and
+        /// delivered by the reader, e.g. int for INTEGER, Int64 for GANZE_ZAHL, double for REAL and
         /// float for FLIESSKOMMAZAHL. Any other type throws InvalidCastException, which ends the
         /// row in processNext.
         /// </summary>

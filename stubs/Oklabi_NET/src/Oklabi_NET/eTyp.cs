@@ -8,7 +8,8 @@ namespace Oklabi_NET
     {
         // Stand-in: names that mean the same value kind share one number (the callers use
         // several spellings for the same kind). The first name of each group is the one
-        // the stand-in reports.
+        // the stand-in reports. The database jobs: export INTEGER/ZAHL/DEZIMALZAHL/ZAHLGROSS/ZEIT and
+        // import INTEGER/FLIESSKOMMAZAHL/REAL/GANZE_ZAHL/DATUMZEIT are int/float/double/long/date.
         Nichts = 0,
         Zeichenkette = 1,
         Zdt = 2,
