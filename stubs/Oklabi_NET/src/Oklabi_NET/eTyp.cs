@@ -8,7 +8,8 @@ namespace Oklabi_NET
     {
         // Stand-in: names that mean the same value kind share one number (the callers use
         // several spellings for the same kind). The first name of each group is the one
-        // the stand-in reports.
+        // the stand-in reports. The database jobs: export INTEGER/ZAHL/DEZIMALZAHL/ZAHLGROSS/ZEIT and
+        // import INTEGER/FLIESSKOMMAZAHL/REAL/GANZE_ZAHL/DATUMZEIT are int/float/double/long/date.
         Nichts = 0,
         Zeichenkette = 1,
         Zdt = 2,
@@ -37,7 +38,7 @@ namespace Oklabi_NET
         Datentyp_Gleitkommazahl = BereichFlt,
         Datentyp_Relation = Fachobjekt,
         Datentyp_Zeichenkette = Zeichenkette,
-        DATUM = Datum,
+        DATUM = 72,
         DatumUhrzeit = Datum,
         DATUMZEIT = Datum,
         DEZIMALZAHL = BereichFlt,
@@ -54,7 +55,7 @@ namespace Oklabi_NET
         Fließpunktzahl = BereichFlt,
         FLOAT = Gleitpunktzahl,
         float_ = Gleitpunktzahl,
-        GANZE_ZAHL = Zdt,
+        GANZE_ZAHL = LangeGanzeZahl,
         GanzeZahl = Zdt,
         Ganzzahl = Zdt,
         GEOMETRIE = Geometrie,
@@ -86,7 +87,7 @@ namespace Oklabi_NET
         OT_VOID = Nichts,
         R = Gleitpunktzahl,
         Real = Gleitpunktzahl,
-        REAL = Gleitpunktzahl,
+        REAL = BereichFlt,
         Referenz = Fachobjekt,
         ReferenzObjekt = Fachobjekt,
         RELATION = Fachobjekt,
@@ -166,7 +167,7 @@ namespace Oklabi_NET
         XlinkReference = 69,
         Z = 70,
         Zahl = 71,
-        ZEIT = 72,
+        ZEIT = Datum,
         Zeit = 73,
         BINAERDATEI = Geometrie,
         DatumZeit = 75
