@@ -120,13 +120,13 @@ namespace OKSTRAWerkzeug.Tests
   <okstra:Nullpunkt gml:id=""N1""><okstra:Kennung>A</okstra:Kennung><okstra:in_Netzknoten xlink:href=""#K1""/></okstra:Nullpunkt>
 </okstra:OKSTRA_Daten>");
 			string[] db = { "-host", "localhost", "-datenbank", Db, "-schema", schema, "-username", User, "-passwort", Pass, "-threads", "-1" };
-			var export = new System.Collections.Generic.List<string> { "-import", "-datei", Datei("n.xml"), "-export", "-dbsrs", "UTM32N" };
+			var export = new System.Collections.Generic.List<string> { "-import", "-datei", Datei("n.xml"), "-export", "-dbsrs", "UTM32N", "-dimension", "2" };
 			export.AddRange(db);
 			Lauf(export.ToArray());
-			var psi = new ProcessStartInfo("psql", "-h localhost -p " + Port + " -U " + User + " -d " + Db + " -At -c \"SELECT kennung FROM " + schema + ".netzknoten\"")
+			var psi = new ProcessStartInfo("psql", "-h localhost -p " + Port + " -U " + User + " -d " + Db + " -At -c \"SELECT kennung, st_astext(punktgeometrie) FROM " + schema + ".netzknoten\"")
 				{ UseShellExecute = false, RedirectStandardOutput = true };
 			psi.EnvironmentVariables["PGPASSWORD"] = Pass;
-			using (Process p = Process.Start(psi)) Assert.Equal("NK1", p.StandardOutput.ReadToEnd().Trim());
+			using (Process p = Process.Start(psi)) Assert.Equal("NK1|POINT(362000.5 5610000.25)", p.StandardOutput.ReadToEnd().Trim());
 			// Der Import läuft als eigenes Programm, wie aus der Shell.
 			Programm("-import -port " + Port + " " + string.Join(" ", db) + " -export -datei '" + Datei("db.xml") + "'", Datei("aus.txt"));
 			Assert.Contains("<okstra:Kennung>NK1</okstra:Kennung>", File.ReadAllText(Datei("db.xml")));

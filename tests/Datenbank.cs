@@ -53,11 +53,11 @@ namespace OKSTRAWerkzeug.Tests
 			Fachobjekt a = b.FuegeHinzu(Objektart.Gib("Abschnitt", v));
 			a.Setze("Kennung", AnyType.Erzeuge("AB1"));
 			a.Setze("Laenge", AnyType.Erzeuge(1500));
-			a.Setze("Liniengeometrie", AnyType.Erzeuge(Geometrie.Erzeuge(eGeoTyp.Linie, eKoordRefSys.EPSG25832, "LINESTRING (362000 5610000, 362100.5 5610050)")));
+			a.Setze("Liniengeometrie", AnyType.Erzeuge(Geometrie.Erzeuge(eGeoTyp.Linie, eKoordRefSys.EPSG25832, "LINESTRING (362000 5610000 100, 362100.5 5610050 101)")));
 			Fachobjekt sp = b.FuegeHinzu(Objektart.Gib("Strassenpunkt", v));
 			sp.Setze("Station", AnyType.Erzeuge(123.25));
 			sp.Setze("auf_Abschnitt_oder_Ast", AnyType.Erzeuge(a));
-			sp.Setze("Punktgeometrie", AnyType.Erzeuge(Geometrie.Erzeuge(eGeoTyp.Punkt, eKoordRefSys.EPSG25832, "POINT (362010 5610005)")));
+			sp.Setze("Punktgeometrie", AnyType.Erzeuge(Geometrie.Erzeuge(eGeoTyp.Punkt, eKoordRefSys.EPSG25832, "POINT (362010 5610005 100.5)")));
 			Fachobjekt p = b.FuegeHinzu(Objektart.Gib("Pruefung", v));
 			p.Setze("Art_Pruefung", AnyType.Erzeuge(Objektart.Gib("Art_Pruefung", v).GibEintrag("H")));
 			p.Setze("Pruefdatum", AnyType.Erzeuge(Datum.Erzeuge(2024, 5, 6)));
@@ -104,8 +104,8 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Equal("A", Psql("SELECT kennung FROM t_export.nullpunkt"));
 			Assert.Equal("hat_Nullpunkt|netzknoten|nullpunkt", Psql("SELECT role, source, target FROM t_export.zwischentab WHERE id = (SELECT oid FROM t_export.netzknoten)"));
 			Assert.Equal("OKSTRA-2.021", Psql("SELECT value FROM t_export._metadaten_ WHERE key = 'version'"));
-			// Zahlen, Schlüsselwert, Datum; 2D-Geometrie in der 3D-Spalte ohne Höhe (NaN)
-			Assert.Equal("1500|MULTILINESTRING Z ((362000 5610000 NaN,362100.5 5610050 NaN))|123.25|H|2024-05-06 00:00:00",
+			// Zahlen, Schlüsselwert, Datum
+			Assert.Equal("1500|MULTILINESTRING Z ((362000 5610000 100,362100.5 5610050 101))|123.25|H|2024-05-06 00:00:00",
 				Psql("SELECT a.laenge, st_astext(a.liniengeometrie), s.station, k.kennung, p.pruefdatum FROM t_export.abschnitt a, t_export.strassenpunkt s, t_export.pruefung p JOIN t_export.art_pruefung k ON k.oid = p.art_pruefung"));
 		}
 
@@ -131,7 +131,8 @@ namespace OKSTRAWerkzeug.Tests
 			Datenbestand geladen = null;
 			string meldungen = Batch(tool => { tool.BatchDbImport(Steuerung("t_import"), null, null); geladen = tool.Bestand; });
 			Assert.NotNull(geladen);
-			Assert.Equal(6, Objekte(geladen).Count(f => !f.GibObjektart().IstSchluesseltabelle()));
+			// die Zeilen der Schlüsseltabelle sind die Einträge der Version, keine Objekte des Bestands
+			Assert.Equal(6, geladen.GibAnzahl());
 			Fachobjekt k = Objekte(geladen).Single(f => f.GibObjektartname() == "Netzknoten");
 			Fachobjekt n = Objekte(geladen).Single(f => f.GibObjektartname() == "Nullpunkt");
 			Assert.Equal("NK1", k.Gib("Kennung").GibText());
@@ -142,9 +143,9 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Equal("Kreis Süd", Objekte(geladen).Single(f => f.GibObjektartname() == "Verwaltungsbezirk").Gib("Bezeichnung").GibText());
 			Fachobjekt a = Objekte(geladen).Single(f => f.GibObjektartname() == "Abschnitt"), sp = Objekte(geladen).Single(f => f.GibObjektartname() == "Strassenpunkt");
 			Assert.Equal(1500, a.Gib("Laenge").Gib<int>());
-			Assert.Equal("LINESTRING (362000 5610000, 362100.5 5610050)", a.Gib("Liniengeometrie").Gib<Geometrie>().GibWKT());
+			Assert.Equal("LINESTRING (362000 5610000 100, 362100.5 5610050 101)", a.Gib("Liniengeometrie").Gib<Geometrie>().GibWKT());
 			Assert.Equal(123.25, sp.Gib("Station").Gib<double>());
-			Assert.Equal("POINT (362010 5610005)", sp.Gib("Punktgeometrie").Gib<Geometrie>().GibWKT());
+			Assert.Equal("POINT (362010 5610005 100.5)", sp.Gib("Punktgeometrie").Gib<Geometrie>().GibWKT());
 			Assert.Same(a, sp.Gib("auf_Abschnitt_oder_Ast").Gib<Fachobjekt>());
 			Fachobjekt p = Objekte(geladen).Single(f => f.GibObjektartname() == "Pruefung");
 			Assert.Equal("H", p.Gib("Art_Pruefung").Gib<Fachobjekt>().Gib("Kennung").GibText());

@@ -1000,8 +1000,7 @@ namespace OKSTRAPlugin
                 auswahl.Befülle(this.metadata);
 
                 // In batch mode no dialog is shown, and the values filled in from the metadata are
-                // used as they are. The dimension is taken from the dialog only in interactive
-                // mode.
+                // used as they are.
                 if (!OKSTRAWerkzeug.OKSTRAWerkzeug.IstBatch)
                 {
                     _ = auswahl.ShowDialog();
@@ -1014,9 +1013,8 @@ namespace OKSTRAPlugin
                         // das Plugin ist fertig
                         return ergebnis;
                     }
-
-                    this.metadata.Dimension = auswahl.Dimension;
                 }
+                this.metadata.Dimension = auswahl.Dimension;
 
                 // gewähltes SRS
                 this.SRS = (int)auswahl.GewähltesSRS;

@@ -535,9 +535,6 @@ namespace OKSTRAPlugin
 									{
 										strVal = "ST_GeomFromEWKT('SRID=" + GibSRS(SRS).ToString() + ";" + wkt + "')";
 									}
-									// 3D-Spalten nehmen auch 2D-Geometrien auf: fehlende Höhen als NaN (vorhandene bleiben)
-									if( metadata.Dimension == 3 )
-										strVal = "ST_Force3D(" + strVal + ", 'NaN')";
 								}
 								else
 									strVal = "null";

@@ -7,7 +7,8 @@ namespace Oklabi_NET
 {
     /// <summary>Builds Fachobjekte of a data set from database rows. Objects are named
     /// "namespace.id" (their gml:id, found by Datenbestand.Suche); an object first met as the
-    /// target of a relation is a reference until its own row sets a value. Relations are
+    /// target of a relation is a reference until its own row sets a value; a key-table row names the
+    /// entry of the version's catalogue. Relations are
     /// collected and set by Verflechte, when every object exists.</summary>
     public partial class DBImporteur
     {
@@ -20,6 +21,7 @@ namespace Oklabi_NET
         public void Uebernimm(string p1, AnyType p2, string p3, string p4, AnyType p5, bool p6, bool p7)
         {
             Fachobjekt f = Objekt(p1, p2, p3);
+            if (f.Bestand != bestand) return;  // ein Eintrag des Katalogs der Version bleibt, wie er ist
             f.SetzeReferenz(false);
             if (p6) f.FuegeHinzu(p4, p5); else f.Setze(p4, p5);
         }
@@ -43,6 +45,13 @@ namespace Oklabi_NET
             if (f != null) return f;
             Objektart oa = Objektart.Gib(objektart, bestand.GibVersion());
             if (oa == null) throw Fehler.Neu("Objektart '" + objektart + "' gibt es in Version " + bestand.GibVersion().GibText(true) + " nicht");
+            if (oa.IstSchluesseltabelle())
+            {
+                // "...Objektart.Kennung": the entry of the version's key table, as after loading a file
+                int i = name.IndexOf("." + objektart + ".");
+                Fachobjekt eintrag = oa.GibEintrag(i >= 0 ? name.Substring(i + objektart.Length + 2) : name.Substring(name.LastIndexOf('.') + 1));
+                if (eintrag != null) return eintrag;
+            }
             f = bestand.FuegeHinzu(oa, name);
             f.SetzeReferenz(true);
             return f;
