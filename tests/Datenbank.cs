@@ -189,10 +189,10 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 		/// <summary>
-		/// Ruft im Menü Bearbeiten > Plugins... > Datenbank > Profil den Eintrag auf und bedient dabei die
-		/// Dialoge wie ein Benutzer: Anmeldung (DBParameter), Einstellungen (DBAuswahl), Rückfrage (Ja).
+		/// Ruft den Menüeintrag eines Datenbank-Plugins auf und bedient dabei die
+		/// Dialoge wie ein Benutzer: Anmeldung (DBParameter), Einstellungen (DBAuswahl), Rückfrage (Ja), Dateiauswahl (steuerdatei).
 		/// </summary>
-		static string Profil2Db(string eintrag, string schema)
+		static string PluginImMenü(string eintrag, string schema, string steuerdatei = null, Datenbestand bestand = null)
 		{
 			Sammler s = new Sammler();
 			Umgebung.Registriere(s);
@@ -204,12 +204,21 @@ namespace OKSTRAWerkzeug.Tests
 					Type t = f.GetType();
 					if (t.Name == "DBParameter")
 					{
+						s.Melde(0, "Anmeldedialog", eMeldTyp.Hinweis);
 						foreach (var w in new[] { Tuple.Create("Server", (object)"localhost"), Tuple.Create("Datenbank", (object)Db), Tuple.Create("Schema", (object)schema),
 							Tuple.Create("Portnummer", (object)int.Parse(Port)), Tuple.Create("Benutzername", (object)User), Tuple.Create("Passwort", (object)Pass) })
 							t.GetProperty(w.Item1).SetValue(f, w.Item2);
 						Klicke(f, "buttonOK_Click");
 					}
 					else if (t.Name == "DBAuswahl") Klicke(f, "buttonSchliessen_Click");
+					else if (t.Name == "DialogForm")  // Dateiauswahl (Steuerdatei)
+					{
+						var privat = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+						object dialog = t.GetField("owner", privat).GetValue(f);
+						typeof(System.Windows.Forms.FileDialog).GetField("fileNames", privat).SetValue(dialog, new[] { steuerdatei });
+						typeof(System.Windows.Forms.FileDialog).GetField("disable_form_closed_event", privat).SetValue(dialog, true);
+						f.DialogResult = System.Windows.Forms.DialogResult.OK;
+					}
 					else if (t.Name == "MessageBoxForm")
 					{
 						var text = t.GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
@@ -225,6 +234,7 @@ namespace OKSTRAWerkzeug.Tests
 				{
 					// Einstellungen > Profile... > Beispielprofil
 					tool.LiesProfile();
+					tool.Bestand = bestand;
 					tool.GewähltesProfil = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items)
 						.Select(i => i.Tag as Profil).First(p => p != null && p.GibName() == "Beispielprofil");
 					var item = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items).Single(i => i.Text == eintrag);
@@ -256,16 +266,27 @@ namespace OKSTRAWerkzeug.Tests
 		public void ProfilTabellenWerdenErstellt()
 		{
 			Psql("DROP SCHEMA IF EXISTS t_profil CASCADE; CREATE SCHEMA t_profil");
-			string meldungen = Profil2Db("Tabellen für Profil erstellen (alle Eigenschaften)", "t_profil");
+			string meldungen = PluginImMenü("Tabellen für Profil erstellen (alle Eigenschaften)", "t_profil");
 			Assert.Contains("Beende Erzeugung der Datenbanktabellen für Profil \"Beispielprofil\"", meldungen);
 			Assert.Equal("art_pruefung\nstrassenpunkt", Psql("SELECT table_name FROM information_schema.tables WHERE table_schema='t_profil' AND table_name IN ('art_pruefung','strassenpunkt','verwaltungsbezirk') ORDER BY 1"));
+		}
+
+		[Fact]
+		public void SteuerdateiTreibtExportOhneAnmeldedialog()
+		{
+			Psql("DROP SCHEMA IF EXISTS t_steuer CASCADE; CREATE SCHEMA t_steuer");
+			string datei = Path.Combine(Path.GetTempPath(), "t_steuer.settings");
+			File.WriteAllText(datei, "# Datenbank-Export\n" + Steuerung("t_steuer"));
+			string meldungen = PluginImMenü("in Datenbank, Steuerdatei lesen", null, datei, Beispielbestand());
+			Assert.DoesNotContain("Anmeldedialog", meldungen);
+			Assert.Equal("NK1", Psql("SELECT kennung FROM t_steuer.netzknoten"));
 		}
 
 		[Fact]
 		public void PrüfungMeldetNichtZugelasseneTabelle()
 		{
 			Exportiere("t_pruefung");
-			string meldungen = Profil2Db("vorhandene Tabellen gegen Profil prüfen", "t_pruefung");
+			string meldungen = PluginImMenü("vorhandene Tabellen gegen Profil prüfen", "t_pruefung");
 			Assert.Contains("Objektart verwaltungsbezirk ist nicht zugelassen", meldungen);
 			Assert.DoesNotContain("Objektart netzknoten ist nicht zugelassen", meldungen);
 		}
