@@ -192,7 +192,7 @@ namespace OKSTRAWerkzeug.Tests
 		/// Ruft den Menüeintrag eines Datenbank-Plugins auf und bedient dabei die
 		/// Dialoge wie ein Benutzer: Anmeldung (DBParameter), Einstellungen (DBAuswahl), Rückfrage (Ja), Dateiauswahl (steuerdatei).
 		/// </summary>
-		static string PluginImMenü(string eintrag, string schema, string steuerdatei = null, Datenbestand bestand = null)
+		static string PluginImMenü(string eintrag, string schema, string steuerdatei = null, Datenbestand bestand = null, Action<OKSTRAWerkzeug> danach = null)
 		{
 			Sammler s = new Sammler();
 			Umgebung.Registriere(s);
@@ -239,6 +239,7 @@ namespace OKSTRAWerkzeug.Tests
 						.Select(i => i.Tag as Profil).First(p => p != null && p.GibName() == "Beispielprofil");
 					var item = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items).Single(i => i.Text == eintrag);
 					Klicke(tool, "WählePlugin", item);
+					if (danach != null) danach(tool);
 					// wie Datei > Beenden: gibt das Programmprotokoll frei
 					tool.GetType().GetMethod("form_Closing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 						.Invoke(tool, new object[] { tool, new System.Windows.Forms.FormClosingEventArgs(System.Windows.Forms.CloseReason.UserClosing, false) });
@@ -269,6 +270,18 @@ namespace OKSTRAWerkzeug.Tests
 			string meldungen = PluginImMenü("Tabellen für Profil erstellen (alle Eigenschaften)", "t_profil");
 			Assert.Contains("Beende Erzeugung der Datenbanktabellen für Profil \"Beispielprofil\"", meldungen);
 			Assert.Equal("art_pruefung\nstrassenpunkt", Psql("SELECT table_name FROM information_schema.tables WHERE table_schema='t_profil' AND table_name IN ('art_pruefung','strassenpunkt','verwaltungsbezirk') ORDER BY 1"));
+		}
+
+		[Fact]
+		public void ImportÜberAnmeldedialog()
+		{
+			Exportiere("t_dialog");
+			string kennung = null;
+			// Datei > Daten laden > Datenbank > laden > in Bestand (vor dem Schließen gelesen: dabei wird der Bestand freigegeben)
+			string meldungen = PluginImMenü("in Bestand", "t_dialog",
+				danach: tool => kennung = Objekte(tool.Bestand).Single(f => f.GibObjektartname() == "Netzknoten").Gib("Kennung").GibText());
+			Assert.Contains("Anmeldedialog", meldungen);
+			Assert.Equal("NK1", kennung);
 		}
 
 		[Fact]
