@@ -289,10 +289,12 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			Psql("DROP SCHEMA IF EXISTS t_steuer CASCADE; CREATE SCHEMA t_steuer");
 			string datei = Path.Combine(Path.GetTempPath(), "t_steuer.settings");
-			File.WriteAllText(datei, "# Datenbank-Export\n" + Steuerung("t_steuer"));
+			string sql = Path.Combine(Path.GetTempPath(), "t_steuer.sql");
+			File.WriteAllText(datei, "# Datenbank-Export mit SQL-Protokoll\n" + Steuerung("t_steuer") + "\nprotokoll=" + sql);
 			string meldungen = PluginImMenü("in Datenbank, Steuerdatei lesen", null, datei, Beispielbestand());
 			Assert.DoesNotContain("Anmeldedialog", meldungen);
 			Assert.Equal("NK1", Psql("SELECT kennung FROM t_steuer.netzknoten"));
+			Assert.Contains("netzknoten", File.ReadAllText(sql));
 		}
 
 		[Fact]
