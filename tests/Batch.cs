@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Reflection;
 using Xunit;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -15,7 +16,6 @@ namespace OKSTRAWerkzeug.Tests
 	{
 		static readonly Type batch = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OKSTRA-Skript.exe")).GetType("OKSTRAWerkzeug.Batch");
 		readonly string ordner = Path.Combine(Path.GetTempPath(), "batch-" + Guid.NewGuid().ToString("N"));
-		static string Env(string name, string vorgabe) { string w = Environment.GetEnvironmentVariable(name); return string.IsNullOrEmpty(w) ? vorgabe : w; }
 		static readonly string Port = Env("OKSTRA_PG_PORT", "5432"), Db = Env("OKSTRA_PG_DB", "okstra"),
 			User = Env("OKSTRA_PG_USER", "okstra"), Pass = Env("OKSTRA_PG_PASSWORD", "okstra");
 

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -37,7 +38,6 @@ namespace OKSTRAWerkzeug.Tests
 			uhr = new System.Threading.Timer(Takt, null, 100, 100);
 		}
 
-		static IEnumerable<Control> Alle(Control c) { foreach (Control k in c.Controls) { yield return k; foreach (Control x in Alle(k)) yield return x; } }
 
 		/// <summary>Läuft im Takt auf einem eigenen Thread und gibt jeden offenen modalen Dialog an den Thread seines Fensters.</summary>
 		void Takt(object zustand)

@@ -5,6 +5,7 @@ using System.Linq;
 using Oklabi_NET;
 using Xunit;
 using Version = Oklabi_NET.Version;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -13,7 +14,6 @@ namespace OKSTRAWerkzeug.Tests
 	/// </summary>
 	public class Datenbank
 	{
-		static string Env(string name, string vorgabe) { string w = Environment.GetEnvironmentVariable(name); return string.IsNullOrEmpty(w) ? vorgabe : w; }
 		static readonly string Port = Env("OKSTRA_PG_PORT", "5432"), Db = Env("OKSTRA_PG_DB", "okstra"),
 			User = Env("OKSTRA_PG_USER", "okstra"), Pass = Env("OKSTRA_PG_PASSWORD", "okstra");
 
@@ -152,13 +152,6 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Equal("2024-05-06", p.Gib("Pruefdatum").GibText());
 		}
 
-		static Profil Beispielprofil()
-		{
-			Enumerator e = Profil.GibProfile();
-			while (e.MoveNext()) if (((Profil)e.Current).GibName() == "Beispielprofil") return (Profil)e.Current;
-			throw new InvalidOperationException("Beispielprofil fehlt");
-		}
-
 		[Fact]
 		public void ExportMitProfilLässtNichtZugelasseneObjektartenAus()
 		{
@@ -208,17 +201,10 @@ namespace OKSTRAWerkzeug.Tests
 						foreach (var w in new[] { Tuple.Create("Server", (object)"localhost"), Tuple.Create("Datenbank", (object)Db), Tuple.Create("Schema", (object)schema),
 							Tuple.Create("Portnummer", (object)int.Parse(Port)), Tuple.Create("Benutzername", (object)User), Tuple.Create("Passwort", (object)Pass) })
 							t.GetProperty(w.Item1).SetValue(f, w.Item2);
-						Klicke(f, "buttonOK_Click");
+						Rufe(f, "buttonOK_Click", f, EventArgs.Empty);
 					}
-					else if (t.Name == "DBAuswahl") Klicke(f, "buttonSchliessen_Click");
-					else if (t.Name == "DialogForm")  // Dateiauswahl (Steuerdatei)
-					{
-						var privat = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-						object dialog = t.GetField("owner", privat).GetValue(f);
-						typeof(System.Windows.Forms.FileDialog).GetField("fileNames", privat).SetValue(dialog, new[] { steuerdatei });
-						typeof(System.Windows.Forms.FileDialog).GetField("disable_form_closed_event", privat).SetValue(dialog, true);
-						f.DialogResult = System.Windows.Forms.DialogResult.OK;
-					}
+					else if (t.Name == "DBAuswahl") Rufe(f, "buttonSchliessen_Click", f, EventArgs.Empty);
+					else if (t.Name == "DialogForm") WähleDatei(f, steuerdatei);  // Dateiauswahl (Steuerdatei)
 					else if (t.Name == "MessageBoxForm")
 					{
 						var text = t.GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
@@ -238,20 +224,14 @@ namespace OKSTRAWerkzeug.Tests
 					tool.GewähltesProfil = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items)
 						.Select(i => i.Tag as Profil).First(p => p != null && p.GibName() == "Beispielprofil");
 					var item = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items).Single(i => i.Text == eintrag);
-					Klicke(tool, "WählePlugin", item);
+					Rufe(tool, "WählePlugin", item, EventArgs.Empty);
 					if (danach != null) danach(tool);
 					// wie Datei > Beenden: gibt das Programmprotokoll frei
-					tool.GetType().GetMethod("form_Closing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-						.Invoke(tool, new object[] { tool, new System.Windows.Forms.FormClosingEventArgs(System.Windows.Forms.CloseReason.UserClosing, false) });
+					Beende(tool);
 				}
 			}
 			finally { timer.Dispose(); s.Vernichte(); }
 			return s.Text.ToString();
-		}
-
-		static void Klicke(object form, string handler, object sender = null)
-		{
-			form.GetType().GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { sender ?? form, EventArgs.Empty });
 		}
 
 		static System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripMenuItem> Menüeinträge(System.Windows.Forms.ToolStripItemCollection items)

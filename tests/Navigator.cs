@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -31,26 +32,6 @@ namespace OKSTRAWerkzeug.Tests
 			if (tool != null) tool.Dispose();
 		}
 
-		static object Rufe(object ziel, string name, params object[] args)
-		{
-			for (Type t = ziel.GetType(); t != null; t = t.BaseType)
-			{
-				MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
-				if (m != null) return m.Invoke(ziel, args);
-			}
-			throw new MissingMethodException(name);
-		}
-
-		static T Feld<T>(object ziel, string name)
-		{
-			for (Type t = ziel.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-				if (f != null) return (T)f.GetValue(ziel);
-			}
-			throw new MissingFieldException(name);
-		}
 
 		Fachobjekt Neu(string art, params object[] werte)
 		{
@@ -431,14 +412,7 @@ namespace OKSTRAWerkzeug.Tests
 			baum.SelectedNode = Knoten(nullpunkt);
 			Eintrag(Kontextmenü(baum), "Markiere").PerformClick();
 			// Dateiauswahl wie mit Klick auf Speichern
-			Beantworte("Speichern", f =>
-			{
-				BindingFlags privat = BindingFlags.Instance | BindingFlags.NonPublic;
-				object dialog = f.GetType().GetField("owner", privat).GetValue(f);
-				typeof(FileDialog).GetField("fileNames", privat).SetValue(dialog, new[] { datei });
-				typeof(FileDialog).GetField("disable_form_closed_event", privat).SetValue(dialog, true);
-				f.DialogResult = DialogResult.OK;
-			});
+			Beantworte("Speichern", f => WähleDatei(f, datei));
 			Feld<ToolStripMenuItem>(nav, "entladenToolStripMenuItem").PerformClick();
 			string xml = System.IO.File.ReadAllText(datei);
 			Assert.Contains(nullpunkt.Gib("InternId").GibText(), xml);

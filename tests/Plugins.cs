@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
 using Version = Oklabi_NET.Version;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -45,13 +46,6 @@ namespace OKSTRAWerkzeug.Tests
 
 		static Datenbestand Bestand(Version v = null) { return Datenbestand.Erzeuge(v ?? Version.Erzeuge(2, 21, 0)); }
 
-		static Fachobjekt Neu(Datenbestand b, string art, params object[] werte)
-		{
-			Fachobjekt f = b.FuegeHinzu(Objektart.Gib(art, b.GibVersion()));
-			for (int i = 0; i < werte.Length; i += 2) f.Setze((string)werte[i], AnyType.Erzeuge(werte[i + 1]));
-			return f;
-		}
-
 		static List<Fachobjekt> Objekte(Datenbestand b, string art)
 		{
 			var l = new List<Fachobjekt>();
@@ -60,16 +54,6 @@ namespace OKSTRAWerkzeug.Tests
 			return l;
 		}
 
-		static ToolStripMenuItem Menü(ToolStripItemCollection items, params string[] pfad)
-		{
-			ToolStripMenuItem item = null;
-			foreach (string text in pfad)
-			{
-				item = items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
-				items = item.DropDownItems;
-			}
-			return item;
-		}
 
 		/// <summary>Klickt Bearbeiten > Plugins... > pfad (über WählePlugin, wie der Klick auf den Eintrag).</summary>
 		void Klicke(params string[] pfad)
@@ -100,17 +84,9 @@ namespace OKSTRAWerkzeug.Tests
 		/// <summary>Wählt im nächsten Datei-Dialog (Öffnen oder Speichern) die Datei, wie mit Klick auf Öffnen/Speichern.</summary>
 		void WähleDatei(string pfad)
 		{
-			Beantworte("DialogForm", f =>
-			{
-				object dialog = f.GetType().GetField("owner", Privat).GetValue(f);
-				typeof(FileDialog).GetField("fileNames", Privat).SetValue(dialog, new[] { pfad });
-				typeof(FileDialog).GetField("disable_form_closed_event", Privat).SetValue(dialog, true);
-				f.DialogResult = DialogResult.OK;
-			});
+			Beantworte("DialogForm", f => Hilfen.WähleDatei(f, pfad));
 		}
 
-		static T Element<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true).Single(); }
-		static void Rufe(object ziel, string methode) { ziel.GetType().GetMethod(methode, Privat).Invoke(ziel, new object[] { ziel, EventArgs.Empty }); }
 
 		/// <summary>Setzt eine Einstellung für die Dauer von aktion (Plugins lesen sie beim Start des Fensters).</summary>
 		static void MitEinstellung<T>(eEinstellung e, T wert, Action aktion)
@@ -196,8 +172,7 @@ namespace OKSTRAWerkzeug.Tests
 			MitEinstellung(eEinstellung.MenuPluginsNutzen, true, () =>
 			{
 				Werkzeug(b);
-				Enumerator e = Profil.GibProfile();
-				while (e.MoveNext()) if (((Profil)e.Current).GibName() == "Beispielprofil") tool.GewähltesProfil = (Profil)e.Current;
+				tool.GewähltesProfil = Beispielprofil();
 				Klicke("Korrekturen", "Datenbestand", "mit Profil reduzieren");
 			});
 			Assert.Equal(1, b.GibAnzahl());
@@ -212,7 +187,7 @@ namespace OKSTRAWerkzeug.Tests
 			tool.BestandListe = new ArrayList { new Datenquelle(b1, "neu.xml"), new Datenquelle(b2, "alt.xml") };
 			tool.Bestand = b1;
 			// Bestandauswahl: beide Bestände ankreuzen, Weiter
-			Beantworte("Bestandauswahl", f => { Rufe(f, "buttonAlle_Click"); Rufe(f, "buttonWeiter_Click"); });
+			Beantworte("Bestandauswahl", f => { Rufe(f, "buttonAlle_Click", f, EventArgs.Empty); Rufe(f, "buttonWeiter_Click", f, EventArgs.Empty); });
 		}
 
 		[Fact]
@@ -225,7 +200,7 @@ namespace OKSTRAWerkzeug.Tests
 			Beantworte("Objektartliste", f =>
 			{
 				foreach (ListViewItem i in Element<ListView>(f, "listViewObjektarten").Items) i.Checked = true;
-				Rufe(f, "buttonWeiter_Click");
+				Rufe(f, "buttonWeiter_Click", f, EventArgs.Empty);
 			});
 			// "Wollen Sie das Resultat anschauen?" -> Ja (ohne Batch-Modus, damit die Frage gestellt wird)
 			Beantworte("MessageBoxForm", f => f.DialogResult = DialogResult.Yes);
@@ -331,8 +306,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			string datei = Path.Combine(ordner, "profil.txt");
 			Werkzeug(null);
-			Enumerator e = Profil.GibProfile();
-			while (e.MoveNext()) if (((Profil)e.Current).GibName() == "Beispielprofil") tool.GewähltesProfil = (Profil)e.Current;
+			tool.GewähltesProfil = Beispielprofil();
 			WähleDatei(datei);
 			Klicke("Ausgabe", "Profil ausgeben", "Text (Text)");
 			string[] text = File.ReadAllLines(datei, System.Text.Encoding.Default);

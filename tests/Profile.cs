@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -17,26 +18,11 @@ namespace OKSTRAWerkzeug.Tests
 	{
 		static readonly string ordner = Path.Combine(Path.GetTempPath(), "okstra-profile-tests");
 
-		static object Feld(object o, string name)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-				if (f != null) return f.GetValue(o);
-			}
-			throw new MissingFieldException(name);
-		}
-		static object Rufe(object o, string name, params object[] a)
-		{
-			return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, a.Select(x => x.GetType()).ToArray(), null).Invoke(o, a);
-		}
 		static ToolStripMenuItem Eintrag(ToolStripMenuItem menü, params string[] pfad)
 		{
 			foreach (string t in pfad) menü = menü.DropDownItems.OfType<ToolStripMenuItem>().First(m => m.Text.StartsWith(t));
 			return menü;
 		}
-		/// <summary>Schließt das Hauptfenster wie beim Beenden (gibt das Protokoll frei).</summary>
-		static void Beende(OKSTRAWerkzeug tool) { Rufe(tool, "form_Closing", tool, new FormClosingEventArgs(CloseReason.UserClosing, false)); }
 		static string Datei(string name, string inhalt)
 		{
 			Directory.CreateDirectory(ordner);
@@ -51,8 +37,8 @@ namespace OKSTRAWerkzeug.Tests
 			string d = Datei("zusatz.xml", "<profile><profil name=\"Zusatzprofil\" modellversion=\"1.014\" modell=\"OKSTRA\"><paket name=\"Strassennetz\"/></profil></profile>");
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
-				ToolStripMenuItem profile = (ToolStripMenuItem)Feld(tool, "profileToolStripMenuItem");
-				TextBox anzeige = (TextBox)Feld(tool, "textBoxProfil");
+				ToolStripMenuItem profile = Feld<ToolStripMenuItem>(tool, "profileToolStripMenuItem");
+				TextBox anzeige = Feld<TextBox>(tool, "textBoxProfil");
 				tool.reset_profil_Click(tool, EventArgs.Empty);
 				Eintrag(profile, "Profildatei Beispielprofil.xml", "Beispielprofil").PerformClick();
 				Assert.Equal("Profil: Beispielprofil", anzeige.Text);
@@ -75,13 +61,13 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
-				ToolStripMenuItem profile = (ToolStripMenuItem)Feld(tool, "profileToolStripMenuItem");
+				ToolStripMenuItem profile = Feld<ToolStripMenuItem>(tool, "profileToolStripMenuItem");
 				tool.reset_profil_Click(tool, EventArgs.Empty);
 				Eintrag(profile, "Standardprofil", "OKSTRA-2.021").PerformClick();
 				Profil p = tool.GewähltesProfil;
 				Assert.True(p.IstStandardprofil());
 				Assert.True(p.IstZugelassen(Objektart.Gib("Verwaltungsbezirk", p.GibVersion())));
-				Assert.Equal("Profil: Standardprofil OKSTRA-2.021", ((TextBox)Feld(tool, "textBoxProfil")).Text);
+				Assert.Equal("Profil: Standardprofil OKSTRA-2.021", Feld<TextBox>(tool, "textBoxProfil").Text);
 				Beende(tool);
 			}
 		}
@@ -94,11 +80,10 @@ namespace OKSTRAWerkzeug.Tests
 			// im Batch-Modus ohne Meldungsboxen; das Profil wie mit Einstellungen > Profile... gewählt
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
 			{
-				Enumerator alle = Profil.GibProfile();
-				while (tool.GewähltesProfil == null && alle.MoveNext()) if (alle.GibObjekt<Profil>().GibName() == "Beispielprofil") tool.GewähltesProfil = alle.GibObjekt<Profil>();
+				tool.GewähltesProfil = Beispielprofil();
 				Rufe(tool, "profilEditierenToolStripMenuItem_Click", tool, EventArgs.Empty);
 				Navigator nav = Navigator.GibNavigator;
-				TreeView baum = (TreeView)Feld(nav, "explorerDialogBaum");
+				TreeView baum = Feld<TreeView>(nav, "explorerDialogBaum");
 				// Kontextmenü "Ändere Verfügbarkeit": Objektart Nullpunkt und Schlüsseltabelle Art_Pruefung abwählen
 				TreeNode nullpunkt = Eintrag(baum, "Schema Strassennetz", "Nullpunkt");
 				TreeNode art = Eintrag(baum, "Schema Allgemeine_Objekte", "Art_Pruefung");
@@ -111,7 +96,7 @@ namespace OKSTRAWerkzeug.Tests
 				Assert.Equal(0, ((ProfilEintrag)art.Tag).Wert);
 				// Prüfe Profil: Pruefung verlangt Art_Pruefung
 				Rufe(nav, "prüfeToolStripMenuItem_Click", nav, EventArgs.Empty);
-				Assert.NotEmpty((IList)Feld(nav, "prüfKnoten"));
+				Assert.NotEmpty(Feld<IList>(nav, "prüfKnoten"));
 				Rufe(nav, "schlüsseltabellenErgänzenToolStripMenuItem_Click", nav, EventArgs.Empty);
 				Assert.Equal(1, ((ProfilEintrag)art.Tag).Wert);
 				// Profil speichern: nach der Dateiauswahl
@@ -142,7 +127,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
-				ToolStripMenuItem fb = (ToolStripMenuItem)Feld(tool, "fachbedeutungenToolStripMenuItem");
+				ToolStripMenuItem fb = Feld<ToolStripMenuItem>(tool, "fachbedeutungenToolStripMenuItem");
 				ToolStripMenuItem nw = fb.DropDownItems.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>())
 					.First(m => m.Tag is FblVersion && ((FblVersion)m.Tag).GibBundesland() == "NW");
 				nw.PerformClick();
@@ -160,9 +145,7 @@ namespace OKSTRAWerkzeug.Tests
 			string d = Datei("mitprofil.xml", null);
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
 			{
-				Enumerator alle = Profil.GibProfile();
-				Profil p = null;
-				while (p == null && alle.MoveNext()) if (alle.GibObjekt<Profil>().GibName() == "Beispielprofil") p = alle.GibObjekt<Profil>();
+				Profil p = Beispielprofil();
 				Datenbestand b = Datenbestand.Erzeuge(p.GibVersion());
 				b.FuegeHinzu(Objektart.Gib("Strasse", p.GibVersion())).Setze("Strassenbezeichnung", AnyType.Erzeuge("B 51"));
 				b.FuegeHinzu(Objektart.Gib("Verwaltungsbezirk", p.GibVersion())).Setze("Bezeichnung", AnyType.Erzeuge("Nord"));
@@ -184,7 +167,7 @@ namespace OKSTRAWerkzeug.Tests
 				try
 				{
 					// Einstellungen > Umgebung...: Wert in der Liste geändert, dann "Übernehmen"
-					Einstellung e = ((ListView)Feld(dialog, "listViewEinstellungen")).Items.Cast<ListViewItem>()
+					Einstellung e = Feld<ListView>(dialog, "listViewEinstellungen").Items.Cast<ListViewItem>()
 						.Select(i => i.Tag as Einstellung).First(x => x != null && x.Setzung == eEinstellung.schluesseltabellenPruefen);
 					e.Setting = !vorher;
 					Rufe(dialog, "buttonÜbernehmen_Click", dialog, EventArgs.Empty);
@@ -223,7 +206,7 @@ namespace OKSTRAWerkzeug.Tests
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
 			using (EinstellungenDialog dialog = new EinstellungenDialog(tool))
 			{
-				Einstellung e = ((ListView)Feld(dialog, "listViewEinstellungen")).Items.Cast<ListViewItem>()
+				Einstellung e = Feld<ListView>(dialog, "listViewEinstellungen").Items.Cast<ListViewItem>()
 					.Select(i => i.Tag as Einstellung).First(x => x != null && x.Setzung == eEinstellung.fachbedeutungslistenPruefen);
 				AppDomain neustart = null;
 				try
@@ -268,7 +251,7 @@ namespace OKSTRAWerkzeug.Tests
 					return mithörer.GibFehlerliste(eMeldTyp.Fehler).Cast<string>().ToList();
 				};
 				// Einstellungen > Fachbedeutungen > NW > Version 1.6 (fb-NW-16.csv kennt 1001, nicht 4711)
-				ToolStripMenuItem fbMenü = (ToolStripMenuItem)Feld(tool, "fachbedeutungenToolStripMenuItem");
+				ToolStripMenuItem fbMenü = Feld<ToolStripMenuItem>(tool, "fachbedeutungenToolStripMenuItem");
 				Eintrag(fbMenü, "NW", "Version 1.6").PerformClick();
 				Assert.Collection(prüfe(), m => Assert.Contains("Fachbedeutung '4711' fehlt in der Liste Fachbedeutungen NW 1.6", m));
 				Eintrag(fbMenü, "ohne Prüfung").PerformClick();
@@ -303,8 +286,7 @@ namespace OKSTRAWerkzeug.Tests
 				}
 				using (OKSTRAWerkzeug editor = new OKSTRAWerkzeug(true, true))
 				{
-					Enumerator alle = Profil.GibProfile();
-					while (beispiel == null && alle.MoveNext()) if (alle.GibObjekt<Profil>().GibName() == "Beispielprofil") beispiel = alle.GibObjekt<Profil>();
+					beispiel = Beispielprofil();
 					editor.GewähltesProfil = beispiel;
 					// im Profileditor: Bearbeiten > OKSTRA-Werkzeug... (openOkstraWerkzeug_Click mit dem Programmordner)
 					editor.ZeigeDateiAn(Path.Combine(bin, "OKSTRA-Werkzeug.exe"), "Werkzeug");
@@ -340,7 +322,7 @@ namespace OKSTRAWerkzeug.Tests
 						{
 							NavigatorInfo f = Application.OpenForms.OfType<NavigatorInfo>().FirstOrDefault(x => x.Visible);
 							if (f == null) return;
-							texte = new[] { "textBoxÜberschrift1", "textBoxWerkzeug", "textBoxReleasedatum", "textBoxVersion" }.Select(n => ((TextBox)Feld(f, n)).Text).ToArray();
+							texte = new[] { "textBoxÜberschrift1", "textBoxWerkzeug", "textBoxReleasedatum", "textBoxVersion" }.Select(n => Feld<TextBox>(f, n).Text).ToArray();
 							f.Close();
 						};
 						uhr.Start();

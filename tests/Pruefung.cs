@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
 using Version = Oklabi_NET.Version;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -48,16 +49,9 @@ namespace OKSTRAWerkzeug.Tests
 		public void Dispose()
 		{
 			foreach (var u in uhren) u.Dispose();
-			if (fenster != null) Rufe(fenster, "form_Closing", fenster, new FormClosingEventArgs(CloseReason.UserClosing, false));
+			if (fenster != null) Beende(fenster);
 			Environment.SetEnvironmentVariable("XDG_OPEN_LOG", null);
 			try { Directory.Delete(dir, true); } catch (IOException) { }
-		}
-
-		static Fachobjekt Neu(Datenbestand b, string art, params object[] werte)
-		{
-			Fachobjekt f = b.FuegeHinzu(Objektart.Gib(art, b.GibVersion()));
-			for (int i = 0; i < werte.Length; i += 2) f.Setze((string)werte[i], AnyType.Erzeuge(werte[i + 1]));
-			return f;
 		}
 
 		static Geometrie Geo(eGeoTyp typ, string wkt) { return Geometrie.Erzeuge(typ, eKoordRefSys.ETRS89_UTM32, wkt); }
@@ -94,16 +88,6 @@ namespace OKSTRAWerkzeug.Tests
 			Fachobjekt rand = Neu(b, "Linie_Flaechenelement", "hat_Linie", linie,
 				"bei_Linienfunktion", Objektart.Gib("Linienfunktion", b.GibVersion()).GibEintrag(0));
 			Neu(b, "Flaechenelement", "beschrieben_durch_Linien", rand);
-		}
-
-		static T Feld<T>(object o, string name)
-		{
-			return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-		}
-
-		static void Rufe(object o, string methode, params object[] args)
-		{
-			o.GetType().GetMethod(methode, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
 		}
 
 		/// <summary>Beantwortet das nächste modale Fenster (eine Meldungsbox oder sonst einen Dialog) so, wie es
@@ -149,13 +133,6 @@ namespace OKSTRAWerkzeug.Tests
 				return mithörer.GibFehlerliste(eMeldTyp.Fehler).Cast<string>().ToList();
 			}
 			finally { mithörer.Vernichte(); }
-		}
-
-		static Profil Beispielprofil()
-		{
-			Enumerator e = Profil.GibProfile();
-			while (e.MoveNext()) if (((Profil)e.Current).GibName() == "Beispielprofil") return (Profil)e.Current;
-			throw new InvalidOperationException("Beispielprofil fehlt");
 		}
 
 		[Fact]

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -85,15 +86,6 @@ namespace OKSTRAWerkzeug.Tests
 			return aus;
 		}
 
-		static object Rufe(OKSTRAWerkzeug tool, string methode, params object[] args)
-		{
-			return typeof(OKSTRAWerkzeug).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-				.Single(m => m.Name == methode && m.GetParameters().Length == args.Length).Invoke(tool, args);
-		}
-		static T Feld<T>(object form, string name)
-		{
-			return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-		}
 		/// <summary>Die gesammelten Meldungen, ohne die über eine schon belegte Protokolldatei des Programms.</summary>
 		static string[] Texte(MeldungProtokoll meldungen)
 		{
@@ -102,7 +94,7 @@ namespace OKSTRAWerkzeug.Tests
 		/// <summary>Schließt das Fenster wie der Benutzer (gibt u. a. die Protokolldatei des Programms frei).</summary>
 		static void Schließe(OKSTRAWerkzeug tool)
 		{
-			Rufe(tool, "form_Closing", tool, new FormClosingEventArgs(CloseReason.UserClosing, false));
+			Beende(tool);
 			tool.Dispose();
 		}
 
@@ -198,11 +190,7 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void TabellenFürProfil_SindLeerMitErlaubtenSpalten()
 		{
-			Enumerator profile = Profil.GibProfile();
-			Profil profil = null;
-			while (profile.MoveNext())
-				if (profil == null && ((Profil)profile.Current).GibName() == "Beispielprofil")
-					profil = (Profil)profile.Current;
+			Profil profil = Beispielprofil();
 			string db = Path.Combine(ordner, "profil.db");
 			var meldungen = new MeldungProtokoll();
 			Fehlermeldung.ProtokolliereMeldungen(meldungen);

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -14,18 +15,7 @@ namespace OKSTRAWerkzeug.Tests
 	/// </summary>
 	public class Testdaten
 	{
-		static ToolStripMenuItem Menü(ToolStripItemCollection items, params string[] pfad)
-		{
-			ToolStripMenuItem item = null;
-			foreach (string text in pfad)
-			{
-				item = items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
-				items = item.DropDownItems;
-			}
-			return item;
-		}
 
-		static T Element<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true).Single(); }
 
 		/// <summary>Klickt Erzeugen im Menü; sobald der Dialog sichtbar ist, bedient ihn aktion.</summary>
 		static void Erzeuge(OKSTRAWerkzeug tool, Action<Form> aktion)
@@ -47,9 +37,7 @@ namespace OKSTRAWerkzeug.Tests
 		static OKSTRAWerkzeug MitBeispielprofil()
 		{
 			OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true);
-			Enumerator profile = Profil.GibProfile();
-			while (tool.GewähltesProfil == null && profile.MoveNext())
-				if (((Profil)profile.Current).GibName() == "Beispielprofil") tool.GewähltesProfil = (Profil)profile.Current;
+			tool.GewähltesProfil = Beispielprofil();
 			return tool;
 		}
 

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -103,7 +104,6 @@ namespace OKSTRAWerkzeug.Tests
 			public void Dispose() { uhr.Dispose(); }
 		}
 
-		static IEnumerable<Control> Alle(Control c) { foreach (Control k in c.Controls) { yield return k; foreach (Control x in Alle(k)) yield return x; } }
 		static T Knopf<T>(Form f, string name) where T : Control { return Alle(f).OfType<T>().First(k => name == null || k.Name == name); }
 
 		/// <summary>

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Oklabi_NET;
+
+namespace OKSTRAWerkzeug.Tests
+{
+	/// <summary>
+	/// Hilfen, die mehrere Testklassen brauchen.
+	/// </summary>
+	internal static class Hilfen
+	{
+		/// <summary>Wert der Umgebungsvariablen, ohne ihn die Vorgabe.</summary>
+		public static string Env(string name, string vorgabe) { string w = Environment.GetEnvironmentVariable(name); return string.IsNullOrEmpty(w) ? vorgabe : w; }
+
+		/// <summary>Das Beispielprofil aus dem Profilordner.</summary>
+		public static Profil Beispielprofil()
+		{
+			Enumerator e = Profil.GibProfile();
+			while (e.MoveNext()) if (((Profil)e.Current).GibName() == "Beispielprofil") return (Profil)e.Current;
+			throw new InvalidOperationException("Beispielprofil fehlt");
+		}
+
+		/// <summary>Ein neues Objekt der Objektart mit den Werten (Eigenschaft, Wert, Eigenschaft, Wert ...).</summary>
+		public static Fachobjekt Neu(Datenbestand b, string art, params object[] werte)
+		{
+			Fachobjekt f = b.FuegeHinzu(Objektart.Gib(art, b.GibVersion()));
+			for (int i = 0; i < werte.Length; i += 2) f.Setze((string)werte[i], AnyType.Erzeuge(werte[i + 1]));
+			return f;
+		}
+
+		/// <summary>Der Menüeintrag auf dem Pfad der Texte.</summary>
+		public static ToolStripMenuItem Menü(ToolStripItemCollection items, params string[] pfad)
+		{
+			ToolStripMenuItem item = null;
+			foreach (string text in pfad)
+			{
+				item = items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
+				items = item.DropDownItems;
+			}
+			return item;
+		}
+
+		public static IEnumerable<Control> Alle(Control c) { foreach (Control k in c.Controls) { yield return k; foreach (Control x in Alle(k)) yield return x; } }
+		public static T Element<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true).Single(); }
+
+		/// <summary>Ruft die (auch private, auch geerbte) Methode mit so vielen Argumenten auf.</summary>
+		public static object Rufe(object ziel, string name, params object[] args)
+		{
+			for (Type t = ziel.GetType(); t != null; t = t.BaseType)
+			{
+				MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
+				if (m != null) return m.Invoke(ziel, args);
+			}
+			throw new MissingMethodException(name);
+		}
+
+		/// <summary>Beantwortet Monos Datei-Dialog (Öffnen oder Speichern) mit der Datei, wie mit Klick auf Öffnen/Speichern.</summary>
+		public static void WähleDatei(Form dialogFenster, string pfad)
+		{
+			BindingFlags privat = BindingFlags.Instance | BindingFlags.NonPublic;
+			object dialog = dialogFenster.GetType().GetField("owner", privat).GetValue(dialogFenster);
+			typeof(FileDialog).GetField("fileNames", privat).SetValue(dialog, new[] { pfad });
+			typeof(FileDialog).GetField("disable_form_closed_event", privat).SetValue(dialog, true);
+			dialogFenster.DialogResult = DialogResult.OK;
+		}
+
+		/// <summary>Schließt das Fenster wie Datei > Beenden (gibt u. a. die Protokolldatei des Programms frei).</summary>
+		public static void Beende(Form fenster) { Rufe(fenster, "form_Closing", fenster, new FormClosingEventArgs(CloseReason.UserClosing, false)); }
+
+		/// <summary>Der Wert des (auch privaten, auch geerbten) Feldes.</summary>
+		public static T Feld<T>(object ziel, string name)
+		{
+			for (Type t = ziel.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+				if (f != null) return (T)f.GetValue(ziel);
+			}
+			throw new MissingFieldException(name);
+		}
+	}
+}
