@@ -64,12 +64,12 @@ namespace Oklabi_NET
         {
             try { return f(); }
             catch (Ausnahme) { throw; }
-            catch (System.Xml.XmlException ex)
+            catch (Exception ex)
             {
-                Fehler.Melde("Es gab Fehler bei der Validierung der Datei " + Eingabe.Beschreibung + ": " + ex.Message, eMeldTyp.Fehler);
+                // a file that is not well-formed XML fails validation
+                if (ex is System.Xml.XmlException) Fehler.Melde("Es gab Fehler bei der Validierung der Datei " + Eingabe.Beschreibung + ": " + ex.Message, eMeldTyp.Fehler);
                 throw Ausnahme.Verpacke("Die Datei \"" + Eingabe.Beschreibung + "\" ist nicht lesbar", ex);
             }
-            catch (Exception ex) { throw Ausnahme.Verpacke("Die Datei \"" + Eingabe.Beschreibung + "\" ist nicht lesbar", ex); }
         }
     }
 }
