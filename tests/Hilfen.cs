@@ -58,6 +58,22 @@ namespace OKSTRAWerkzeug.Tests
 			throw new MissingMethodException(name);
 		}
 
+		/// <summary>Ein laufender Zeitgeber, der das nächste sichtbare Fenster, auf das passt zutrifft, mit tu
+		/// beantwortet (auch modale Dialoge, die den Test sonst anhalten). Der Aufrufer gibt ihn frei.</summary>
+		public static Timer Beantworte(Func<Form, bool> passt, Action<Form> tu)
+		{
+			Timer uhr = new Timer { Interval = 50 };
+			uhr.Tick += (s, e) =>
+			{
+				Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && passt(x));
+				if (f == null) return;
+				uhr.Stop();
+				tu(f);
+			};
+			uhr.Start();
+			return uhr;
+		}
+
 		/// <summary>Beantwortet Monos Datei-Dialog (Öffnen oder Speichern) mit der Datei, wie mit Klick auf Öffnen/Speichern.</summary>
 		public static void WähleDatei(Form dialogFenster, string pfad)
 		{

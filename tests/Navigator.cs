@@ -95,19 +95,7 @@ namespace OKSTRAWerkzeug.Tests
 		static ToolStripItem Eintrag(ToolStripItem[] menü, string text) { return menü.Single(i => i.Text == text); }
 
 		/// <summary>Beantwortet den nächsten modalen Dialog, dessen Titel so beginnt.</summary>
-		void Beantworte(string titel, Action<Form> tu)
-		{
-			Timer uhr = new Timer { Interval = 50 };
-			uhr.Tick += (s, e) =>
-			{
-				Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && x.Text.StartsWith(titel));
-				if (f == null) return;
-				uhr.Stop();
-				tu(f);
-			};
-			uhren.Add(uhr);
-			uhr.Start();
-		}
+		void Beantworte(string titel, Action<Form> tu) { uhren.Add(Hilfen.Beantworte(x => x.Text.StartsWith(titel), tu)); }
 
 		static T[] Steuerelemente<T>(Control c) where T : Control
 		{

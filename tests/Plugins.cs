@@ -65,19 +65,7 @@ namespace OKSTRAWerkzeug.Tests
 		string Suchtext { set { ((ToolStripTextBox)typeof(OKSTRAWerkzeug).GetField("patternToolStripTextBox", Privat).GetValue(tool)).Text = value; } }
 
 		/// <summary>Bedient den nächsten sichtbaren Dialog, auf den passt zutrifft (eigener Zeitgeber je Dialog).</summary>
-		void Beantworte(Func<Form, bool> passt, Action<Form> tu)
-		{
-			Timer uhr = new Timer { Interval = 50 };
-			uhr.Tick += (s, e) =>
-			{
-				Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && passt(x));
-				if (f == null) return;
-				uhr.Stop();
-				tu(f);
-			};
-			uhren.Add(uhr);
-			uhr.Start();
-		}
+		void Beantworte(Func<Form, bool> passt, Action<Form> tu) { uhren.Add(Hilfen.Beantworte(passt, tu)); }
 
 		void Beantworte(string typ, Action<Form> tu) { Beantworte(f => f.GetType().Name == typ, tu); }
 
@@ -86,7 +74,6 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			Beantworte("DialogForm", f => Hilfen.WähleDatei(f, pfad));
 		}
-
 
 		/// <summary>Setzt eine Einstellung für die Dauer von aktion (Plugins lesen sie beim Start des Fensters).</summary>
 		static void MitEinstellung<T>(eEinstellung e, T wert, Action aktion)
