@@ -58,12 +58,6 @@ namespace OKSTRAPlugin
 
 		private void buttonOK_Click(object sender, EventArgs e)
 		{
-			if (Server.Length == 0 || Datenbank.Length == 0 || Benutzername.Length == 0 || Portnummer <= 0 || Portnummer > 65535)
-			{
-				MessageBox.Show("Bitte Server, Datenbank, Benutzer und eine gültige Portnummer angeben.", "Datenbankverbindung",
-					MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-				return;
-			}
 			abgebrochen = false;
 			Close();
 		}

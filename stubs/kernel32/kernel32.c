@@ -66,17 +66,3 @@ int GetConsoleScreenBufferInfo(intptr_t hConsoleOutput, ConsoleScreenBufferInfo 
     info->dwMaximumWindowSize = info->dwSize;
     return 1;
 }
-
-/* A terminal's size is the user's to set: these report failure, as Windows does for a
- * buffer or window that cannot be changed. */
-int SetConsoleScreenBufferSize(intptr_t hConsoleOutput, CoOrd size)
-{
-    (void)hConsoleOutput; (void)size;
-    return 0;
-}
-
-int SetConsoleWindowInfo(intptr_t hConsoleOutput, int absolute, SmallRect window)
-{
-    (void)hConsoleOutput; (void)absolute; (void)window;
-    return 0;
-}

@@ -142,14 +142,14 @@ namespace Oklabi_NET
         public bool IstAggregatMehrwertig() { return IstMehrwertig(); }
         public bool IstEindeutig() { return IstKennung(); }
         public bool IstGeordnet() { return Flag("geordnet"); }
-        public bool IstImplizit() { return false; }
+        public bool IstImplizit() { return Flag("implizit"); }
         /// <summary>True for the side of a relation pair whose name sorts after its inverse (the derived side).</summary>
         public bool IstInvers() { return GibInverse().Length > 0 && string.CompareOrdinal(name, GibInverse()) > 0; }
         public bool IstKennung() { return Flag("kennung"); }
-        public bool IstKuenstlich() { return false; }
+        public bool IstKuenstlich() { return Flag("kuenstlich"); }
         public bool IstLangtext() { return Flag("langtext"); }
         public bool IstMehrwertig() { return Max > 1; }
-        public bool IstNurLesbar() { return false; }
+        public bool IstNurLesbar() { return Flag("nurlesbar"); }
         public bool IstOptional() { return Min == 0; }
         protected Eigenschaft() { }
     }

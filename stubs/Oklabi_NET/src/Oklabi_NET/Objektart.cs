@@ -124,16 +124,16 @@ namespace Oklabi_NET
             return false;
         }
         public bool IstAbstrakt() { return Flag("abstrakt"); }
-        public bool IstAufzaehlung() { return false; }
+        public bool IstAufzaehlung() { return Flag("aufzaehlung"); }
         public bool IstErweiterbar() { return Flag("erweiterbar"); }
         public bool IstFachdatentyp() { return Flag("fachdatentyp"); }
         public bool IstGeometriemodell() { return schema == "Geometrie"; }
         public bool IstInstanzierbar() { return !IstAbstrakt(); }
-        public bool IstKonfiguriert() { return true; }
+        public bool IstKonfiguriert() { return Definition.GetAttribute("konfiguriert") != "0"; }
         public bool IstKonzeptionell() { return Flag("konzeptionell"); }
         public bool IstSchluesseltabelle() { return Definition.Name == "schluesseltabelle"; }
         public bool IstSymbol() { return name.EndsWith("_Symbol"); }
-        public bool IstVereinigungstyp() { return false; }
+        public bool IstVereinigungstyp() { return Flag("vereinigungstyp"); }
         protected Objektart() { }
     }
 }

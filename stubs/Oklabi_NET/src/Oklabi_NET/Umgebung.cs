@@ -54,7 +54,7 @@ namespace Oklabi_NET
             foreach (eEinstellung e in Enum.GetValues(typeof(eEinstellung))) vorgaben[e] = "";
 
             V(false, eEinstellung.DBExportInterneId, eEinstellung.DBExportTextpool, eEinstellung.ExpressGeometrieZugelassen,
-                eEinstellung.LIEFERE_SLODLSTRING_UND_FASST_ZUSAMMEN, eEinstellung.PoolVolltexteinschränkungen,
+                eEinstellung.PoolVolltexteinschränkungen,
                 eEinstellung.ProfilMitCTEDefaults, eEinstellung.WennMöglichCTE, eEinstellung.SUPPRESS_CTE,
                 eEinstellung.VerbindungZurDatenbankAktiv, eEinstellung.amtlicher_EPSG_Bezeichner, eEinstellung.bLokaleId,
                 eEinstellung.bTextPool, eEinstellung.bearbeiteProfile, eEinstellung.configExpliziteModellierung,

@@ -68,7 +68,6 @@ namespace Oklabi_NET
         kanalStandardnummer,
         kanalZeitsperre,
         kompatibilitätsmodus,
-        LIEFERE_SLODLSTRING_UND_FASST_ZUSAMMEN,
         LogGDAL,
         LogPROJ,
         maxAnzahlNeueVersionen,
