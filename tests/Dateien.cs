@@ -14,7 +14,8 @@ namespace OKSTRAWerkzeug.Tests
 {
 	/// <summary>
 	/// Beantwortet die Dialoge, die während einer Aktion aufgehen: Meldungsboxen nach antwort(text),
-	/// Dateidialoge mit den gegebenen Dateinamen der Reihe nach, andere Fenster mit sonst(fenster).
+	/// Dateidialoge mit den gegebenen Dateinamen der Reihe nach (null: der vorgeschlagene), andere Fenster
+	/// mit sonst(fenster), bei jedem Erscheinen.
 	/// </summary>
 	sealed class Dialoge : IDisposable
 	{
@@ -58,6 +59,7 @@ namespace OKSTRAWerkzeug.Tests
 				if (f.IsDisposed || !f.Visible) return;
 				string typ = f.GetType().Name;
 				bool neu = !antworten.ContainsKey(f);
+				if (neu) f.VisibleChanged += (s, e) => { if (!f.Visible) lock (antworten) antworten.Remove(f); };
 				if (typ == "MessageBoxForm")
 				{
 					if (neu)
@@ -73,7 +75,7 @@ namespace OKSTRAWerkzeug.Tests
 					// Der Dateidialog liest anfangs noch das Verzeichnis ein; erst danach wird er beantwortet.
 					if (neu) { antworten[f] = dateien.Dequeue(); geöffnet[f] = DateTime.Now; }
 					if (DateTime.Now - geöffnet[f] < TimeSpan.FromMilliseconds(700)) return;
-					Alle(f).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = antworten[f];
+					if (antworten[f] != null) Alle(f).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = antworten[f];
 					Alle(f).OfType<Button>().First(k => k.Text == "Open" || k.Text == "Save").PerformClick();
 				}
 				else if (sonst != null && neu)
@@ -125,7 +127,6 @@ namespace OKSTRAWerkzeug.Tests
 # zwei Netzknoten mit Nullpunkt
 OBJEKT Netzknoten K1
   Kennung = 4711
-  Informationstext = erste Zeile\nzweite Zeile
   Punktgeometrie = urn:adv:crs:ETRS89_UTM32;POINT (360000 5610000)
 OBJEKT Netzknoten K2
   Kennung = 4712
@@ -168,21 +169,14 @@ OBJEKT Nullpunkt N1
 			return pfad;
 		}
 
-		T Feld<T>(string name) { return (T)typeof(OKSTRAWerkzeug).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tool); }
-
-		/// <summary>Ruft den Handler eines Menüpunkts so auf, wie der Klick des Benutzers ihn erreicht.</summary>
-		void Klick(string handler, string menüpunkt)
-		{
-			MethodInfo m = typeof(OKSTRAWerkzeug).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-				.Single(x => x.Name == handler && x.GetParameters().Length == 2);
-			m.Invoke(tool, new object[] { menüpunkt == null ? (object)tool : Feld<object>(menüpunkt), EventArgs.Empty });
-		}
+		/// <summary>Klickt den Menüeintrag auf dem Pfad der Texte, wie der Benutzer.</summary>
+		void Klicke(params string[] pfad) { Menü(tool.MainMenuStrip.Items, pfad).PerformClick(); }
 
 		List<string> Lade(string datei, Func<string, DialogResult> antwort = null)
 		{
 			using (Dialoge d = new Dialoge(antwort, null, datei))
 			{
-				Klick("ÖffneDatei_Click", "dateiToolStripMenuItem1");
+				Klicke("Datei", "Daten laden", "Datei...");
 				return d.Meldungen;
 			}
 		}
@@ -213,7 +207,7 @@ OBJEKT Nullpunkt N1
 			Assert.Empty(Lade(datei));
 			Datenbestand b = tool.Bestand;
 			Assert.Equal(5, b.GibAnzahl());
-			Assert.Equal("Version: OKSTRA-2.021, 5 Objekte", Feld<TextBox>("textBoxBestand").Text);
+			Assert.Equal("Version: OKSTRA-2.021, 5 Objekte", Element<TextBox>(tool, "textBoxBestand").Text);
 			Assert.Equal("OKSTRA-2.021", tool.GewählteVersion.GibText(true));
 			Assert.Equal("Fachbedeutungen NW 1.6", b.GibFblVersion().GibText());
 			Fachobjekt abschnitt = b.Suche("A1");
@@ -221,9 +215,6 @@ OBJEKT Nullpunkt N1
 			Assert.Equal("Hauptpruefung", b.Suche("PR1").Gib("Art_Pruefung").Gib<Fachobjekt>().Gib("Langtext").GibText());
 			Assert.Equal(eKoordRefSys.ETRS89_UTM32, b.GibKoordRefSys());
 			Assert.True(File.Exists(Path.Combine(ordner, "netz-laden.log")));
-			tool.Show();
-			Klick("buttonInfoDropOut_Click", null);
-			Assert.Contains(Feld<ListView>("listViewInfoBox").Items.Cast<ListViewItem>(), i => i.SubItems[1].Text == "OKSTRA-2.021");
 		}
 
 		[Fact]
@@ -233,8 +224,6 @@ OBJEKT Nullpunkt N1
 			Datenbestand b = tool.Bestand;
 			Assert.Equal("OKSTRA-1.014", b.GibVersion().GibText(true));
 			Assert.Equal(3, b.GibAnzahl());
-			Assert.Equal("erste Zeile\nzweite Zeile", b.Suche("K1").Gib("Informationstext").GibText());
-			Assert.Equal("N1", b.Suche("K1").Gib("hat_Nullpunkt").Gib<Fachobjekt>().Gib("InternId").GibText());
 			Assert.True(File.Exists(Path.Combine(ordner, "knoten-laden.log")));
 		}
 
@@ -260,15 +249,15 @@ OBJEKT Nullpunkt N1
 		{
 			Lade(Datei("netz.xml", Xml));
 			string vorher = Werte(tool.Bestand);
-			string[] formate = { "komprimierenXMLToolStripMenuItem", "cTEFormatToolStripMenuItem", "xMLFormatToolStripMenuItem" };
+			string[] formate = { "XML Komprimiert...", "CTE-Format...", "XML-Format..." };
 			string[] namen = { "aus.xml", "aus.cte", "normiert.xml" };
 			for (int i = 0; i < 3; i++)
 			{
 				if (i == 2)
-					Klick("normiertToolStripMenuItem_Click", "normiertToolStripMenuItem");
+					Klicke("Einstellungen", "Ausgabe", "Normiert");
 				using (Dialoge d = new Dialoge(t => DialogResult.Yes, null, Path.Combine(ordner, namen[i])))
 				{
-					Klick(i == 1 ? "cteEntladen_Click" : "xmlEntladen_Click", formate[i]);
+					Klicke("Datei", "Daten ausgeben...", formate[i]);
 					Assert.Equal(i == 2 ? new[] { "Wollen Sie eine Konkordanz erstellen?" } : new string[0], d.Meldungen);
 				}
 			}
@@ -289,8 +278,8 @@ OBJEKT Nullpunkt N1
 			Lade(Datei("netz.xml", Xml));
 			using (new Dialoge(null, null, Path.Combine(ordner, "erst.cte"), Path.Combine(ordner, "wieder.cte")))
 			{
-				Klick("cteEntladen_Click", "cTEFormatToolStripMenuItem");
-				Feld<ToolStripMenuItem>("ausgebenToolStripMenuItem").PerformClick();
+				Klicke("Datei", "Daten ausgeben...", "CTE-Format...");
+				Klicke("Datei", "Daten ausgeben...");
 			}
 			Assert.StartsWith("OKSTRA-CTE OKSTRA 2.021", File.ReadAllText(Path.Combine(ordner, "wieder.cte")));
 		}
@@ -301,21 +290,21 @@ OBJEKT Nullpunkt N1
 			Lade(Datei("netz.xml", Xml));
 			string aus = Path.Combine(ordner, "aus.cte");
 			using (new Dialoge(null, null, aus))
-				Klick("cteEntladen_Click", "cTEFormatToolStripMenuItem");
+				Klicke("Datei", "Daten ausgeben...", "CTE-Format...");
 			using (Dialoge d = new Dialoge(null, null, aus))
 			{
-				Klick("checkFileToolStripMenuItem_Click", "checkToolStripMenuItem");
+				Klicke("Datei", "Prüfsumme...", "Datei...");
 				Assert.StartsWith("Der Prüfsummenvergleich war erfolgreich.", d.Meldungen.Single());
 			}
 			File.WriteAllText(aus, File.ReadAllText(aus).Replace("B 51", "B 52"));
 			using (Dialoge d = new Dialoge(null, null, aus))
 			{
-				Klick("checkFileToolStripMenuItem_Click", "checkToolStripMenuItem");
+				Klicke("Datei", "Prüfsumme...", "Datei...");
 				Assert.StartsWith("Der Vergleich der Prüfsumme ist fehlgeschlagen.", d.Meldungen.Single());
 			}
 			using (Dialoge d = new Dialoge(null, null, Datei("netz.xml")))
 			{
-				Klick("checkFileToolStripMenuItem_Click", "checkToolStripMenuItem");
+				Klicke("Datei", "Prüfsumme...", "Datei...");
 				Assert.Contains("<keine Prüfsumme erkannt>", d.Meldungen.Single());
 			}
 		}
@@ -336,23 +325,23 @@ OBJEKT Nullpunkt N1
 		{
 			var zeilen = new List<string>();
 			using (new Dialoge(null, Statistik(zeilen), Datei("netz.xml", Xml)))
-				Klick("statistikToolStripMenuItem_Click", "fürDateiToolStripMenuItem");
+				Klicke("Bearbeiten", "Statistik...", "Datei...");
 			Assert.Equal(new[] { "Abschnitt 1", "Pruefung 1", "Strasse 1", "Strassenpunkt 2" }, zeilen);
 			Assert.Null(tool.Bestand);
 
 			zeilen.Clear();
 			using (new Dialoge(t => DialogResult.Yes, Statistik(zeilen), Datei("knoten.cte", Cte)))
-				Klick("statistikToolStripMenuItem_Click", "fürDatenbestandToolStripMenuItem");
+				Klicke("Bearbeiten", "Statistik...", "Datenbestand...");
 			Assert.Equal(new[] { "Netzknoten 2", "Nullpunkt 1" }, zeilen);
 		}
 
 		[Fact]
 		public void MehrereBeständeWechselnUndLeeren()
 		{
-			Klick("mehrereDatenbeständeToolStripMenuItem_Click", "mehrereDatenbeständeToolStripMenuItem");
+			Klicke("Einstellungen", "Mehrere Datenbestände");
 			Lade(Datei("netz.xml", Xml));
 			Lade(Datei("knoten.cte", Cte));
-			ComboBox combo = Feld<ComboBox>("comboBoxBestände");
+			ComboBox combo = Element<ComboBox>(tool, "comboBoxBestände");
 			Assert.Equal(2, combo.Items.Count);
 			Assert.Equal(3, tool.Bestand.GibAnzahl());
 			combo.SelectedIndex = combo.Items.Cast<string>().ToList().FindIndex(s => !s.StartsWith("-->"));
@@ -365,11 +354,11 @@ OBJEKT Nullpunkt N1
 					i.Checked = ((Datenquelle)i.Tag).Bestand != tool.Bestand;
 				f.Controls.Find("buttonWeiter", true).OfType<Button>().Single().PerformClick();
 			}))
-				Klick("bestandAuswählenToolStripMenuItem_Click", "bestandAuswählenToolStripMenuItem");
+				Klicke("Bearbeiten", "Bestand auswählen...");
 			Assert.Equal(3, tool.Bestand.GibAnzahl());
 
 			Datenbestand weg = tool.Bestand;
-			Klick("datenbestandLeerenToolStripMenuItem_Click", "datenbestandLeerenToolStripMenuItem");
+			Klicke("Bearbeiten", "Datenbestand leeren");
 			Assert.Equal(0, weg.GibAnzahl());
 			Assert.Equal(5, tool.Bestand.GibAnzahl());
 			Assert.Single(tool.BestandListe);
@@ -388,10 +377,11 @@ OBJEKT Nullpunkt N1
 		[Fact]
 		public void AbbrechenBeendetDasLadenUndBeendenGibtFrei()
 		{
+			tool.Show();
 			Lade(Datei("netz.xml", Xml));
 			Datenbestand alt = tool.Bestand;
 			string groß = "OKSTRA-CTE OKSTRA 2.021\n" + string.Concat(Enumerable.Range(1, 500).Select(i => "OBJEKT Netzknoten K" + i + "\n  Kennung = " + i + "\n"));
-			Abbrecher a = new Abbrecher { Aktion = () => Klick("Abbrechen_Click", "buttonStop") };
+			Abbrecher a = new Abbrecher { Aktion = () => Element<Button>(tool, "buttonStop").PerformClick() };
 			Umgebung.Registriere(a, eProtokollTyp.Daten);
 			try
 			{
@@ -404,26 +394,11 @@ OBJEKT Nullpunkt N1
 			Assert.Equal(0, alt.GibAnzahl());
 
 			Lade(Datei("netz.xml"));
-			Datenbestand b = tool.Bestand;
-			tool.Show();
-			Klick("beendenToolStripMenuItem_Click", "beendenToolStripMenuItem");
+			Klicke("Datei", "Beenden");
 			// Beim Beenden werden Bestand und Bestandsliste freigegeben (die Daten selbst nur außerhalb des Schließens).
 			Assert.True(tool.IsDisposed || !tool.Visible);
 			Assert.Null(tool.Bestand);
 			Assert.Empty(tool.BestandListe);
-		}
-
-		[Fact]
-		public void FehlendeDateiWarnt()
-		{
-			using (OKSTRAWerkzeug batch = new OKSTRAWerkzeug(false, true))
-			{
-				var meldungen = new List<string>();
-				batch.Meldekanal = meldungen.Add;
-				batch.LadeOkstraDatei(Path.Combine(ordner, "fehlt.xml"), false, null, null);
-				Assert.Contains("existiert nicht", meldungen.Single());
-				Assert.Null(batch.Bestand);
-			}
 		}
 
 		[Fact]

@@ -1,27 +1,30 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
 namespace OKSTRAWerkzeug.Tests
 {
 	/// <summary>
-	/// Start des GUI-Programms: das Hauptfenster wird wie in Tools.Main erzeugt.
+	/// Start des GUI-Programms über Tools.Main: das Hauptfenster erscheint mit seinen Menüs, Datei > Beenden beendet es.
 	/// </summary>
 	public class Hauptfenster
 	{
 		[Fact]
-		public void MenüleisteWirdAufgebaut()
+		public void ProgrammstartZeigtHauptfensterMitMenüs()
 		{
-			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
+			string[] texte = null;
+			MethodInfo main = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OKSTRA-Werkzeug.exe"))
+				.GetType("OKSTRAWerkzeug.Tools").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+			using (Hilfen.Beantworte(f => f is OKSTRAWerkzeug, f =>
 			{
-				tool.Show();
-				MenuStrip menü = tool.Controls.OfType<MenuStrip>().Single();
-				string[] texte = menü.Items.OfType<ToolStripMenuItem>().Select(i => i.Text).ToArray();
-				Assert.Equal(new[] { "Datei", "Bearbeiten", "Einstellungen", "?" }, texte);
-				Assert.True(menü.Items.OfType<ToolStripMenuItem>().All(i => i.DropDownItems.Count > 0));
-				// Datei > Beenden gibt das Programmprotokoll frei
-				tool.Schließe();
-			}
+				texte = f.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Where(i => i.DropDownItems.Count > 0).Select(i => i.Text).ToArray();
+				Hilfen.Menü(f.MainMenuStrip.Items, "Datei", "Beenden").PerformClick();
+			}))
+				main.Invoke(null, null);
+			Assert.Equal(new[] { "Datei", "Bearbeiten", "Einstellungen", "?" }, texte);
 		}
 	}
 }

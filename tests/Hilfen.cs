@@ -31,13 +31,14 @@ namespace OKSTRAWerkzeug.Tests
 			return f;
 		}
 
-		/// <summary>Der Menüeintrag auf dem Pfad der Texte.</summary>
-		public static ToolStripMenuItem Menü(ToolStripItemCollection items, params string[] pfad)
+		/// <summary>Der Menüeintrag auf dem Pfad der Texte (oder Tags); jedes Menü auf dem Weg wird wie beim Aufklappen geöffnet.</summary>
+		public static ToolStripMenuItem Menü(ToolStripItemCollection items, params object[] pfad)
 		{
 			ToolStripMenuItem item = null;
-			foreach (string text in pfad)
+			foreach (object p in pfad)
 			{
-				item = items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
+				if (item != null) typeof(ToolStripDropDownItem).GetMethod("OnDropDownShow", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
+				item = items.OfType<ToolStripMenuItem>().Single(i => p is string ? i.Text == (string)p : p.Equals(i.Tag));
 				items = item.DropDownItems;
 			}
 			return item;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
@@ -35,7 +34,7 @@ namespace OKSTRAWerkzeug.Tests
 				{ UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
 			server.StandardOutput.ReadLine(); // meldet sich, sobald er lauscht
 			url = "http://127.0.0.1:" + port + "/wfs";
-			using (new Antworten())
+			using (new Dialoge(null, null))
 				tool = new OKSTRAWerkzeug(false);
 		}
 
@@ -62,75 +61,35 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 		/// <summary>
-		/// Beantwortet modale Fenster: Meldungsboxen mit ihrem ersten Knopf (der Text wird gesammelt),
-		/// jedes andere Fenster bei jedem Erscheinen mit der nächsten Aktion für seinen Typ.
-		/// </summary>
-		sealed class Antworten : IDisposable
-		{
-			public readonly List<string> Meldungen = new List<string>();
-			public readonly Dictionary<string, Queue<Action<Form>>> Aktionen = new Dictionary<string, Queue<Action<Form>>>();
-			readonly HashSet<Form> offen = new HashSet<Form>();
-			readonly System.Threading.Timer uhr;
-
-			public Antworten() { uhr = new System.Threading.Timer(Takt, null, 100, 100); }
-
-			void Takt(object zustand)
-			{
-				Form[] fenster;
-				try { fenster = Application.OpenForms.Cast<Form>().ToArray(); }
-				catch (InvalidOperationException) { return; }
-				lock (offen)
-				{
-					foreach (Form f in fenster)
-						if (f.IsHandleCreated && !f.IsDisposed && f.Visible && f.Modal && offen.Add(f))
-							try { f.BeginInvoke((Action)(() => Beantworte(f))); }
-							catch (Exception) { }
-				}
-			}
-
-			void Beantworte(Form f)
-			{
-				// Ein Fenster, das wieder aufgeht, wird von neuem beantwortet.
-				f.VisibleChanged += (s, e) => { if (!f.Visible) lock (offen) offen.Remove(f); };
-				if (f.GetType().Name == "MessageBoxForm")
-				{
-					Meldungen.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
-					Knopf<Button>(f, null).PerformClick();
-				}
-				else if (Aktionen.ContainsKey(f.GetType().Name) && Aktionen[f.GetType().Name].Count > 0)
-					Aktionen[f.GetType().Name].Dequeue()(f);
-			}
-
-			public void Dispose() { uhr.Dispose(); }
-		}
-
-		static T Knopf<T>(Form f, string name) where T : Control { return Alle(f).OfType<T>().First(k => name == null || k.Name == name); }
-
-		/// <summary>
 		/// Datei > Daten laden > WFS...: stellt den Dialog ein, klickt "Eigenschaften..." (die
 		/// angebotenen Objektarten landen in typen) und "Daten lesen..." mit den Objektarten wahl.
 		/// </summary>
 		List<string> LadeVomWfs(string adresse, bool post, int höchstzahl, List<string> typen, params string[] wahl)
 		{
-			using (Antworten a = new Antworten())
+			int listen = 0;
+			using (Dialoge d = new Dialoge(null, f =>
 			{
-				a.Aktionen["WFSAnbindung"] = new Queue<Action<Form>>(new Action<Form>[] { f =>
+				if (f.GetType().Name == "WFSAnbindung")
 				{
-					Knopf<TextBox>(f, "textBoxURL").Text = adresse;
-					Knopf<RadioButton>(f, post ? "radioButtonPOST" : "radioButtonGet").Checked = true;
-					Knopf<NumericUpDown>(f, "numericUpDown1").Value = höchstzahl;
-					Knopf<ComboBox>(f, "comboBoxVersion").SelectedItem = "OKSTRA-2.021";
-					Knopf<Button>(f, "buttonCapabilities").PerformClick();
-					Knopf<Button>(f, "buttonLesen").PerformClick();
-					if (f.Visible) Knopf<Button>(f, "buttonClose").PerformClick();
-				} });
-				ListView liste = null;
-				a.Aktionen["Objektartliste"] = new Queue<Action<Form>>(new Action<Form>[] {
-					f => { liste = Knopf<ListView>(f, "listViewObjektarten"); typen.AddRange(liste.Items.Cast<ListViewItem>().Select(i => i.Text)); Knopf<Button>(f, "buttonWeiter").PerformClick(); },
-					f => { foreach (ListViewItem i in liste.Items) i.Checked = wahl.Contains(i.Text); Knopf<Button>(f, "buttonWeiter").PerformClick(); } });
-				MethodInfo klick = typeof(OKSTRAWerkzeug).GetMethod("wFSToolStripMenuItem_Click", BindingFlags.Instance | BindingFlags.NonPublic);
-				klick.Invoke(tool, new object[] { typeof(OKSTRAWerkzeug).GetField("wFSToolStripMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tool), EventArgs.Empty });
-				return a.Meldungen;
+					Element<TextBox>(f, "textBoxURL").Text = adresse;
+					Element<RadioButton>(f, post ? "radioButtonPOST" : "radioButtonGet").Checked = true;
+					Element<NumericUpDown>(f, "numericUpDown1").Value = höchstzahl;
+					Element<ComboBox>(f, "comboBoxVersion").SelectedItem = "OKSTRA-2.021";
+					Element<Button>(f, "buttonCapabilities").PerformClick();
+					Element<Button>(f, "buttonLesen").PerformClick();
+					if (f.Visible) Element<Button>(f, "buttonClose").PerformClick();
+				}
+				else if (f.GetType().Name == "Objektartliste")
+				{
+					ListView liste = Element<ListView>(f, "listViewObjektarten");
+					if (listen++ == 0) typen.AddRange(liste.Items.Cast<ListViewItem>().Select(i => i.Text));
+					else foreach (ListViewItem i in liste.Items) i.Checked = wahl.Contains(i.Text);
+					Element<Button>(f, "buttonWeiter").PerformClick();
+				}
+			}))
+			{
+				Menü(tool.MainMenuStrip.Items, "Datei", "Daten laden", "WFS...").PerformClick();
+				return d.Meldungen;
 			}
 		}
 
