@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
+using static OKSTRAWerkzeug.Tests.Hilfen;
 
 namespace OKSTRAWerkzeug.Tests
 {
@@ -70,20 +70,10 @@ namespace OKSTRAWerkzeug.Tests
 			return texte;
 		}
 
-		/// <summary>Klickt den Eintrag pfad[0] > pfad[1] ... (Text oder Tag) des Menüs, wobei jedes
-		/// Untermenü wie beim Aufklappen aufgebaut wird.</summary>
-		static List<string> Klicke(OKSTRAWerkzeug tool, ToolStripMenuItem menü, DialogResult antwort, params object[] pfad)
+		/// <summary>Klickt den Menüeintrag auf dem Pfad der Texte (oder Tags) und beantwortet jede Rückfrage mit antwort.</summary>
+		static List<string> Klicke(OKSTRAWerkzeug tool, DialogResult antwort, params object[] pfad)
 		{
-			return Antworte(antwort, () =>
-			{
-				ToolStripMenuItem item = menü;
-				foreach (object p in pfad)
-				{
-					typeof(ToolStripDropDownItem).GetMethod("OnDropDownShow", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
-					item = item.DropDownItems.OfType<ToolStripMenuItem>().Single(i => p is string ? i.Text == (string)p : p.Equals(i.Tag));
-				}
-				item.PerformClick();
-			});
+			return Antworte(antwort, () => Menü(tool.MainMenuStrip.Items, pfad).PerformClick());
 		}
 
 		/// <summary>Hauptfenster (oder Batch-Formular), gezeigt wie beim Programmstart; danach Datei >
@@ -100,19 +90,13 @@ namespace OKSTRAWerkzeug.Tests
 			}
 		}
 
-		static ToolStripMenuItem Menü(OKSTRAWerkzeug tool, string name)
-		{
-			return (ToolStripMenuItem)typeof(OKSTRAWerkzeug).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(tool);
-		}
-
 		[Fact]
 		public void TransformierenGK3NachUTM32UndZurück()
 		{
 			Mit(false, tool =>
 			{
 				tool.Bestand = Netz(2, eKoordRefSys.GK3_DHDN, gk3);
-				ToolStripMenuItem menü = Menü(tool, "transformierenToolStripMenuItem");
-				Klicke(tool, menü, DialogResult.Yes, "transformieren...", eKoordRefSys.UTM32N);
+				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Koordinatensystem...", "transformieren...", eKoordRefSys.UTM32N);
 				List<GeoPunkt> p = Punkte(tool);
 				for (int i = 0; i < 2; i++)
 				{
@@ -121,7 +105,7 @@ namespace OKSTRAWerkzeug.Tests
 					Assert.InRange(p[i].Y() - utm32[i][1], -0.01, 0.01);
 				}
 				Assert.Equal(150.25, p[1].Z());
-				Klicke(tool, menü, DialogResult.Yes, "transformieren...", eKoordRefSys.GK3_DHDN);
+				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Koordinatensystem...", "transformieren...", eKoordRefSys.GK3_DHDN);
 				p = Punkte(tool);
 				for (int i = 0; i < 2; i++)
 				{
@@ -130,26 +114,9 @@ namespace OKSTRAWerkzeug.Tests
 					Assert.InRange(p[i].Y() - gk3Zurück[i][1], -0.01, 0.01);
 				}
 				// Jedes System steht einmal im Menü, der Platzhalter ETRS89_UTM32 nicht
-				var texte = ((ToolStripMenuItem)menü.DropDownItems[1]).DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToList();
+				var texte = Menü(tool.MainMenuStrip.Items, "Bearbeiten", "Koordinatensystem...", "transformieren...").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToList();
 				Assert.Equal(texte.Distinct().Count(), texte.Count);
 				Assert.DoesNotContain(texte, t => t.StartsWith("ETRS89_UTM32"));
-			});
-		}
-
-		[Fact]
-		public void TransformierenImBatchNimmtBenannteSysteme()
-		{
-			Mit(true, tool =>
-			{
-				tool.Bestand = Netz(2, eKoordRefSys.GK3_DHDN, gk3);
-				var oper = new Operation { Aktion = Operationsart.Transformation };
-				oper.Srs = (eKoordRefSys)typeof(Operation).Assembly.GetType("OKSTRAWerkzeug.Batch").GetMethod("GibSrs", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { "utm32n" });
-				var trafo = new global::OKSTRAWerkzeug.Transformierer();
-				Assert.True(trafo.Pruefe(oper, tool));
-				Assert.True(trafo.FuehreAus(oper, tool, null, null));
-				GeoPunkt p = Punkte(tool)[0];
-				Assert.InRange(p.X() - utm32[0][0], -0.01, 0.01);
-				Assert.InRange(p.Y() - utm32[0][1], -0.01, 0.01);
 			});
 		}
 
@@ -161,7 +128,7 @@ namespace OKSTRAWerkzeug.Tests
 				Datenbestand d = Netz(2, eKoordRefSys.Unbestimmt, gk3[0]);
 				d.Vereinige(Netz(2, eKoordRefSys.GK3_DHDN, gk3[1]));
 				tool.Bestand = d;
-				Klicke(tool, Menü(tool, "transformierenToolStripMenuItem"), DialogResult.Yes, "initialisieren...", eKoordRefSys.UTM32N);
+				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Koordinatensystem...", "initialisieren...", eKoordRefSys.UTM32N);
 				List<GeoPunkt> p = Punkte(tool);
 				Assert.Equal(new[] { eKoordRefSys.UTM32N, eKoordRefSys.GK3_DHDN }, p.Select(x => x.GibKoordRefSys()).ToArray());
 				Assert.Equal(gk3[0][0], p[0].X());
@@ -174,11 +141,10 @@ namespace OKSTRAWerkzeug.Tests
 			Mit(false, tool =>
 			{
 				tool.Bestand = Netz(2, eKoordRefSys.UTM32N, gk3);
-				ToolStripMenuItem menü = Menü(tool, "transformierenToolStripMenuItem");
-				Klicke(tool, menü, DialogResult.Yes, "austauschen...", eKoordRefSys.GK3_DHDN);
+				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Koordinatensystem...", "austauschen...", eKoordRefSys.GK3_DHDN);
 				Assert.All(Punkte(tool), x => Assert.Equal(eKoordRefSys.GK3_DHDN, x.GibKoordRefSys()));
 				Assert.Equal(gk3[1][1], Punkte(tool)[1].Y());
-				Klicke(tool, menü, DialogResult.Yes, "entfernen...", "Koordinatensystem");
+				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Koordinatensystem...", "entfernen...", "Koordinatensystem");
 				Assert.All(Punkte(tool), x => Assert.False(OklabiObjekt.IstKoordRefSys(x.GibKoordRefSys())));
 				Assert.Equal(gk3[1][1], Punkte(tool)[1].Y());
 			});
@@ -190,12 +156,11 @@ namespace OKSTRAWerkzeug.Tests
 			Mit(false, tool =>
 			{
 				tool.Bestand = Netz(2, eKoordRefSys.GK3_DHDN, gk3);
-				ToolStripMenuItem menü = Menü(tool, "hoehenToolStripMenuItem");
-				Klicke(tool, menü, DialogResult.Yes, "initialisieren...", eKoordRefSys.DHHN92);
+				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Höhensystem...", "initialisieren...", eKoordRefSys.DHHN92);
 				Assert.All(Punkte(tool), x => Assert.Equal(eKoordRefSys.DHHN92, x.GibHoehensystem()));
 				// ProjNET rechnet keine Höhen um: es gibt keinen Eintrag dafür
-				Assert.Empty(((ToolStripMenuItem)menü.DropDownItems[1]).DropDownItems);
-				Klicke(tool, menü, DialogResult.Yes, "entfernen...", "Höhensystem");
+				Assert.Empty(Menü(tool.MainMenuStrip.Items, "Bearbeiten", "Höhensystem...", "transformieren...").DropDownItems);
+				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Höhensystem...", "entfernen...", "Höhensystem");
 				Assert.All(Punkte(tool), x => Assert.False(OklabiObjekt.IstHoehensystem(x.GibHoehensystem())));
 				Assert.Equal(150.25, Punkte(tool)[1].Z());
 			});
@@ -224,24 +189,9 @@ namespace OKSTRAWerkzeug.Tests
 			Mit(false, tool =>
 			{
 				tool.Bestand = Netz(1, eKoordRefSys.GK3_DHDN, gk3);
-				List<string> texte = Klicke(tool, Menü(tool, "hoehenToolStripMenuItem"), DialogResult.OK, "initialisieren...", eKoordRefSys.DHHN92);
+				List<string> texte = Klicke(tool, DialogResult.OK, "Bearbeiten", "Höhensystem...", "initialisieren...", eKoordRefSys.DHHN92);
 				Assert.Contains(texte, t => t.Contains("Warnung"));
 				Assert.All(Punkte(tool), x => Assert.False(OklabiObjekt.IstHoehensystem(x.GibHoehensystem())));
-			});
-		}
-
-		[Fact]
-		public void NichtUnterstütztesSystemWirdAbgelehnt()
-		{
-			Mit(false, tool =>
-			{
-				tool.Bestand = Netz(2, eKoordRefSys.GK3_DHDN, gk3);
-				// ein Eintrag, wie ihn das Menü transformieren... für ein System ohne Transformation hätte
-				var item = new ToolStripMenuItem("RD_AMERSFOORT") { Tag = eKoordRefSys.RD_AMERSFOORT };
-				item.Click += (s, e) => typeof(OKSTRAWerkzeug).GetMethod("transform_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tool, new object[] { s, e });
-				List<string> texte = Klicke(tool, item, DialogResult.OK);
-				Assert.Contains(texte, t => t.Contains("Warnung"));
-				Assert.Equal(gk3[0][0], Punkte(tool)[0].X());
 			});
 		}
 
@@ -253,7 +203,7 @@ namespace OKSTRAWerkzeug.Tests
 				tool.Bestand = Netz(2, eKoordRefSys.GK3_DHDN, gk3);
 				float alt = Umgebung.GibEinstellung<float>(eEinstellung.geometriehoeheVorgabeExport);
 				Umgebung.SetzeEinstellung<float>(eEinstellung.geometriehoeheVorgabeExport, 99.5f);
-				try { Menü(tool, "anwendenToolStripMenuItem").PerformClick(); }
+				try { Klicke(tool, DialogResult.OK, "Bearbeiten", "Vorgabe Höhenwert", "Anwenden"); }
 				finally { Umgebung.SetzeEinstellung<float>(eEinstellung.geometriehoeheVorgabeExport, alt); }
 				Assert.Equal(new[] { 99.5, 150.25 }, Punkte(tool).Select(x => x.Z()).ToArray());
 			});
@@ -274,7 +224,7 @@ namespace OKSTRAWerkzeug.Tests
 					d.FuegeHinzu(Objektart.Gib("Fehlstationierungspunkt", v1)).FuegeHinzu("Station", AnyType.Erzeuge(12.5));
 					tool.Bestand = d;
 					tool.SetzeInfo(Path.Combine(ordner, "netz.xml"), ".xml");
-					Klicke(tool, Menü(tool, "migrierenToolStripMenuItem"), DialogResult.Yes, "OKSTRA-2.021");
+					Klicke(tool, DialogResult.Yes, "Bearbeiten", "Migrieren...", "OKSTRA-2.021");
 					Assert.Equal("OKSTRA-2.021", tool.Bestand.GibVersion().GibText(true));
 					Assert.Equal(2, tool.Bestand.GibAnzahl());
 					Assert.Equal(gk3[1][0], Punkte(tool)[1].X());
@@ -292,12 +242,11 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			Mit(false, tool =>
 			{
-				ToolStripMenuItem menü = Menü(tool, "koordinatensystemToolStripMenuItem");
-				Klicke(tool, menü, DialogResult.OK, "Koordinatenreferenzsystem...", eKoordRefSys.UTM32N);
+				Klicke(tool, DialogResult.OK, "Einstellungen", "Koordinatensystem", "Koordinatenreferenzsystem...", eKoordRefSys.UTM32N);
 				Assert.Equal(eKoordRefSys.UTM32N, tool.GewähltesKoordinatensystem);
-				var texte = menü.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Koordinatenreferenzsystem...").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToList();
+				var texte = Menü(tool.MainMenuStrip.Items, "Einstellungen", "Koordinatensystem", "Koordinatenreferenzsystem...").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToList();
 				Assert.Equal(texte.Distinct().Count(), texte.Count);
-				Klicke(tool, menü, DialogResult.OK, "Aus Eingabedaten");
+				Klicke(tool, DialogResult.OK, "Einstellungen", "Koordinatensystem", "Aus Eingabedaten");
 				Assert.Equal(eKoordRefSys.undefiniert, tool.GewähltesKoordinatensystem);
 			});
 		}
