@@ -16,6 +16,7 @@ namespace OKSTRAWerkzeug.Tests
 	{
 		static readonly Type batch = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OKSTRA-Skript.exe")).GetType("OKSTRAWerkzeug.Batch");
 		readonly string ordner = Path.Combine(Path.GetTempPath(), "batch-" + Guid.NewGuid().ToString("N"));
+		static readonly string Profil = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "oklabi", "profile", "Beispielprofil.xml");
 		static readonly string Port = Env("OKSTRA_PG_PORT", "5432"), Db = Env("OKSTRA_PG_DB", "okstra"),
 			User = Env("OKSTRA_PG_USER", "okstra"), Pass = Env("OKSTRA_PG_PASSWORD", "okstra");
 
@@ -81,19 +82,22 @@ namespace OKSTRAWerkzeug.Tests
 			Lauf("-p", Datei("g.log"), "-i", "-d", Datei("a.xml"), "-c", "-protokoll", Datei("p.log"));
 			Assert.Contains("Prüfe geladenen Datenbestand auf Konsistenz", File.ReadAllText(Datei("g.log")));
 			Assert.Contains("Prüfung von 5 Objekten beendet: 0 Befunde", File.ReadAllText(Datei("p.log")));
+			// Ein Profil einer anderen Version als der Datenbestand verhindert die Prüfung.
+			File.WriteAllText(Datei("k.cte"), Dateien.Cte);
+			Assert.Contains("Profil-Version ist verschieden von Datenbestand-Version. Es wird keine Prüfung durchgeführt.",
+				Lauf("-i", "-d", Datei("k.cte"), "-c", "-profildatei", Profil, "-profilname", "Beispielprofil"));
 		}
 
 		[Fact]
 		public void ProfilBeimLadenUndAusgeben()
 		{
-			string profil = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "oklabi", "profile", "Beispielprofil.xml");
 			File.WriteAllText(Datei("v.xml"), Dateien.Xml.Replace("</okstra:OKSTRA_Daten>",
 				"<okstra:Verwaltungsbezirk gml:id=\"V1\"><okstra:Bezeichnung>Nord</okstra:Bezeichnung></okstra:Verwaltungsbezirk></okstra:OKSTRA_Daten>"));
-			Lauf("-import", "-datei", Datei("v.xml"), "-export", "-datei", Datei("x.xml"), "-profildatei", profil, "-profilname", "Beispielprofil");
+			Lauf("-import", "-datei", Datei("v.xml"), "-export", "-datei", Datei("x.xml"), "-profildatei", Profil, "-profilname", "Beispielprofil");
 			Assert.DoesNotContain("Verwaltungsbezirk", File.ReadAllText(Datei("x.xml")));
 			// Die Datei nennt ihr Profil: mit Profil beim Laden endet der Lauf nach den Profilfehlern.
 			File.WriteAllText(Datei("p.xml"), File.ReadAllText(Datei("v.xml")).Replace("<okstra:OKSTRA_Daten ", "<okstra:OKSTRA_Daten Profil=\"Beispielprofil\" "));
-			string aus = Lauf("-import", "-datei", Datei("p.xml"), "-profildatei", profil, "-profilname", "Beispielprofil", "-export", "-datei", Datei("y.xml"));
+			string aus = Lauf("-import", "-datei", Datei("p.xml"), "-profildatei", Profil, "-profilname", "Beispielprofil", "-export", "-datei", Datei("y.xml"));
 			Assert.Contains("Bei der Anwendung des Profils sind Fehler gemeldet worden.", aus);
 			Assert.False(File.Exists(Datei("y.xml")));
 		}

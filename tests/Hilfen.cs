@@ -37,7 +37,9 @@ namespace OKSTRAWerkzeug.Tests
 			ToolStripMenuItem item = null;
 			foreach (object p in pfad)
 			{
-				if (item != null) typeof(ToolStripDropDownItem).GetMethod("OnDropDownShow", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
+				if (item != null)
+					foreach (string ereignis in new[] { "OnDropDownShow", "OnDropDownOpened" })
+						typeof(ToolStripDropDownItem).GetMethod(ereignis, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
 				item = items.OfType<ToolStripMenuItem>().Single(i => p is string ? i.Text == (string)p : p.Equals(i.Tag));
 				items = item.DropDownItems;
 			}
