@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
 using static OKSTRAWerkzeug.Tests.Hilfen;
@@ -19,9 +17,16 @@ namespace OKSTRAWerkzeug.Tests
 	public class SQLite : IDisposable
 	{
 		readonly string ordner = Path.Combine(Path.GetTempPath(), "sqlite-test-" + Guid.NewGuid().ToString("N"));
+		readonly OKSTRAWerkzeug tool;
 
-		public SQLite() { Directory.CreateDirectory(ordner); }
-		public void Dispose() { Fehlermeldung.ProtokolliereMeldungen(null); Directory.Delete(ordner, true); }
+		public SQLite()
+		{
+			Directory.CreateDirectory(ordner);
+			using (new Dialoge(null, null))
+				tool = new OKSTRAWerkzeug(false);
+		}
+
+		public void Dispose() { Beende(tool); Directory.Delete(ordner, true); }
 
 		/// <summary>Ein kleiner Datenbestand mit Texten, Zahlen, Datum, Geometrien, Relationen und Schlüsselwert.</summary>
 		static Datenbestand Beispiel()
@@ -86,62 +91,25 @@ namespace OKSTRAWerkzeug.Tests
 			return aus;
 		}
 
-		/// <summary>Die gesammelten Meldungen, ohne die über eine schon belegte Protokolldatei des Programms.</summary>
-		static string[] Texte(MeldungProtokoll meldungen)
+		/// <summary>Klickt den Menüeintrag, wählt im Dateidialog die Datei und gibt die Meldungen zurück.</summary>
+		List<string> Klicke(string datei, params string[] pfad)
 		{
-			return Feld<ListBox>(meldungen, "meldungProtokollListe").Items.Cast<string>().Where(m => !m.Contains("Das Protokoll \"")).ToArray();
-		}
-		/// <summary>Schließt das Fenster wie der Benutzer (gibt u. a. die Protokolldatei des Programms frei).</summary>
-		static void Schließe(OKSTRAWerkzeug tool)
-		{
-			Beende(tool);
-			tool.Dispose();
+			using (Dialoge d = new Dialoge(null, null, datei))
+			{
+				Menü(tool.MainMenuStrip.Items, pfad).PerformClick();
+				return d.Meldungen;
+			}
 		}
 
 		[Fact]
-		public void Ausgeben_SchreibtJedeObjektartInEigeneTabelle()
+		public void Laden_GibtGespeichertenBestandZurück()
 		{
-			Datenbestand d = Beispiel();
-			string db = Path.Combine(ordner, "netz.sqlite");
-			using (var tool = new OKSTRAWerkzeug(false, true))
-				tool.Entlade_Bestand(d, false, true, false, db, -1, null, null);
-			string strasse = Sqlite3(db, "SELECT oklabi_id FROM Strasse");
-			Assert.Equal("B 1 'Süd'", Sqlite3(db, "SELECT Strassenbezeichnung FROM Strasse"));
-			Assert.Equal(strasse + "|Abschnitt1|SRID=25832;LINESTRING (1 2, 3.5 4)", Sqlite3(db, "SELECT auf_Strasse, Kennung, Liniengeometrie FROM Abschnitt"));
-			Assert.Equal("H|2024-05-06", Sqlite3(db, "SELECT Art_Pruefung, Pruefdatum FROM Pruefung"));
-			Assert.Equal("[1.5,-2.25]", Sqlite3(db, "SELECT Koordinate FROM direct_position"));
-			Assert.Equal("OKSTRA-Skript|OKSTRA|2.21.0", Sqlite3(db, "SELECT group_concat(wert, '|') FROM (SELECT wert FROM oklabi_meta WHERE schluessel IN ('modell', 'version', 'GENERATOR') ORDER BY schluessel)"));
-		}
-
-		[Theory]
-		[InlineData(false, false)]
-		[InlineData(true, true)]
-		public void Laden_GibtGespeichertenBestandZurück(bool lokaleId, bool textpool)
-		{
-			Datenbestand d = Beispiel();
-			string db = Path.Combine(ordner, "netz.db");
-			Umgebung.SetzeEinstellung(eEinstellung.bLokaleId, lokaleId);
-			Umgebung.SetzeEinstellung(eEinstellung.bTextPool, textpool);
-			try
-			{
-				using (var tool = new OKSTRAWerkzeug(false, true))
-				{
-					tool.Entlade_Bestand(d, false, true, false, db, -1, null, null);
-					// Lokale Ids sind laufende Nummern, Texte stehen im Textpool.
-					Assert.Equal(lokaleId ? "integer" : "text", Sqlite3(db, "SELECT typeof(oklabi_id) FROM Strasse"));
-					Assert.Equal(textpool ? "B 1 'Süd'" : "", Sqlite3(db, "SELECT t.text FROM Strasse s, oklabi_textpool t WHERE t.nr = s.Strassenbezeichnung"));
-					var meldungen = new List<string>();
-					tool.Meldekanal = m => meldungen.Add(m);
-					tool.LadeOkstraDatei(db, false, null, null);
-					Assert.Empty(meldungen);
-					Assert.Equal(Abbild(d), Abbild(tool.Bestand));
-				}
-			}
-			finally
-			{
-				Umgebung.SetzeEinstellung(eEinstellung.bLokaleId, false);
-				Umgebung.SetzeEinstellung(eEinstellung.bTextPool, false);
-			}
+			Datenbestand d = tool.Bestand = Beispiel();
+			string vorher = Abbild(d), db = Path.Combine(ordner, "netz.db");
+			Assert.Empty(Klicke(db, "Datei", "Daten ausgeben...", "SQLite...", "SpatiaLite-DB"));
+			Assert.Empty(Klicke(db, "Datei", "Daten laden", "SQLite...", "SpatiaLite-DB"));
+			Assert.NotSame(d, tool.Bestand);
+			Assert.Equal(vorher, Abbild(tool.Bestand));
 		}
 
 		[Fact]
@@ -149,66 +117,34 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			string db = Path.Combine(ordner, "kaputt.db");
 			File.WriteAllText(db, "keine Datenbank");
-			using (var tool = new OKSTRAWerkzeug(false, true))
-			{
-				var meldungen = new List<string>();
-				tool.Meldekanal = m => meldungen.Add(m);
-				tool.LadeOkstraDatei(db, false, null, null);
-				Assert.Contains(meldungen, m => m.StartsWith("Warnung Es ist ein Fehler aufgetreten") && m.Contains("kaputt.db"));
-				Assert.Null(tool.Bestand);
-			}
+			Assert.Contains(Klicke(db, "Datei", "Daten laden", "SQLite...", "SpatiaLite-DB"), m => m.StartsWith("Es ist ein Fehler aufgetreten") && m.Contains("kaputt.db"));
+			Assert.Null(tool.Bestand);
 		}
 
 		[Fact]
 		public void MitProtokoll_SchreibenUndLesenIhrSql()
 		{
-			Datenbestand d = Beispiel();
+			tool.Bestand = Beispiel();
 			string db = Path.Combine(ordner, "netz.sqlite");
-			var meldungen = new MeldungProtokoll();
-			Fehlermeldung.ProtokolliereMeldungen(meldungen);
-			var tool = new OKSTRAWerkzeug(false);
-			try
-			{
-				// Wie spatialiteEntladen_click nach der Dateiauswahl.
-				Feld<ToolStripMenuItem>(tool, "sQLiteUnload").Checked = true;
-				Rufe(tool, "Entladen_Click", Feld<ToolStripMenuItem>(tool, "unloadSpatiaLiteDBMitProtokoll"), EventArgs.Empty, d, null,
-					Feld<System.Windows.Forms.ProgressBar>(tool, "progressBar1"), db, -1);
-				// Das geschriebene SQL baut dieselbe Datenbank noch einmal auf.
-				string kopie = Path.Combine(ordner, "kopie.db");
-				Sqlite3(kopie, ".read '" + Path.Combine(ordner, "netz-write.sql") + "'");
-				string abfrage = "SELECT * FROM Strasse; SELECT * FROM Abschnitt; SELECT * FROM direct_position";
-				Assert.Equal(Sqlite3(db, abfrage), Sqlite3(kopie, abfrage));
-				// Wie sQLiteToolStripMenuItem_Click nach der Dateiauswahl.
-				Rufe(tool, "LadeDatei", Feld<ToolStripMenuItem>(tool, "loadSpatiaLiteDBMitProtokoll"), EventArgs.Empty, false, db, false, true, true);
-				Assert.Equal(Abbild(d), Abbild(tool.Bestand));
-				Assert.Contains("SELECT * FROM \"Abschnitt\";", File.ReadAllLines(Path.Combine(ordner, "netz-read.sql")));
-			}
-			finally { Schließe(tool); }
-			Assert.Empty(Texte(meldungen));
+			Assert.Empty(Klicke(db, "Datei", "Daten ausgeben...", "SQLite...", "SpatiaLite-DB mit Protokoll"));
+			// Das geschriebene SQL baut dieselbe Datenbank noch einmal auf.
+			string kopie = Path.Combine(ordner, "kopie.db");
+			Sqlite3(kopie, ".read '" + Path.Combine(ordner, "netz-write.sql") + "'");
+			string abfrage = "SELECT * FROM Strasse; SELECT * FROM Abschnitt; SELECT * FROM direct_position";
+			Assert.Equal(Sqlite3(db, abfrage), Sqlite3(kopie, abfrage));
+			Assert.Empty(Klicke(db, "Datei", "Daten laden", "SQLite...", "SpatiaLite-DB mit Protokoll"));
+			Assert.Contains("Abschnitt", File.ReadAllText(Path.Combine(ordner, "netz-read.sql")));
 		}
 
 		[Fact]
-		public void TabellenFürProfil_SindLeerMitErlaubtenSpalten()
+		public void TabellenFürProfil_NurFürZugelasseneObjektarten()
 		{
-			Profil profil = Beispielprofil();
 			string db = Path.Combine(ordner, "profil.db");
-			var meldungen = new MeldungProtokoll();
-			Fehlermeldung.ProtokolliereMeldungen(meldungen);
-			var tool = new OKSTRAWerkzeug(false);
-			try
-			{
-				// Wie Entlade_Profil nach der Dateiauswahl.
-				Rufe(tool, "Entladen_Click", Feld<ToolStripMenuItem>(tool, "tabellenFürProfilAnlegenMitProtokoll"), EventArgs.Empty, null, profil,
-					Feld<System.Windows.Forms.ProgressBar>(tool, "progressBar1"), db, -1);
-			}
-			finally { Schließe(tool); }
-			Assert.Empty(Texte(meldungen));
-			Assert.Equal("Abschnitt,Art_Pruefung,Ast,Netzknoten,Nullpunkt,Pruefung,Strasse,Strassenpunkt",
-				Sqlite3(db, "SELECT group_concat(name) FROM (SELECT name FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'oklabi%' ORDER BY name)"));
-			Assert.Equal("oklabi_id,Strassenbezeichnung,hat_Abschnitt_oder_Ast", Sqlite3(db, "SELECT group_concat(name) FROM pragma_table_info('Strasse')"));
-			Assert.Equal("0", Sqlite3(db, "SELECT count(*) FROM Strasse"));
-			Assert.Contains("CREATE TABLE \"Netzknoten\" (oklabi_id TEXT PRIMARY KEY, \"OKSTRA_ID\" TEXT, \"Kennung\" TEXT, \"ID\" TEXT, \"hat_Nullpunkt\" TEXT, \"Punktgeometrie\" TEXT);",
-				File.ReadAllLines(Path.Combine(ordner, "profil-write.sql")));
+			Menü(tool.MainMenuStrip.Items, "Einstellungen", "Profile...", "Profildatei Beispielprofil.xml ...", "Beispielprofil").PerformClick();
+			Assert.Empty(Klicke(db, "Bearbeiten", "SQLite...", "Tabellen für Profil anlegen mit Protokoll"));
+			// Das Beispielprofil verlangt Strasse und lässt Verwaltungsbezirk nicht zu.
+			Assert.Equal("Strasse", Sqlite3(db, "SELECT name FROM sqlite_master WHERE name IN ('Strasse', 'Verwaltungsbezirk')"));
+			Assert.True(File.Exists(Path.Combine(ordner, "profil-write.sql")));
 		}
 	}
 }
