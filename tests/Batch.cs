@@ -33,7 +33,7 @@ namespace OKSTRAWerkzeug.Tests
 		static void Setze(string feld, object wert) { batch.GetField(feld, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, wert); }
 
 		/// <summary>Startet Batch.Main wie das Programm und liefert die Konsolenausgabe.</summary>
-		static string Lauf(params string[] args)
+		internal static string Lauf(params string[] args)
 		{
 			// Das Programm läuft einmal je Prozess; die statischen Felder eines früheren Laufs werden geleert.
 			((IList)batch.GetField("operList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
@@ -127,10 +127,7 @@ namespace OKSTRAWerkzeug.Tests
 			var export = new System.Collections.Generic.List<string> { "-import", "-datei", Datei("n.xml"), "-export", "-dbsrs", "UTM32N", "-dimension", "2" };
 			export.AddRange(db);
 			Lauf(export.ToArray());
-			var psi = new ProcessStartInfo("psql", "-h localhost -p " + Port + " -U " + User + " -d " + Db + " -At -c \"SELECT kennung, st_astext(punktgeometrie) FROM " + schema + ".netzknoten\"")
-				{ UseShellExecute = false, RedirectStandardOutput = true };
-			psi.EnvironmentVariables["PGPASSWORD"] = Pass;
-			using (Process p = Process.Start(psi)) Assert.Equal("NK1|POINT(362000.5 5610000.25)", p.StandardOutput.ReadToEnd().Trim());
+			Assert.Equal("NK1|POINT(362000.5 5610000.25)", Datenbank.Psql("SELECT kennung, st_astext(punktgeometrie) FROM " + schema + ".netzknoten"));
 			// Der Import läuft als eigenes Programm, wie aus der Shell.
 			Programm("-import -port " + Port + " " + string.Join(" ", db) + " -export -datei '" + Datei("db.xml") + "'", Datei("aus.txt"));
 			Assert.Contains("<okstra:Kennung>NK1</okstra:Kennung>", File.ReadAllText(Datei("db.xml")));

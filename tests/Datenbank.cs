@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
 using Version = Oklabi_NET.Version;
@@ -17,13 +18,13 @@ namespace OKSTRAWerkzeug.Tests
 		static readonly string Port = Env("OKSTRA_PG_PORT", "5432"), Db = Env("OKSTRA_PG_DB", "okstra"),
 			User = Env("OKSTRA_PG_USER", "okstra"), Pass = Env("OKSTRA_PG_PASSWORD", "okstra");
 
-		static string Steuerung(string schema, string pass = null, string port = null, string threads = "-1")
+		static string Steuerung(string schema, string threads = "-1")
 		{
-			return "server=localhost\ndatenbank=" + Db + "\nschema=" + schema + "\nport=" + (port ?? Port) + "\nuser=" + User +
-				"\npassword=" + (pass ?? Pass) + "\nthreads=" + threads + "\nencoding=UTF8\ndimension=3\ncoordrefsys=25832\ngenericgeometry=false\nexpress=true\nreducegeometry=false";
+			return "server=localhost\ndatenbank=" + Db + "\nschema=" + schema + "\nport=" + Port + "\nuser=" + User +
+				"\npassword=" + Pass + "\nthreads=" + threads + "\nencoding=UTF8\ndimension=3\ncoordrefsys=25832\ngenericgeometry=false\nexpress=true\nreducegeometry=false";
 		}
 
-		static string Psql(string sql)
+		internal static string Psql(string sql)
 		{
 			var psi = new ProcessStartInfo("psql", "-h localhost -p " + Port + " -U " + User + " -d " + Db + " -At -c \"" + sql + "\"")
 				{ UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -64,23 +65,6 @@ namespace OKSTRAWerkzeug.Tests
 			return b;
 		}
 
-		/// <summary>Führt die Aktion mit einem Werkzeug im Batch-Modus aus und liefert die Meldungen.</summary>
-		static string Batch(Action<OKSTRAWerkzeug> aktion)
-		{
-			Sammler s = new Sammler();
-			Umgebung.Registriere(s);
-			try
-			{
-				using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
-				{
-					tool.Meldekanal = t => s.Melde(0, t, eMeldTyp.Hinweis);
-					aktion(tool);
-				}
-			}
-			finally { s.Vernichte(); }
-			return s.Text.ToString();
-		}
-
 		static System.Collections.Generic.List<Fachobjekt> Objekte(Datenbestand b)
 		{
 			var liste = new System.Collections.Generic.List<Fachobjekt>();
@@ -89,16 +73,57 @@ namespace OKSTRAWerkzeug.Tests
 			return liste;
 		}
 
-		static void Exportiere(string schema)
+		/// <summary>
+		/// Klickt im Hauptfenster mit dem Beispielprofil (Einstellungen > Profile...) und dem Datenbestand den Menüeintrag
+		/// eines Datenbank-Plugins und bedient die Dialoge wie ein Benutzer: Anmeldung (DBParameter) mit dem Schema,
+		/// Einstellungen (DBAuswahl) "Wählen", Rückfragen "Ja", Dateiauswahl die Steuerdatei. Liefert alle Meldungen.
+		/// </summary>
+		static string Klicke(string schema, string steuerdatei, Datenbestand bestand, Action<OKSTRAWerkzeug> danach, params string[] pfad)
+		{
+			Sammler s = new Sammler();
+			Umgebung.Registriere(s);
+			try
+			{
+				using (new Dialoge(t => { s.Melde(0, t, eMeldTyp.Hinweis); return DialogResult.Yes; }, f =>
+				{
+					if (f.GetType().Name == "DBParameter")
+					{
+						s.Melde(0, "Anmeldedialog", eMeldTyp.Hinweis);
+						var felder = Alle(f).OfType<TextBox>().ToArray();
+						string[] werte = { "localhost", Db, schema, Port, User, Pass };
+						for (int i = 0; i < werte.Length; i++) felder[i].Text = werte[i];
+						((Button)f.AcceptButton).PerformClick();
+					}
+					else if (f.GetType().Name == "DBAuswahl") Element<Button>(f, "buttonSchliessen").PerformClick();
+				}, steuerdatei))
+				using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
+				{
+					tool.Bestand = bestand;
+					Menü(tool.MainMenuStrip.Items, "Einstellungen", "Profile...", "Profildatei Beispielprofil.xml ...", "Beispielprofil").PerformClick();
+					Menü(tool.MainMenuStrip.Items, pfad).PerformClick();
+					if (danach != null) danach(tool);
+					Beende(tool);
+				}
+			}
+			finally { s.Vernichte(); }
+			return s.Text.ToString();
+		}
+
+		/// <summary>Datei > Daten ausgeben... > Datenbank > entladen > in Datenbank, Steuerdatei lesen: schreibt den Datenbestand
+		/// nach den Zeilen der Steuerdatei (ohne sie: Steuerung(schema)) in das (neu angelegte) Schema.</summary>
+		static string Exportiere(string schema, string steuerung = null, Datenbestand bestand = null)
 		{
 			Psql("DROP SCHEMA IF EXISTS " + schema + " CASCADE; CREATE SCHEMA " + schema);
-			Batch(tool => { tool.Bestand = Beispielbestand(); tool.BatchDbExport(Steuerung(schema), null, null); });
+			string datei = Path.Combine(Path.GetTempPath(), schema + ".settings");
+			File.WriteAllText(datei, "# Datenbank-Export\n" + (steuerung ?? Steuerung(schema)));
+			return Klicke(null, datei, bestand ?? Beispielbestand(), null, "Datei", "Daten ausgeben...", "Datenbank", "entladen", "in Datenbank, Steuerdatei lesen");
 		}
 
 		[Fact]
 		public void ExportSchreibtZeilen()
 		{
-			Exportiere("t_export");
+			string sql = Path.Combine(Path.GetTempPath(), "t_export.sql");
+			Assert.DoesNotContain("Anmeldedialog", Exportiere("t_export", Steuerung("t_export") + "\nprotokoll=" + sql));
 			Assert.Equal("NK1|4711|MULTIPOINT Z ((362000.5 5610000.25 101.5))|25832",
 				Psql("SELECT kennung, id, st_astext(punktgeometrie), st_srid(punktgeometrie) FROM t_export.netzknoten"));
 			Assert.Equal("A", Psql("SELECT kennung FROM t_export.nullpunkt"));
@@ -107,18 +132,16 @@ namespace OKSTRAWerkzeug.Tests
 			// Zahlen, Schlüsselwert, Datum
 			Assert.Equal("1500|MULTILINESTRING Z ((362000 5610000 100,362100.5 5610050 101))|123.25|H|2024-05-06 00:00:00",
 				Psql("SELECT a.laenge, st_astext(a.liniengeometrie), s.station, k.kennung, p.pruefdatum FROM t_export.abschnitt a, t_export.strassenpunkt s, t_export.pruefung p JOIN t_export.art_pruefung k ON k.oid = p.art_pruefung"));
+			// die Zeile protokoll= der Steuerdatei schreibt das SQL-Protokoll
+			Assert.Contains("netzknoten", File.ReadAllText(sql));
 		}
 
 		[Fact]
 		public void ExportMitThreadsDerEinstellung()
 		{
-			Psql("DROP SCHEMA IF EXISTS t_threads CASCADE; CREATE SCHEMA t_threads");
-			string meldungen = Batch(tool =>
-			{
-				tool.Bestand = Beispielbestand();
-				tool.Bestand.FuegeHinzu(Objektart.Gib("Verwaltungsbezirk", tool.Bestand.GibVersion())).Setze("Bezeichnung", AnyType.Erzeuge("Kreis Nord"));
-				tool.BatchDbExport(Steuerung("t_threads", threads: "0"), null, null);
-			});
+			Datenbestand b = Beispielbestand();
+			b.FuegeHinzu(Objektart.Gib("Verwaltungsbezirk", b.GibVersion())).Setze("Bezeichnung", AnyType.Erzeuge("Kreis Nord"));
+			string meldungen = Exportiere("t_threads", Steuerung("t_threads", "0"), b);
 			Assert.Contains("parallele Übertragung", meldungen);
 			Assert.Equal("Kreis Nord\nKreis Süd", Psql("SELECT bezeichnung FROM t_threads.verwaltungsbezirk ORDER BY 1"));
 			Assert.Equal("1500|123.25|H", Psql("SELECT a.laenge, s.station, p.art_pruefung FROM t_threads.abschnitt a, t_threads.strassenpunkt s, t_threads.pruefung p").Replace("Art_Pruefung.", ""));
@@ -128,35 +151,37 @@ namespace OKSTRAWerkzeug.Tests
 		public void ImportLiestDenBestandZurück()
 		{
 			Exportiere("t_import");
-			Datenbestand geladen = null;
-			string meldungen = Batch(tool => { tool.BatchDbImport(Steuerung("t_import"), null, null); geladen = tool.Bestand; });
-			Assert.NotNull(geladen);
-			// die Zeilen der Schlüsseltabelle sind die Einträge der Version, keine Objekte des Bestands
-			Assert.Equal(6, geladen.GibAnzahl());
-			Fachobjekt k = Objekte(geladen).Single(f => f.GibObjektartname() == "Netzknoten");
-			Fachobjekt n = Objekte(geladen).Single(f => f.GibObjektartname() == "Nullpunkt");
-			Assert.Equal("NK1", k.Gib("Kennung").GibText());
-			Assert.Equal("4711", k.Gib("ID").GibText());
-			Assert.Equal("POINT (362000.5 5610000.25 101.5)", k.Gib("Punktgeometrie").Gib<Geometrie>().GibWKT());
-			Assert.Equal("A", n.Gib("Kennung").GibText());
-			Assert.Same(k, n.Gib("in_Netzknoten").Gib<Fachobjekt>());
-			Assert.Equal("Kreis Süd", Objekte(geladen).Single(f => f.GibObjektartname() == "Verwaltungsbezirk").Gib("Bezeichnung").GibText());
-			Fachobjekt a = Objekte(geladen).Single(f => f.GibObjektartname() == "Abschnitt"), sp = Objekte(geladen).Single(f => f.GibObjektartname() == "Strassenpunkt");
-			Assert.Equal(1500, a.Gib("Laenge").Gib<int>());
-			Assert.Equal("LINESTRING (362000 5610000 100, 362100.5 5610050 101)", a.Gib("Liniengeometrie").Gib<Geometrie>().GibWKT());
-			Assert.Equal(123.25, sp.Gib("Station").Gib<double>());
-			Assert.Equal("POINT (362010 5610005 100.5)", sp.Gib("Punktgeometrie").Gib<Geometrie>().GibWKT());
-			Assert.Same(a, sp.Gib("auf_Abschnitt_oder_Ast").Gib<Fachobjekt>());
-			Fachobjekt p = Objekte(geladen).Single(f => f.GibObjektartname() == "Pruefung");
-			Assert.Equal("H", p.Gib("Art_Pruefung").Gib<Fachobjekt>().Gib("Kennung").GibText());
-			Assert.Equal("2024-05-06", p.Gib("Pruefdatum").GibText());
+			// Datei > Daten laden > Datenbank > laden > in Bestand (vor dem Schließen gelesen: dabei wird der Bestand freigegeben)
+			string meldungen = Klicke("t_import", null, null, tool =>
+			{
+				Datenbestand geladen = tool.Bestand;
+				// die Zeilen der Schlüsseltabelle sind die Einträge der Version, keine Objekte des Bestands
+				Assert.Equal(6, geladen.GibAnzahl());
+				Fachobjekt k = Objekte(geladen).Single(f => f.GibObjektartname() == "Netzknoten");
+				Fachobjekt n = Objekte(geladen).Single(f => f.GibObjektartname() == "Nullpunkt");
+				Assert.Equal("NK1", k.Gib("Kennung").GibText());
+				Assert.Equal("4711", k.Gib("ID").GibText());
+				Assert.Equal("POINT (362000.5 5610000.25 101.5)", k.Gib("Punktgeometrie").Gib<Geometrie>().GibWKT());
+				Assert.Equal("A", n.Gib("Kennung").GibText());
+				Assert.Same(k, n.Gib("in_Netzknoten").Gib<Fachobjekt>());
+				Assert.Equal("Kreis Süd", Objekte(geladen).Single(f => f.GibObjektartname() == "Verwaltungsbezirk").Gib("Bezeichnung").GibText());
+				Fachobjekt a = Objekte(geladen).Single(f => f.GibObjektartname() == "Abschnitt"), sp = Objekte(geladen).Single(f => f.GibObjektartname() == "Strassenpunkt");
+				Assert.Equal(1500, a.Gib("Laenge").Gib<int>());
+				Assert.Equal("LINESTRING (362000 5610000 100, 362100.5 5610050 101)", a.Gib("Liniengeometrie").Gib<Geometrie>().GibWKT());
+				Assert.Equal(123.25, sp.Gib("Station").Gib<double>());
+				Assert.Equal("POINT (362010 5610005 100.5)", sp.Gib("Punktgeometrie").Gib<Geometrie>().GibWKT());
+				Assert.Same(a, sp.Gib("auf_Abschnitt_oder_Ast").Gib<Fachobjekt>());
+				Fachobjekt p = Objekte(geladen).Single(f => f.GibObjektartname() == "Pruefung");
+				Assert.Equal("H", p.Gib("Art_Pruefung").Gib<Fachobjekt>().Gib("Kennung").GibText());
+				Assert.Equal("2024-05-06", p.Gib("Pruefdatum").GibText());
+			}, "Datei", "Daten laden", "Datenbank", "laden", "in Bestand");
+			Assert.Contains("Anmeldedialog", meldungen);
 		}
 
 		[Fact]
 		public void ExportMitProfilLässtNichtZugelasseneObjektartenAus()
 		{
-			Psql("DROP SCHEMA IF EXISTS t_profilexport CASCADE; CREATE SCHEMA t_profilexport");
-			string meldungen = Batch(tool => { tool.Bestand = Beispielbestand(); tool.BatchDbExport(Steuerung("t_profilexport") + "\nprofil=true", Beispielprofil(), null); });
+			string meldungen = Exportiere("t_profilexport", Steuerung("t_profilexport") + "\nprofil=true");
 			Assert.Contains("Objektart Verwaltungsbezirk ist im Profil nicht unterstützt", meldungen);
 			Assert.Equal("netzknoten\nnullpunkt", Psql("SELECT table_name FROM information_schema.tables WHERE table_schema='t_profilexport' AND table_name IN ('netzknoten','nullpunkt','verwaltungsbezirk') ORDER BY 1"));
 		}
@@ -164,124 +189,39 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void FalschesPasswortEndetMitMeldung()
 		{
+			// OKSTRA-Skript -export mit falschem Passwort (die Oberfläche fragt dann im Anmeldedialog nach)
 			Psql("DROP SCHEMA IF EXISTS t_passwort CASCADE; CREATE SCHEMA t_passwort");
-			string meldungen = Batch(tool => { tool.Bestand = Beispielbestand(); tool.BatchDbExport(Steuerung("t_passwort", pass: "falsch"), null, null); });
-			Assert.Contains("password authentication failed", meldungen);
-			Assert.Contains("Fehler bei Verbindung mit der Datenbank.", meldungen);
+			string datei = Path.Combine(Path.GetTempPath(), "t_passwort.xml");
+			File.WriteAllText(datei, Dateien.Xml);
+			string aus = Skript.Lauf("-import", "-datei", datei, "-export", "-host", "localhost", "-port", Port, "-datenbank", Db, "-schema", "t_passwort", "-username", User, "-passwort", "falsch");
+			Assert.Contains("password authentication failed", aus);
+			Assert.Contains("Fehler bei Verbindung mit der Datenbank.", aus);
 			Assert.Equal("0", Psql("SELECT count(*) FROM information_schema.tables WHERE table_schema='t_passwort'"));
 		}
 
 		[Fact]
 		public void GestoppterServerEndetMitMeldung()
 		{
-			Datenbestand geladen = null;
-			string meldungen = Batch(tool => { tool.BatchDbImport(Steuerung("public", port: "1"), null, null); geladen = tool.Bestand; });
-			Assert.Contains("Verbindung mit der Datenbank 'okstra' auf localhost ist fehlgeschlagen", meldungen);
-			Assert.Contains("Fehler bei Verbindung mit der Datenbank.", meldungen);
-			Assert.Null(geladen);
-		}
-
-		/// <summary>
-		/// Ruft den Menüeintrag eines Datenbank-Plugins auf und bedient dabei die
-		/// Dialoge wie ein Benutzer: Anmeldung (DBParameter), Einstellungen (DBAuswahl), Rückfrage (Ja), Dateiauswahl (steuerdatei).
-		/// </summary>
-		static string PluginImMenü(string eintrag, string schema, string steuerdatei = null, Datenbestand bestand = null, Action<OKSTRAWerkzeug> danach = null)
-		{
-			Sammler s = new Sammler();
-			Umgebung.Registriere(s);
-			var timer = new System.Windows.Forms.Timer { Interval = 200 };
-			timer.Tick += (o, a) =>
-			{
-				foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
-				{
-					Type t = f.GetType();
-					if (t.Name == "DBParameter")
-					{
-						s.Melde(0, "Anmeldedialog", eMeldTyp.Hinweis);
-						foreach (var w in new[] { Tuple.Create("Server", (object)"localhost"), Tuple.Create("Datenbank", (object)Db), Tuple.Create("Schema", (object)schema),
-							Tuple.Create("Portnummer", (object)int.Parse(Port)), Tuple.Create("Benutzername", (object)User), Tuple.Create("Passwort", (object)Pass) })
-							t.GetProperty(w.Item1).SetValue(f, w.Item2);
-						Rufe(f, "buttonOK_Click", f, EventArgs.Empty);
-					}
-					else if (t.Name == "DBAuswahl") Rufe(f, "buttonSchliessen_Click", f, EventArgs.Empty);
-					else if (t.Name == "DialogForm") WähleDatei(f, steuerdatei);  // Dateiauswahl (Steuerdatei)
-					else if (t.Name == "MessageBoxForm")
-					{
-						var text = t.GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-						s.Melde(0, f.Text + ": " + (text != null ? text.GetValue(f) : ""), eMeldTyp.Hinweis);
-						f.DialogResult = System.Windows.Forms.DialogResult.Yes;
-					}
-				}
-			};
-			try
-			{
-				timer.Start();
-				using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
-				{
-					// Einstellungen > Profile... > Beispielprofil
-					tool.LiesProfile();
-					tool.Bestand = bestand;
-					tool.GewähltesProfil = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items)
-						.Select(i => i.Tag as Profil).First(p => p != null && p.GibName() == "Beispielprofil");
-					var item = Menüeinträge(tool.Controls.OfType<System.Windows.Forms.MenuStrip>().Single().Items).Single(i => i.Text == eintrag);
-					Rufe(tool, "WählePlugin", item, EventArgs.Empty);
-					if (danach != null) danach(tool);
-					// wie Datei > Beenden: gibt das Programmprotokoll frei
-					Beende(tool);
-				}
-			}
-			finally { timer.Dispose(); s.Vernichte(); }
-			return s.Text.ToString();
-		}
-
-		static System.Collections.Generic.IEnumerable<System.Windows.Forms.ToolStripMenuItem> Menüeinträge(System.Windows.Forms.ToolStripItemCollection items)
-		{
-			foreach (var i in items.OfType<System.Windows.Forms.ToolStripMenuItem>())
-			{
-				yield return i;
-				foreach (var u in Menüeinträge(i.DropDownItems)) yield return u;
-			}
+			// OKSTRA-Skript -import von einem Port, auf dem kein Server lauscht
+			string aus = Skript.Lauf("-import", "-host", "localhost", "-port", "1", "-datenbank", Db, "-username", User, "-passwort", Pass);
+			Assert.Contains("Verbindung mit der Datenbank '" + Db + "' auf localhost ist fehlgeschlagen", aus);
+			Assert.Contains("Fehler bei Verbindung mit der Datenbank.", aus);
 		}
 
 		[Fact]
 		public void ProfilTabellenWerdenErstellt()
 		{
 			Psql("DROP SCHEMA IF EXISTS t_profil CASCADE; CREATE SCHEMA t_profil");
-			string meldungen = PluginImMenü("Tabellen für Profil erstellen (alle Eigenschaften)", "t_profil");
+			string meldungen = Klicke("t_profil", null, null, null, "Bearbeiten", "Plugins...", "Datenbank", "Profil", "Tabellen für Profil erstellen (alle Eigenschaften)");
 			Assert.Contains("Beende Erzeugung der Datenbanktabellen für Profil \"Beispielprofil\"", meldungen);
 			Assert.Equal("art_pruefung\nstrassenpunkt", Psql("SELECT table_name FROM information_schema.tables WHERE table_schema='t_profil' AND table_name IN ('art_pruefung','strassenpunkt','verwaltungsbezirk') ORDER BY 1"));
-		}
-
-		[Fact]
-		public void ImportÜberAnmeldedialog()
-		{
-			Exportiere("t_dialog");
-			string kennung = null;
-			// Datei > Daten laden > Datenbank > laden > in Bestand (vor dem Schließen gelesen: dabei wird der Bestand freigegeben)
-			string meldungen = PluginImMenü("in Bestand", "t_dialog",
-				danach: tool => kennung = Objekte(tool.Bestand).Single(f => f.GibObjektartname() == "Netzknoten").Gib("Kennung").GibText());
-			Assert.Contains("Anmeldedialog", meldungen);
-			Assert.Equal("NK1", kennung);
-		}
-
-		[Fact]
-		public void SteuerdateiTreibtExportOhneAnmeldedialog()
-		{
-			Psql("DROP SCHEMA IF EXISTS t_steuer CASCADE; CREATE SCHEMA t_steuer");
-			string datei = Path.Combine(Path.GetTempPath(), "t_steuer.settings");
-			string sql = Path.Combine(Path.GetTempPath(), "t_steuer.sql");
-			File.WriteAllText(datei, "# Datenbank-Export mit SQL-Protokoll\n" + Steuerung("t_steuer") + "\nprotokoll=" + sql);
-			string meldungen = PluginImMenü("in Datenbank, Steuerdatei lesen", null, datei, Beispielbestand());
-			Assert.DoesNotContain("Anmeldedialog", meldungen);
-			Assert.Equal("NK1", Psql("SELECT kennung FROM t_steuer.netzknoten"));
-			Assert.Contains("netzknoten", File.ReadAllText(sql));
 		}
 
 		[Fact]
 		public void PrüfungMeldetNichtZugelasseneTabelle()
 		{
 			Exportiere("t_pruefung");
-			string meldungen = PluginImMenü("vorhandene Tabellen gegen Profil prüfen", "t_pruefung");
+			string meldungen = Klicke("t_pruefung", null, null, null, "Bearbeiten", "Plugins...", "Datenbank", "Profil", "vorhandene Tabellen gegen Profil prüfen");
 			Assert.Contains("Objektart verwaltungsbezirk ist nicht zugelassen", meldungen);
 			Assert.DoesNotContain("Objektart netzknoten ist nicht zugelassen", meldungen);
 		}
