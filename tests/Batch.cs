@@ -16,6 +16,7 @@ namespace OKSTRAWerkzeug.Tests
 	{
 		static readonly Type batch = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OKSTRA-Skript.exe")).GetType("OKSTRAWerkzeug.Batch");
 		readonly string ordner = Path.Combine(Path.GetTempPath(), "batch-" + Guid.NewGuid().ToString("N"));
+		static readonly string Profil = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "oklabi", "profile", "Beispielprofil.xml");
 		static readonly string Port = Env("OKSTRA_PG_PORT", "5432"), Db = Env("OKSTRA_PG_DB", "okstra"),
 			User = Env("OKSTRA_PG_USER", "okstra"), Pass = Env("OKSTRA_PG_PASSWORD", "okstra");
 
@@ -32,7 +33,7 @@ namespace OKSTRAWerkzeug.Tests
 		static void Setze(string feld, object wert) { batch.GetField(feld, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, wert); }
 
 		/// <summary>Startet Batch.Main wie das Programm und liefert die Konsolenausgabe.</summary>
-		static string Lauf(params string[] args)
+		internal static string Lauf(params string[] args)
 		{
 			// Das Programm läuft einmal je Prozess; die statischen Felder eines früheren Laufs werden geleert.
 			((IList)batch.GetField("operList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
@@ -81,19 +82,22 @@ namespace OKSTRAWerkzeug.Tests
 			Lauf("-p", Datei("g.log"), "-i", "-d", Datei("a.xml"), "-c", "-protokoll", Datei("p.log"));
 			Assert.Contains("Prüfe geladenen Datenbestand auf Konsistenz", File.ReadAllText(Datei("g.log")));
 			Assert.Contains("Prüfung von 5 Objekten beendet: 0 Befunde", File.ReadAllText(Datei("p.log")));
+			// Ein Profil einer anderen Version als der Datenbestand verhindert die Prüfung.
+			File.WriteAllText(Datei("k.cte"), Dateien.Cte);
+			Assert.Contains("Profil-Version ist verschieden von Datenbestand-Version. Es wird keine Prüfung durchgeführt.",
+				Lauf("-i", "-d", Datei("k.cte"), "-c", "-profildatei", Profil, "-profilname", "Beispielprofil"));
 		}
 
 		[Fact]
 		public void ProfilBeimLadenUndAusgeben()
 		{
-			string profil = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "oklabi", "profile", "Beispielprofil.xml");
 			File.WriteAllText(Datei("v.xml"), Dateien.Xml.Replace("</okstra:OKSTRA_Daten>",
 				"<okstra:Verwaltungsbezirk gml:id=\"V1\"><okstra:Bezeichnung>Nord</okstra:Bezeichnung></okstra:Verwaltungsbezirk></okstra:OKSTRA_Daten>"));
-			Lauf("-import", "-datei", Datei("v.xml"), "-export", "-datei", Datei("x.xml"), "-profildatei", profil, "-profilname", "Beispielprofil");
+			Lauf("-import", "-datei", Datei("v.xml"), "-export", "-datei", Datei("x.xml"), "-profildatei", Profil, "-profilname", "Beispielprofil");
 			Assert.DoesNotContain("Verwaltungsbezirk", File.ReadAllText(Datei("x.xml")));
 			// Die Datei nennt ihr Profil: mit Profil beim Laden endet der Lauf nach den Profilfehlern.
 			File.WriteAllText(Datei("p.xml"), File.ReadAllText(Datei("v.xml")).Replace("<okstra:OKSTRA_Daten ", "<okstra:OKSTRA_Daten Profil=\"Beispielprofil\" "));
-			string aus = Lauf("-import", "-datei", Datei("p.xml"), "-profildatei", profil, "-profilname", "Beispielprofil", "-export", "-datei", Datei("y.xml"));
+			string aus = Lauf("-import", "-datei", Datei("p.xml"), "-profildatei", Profil, "-profilname", "Beispielprofil", "-export", "-datei", Datei("y.xml"));
 			Assert.Contains("Bei der Anwendung des Profils sind Fehler gemeldet worden.", aus);
 			Assert.False(File.Exists(Datei("y.xml")));
 		}
@@ -123,10 +127,7 @@ namespace OKSTRAWerkzeug.Tests
 			var export = new System.Collections.Generic.List<string> { "-import", "-datei", Datei("n.xml"), "-export", "-dbsrs", "UTM32N", "-dimension", "2" };
 			export.AddRange(db);
 			Lauf(export.ToArray());
-			var psi = new ProcessStartInfo("psql", "-h localhost -p " + Port + " -U " + User + " -d " + Db + " -At -c \"SELECT kennung, st_astext(punktgeometrie) FROM " + schema + ".netzknoten\"")
-				{ UseShellExecute = false, RedirectStandardOutput = true };
-			psi.EnvironmentVariables["PGPASSWORD"] = Pass;
-			using (Process p = Process.Start(psi)) Assert.Equal("NK1|POINT(362000.5 5610000.25)", p.StandardOutput.ReadToEnd().Trim());
+			Assert.Equal("NK1|POINT(362000.5 5610000.25)", Datenbank.Psql("SELECT kennung, st_astext(punktgeometrie) FROM " + schema + ".netzknoten"));
 			// Der Import läuft als eigenes Programm, wie aus der Shell.
 			Programm("-import -port " + Port + " " + string.Join(" ", db) + " -export -datei '" + Datei("db.xml") + "'", Datei("aus.txt"));
 			Assert.Contains("<okstra:Kennung>NK1</okstra:Kennung>", File.ReadAllText(Datei("db.xml")));
