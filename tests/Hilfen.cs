@@ -74,6 +74,13 @@ namespace OKSTRAWerkzeug.Tests
 			return uhr;
 		}
 
+		/// <summary>Beantwortet jede Meldungsbox mit antwort und sammelt ihren Titel und Text ("Titel Text").</summary>
+		public static Timer Meldungen(List<string> meldungen, DialogResult antwort = DialogResult.OK)
+		{
+			Timer uhr = null;
+			return uhr = Beantworte(f => f.GetType().Name == "MessageBoxForm", f => { meldungen.Add(f.Text + " " + Feld<string>(f, "msgbox_text")); f.DialogResult = antwort; uhr.Start(); });
+		}
+
 		/// <summary>Beantwortet Monos Datei-Dialog (Öffnen oder Speichern) mit der Datei, wie mit Klick auf Öffnen/Speichern.</summary>
 		public static void WähleDatei(Form dialogFenster, string pfad)
 		{

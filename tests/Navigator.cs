@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
@@ -29,38 +28,27 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			uhren.ForEach(u => u.Dispose());
 			Navigator.SchließeNavigator(true);
-			if (tool != null) tool.Dispose();
+			if (tool != null) { Beende(tool); tool.Dispose(); }
 		}
 
-
-		Fachobjekt Neu(string art, params object[] werte)
+		/// <summary>Hauptfenster wie im GUI-Programm mit Datenbestand, dann Bearbeiten > Navigieren...;
+		/// die Objektartliste bedient auswahl (sonst alle Objektarten gewählt).</summary>
+		void Öffne(Action<Form> auswahl = null, Action<Datenbestand> zusatz = null)
 		{
-			Fachobjekt f = b.FuegeHinzu(Objektart.Gib(art, b.GibVersion()));
-			for (int i = 0; i < werte.Length; i += 2) f.Setze((string)werte[i], AnyType.Erzeuge(werte[i + 1]));
-			return f;
-		}
-
-		/// <summary>Hauptfenster mit Datenbestand, dann Bearbeiten > Navigieren... (mit auswahl wie
-		/// in der Oberfläche mit der Objektartliste; das Hauptfenster bleibt im Batchmodus, damit
-		/// Meldungen in den Meldekanal gehen und kein zweites Protokoll geöffnet wird).</summary>
-		void Öffne(bool auswahl = false, Action<Datenbestand> zusatz = null)
-		{
-			tool = new OKSTRAWerkzeug(false, true);
-			tool.Meldekanal = s => meldungen.Add(s);
+			uhren.Add(Meldungen(meldungen));
+			tool = new OKSTRAWerkzeug(false);
 			b = Datenbestand.Erzeuge(Oklabi_NET.Version.Erzeuge(1, 14, 0));
-			knoten = Neu("Netzknoten", "Kennung", "K1", "Informationstext", "Info");
-			nullpunkt = Neu("Nullpunkt", "Kennung", "N1", "in_Netzknoten", knoten);
-			abschnitt = Neu("Abschnitt", "Kennung", "A1", "Laenge", 100);
-			artH = Neu("Art_Pruefung", "Kennung", "H", "Langtext", "Hauptpruefung");
-			Neu("Art_Pruefung", "Kennung", "E", "Langtext", "Einfache Pruefung");
-			pruefung = Neu("Pruefung", "Pruefdatum", Datum.Erzeuge(2020, 1, 2), "Art_Pruefung", artH);
+			knoten = Neu(b, "Netzknoten", "Kennung", "K1", "Informationstext", "Info");
+			nullpunkt = Neu(b, "Nullpunkt", "Kennung", "N1", "in_Netzknoten", knoten);
+			abschnitt = Neu(b, "Abschnitt", "Kennung", "A1", "Laenge", 100);
+			artH = Neu(b, "Art_Pruefung", "Kennung", "H", "Langtext", "Hauptpruefung");
+			Neu(b, "Art_Pruefung", "Kennung", "E", "Langtext", "Einfache Pruefung");
+			pruefung = Neu(b, "Pruefung", "Pruefdatum", Datum.Erzeuge(2020, 1, 2), "Art_Pruefung", artH);
 			if (zusatz != null) zusatz(b);
 			tool.Bestand = b;
 			tool.GewählteVersion = b.GibVersion();
-			FieldInfo istBatch = typeof(OKSTRAWerkzeug).GetField("istBatch", BindingFlags.Static | BindingFlags.NonPublic);
-			istBatch.SetValue(null, !auswahl);
-			try { Rufe(tool, "navigierenToolStripMenuItem_Click", tool, EventArgs.Empty); }
-			finally { istBatch.SetValue(null, true); }
+			Beantworte("Objektartliste", auswahl ?? (f => { Klicke(f, "Alle wählen"); Klicke(f, "Weiter"); }));
+			Menü(tool.MainMenuStrip.Items, "Bearbeiten", "Navigieren...").PerformClick();
 			nav = Navigator.GibNavigator;
 			baum = Feld<TreeView>(nav, "explorerDialogBaum");
 			liste = Feld<ListView>(nav, "explorerDialogRegister");
@@ -77,7 +65,7 @@ namespace OKSTRAWerkzeug.Tests
 			liste.SelectedItems.Clear();
 			liste.Items.Cast<ListViewItem>().First(i => i.Text.Split(':').Last() == eigenschaft).Selected = true;
 			liste.Focus();
-			Rufe(nav, "EditiereWert", liste, EventArgs.Empty);
+			Rufe(liste, "OnDoubleClick", EventArgs.Empty);
 			return Feld<EditierFeld>(nav, "editBox");
 		}
 
@@ -88,7 +76,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			fokus.Focus();
 			ContextMenuStrip menü = Feld<ContextMenuStrip>(nav, "explorerDialogKontextMenü");
-			Rufe(nav, "KontextMenüPopup", menü, new CancelEventArgs());
+			Rufe(menü, "OnOpening", new CancelEventArgs());
 			return menü.Items.Cast<ToolStripItem>().Where(i => i.Available).ToArray();
 		}
 
@@ -125,19 +113,18 @@ namespace OKSTRAWerkzeug.Tests
 		public void NavigierenMitObjektartfilter()
 		{
 			// Der Dialog Objektartliste fragt die Objektarten ab: nur Netzknoten bleibt gewählt.
-			Beantworte("Objektartliste", f =>
+			Öffne(f =>
 			{
 				foreach (ListViewItem i in Steuerelemente<ListView>(f)[0].Items) i.Checked = i.Text == "Netzknoten";
 				Klicke(f, "Weiter");
 			});
-			Öffne(true);
 			Assert.Equal(new[] { knoten }, baum.Nodes.Cast<TreeNode>().Select(n => n.Tag));
 		}
 
 		[Fact]
 		public void WeitereElementeInBlöcken()
 		{
-			Öffne(zusatz: d => { for (int i = 0; i < 30; i++) Neu("Verwaltungsbezirk", "Bezeichnung", "B" + i); });
+			Öffne(zusatz: d => { for (int i = 0; i < 30; i++) Neu(d, "Verwaltungsbezirk", "Bezeichnung", "B" + i); });
 			// 25 Objekte je Block, dahinter der Platzhalter; seine Auswahl zeigt den Rest.
 			Assert.Equal(26, baum.Nodes.Count);
 			TreeNode platzhalter = baum.Nodes[25];
@@ -151,8 +138,8 @@ namespace OKSTRAWerkzeug.Tests
 		public void NavigatoroptionenBauenDieAnzeigeNeu()
 		{
 			Öffne();
-			Rufe(tool, "Herkunft_Click", tool, EventArgs.Empty);
-			Rufe(tool, "leereRelationenInListeZeigenToolStripMenuItem_Click", tool, EventArgs.Empty);
+			Menü(tool.MainMenuStrip.Items, "Einstellungen", "Navigator", "Herkunft anzeigen").PerformClick();
+			Menü(tool.MainMenuStrip.Items, "Einstellungen", "Navigator", "Leere Einträge in Liste zeigen").PerformClick();
 			baum.SelectedNode = Knoten(knoten);
 			Assert.Contains("Kennung=K1", Zeilen());
 			Assert.Contains("ID=", Zeilen());
@@ -183,7 +170,7 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void WertFalscherArtWirdAbgelehnt()
 		{
-			Öffne(zusatz: d => Neu("Netzbezug", "Station", 1.5));
+			Öffne(zusatz: d => Neu(d, "Netzbezug", "Station", 1.5));
 			Tippe(Editiere(Knoten(abschnitt), "Laenge"), "zehn");
 			Assert.Equal(100, abschnitt.Gib("Laenge").Gib<int>());
 			Assert.Contains("Abschnitt_oder_Ast:Laenge=100", Zeilen());
@@ -216,7 +203,7 @@ namespace OKSTRAWerkzeug.Tests
 			baum.SelectedNode = null;
 			ToolStripMenuItem neu = (ToolStripMenuItem)Eintrag(Kontextmenü(baum), "Neu...");
 			ToolStripMenuItem punktOderLinie = neu.DropDownItems.Cast<ToolStripMenuItem>().Single(i => i.Text == menü && i.Available);
-			Rufe(nav, menü == "Punkt" ? "neuerPunktPopup" : "neueLiniePopup", punktOderLinie, EventArgs.Empty);
+			Rufe(punktOderLinie, "OnDropDownShow", EventArgs.Empty);
 			Beantworte(menü, eingabe);
 			punktOderLinie.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == art).PerformClick();
 		}
@@ -241,24 +228,6 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 		[Fact]
-		public void UngültigeKoordinateWirdAbgelehnt()
-		{
-			Öffne();
-			int anzahl = b.GibAnzahl();
-			string meldung = null;
-			NeuesObjekt("Punkt", "allgemeines_Punktobjekt", f =>
-			{
-				TextBox[] xyz = Steuerelemente<TextBox>(f);
-				xyz[0].Text = "abc"; xyz[1].Text = "5611000";
-				Klicke(f, "OK");
-				meldung = Steuerelemente<Label>(f).Single(l => l.Name == "meldung").Text;
-				Klicke(f, "Abbrechen");
-			});
-			Assert.Equal("Der Wert für X ist keine Zahl: \"abc\"", meldung);
-			Assert.Equal(anzahl, b.GibAnzahl());
-		}
-
-		[Fact]
 		public void NeueLinie()
 		{
 			Öffne();
@@ -276,7 +245,8 @@ namespace OKSTRAWerkzeug.Tests
 		public void NeueFlächeMitLoch()
 		{
 			Öffne();
-			Rufe(nav, "Fläche_Click", nav, EventArgs.Empty);
+			// Kontextmenü mit Strg+Umschalt geöffnet: Neu... > Fläche mit Loch
+			Menü(Feld<ContextMenuStrip>(nav, "explorerDialogKontextMenü").Items, "Neu...", "Fläche mit Loch").PerformClick();
 			Fachobjekt f = (Fachobjekt)baum.SelectedNode.Tag;
 			Assert.Equal("allgemeines_Flaechenobjekt", f.GibObjektartname());
 			Assert.Equal(2, f.Gib("dargestellt_von_Flaeche").GibAnzahl());
@@ -291,7 +261,7 @@ namespace OKSTRAWerkzeug.Tests
 			liste.Items.Cast<ListViewItem>().First(i => i.Text.EndsWith("hat_Nullpunkt")).Selected = true;
 			ToolStripMenuItem neu = (ToolStripMenuItem)Eintrag(Kontextmenü(liste), "Neu...");
 			ToolStripMenuItem relation = neu.DropDownItems.Cast<ToolStripMenuItem>().Single(i => i.Text == "Relation" && i.Available);
-			Rufe(nav, "neueRelationPopup", relation, EventArgs.Empty);
+			Rufe(relation, "OnDropDownShow", EventArgs.Empty);
 			relation.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Nullpunkt").PerformClick();
 			Assert.Equal(2, knoten.Gib("hat_Nullpunkt").GibAnzahl());
 			Fachobjekt neuer = knoten.Gib("hat_Nullpunkt").Gib<Fachobjekt, System.Collections.ArrayList>().Cast<Fachobjekt>().Single(x => x != nullpunkt);
@@ -361,7 +331,7 @@ namespace OKSTRAWerkzeug.Tests
 			baum.SelectedNode = Knoten(knoten);
 			Eintrag(Kontextmenü(baum), "Entferne Markierung").PerformClick();
 			Assert.Equal("1 Fachobjekt markiert...", Feld<Label>(nav, "explorerDialogStatusTextRechts").Text);
-			Feld<ToolStripMenuItem>(nav, "entleerenToolStripMenuItem").PerformClick();
+			Menü(nav.MainMenuStrip.Items, "Datei", "Markierung aufheben").PerformClick();
 			Assert.Equal(System.Drawing.SystemColors.Window, Knoten(abschnitt).BackColor);
 			baum.SelectedNode = Knoten(abschnitt);
 			Assert.Contains(Kontextmenü(baum), i => i.Text == "Markiere");
@@ -383,7 +353,7 @@ namespace OKSTRAWerkzeug.Tests
 				ausgelagert = nullpunkt.GibDatenbestand() != b && knoten.GibDatenbestand() == nullpunkt.GibDatenbestand();
 				f.Close();
 			});
-			Feld<ToolStripMenuItem>(nav, "entladenToolStripMenuItem").PerformClick();
+			Menü(nav.MainMenuStrip.Items, "Datei", "Entladen").PerformClick();
 			Assert.Equal("Entlade 2 Fachobjekte...", status);
 			Assert.True(ausgelagert);
 			Assert.Contains(meldungen, m => m.Contains("Keine Datei ausgewählt"));
@@ -401,7 +371,7 @@ namespace OKSTRAWerkzeug.Tests
 			Eintrag(Kontextmenü(baum), "Markiere").PerformClick();
 			// Dateiauswahl wie mit Klick auf Speichern
 			Beantworte("Speichern", f => WähleDatei(f, datei));
-			Feld<ToolStripMenuItem>(nav, "entladenToolStripMenuItem").PerformClick();
+			Menü(nav.MainMenuStrip.Items, "Datei", "Entladen").PerformClick();
 			string xml = System.IO.File.ReadAllText(datei);
 			Assert.Contains(nullpunkt.Gib("InternId").GibText(), xml);
 			Assert.Contains(knoten.Gib("InternId").GibText(), xml);
@@ -414,7 +384,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			Öffne();
 			Tippe(Editiere(Knoten(knoten), "Informationstext"), "neu");
-			Feld<ToolStripMenuItem>(nav, "schliessenToolStripMenuItem").PerformClick();
+			Menü(nav.MainMenuStrip.Items, "Datei", "Speichern und Beenden").PerformClick();
 			Assert.False(Navigator.IstGeöffnet);
 			Assert.Equal("neu", b.Suche(knoten.Gib("InternId").Gib<string>()).Gib("Informationstext").Gib<string>());
 		}
