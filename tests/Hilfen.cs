@@ -43,6 +43,14 @@ namespace OKSTRAWerkzeug.Tests
 			return item;
 		}
 
+		/// <summary>Einstellungen > Profile... öffnen (liest die Profile), dann Profildatei Beispielprofil.xml ... > Beispielprofil.</summary>
+		public static void WähleBeispielprofil(OKSTRAWerkzeug tool)
+		{
+			ToolStripMenuItem profile = Menü(tool.MainMenuStrip.Items, "Einstellungen", "Profile...");
+			profile.ShowDropDown();
+			Menü(profile.DropDownItems, "Profildatei Beispielprofil.xml ...", "Beispielprofil").PerformClick();
+		}
+
 		public static IEnumerable<Control> Alle(Control c) { foreach (Control k in c.Controls) { yield return k; foreach (Control x in Alle(k)) yield return x; } }
 		public static T Element<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true).Single(); }
 

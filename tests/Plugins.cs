@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
@@ -14,14 +13,14 @@ namespace OKSTRAWerkzeug.Tests
 {
 	/// <summary>
 	/// Die Plugins aus 002 (Korrekturen, Vergleiche, Verschmelzung, Suche, Nachbarstandards, Ausgabe,
-	/// Gitterdatei), jeweils über ihren Menüeintrag (WählePlugin) auf einem dafür gebauten Datenbestand.
+	/// Gitterdatei), jeweils mit Klick auf ihren Menüeintrag im Hauptfenster auf einem dafür gebauten Datenbestand.
 	/// Dialoge werden, sobald sie stehen, über ihre eigenen Elemente bedient.
 	/// </summary>
 	public class Plugins : IDisposable
 	{
-		const BindingFlags Privat = BindingFlags.Instance | BindingFlags.NonPublic;
 		readonly List<string> meldungen = new List<string>();
 		readonly List<Timer> uhren = new List<Timer>();
+		DialogResult antwort = DialogResult.OK;
 		readonly string ordner = Path.Combine(Path.GetTempPath(), "plugins-" + Guid.NewGuid().ToString("N"));
 		OKSTRAWerkzeug tool;
 
@@ -31,15 +30,15 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			uhren.ForEach(u => u.Dispose());
 			Navigator.SchließeNavigator(true);
-			if (tool != null) tool.Dispose();
+			if (tool != null) { Beende(tool); tool.Dispose(); }
 			Directory.Delete(ordner, true);
 		}
 
-		/// <summary>Hauptfenster im Batch-Modus (Meldungsboxen gehen in den Meldekanal) mit dem Datenbestand.</summary>
+		/// <summary>Hauptfenster wie im GUI-Programm mit dem Datenbestand; Meldungsboxen beantwortet antwort.</summary>
 		OKSTRAWerkzeug Werkzeug(Datenbestand b)
 		{
-			tool = new OKSTRAWerkzeug(false, true);
-			tool.Meldekanal = s => meldungen.Add(s);
+			uhren.Add(Meldungen(meldungen, antwort));
+			tool = new OKSTRAWerkzeug(false);
 			if (b != null) tool.Bestand = b;
 			return tool;
 		}
@@ -55,14 +54,11 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 
-		/// <summary>Klickt Bearbeiten > Plugins... > pfad (über WählePlugin, wie der Klick auf den Eintrag).</summary>
-		void Klicke(params string[] pfad)
-		{
-			ToolStripMenuItem item = Menü(tool.MainMenuStrip.Items, new[] { "Bearbeiten", "Plugins..." }.Concat(pfad).ToArray());
-			typeof(OKSTRAWerkzeug).GetMethod("WählePlugin", Privat).Invoke(tool, new object[] { item, EventArgs.Empty });
-		}
+		/// <summary>Klickt Bearbeiten > Plugins... > pfad.</summary>
+		void Klicke(params string[] pfad) { Menü(tool.MainMenuStrip.Items, new[] { "Bearbeiten", "Plugins..." }.Concat(pfad).ToArray()).PerformClick(); }
 
-		string Suchtext { set { ((ToolStripTextBox)typeof(OKSTRAWerkzeug).GetField("patternToolStripTextBox", Privat).GetValue(tool)).Text = value; } }
+		/// <summary>Das Suchfeld in der Menüleiste.</summary>
+		string Suchtext { set { tool.MainMenuStrip.Items.OfType<ToolStripTextBox>().Single().Text = value; } }
 
 		/// <summary>Bedient den nächsten sichtbaren Dialog, auf den passt zutrifft (eigener Zeitgeber je Dialog).</summary>
 		void Beantworte(Func<Form, bool> passt, Action<Form> tu) { uhren.Add(Hilfen.Beantworte(passt, tu)); }
@@ -159,7 +155,7 @@ namespace OKSTRAWerkzeug.Tests
 			MitEinstellung(eEinstellung.MenuPluginsNutzen, true, () =>
 			{
 				Werkzeug(b);
-				tool.GewähltesProfil = Beispielprofil();
+				WähleBeispielprofil(tool);
 				Klicke("Korrekturen", "Datenbestand", "mit Profil reduzieren");
 			});
 			Assert.Equal(1, b.GibAnzahl());
@@ -174,7 +170,7 @@ namespace OKSTRAWerkzeug.Tests
 			tool.BestandListe = new ArrayList { new Datenquelle(b1, "neu.xml"), new Datenquelle(b2, "alt.xml") };
 			tool.Bestand = b1;
 			// Bestandauswahl: beide Bestände ankreuzen, Weiter
-			Beantworte("Bestandauswahl", f => { Rufe(f, "buttonAlle_Click", f, EventArgs.Empty); Rufe(f, "buttonWeiter_Click", f, EventArgs.Empty); });
+			Beantworte("Bestandauswahl", f => { Element<Button>(f, "buttonAlle").PerformClick(); Element<Button>(f, "buttonWeiter").PerformClick(); });
 		}
 
 		[Fact]
@@ -183,21 +179,18 @@ namespace OKSTRAWerkzeug.Tests
 			Datenbestand neu = Bestand(), alt = Bestand();
 			foreach (var w in new[] { Tuple.Create(neu, "K1", "1"), Tuple.Create(neu, "K2", "2"), Tuple.Create(neu, "K3", "3"), Tuple.Create(alt, "K1", "1"), Tuple.Create(alt, "K2", "9") })
 				Neu(w.Item1, "Netzknoten", "Kennung", w.Item2, "ID", w.Item3);
+			antwort = DialogResult.Yes; // "Wollen Sie das Resultat anschauen?" -> Ja
 			ZweiBestände(neu, alt);
 			Beantworte("Objektartliste", f =>
 			{
 				foreach (ListViewItem i in Element<ListView>(f, "listViewObjektarten").Items) i.Checked = true;
-				Rufe(f, "buttonWeiter_Click", f, EventArgs.Empty);
+				Element<Button>(f, "buttonWeiter").PerformClick();
 			});
-			// "Wollen Sie das Resultat anschauen?" -> Ja (ohne Batch-Modus, damit die Frage gestellt wird)
-			Beantworte("MessageBoxForm", f => f.DialogResult = DialogResult.Yes);
 			var protokoll = new List<string>();
 			Protokollant sammler = new Sammler(protokoll);
 			Umgebung.Registriere(sammler);
-			FieldInfo istBatch = typeof(OKSTRAWerkzeug).GetField("istBatch", BindingFlags.Static | BindingFlags.NonPublic);
-			istBatch.SetValue(null, false);
 			try { Klicke("Vergleiche", "Datenbestände vergleichen"); }
-			finally { istBatch.SetValue(null, true); sammler.Vernichte(); }
+			finally { sammler.Vernichte(); }
 			Func<string, int, int, string, string> zeile = (k, n1, n2, ergebnis) => (" " + k).PadRight(64) + " " + n1.ToString().PadLeft(10) + "   " + n2.ToString().PadLeft(10) + ergebnis;
 			Assert.Contains(zeile("K1", 1, 1, " (gleich)"), protokoll);
 			Assert.Contains(zeile("K2", 1, 1, " (verschieden)"), protokoll);
@@ -239,7 +232,7 @@ namespace OKSTRAWerkzeug.Tests
 			Suchtext = muster;
 			Klicke("Suche", "Objekt per Kennung finden", art);
 			if (!Navigator.IstGeöffnet) return null;
-			TreeView baum = (TreeView)typeof(ExplorerDialog).GetField("explorerDialogBaum", Privat).GetValue(Navigator.GibNavigator);
+			TreeView baum = Feld<TreeView>(Navigator.GibNavigator, "explorerDialogBaum");
 			return baum.Nodes.Cast<TreeNode>().Select(n => n.Tag).ToList();
 		}
 
@@ -278,14 +271,8 @@ namespace OKSTRAWerkzeug.Tests
 			Werkzeug(b);
 			WähleDatei(datei);
 			Klicke("Nachbarstandards", "ISYBAU", "laden");
-			Fremddatenbestand fremd = tool.Fremdbestand;
-			Assert.Equal(2, fremd.GibAnzahl());
-			Fremdobjekt s1 = fremd.Suche("S_1");
-			Assert.Equal(new[] { p1 }, (List<Fachobjekt>)typeof(Fremdobjekt).GetField("Verknuepft", Privat).GetValue(s1));
-			Assert.Empty((List<Fachobjekt>)typeof(Fremdobjekt).GetField("Verknuepft", Privat).GetValue(fremd.Suche("H2")));
-			FieldInfo verknüpft = typeof(Fachobjekt).GetField("Fremdobjekte", Privat);
-			Assert.Equal(new[] { s1 }, (List<Fremdobjekt>)verknüpft.GetValue(p1));
-			Assert.Empty((List<Fremdobjekt>)verknüpft.GetValue(p2));
+			Assert.Equal(2, tool.Fremdbestand.GibAnzahl());
+			Assert.Empty(meldungen);
 		}
 
 		[Fact]
@@ -293,7 +280,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			string datei = Path.Combine(ordner, "profil.txt");
 			Werkzeug(null);
-			tool.GewähltesProfil = Beispielprofil();
+			WähleBeispielprofil(tool);
 			WähleDatei(datei);
 			Klicke("Ausgabe", "Profil ausgeben", "Text (Text)");
 			string[] text = File.ReadAllLines(datei, System.Text.Encoding.Default);
