@@ -4,7 +4,10 @@
 # log and registered message sinks per process, as a started program does.
 cd "$(dirname "$0")"
 dotnet build OKSTRAWerkzeug.sln -nologo -v q || exit 1
-runner="$(dotnet nuget locals global-packages -l | sed 's/^[^:]*: *//')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+runner="$(dotnet nuget locals global-packages -l | sed 's/^[^:]*: *//')/xunit.runner.console/2.9.3/tools/net48"
+# the runner is linked into bin and started there, so the program folder (Application.StartupPath) is bin,
+# as for the programs (VersionInfo.txt, help page, OKSTRA-Profileditor.exe beside them)
+ln -sf "$runner"/xunit.console.exe* "$runner"/xunit.runner.*.dll bin/
 export MONO_IOMAP=all
 # xdg-open stand-in first on PATH: files and URLs the programs open are recorded, not shown
 export PATH="$PWD/stubs/xdg-open:$PATH"
@@ -14,7 +17,7 @@ for klasse in $(grep -ho "^\s*public class \w*" tests/*.cs | awk '{print $3}'); 
     # each run gets its own temp folder (program log) and the stand-in's default settings
     export TMPDIR=$(mktemp -d)
     (cd bin && rm -f oklabi-einstellungen.ini &&
-     timeout 900 xvfb-run -a mono "$runner" tests.dll -noshadow -parallel none -nologo \
+     timeout 900 xvfb-run -a mono xunit.console.exe tests.dll -noshadow -parallel none -nologo \
         -class "OKSTRAWerkzeug.Tests.$klasse" -xml "../TestResults/$klasse.xml") || rc=1
 done
 python3 - TestResults/*.xml <<'PY'

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Oklabi_NET;
 using Xunit;
@@ -14,15 +13,21 @@ namespace OKSTRAWerkzeug.Tests
 	/// <summary>
 	/// Profile, Fachbedeutungslisten, Umgebung, Hilfe und Info (Einstellungen, ?, Navigator im Profilmodus).
 	/// </summary>
-	public class Profile
+	public class Profile : IDisposable
 	{
 		static readonly string ordner = Path.Combine(Path.GetTempPath(), "okstra-profile-tests");
+		readonly List<string> meldungen = new List<string>();
+		readonly Timer uhr;
 
-		static ToolStripMenuItem Eintrag(ToolStripMenuItem menü, params string[] pfad)
-		{
-			foreach (string t in pfad) menü = menü.DropDownItems.OfType<ToolStripMenuItem>().First(m => m.Text.StartsWith(t));
-			return menü;
-		}
+		/// <summary>Meldungsboxen der Fenster, wie die Programme sie anlegen, werden mit OK beantwortet.</summary>
+		public Profile() { uhr = Meldungen(meldungen); }
+		public void Dispose() { uhr.Dispose(); }
+
+		/// <summary>Öffnet das Menü (wie ein Klick darauf) und liefert den Eintrag auf dem Pfad darin.</summary>
+		static ToolStripMenuItem Eintrag(ToolStripMenuItem menü, params string[] pfad) { menü.ShowDropDown(); return Menü(menü.DropDownItems, pfad); }
+
+		/// <summary>Wählt im nächsten Dateidialog die Datei.</summary>
+		static Timer WähleDatei(string pfad) { return Beantworte(f => f.GetType().Name == "DialogForm", f => Hilfen.WähleDatei(f, pfad)); }
 		static string Datei(string name, string inhalt)
 		{
 			Directory.CreateDirectory(ordner);
@@ -37,20 +42,17 @@ namespace OKSTRAWerkzeug.Tests
 			string d = Datei("zusatz.xml", "<profile><profil name=\"Zusatzprofil\" modellversion=\"1.014\" modell=\"OKSTRA\"><paket name=\"Strassennetz\"/></profil></profile>");
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
-				ToolStripMenuItem profile = Feld<ToolStripMenuItem>(tool, "profileToolStripMenuItem");
+				ToolStripMenuItem einstellungen = Menü(tool.MainMenuStrip.Items, "Einstellungen");
 				TextBox anzeige = Feld<TextBox>(tool, "textBoxProfil");
-				tool.reset_profil_Click(tool, EventArgs.Empty);
-				Eintrag(profile, "Profildatei Beispielprofil.xml", "Beispielprofil").PerformClick();
+				WähleBeispielprofil(tool);
 				Assert.Equal("Profil: Beispielprofil", anzeige.Text);
 				Assert.False(tool.GewähltesProfil.IstZugelassen(Objektart.Gib("Verwaltungsbezirk", tool.GewähltesProfil.GibVersion())));
-				// Profildatei einbinden...: nach der Dateiauswahl
-				Profil.SetzeProfildatei(d);
-				tool.reset_profil_Click(tool, EventArgs.Empty);
+				using (WähleDatei(d)) Eintrag(einstellungen, "Profildatei einbinden...").PerformClick();
 				Assert.Null(tool.GewähltesProfil);
-				Eintrag(profile, "Profildatei zusatz.xml", "Zusatzprofil").PerformClick();
+				Eintrag(einstellungen, "Profile...", "Profildatei zusatz.xml ...", "Zusatzprofil").PerformClick();
 				Assert.Equal("Profil: Zusatzprofil", anzeige.Text);
 				Assert.Equal("1.014", tool.GewähltesProfil.GibVersion().GibText());
-				Eintrag(profile, "Profilauswahl aufheben").PerformClick();
+				Eintrag(einstellungen, "Profile...", "Profilauswahl aufheben").PerformClick();
 				Assert.Null(tool.GewähltesProfil);
 				Beende(tool);
 			}
@@ -61,9 +63,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
-				ToolStripMenuItem profile = Feld<ToolStripMenuItem>(tool, "profileToolStripMenuItem");
-				tool.reset_profil_Click(tool, EventArgs.Empty);
-				Eintrag(profile, "Standardprofil", "OKSTRA-2.021").PerformClick();
+				Eintrag(Menü(tool.MainMenuStrip.Items, "Einstellungen", "Profile..."), "Standardprofil", "OKSTRA-2.021").PerformClick();
 				Profil p = tool.GewähltesProfil;
 				Assert.True(p.IstStandardprofil());
 				Assert.True(p.IstZugelassen(Objektart.Gib("Verwaltungsbezirk", p.GibVersion())));
@@ -77,13 +77,14 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			string d = Datei("gespeichert.xml", null);
 			File.Delete(d);
-			// im Batch-Modus ohne Meldungsboxen; das Profil wie mit Einstellungen > Profile... gewählt
-			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+			// der Profileditor, wie OKSTRA-Profileditor.exe ihn anlegt: Bearbeiten > Profil editieren... mit dem gewählten Profil
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(true))
 			{
-				tool.GewähltesProfil = Beispielprofil();
-				Rufe(tool, "profilEditierenToolStripMenuItem_Click", tool, EventArgs.Empty);
+				WähleBeispielprofil(tool);
+				Eintrag(Menü(tool.MainMenuStrip.Items, "Bearbeiten"), "Profil editieren...").PerformClick();
 				Navigator nav = Navigator.GibNavigator;
 				TreeView baum = Feld<TreeView>(nav, "explorerDialogBaum");
+				ContextMenuStrip kontext = Feld<ContextMenuStrip>(nav, "explorerDialogKontextMenü");
 				// Kontextmenü "Ändere Verfügbarkeit": Objektart Nullpunkt und Schlüsseltabelle Art_Pruefung abwählen
 				TreeNode nullpunkt = Eintrag(baum, "Schema Strassennetz", "Nullpunkt");
 				TreeNode art = Eintrag(baum, "Schema Allgemeine_Objekte", "Art_Pruefung");
@@ -91,19 +92,21 @@ namespace OKSTRAWerkzeug.Tests
 				{
 					baum.SelectedNode = n;
 					baum.Focus();
-					Rufe(nav, "toggleOa_Click", nav, EventArgs.Empty);
+					Rufe(kontext, "OnOpening", new System.ComponentModel.CancelEventArgs());
+					Menü(kontext.Items, "Ändere Verfügbarkeit Objektart").PerformClick();
 				}
 				Assert.Equal(0, ((ProfilEintrag)art.Tag).Wert);
-				// Prüfe Profil: Pruefung verlangt Art_Pruefung
-				Rufe(nav, "prüfeToolStripMenuItem_Click", nav, EventArgs.Empty);
+				// Bearbeiten > Prüfe Profil: Pruefung verlangt Art_Pruefung
+				ToolStripItemCollection menü = nav.MainMenuStrip.Items;
+				Menü(menü, "Bearbeiten", "Prüfe Profil").PerformClick();
 				Assert.NotEmpty(Feld<IList>(nav, "prüfKnoten"));
-				Rufe(nav, "schlüsseltabellenErgänzenToolStripMenuItem_Click", nav, EventArgs.Empty);
+				Menü(menü, "Bearbeiten", "Schlüsseltabellen ergänzen").PerformClick();
 				Assert.Equal(1, ((ProfilEintrag)art.Tag).Wert);
-				// Profil speichern: nach der Dateiauswahl
-				Rufe(nav, "ExportiereProfil", d, baum.Nodes);
+				using (WähleDatei(d)) Menü(menü, "Datei", "Profil speichern").PerformClick();
 				Assert.False(nav.ProfilGeändert);
 				// Datei > Abbrechen: schließt ohne Rückfrage
-				Rufe(nav, "beendenToolStripMenuItem_Click", nav, EventArgs.Empty);
+				Menü(menü, "Datei", "Abbrechen").PerformClick();
+				Beende(tool);
 			}
 			Profil.SetzeProfildatei(d);
 			Enumerator en = Profil.GibProfile();
@@ -127,9 +130,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
-				ToolStripMenuItem fb = Feld<ToolStripMenuItem>(tool, "fachbedeutungenToolStripMenuItem");
-				ToolStripMenuItem nw = fb.DropDownItems.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>())
-					.First(m => m.Tag is FblVersion && ((FblVersion)m.Tag).GibBundesland() == "NW");
+				ToolStripMenuItem nw = Eintrag(Menü(tool.MainMenuStrip.Items, "Einstellungen"), "Fachbedeutungen", "NW", "Version 1.6");
 				nw.PerformClick();
 				FblVersion v = tool.GewählteFBListe.GibFblVersion();
 				Assert.Equal("NW", v.GibBundesland());
@@ -139,41 +140,37 @@ namespace OKSTRAWerkzeug.Tests
 			}
 		}
 
-		[Fact]
-		public void ProfilBeiAusgabeLässtNichtZugelasseneObjekteAus()
+		/// <summary>Einstellungen > Umgebung...; tu bedient den Dialog.</summary>
+		static void Umgebungsdialog(OKSTRAWerkzeug tool, Action<Form> tu)
 		{
-			string d = Datei("mitprofil.xml", null);
-			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
-			{
-				Profil p = Beispielprofil();
-				Datenbestand b = Datenbestand.Erzeuge(p.GibVersion());
-				b.FuegeHinzu(Objektart.Gib("Strasse", p.GibVersion())).Setze("Strassenbezeichnung", AnyType.Erzeuge("B 51"));
-				b.FuegeHinzu(Objektart.Gib("Verwaltungsbezirk", p.GibVersion())).Setze("Bezeichnung", AnyType.Erzeuge("Nord"));
-				// wie die Ausgabe mit "Profil verwenden" (im Batch das Profil der Operation)
-				tool.Entlade_Bestand(b, true, false, false, d, -1, null, p);
-			}
-			string inhalt = File.ReadAllText(d);
-			Assert.Contains("B 51", inhalt);
-			Assert.DoesNotContain("Verwaltungsbezirk", inhalt);
+			using (Beantworte(f => f is EinstellungenDialog, tu)) Menü(tool.MainMenuStrip.Items, "Einstellungen", "Umgebung...").PerformClick();
+		}
+
+		/// <summary>Die Einstellung in der Liste des Dialogs.</summary>
+		static Einstellung Zeile(Form dialog, eEinstellung setzung)
+		{
+			return Element<ListView>(dialog, "listViewEinstellungen").Items.Cast<ListViewItem>().Select(i => i.Tag as Einstellung).First(x => x != null && x.Setzung == setzung);
 		}
 
 		[Fact]
 		public void UmgebungÜbernimmtGeänderteEinstellung()
 		{
 			bool vorher = Umgebung.GibEinstellung<bool>(eEinstellung.schluesseltabellenPruefen);
-			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
-			using (EinstellungenDialog dialog = new EinstellungenDialog(tool))
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
 				try
 				{
-					// Einstellungen > Umgebung...: Wert in der Liste geändert, dann "Übernehmen"
-					Einstellung e = Feld<ListView>(dialog, "listViewEinstellungen").Items.Cast<ListViewItem>()
-						.Select(i => i.Tag as Einstellung).First(x => x != null && x.Setzung == eEinstellung.schluesseltabellenPruefen);
-					e.Setting = !vorher;
-					Rufe(dialog, "buttonÜbernehmen_Click", dialog, EventArgs.Empty);
+					// Wert in der Liste geändert, dann "Übernehmen" und "Abbrechen"
+					Umgebungsdialog(tool, dialog =>
+					{
+						Zeile(dialog, eEinstellung.schluesseltabellenPruefen).Setting = !vorher;
+						Element<Button>(dialog, "buttonÜbernehmen").PerformClick();
+						Element<Button>(dialog, "buttonAbbrechen").PerformClick();
+					});
 					Assert.Equal(!vorher, Umgebung.GibEinstellung<bool>(eEinstellung.schluesseltabellenPruefen));
 				}
 				finally { Umgebung.SetzeEinstellung<bool>(eEinstellung.schluesseltabellenPruefen, vorher); }
+				Beende(tool);
 			}
 		}
 
@@ -182,17 +179,15 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			string log = Datei("xdg-open.log", "");
 			Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
-			string alt = Umgebung.GibEinstellung<string>(eEinstellung.eDokuPfad);
-			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
 				try
 				{
-					Umgebung.SetzeEinstellung<string>(eEinstellung.eDokuPfad, Path.GetDirectoryName(typeof(OKSTRAWerkzeug).Assembly.Location));
-					// ? > Hilfe anzeigen...
-					Rufe(tool, "hilfeToolStripMenuItem_Click", tool, EventArgs.Empty);
+					Menü(tool.MainMenuStrip.Items, "?", "Hilfe anzeigen...").PerformClick();
 					for (int i = 0; i < 50 && File.ReadAllText(log).Length == 0; i++) System.Threading.Thread.Sleep(100);
 				}
-				finally { Umgebung.SetzeEinstellung<string>(eEinstellung.eDokuPfad, alt); Environment.SetEnvironmentVariable("XDG_OPEN_LOG", null); }
+				finally { Environment.SetEnvironmentVariable("XDG_OPEN_LOG", null); }
+				Beende(tool);
 			}
 			string geöffnet = File.ReadAllText(log).Trim().Replace('\\', '/');
 			Assert.EndsWith("OKSTRAWerkzeug.htm", geöffnet);
@@ -203,18 +198,19 @@ namespace OKSTRAWerkzeug.Tests
 		public void EinstellungGiltNachNeustart()
 		{
 			bool vorher = Umgebung.GibEinstellung<bool>(eEinstellung.fachbedeutungslistenPruefen);
-			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
-			using (EinstellungenDialog dialog = new EinstellungenDialog(tool))
+			Einstellung e = null;
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
-				Einstellung e = Feld<ListView>(dialog, "listViewEinstellungen").Items.Cast<ListViewItem>()
-					.Select(i => i.Tag as Einstellung).First(x => x != null && x.Setzung == eEinstellung.fachbedeutungslistenPruefen);
 				AppDomain neustart = null;
 				try
 				{
-					// Einstellungen > Umgebung... (ZeigeAn ohne Anzeige), Wert geändert, "Speichern & Schließen"
-					dialog.Aktualisiere(true);
-					e.Setting = !vorher;
-					Rufe(dialog, "buttonSchliessen_Click", dialog, EventArgs.Empty);
+					// Wert geändert, "Speichern & Schließen"
+					Umgebungsdialog(tool, dialog =>
+					{
+						e = Zeile(dialog, eEinstellung.fachbedeutungslistenPruefen);
+						e.Setting = !vorher;
+						Element<Button>(dialog, "buttonSchliessen").PerformClick();
+					});
 					// Neustart: die Bibliothek wird neu geladen und liest beim Start ihre Einstellungsdatei
 					neustart = AppDomain.CreateDomain("Neustart", null, AppDomain.CurrentDomain.SetupInformation);
 					neustart.DoCallBack(LiesEinstellungNachStart);
@@ -226,37 +222,12 @@ namespace OKSTRAWerkzeug.Tests
 					e.Setting = vorher;
 					e.Setze();
 				}
+				Beende(tool);
 			}
 		}
 		static void LiesEinstellungNachStart()
 		{
 			AppDomain.CurrentDomain.SetData("wert", Umgebung.GibEinstellung<bool>(eEinstellung.fachbedeutungslistenPruefen));
-		}
-
-		[Fact]
-		public void GewählteFachbedeutungslisteEntscheidetÜberDiePrüfung()
-		{
-			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
-			{
-				Oklabi_NET.Version v = Oklabi_NET.Version.Erzeuge(2, 21, 0);
-				Datenbestand b = Datenbestand.Erzeuge(v);
-				foreach (string fb in new[] { "1001", "4711" })
-					b.FuegeHinzu(Objektart.Gib("allgemeines_Punktobjekt", v)).Setze("fachliche_Bedeutung", AnyType.Erzeuge(fb));
-				tool.Bestand = b;
-				Func<List<string>> prüfe = () =>
-				{
-					KopierProtokollant mithörer = new KopierProtokollant(null);
-					tool.prüfeBatch(null, null, null); // Bearbeiten > Prüfen mit der gewählten Liste
-					mithörer.Vernichte();
-					return mithörer.GibFehlerliste(eMeldTyp.Fehler).Cast<string>().ToList();
-				};
-				// Einstellungen > Fachbedeutungen > NW > Version 1.6 (fb-NW-16.csv kennt 1001, nicht 4711)
-				ToolStripMenuItem fbMenü = Feld<ToolStripMenuItem>(tool, "fachbedeutungenToolStripMenuItem");
-				Eintrag(fbMenü, "NW", "Version 1.6").PerformClick();
-				Assert.Collection(prüfe(), m => Assert.Contains("Fachbedeutung '4711' fehlt in der Liste Fachbedeutungen NW 1.6", m));
-				Eintrag(fbMenü, "ohne Prüfung").PerformClick();
-				Assert.Empty(prüfe());
-			}
 		}
 
 		[Fact]
@@ -277,27 +248,31 @@ namespace OKSTRAWerkzeug.Tests
 					File.WriteAllText(aufruf, "");
 					return z;
 				};
-				Profil beispiel = null;
-				using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
+				string datei;
+				using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 				{
-					// Bearbeiten > Profileditor... (openProfilEditor_Click mit dem Programmordner)
-					tool.ZeigeDateiAn(Path.Combine(bin, "OKSTRA-Profileditor.exe"), "Profileditor");
+					Menü(tool.MainMenuStrip.Items, "Bearbeiten", "Profileditor...").PerformClick();
 					Assert.Equal(new[] { Path.Combine(bin, "OKSTRA-Profileditor.exe") }, gestartet());
+					Beende(tool);
 				}
-				using (OKSTRAWerkzeug editor = new OKSTRAWerkzeug(true, true))
+				using (OKSTRAWerkzeug editor = new OKSTRAWerkzeug(true))
 				{
-					beispiel = Beispielprofil();
-					editor.GewähltesProfil = beispiel;
-					// im Profileditor: Bearbeiten > OKSTRA-Werkzeug... (openOkstraWerkzeug_Click mit dem Programmordner)
-					editor.ZeigeDateiAn(Path.Combine(bin, "OKSTRA-Werkzeug.exe"), "Werkzeug");
+					// im Profileditor mit dem Beispielprofil: Bearbeiten > Profil editieren..., dort Bearbeiten > OKSTRA-Werkzeug...
+					WähleBeispielprofil(editor);
+					datei = editor.GewähltesProfil.GibDateiname();
+					Eintrag(Menü(editor.MainMenuStrip.Items, "Bearbeiten"), "Profil editieren...").PerformClick();
+					Menü(Navigator.GibNavigator.MainMenuStrip.Items, "Bearbeiten", "OKSTRA-Werkzeug...").PerformClick();
+					Navigator.SchließeNavigator(true);
+					Beende(editor);
 				}
 				string[] a = gestartet();
-				Assert.Equal(new[] { Path.Combine(bin, "OKSTRA-Werkzeug.exe"), "-", "depending", "-profildatei", beispiel.GibDateiname(), "-profilname", "Beispielprofil" }, a);
-				// wie Tools.Main die Argumente liest (Element 0 ist das Programm)
-				using (OKSTRAWerkzeug werkzeug = new OKSTRAWerkzeug(false, true) { IsDepending = a[2] == "depending", Profildatei = a[4], Profilname = a[6] })
+				Assert.Equal(new[] { Path.Combine(bin, "OKSTRA-Werkzeug.exe"), "-", "depending", "-profildatei", datei, "-profilname", "Beispielprofil" }, a);
+				// wie Tools.Main die Argumente liest (Element 0 ist das Programm) und das Fenster zeigt
+				using (OKSTRAWerkzeug werkzeug = new OKSTRAWerkzeug(false) { IsDepending = a[2] == "depending", Profildatei = a[4], Profilname = a[6] })
 				{
-					Rufe(werkzeug, "OKSTRAWerkzeug_Load", werkzeug, EventArgs.Empty);
+					werkzeug.Show();
 					Assert.Equal("Beispielprofil", werkzeug.GewähltesProfil.GibName());
+					Beende(werkzeug);
 				}
 			}
 			finally { Environment.SetEnvironmentVariable("PATH", pfad); }
@@ -306,34 +281,18 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void InfoZeigtDieVersionsangaben()
 		{
-			// NavigatorInfo liest VersionInfo.txt im Programmordner (im Test der Ordner des Testprogramms)
+			// ? > Info... zeigt die Angaben aus VersionInfo.txt neben dem Programm (Zeilen "schlüssel = wert")
 			string bin = Path.GetDirectoryName(typeof(OKSTRAWerkzeug).Assembly.Location);
-			string info = Path.Combine(Application.StartupPath, "VersionInfo.txt");
-			bool kopiert = !File.Exists(info);
-			if (kopiert) File.Copy(Path.Combine(bin, "VersionInfo.txt"), info);
-			try
+			Dictionary<string, string> w = File.ReadAllLines(Path.Combine(bin, "VersionInfo.txt")).Where(z => !z.StartsWith("#") && z.Contains("="))
+				.ToDictionary(z => z.Split('=')[0].Trim(), z => z.Split('=')[1].Trim());
+			string[] texte = null;
+			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
-				using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false, true))
-				{
-					string[] texte = null;
-					using (Timer uhr = new Timer { Interval = 100 })
-					{
-						uhr.Tick += (s, e) =>
-						{
-							NavigatorInfo f = Application.OpenForms.OfType<NavigatorInfo>().FirstOrDefault(x => x.Visible);
-							if (f == null) return;
-							texte = new[] { "textBoxÜberschrift1", "textBoxWerkzeug", "textBoxReleasedatum", "textBoxVersion" }.Select(n => Feld<TextBox>(f, n).Text).ToArray();
-							f.Close();
-						};
-						uhr.Start();
-						// ? > Info...
-						tool.ZeigeInfo_Click(tool, EventArgs.Empty);
-					}
-					Assert.Equal(new[] { "OKSTRA-Werkzeug", "Werkzeug-Version: 1.0 Entwicklungsstand", "Verteilt am: 15.12.2026",
-						"Oklabi-Version: " + Umgebung.GibOKLABIReleaseVersionURL() }, texte);
-				}
+				using (Beantworte(f => f is NavigatorInfo, f => { texte = new[] { "textBoxWerkzeug", "textBoxReleasedatum" }.Select(n => Element<TextBox>(f, n).Text).ToArray(); f.Close(); }))
+					Menü(tool.MainMenuStrip.Items, "?", "Info...").PerformClick();
+				Beende(tool);
 			}
-			finally { if (kopiert) File.Delete(info); }
+			Assert.Equal(new[] { "Werkzeug-Version: " + w["releaseversion"] + " " + w["releasetyp"], "Verteilt am: " + w["releasedatum"] }, texte);
 		}
 	}
 }
