@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using Oklabi_NET;
@@ -76,7 +75,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			fokus.Focus();
 			ContextMenuStrip menü = Feld<ContextMenuStrip>(nav, "explorerDialogKontextMenü");
-			Rufe(menü, "OnOpening", new CancelEventArgs());
+			menü.Show(fokus, System.Drawing.Point.Empty);
 			return menü.Items.Cast<ToolStripItem>().Where(i => i.Available).ToArray();
 		}
 
@@ -203,7 +202,7 @@ namespace OKSTRAWerkzeug.Tests
 			baum.SelectedNode = null;
 			ToolStripMenuItem neu = (ToolStripMenuItem)Eintrag(Kontextmenü(baum), "Neu...");
 			ToolStripMenuItem punktOderLinie = neu.DropDownItems.Cast<ToolStripMenuItem>().Single(i => i.Text == menü && i.Available);
-			Rufe(punktOderLinie, "OnDropDownShow", EventArgs.Empty);
+			punktOderLinie.ShowDropDown();
 			Beantworte(menü, eingabe);
 			punktOderLinie.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == art).PerformClick();
 		}
@@ -261,7 +260,7 @@ namespace OKSTRAWerkzeug.Tests
 			liste.Items.Cast<ListViewItem>().First(i => i.Text.EndsWith("hat_Nullpunkt")).Selected = true;
 			ToolStripMenuItem neu = (ToolStripMenuItem)Eintrag(Kontextmenü(liste), "Neu...");
 			ToolStripMenuItem relation = neu.DropDownItems.Cast<ToolStripMenuItem>().Single(i => i.Text == "Relation" && i.Available);
-			Rufe(relation, "OnDropDownShow", EventArgs.Empty);
+			relation.ShowDropDown();
 			relation.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Nullpunkt").PerformClick();
 			Assert.Equal(2, knoten.Gib("hat_Nullpunkt").GibAnzahl());
 			Fachobjekt neuer = knoten.Gib("hat_Nullpunkt").Gib<Fachobjekt, System.Collections.ArrayList>().Cast<Fachobjekt>().Single(x => x != nullpunkt);

@@ -92,7 +92,7 @@ namespace OKSTRAWerkzeug.Tests
 				{
 					baum.SelectedNode = n;
 					baum.Focus();
-					Rufe(kontext, "OnOpening", new System.ComponentModel.CancelEventArgs());
+					kontext.Show(baum, System.Drawing.Point.Empty);
 					Menü(kontext.Items, "Ändere Verfügbarkeit Objektart").PerformClick();
 				}
 				Assert.Equal(0, ((ProfilEintrag)art.Tag).Wert);
