@@ -46,6 +46,14 @@ namespace OKSTRAWerkzeug.Tests
 			return item;
 		}
 
+		/// <summary>Einstellungen > Profile... öffnen (liest die Profile), dann Profildatei Beispielprofil.xml ... > Beispielprofil.</summary>
+		public static void WähleBeispielprofil(OKSTRAWerkzeug tool)
+		{
+			ToolStripMenuItem profile = Menü(tool.MainMenuStrip.Items, "Einstellungen", "Profile...");
+			profile.ShowDropDown();
+			Menü(profile.DropDownItems, "Profildatei Beispielprofil.xml ...", "Beispielprofil").PerformClick();
+		}
+
 		public static IEnumerable<Control> Alle(Control c) { foreach (Control k in c.Controls) { yield return k; foreach (Control x in Alle(k)) yield return x; } }
 		public static T Element<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true).Single(); }
 
@@ -75,6 +83,13 @@ namespace OKSTRAWerkzeug.Tests
 			};
 			uhr.Start();
 			return uhr;
+		}
+
+		/// <summary>Beantwortet jede Meldungsbox mit antwort und sammelt ihren Titel und Text ("Titel Text").</summary>
+		public static Timer Meldungen(List<string> meldungen, DialogResult antwort = DialogResult.OK)
+		{
+			Timer uhr = null;
+			return uhr = Beantworte(f => f.GetType().Name == "MessageBoxForm", f => { meldungen.Add(f.Text + " " + Feld<string>(f, "msgbox_text")); f.DialogResult = antwort; uhr.Start(); });
 		}
 
 		/// <summary>Beantwortet Monos Datei-Dialog (Öffnen oder Speichern) mit der Datei, wie mit Klick auf Öffnen/Speichern.</summary>
