@@ -224,6 +224,7 @@ namespace OKSTRAWerkzeug.Tests
 			string meldungen = Klicke("t_pruefung", null, null, null, "Bearbeiten", "Plugins...", "Datenbank", "Profil", "vorhandene Tabellen gegen Profil prüfen");
 			Assert.Contains("Objektart verwaltungsbezirk ist nicht zugelassen", meldungen);
 			Assert.DoesNotContain("Objektart netzknoten ist nicht zugelassen", meldungen);
+			Assert.DoesNotContain("Fehler beim Zugriff auf die Datenbank", meldungen);
 		}
 	}
 }

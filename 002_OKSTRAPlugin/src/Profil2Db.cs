@@ -223,7 +223,8 @@ namespace OKSTRAPlugin
 			}
 
 			int ret = 0;
-			if (tabellenNeu)
+			// Only the creation drops the relation table; the check reads it below.
+			if (tabellenNeu && reset)
 			{
 				// Clear the flag before dropping so that the following block recreates the
 				// relation table in the same run.
@@ -249,8 +250,8 @@ namespace OKSTRAPlugin
 				}
 			}
 
-			// This is always true here, because a set tabellenNeu is cleared before the drop. So
-			// after a drop the relation table is rebuilt whenever reset is set.
+			// In create mode this is always true here, because a set tabellenNeu is cleared before
+			// the drop. So after a drop the relation table is rebuilt.
 			if (!tabellenNeu)
 			{
 				if (reset)
@@ -505,7 +506,7 @@ namespace OKSTRAPlugin
 					// Untersuche zusätzlich die Objektarten in der Tabelle der Relationen!
 					// Insgesamt keine gute Stelle hier, da der Rückgabeparameter nicht von der Programmiererlaune abhängt, sondern von
 					// der Verarbeitung (SOURCE + TARGET)
-				String relTab = verb.Zwischentabelle + Okstra2Db.GibTabellensuffix(metadata, version);
+				String relTab = metadata.GibTabelle(verb.Zwischentabelle + Okstra2Db.GibTabellensuffix(metadata, version));
 					LiesVerboteneRelationen(verb, p, relTab, "SOURCE", sep, ref verboten);
 					LiesVerboteneRelationen(verb, p, relTab, "TARGET", sep, ref verboten);
 				}
