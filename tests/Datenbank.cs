@@ -214,7 +214,7 @@ namespace OKSTRAWerkzeug.Tests
 			Psql("DROP SCHEMA IF EXISTS t_profil CASCADE; CREATE SCHEMA t_profil");
 			string meldungen = Klicke("t_profil", null, null, null, "Bearbeiten", "Plugins...", "Datenbank", "Profil", "Tabellen für Profil erstellen (alle Eigenschaften)");
 			Assert.Contains("Beende Erzeugung der Datenbanktabellen für Profil \"Beispielprofil\"", meldungen);
-			Assert.Equal("art_pruefung\nstrassenpunkt", Psql("SELECT table_name FROM information_schema.tables WHERE table_schema='t_profil' AND table_name IN ('art_pruefung','strassenpunkt','verwaltungsbezirk') ORDER BY 1"));
+			Assert.Equal("art_pruefung\nstrasse\nstrassenpunkt", Psql("SELECT table_name FROM information_schema.tables WHERE table_schema='t_profil' AND table_name IN ('art_pruefung','strasse','strassenpunkt','verwaltungsbezirk') ORDER BY 1"));
 		}
 
 		[Fact]

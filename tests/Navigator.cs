@@ -111,12 +111,15 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void NavigierenMitObjektartfilter()
 		{
-			// Der Dialog Objektartliste fragt die Objektarten ab: nur Netzknoten bleibt gewählt.
+			// Der Dialog Objektartliste fragt die Objektarten ab (vorgewählt ohne Schlüsseltabellen): nur Netzknoten bleibt gewählt.
+			string[] vorgewählt = null;
 			Öffne(f =>
 			{
+				vorgewählt = Steuerelemente<ListView>(f)[0].Items.Cast<ListViewItem>().Where(i => i.Checked).Select(i => i.Text).ToArray();
 				foreach (ListViewItem i in Steuerelemente<ListView>(f)[0].Items) i.Checked = i.Text == "Netzknoten";
 				Klicke(f, "Weiter");
 			});
+			Assert.Equal(new[] { "Abschnitt", "Netzknoten", "Nullpunkt", "Pruefung" }, vorgewählt);
 			Assert.Equal(new[] { knoten }, baum.Nodes.Cast<TreeNode>().Select(n => n.Tag));
 		}
 

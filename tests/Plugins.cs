@@ -200,7 +200,7 @@ namespace OKSTRAWerkzeug.Tests
 			{
 				ListView liste = Element<ListView>(resultat, "listViewVergleich");
 				Func<string> gewählt = () => liste.SelectedItems.Cast<ListViewItem>().Single().Text;
-				Assert.Equal(new[] { "Konzeptionelle Objektart Netzknoten", "K1", "K2", "K3" }, liste.Items.Cast<ListViewItem>().Select(i => i.Text));
+				Assert.Equal(new[] { "Objektart Netzknoten", "K1", "K2", "K3" }, liste.Items.Cast<ListViewItem>().Select(i => i.Text));
 				Assert.Equal("K2", gewählt());
 				Element<Button>(resultat, "buttonWeiter").PerformClick();
 				Assert.Equal("K3", gewählt());

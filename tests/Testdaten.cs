@@ -46,8 +46,10 @@ namespace OKSTRAWerkzeug.Tests
 					Erzeuge(dialog =>
 					{
 						Element<ComboBox>(dialog, "comboBoxSchema").SelectedItem = "Strassennetz";
+						ComboBox art = Element<ComboBox>(dialog, "comboBoxObjektart");
+						art.SelectedItem = art.Items.Cast<string>().Single(a => a.TrimStart('*', ' ') == "Strassenpunkt");
 						// Wählen schaltet die Start-Objektart um; der Dialog merkt sich die letzte Wahl ("* ").
-						if (!((string)Element<ComboBox>(dialog, "comboBoxObjektart").SelectedItem).StartsWith("* "))
+						if (!((string)art.SelectedItem).StartsWith("* "))
 							Element<Button>(dialog, "buttonWahl").PerformClick();
 						Element<ComboBox>(dialog, "comboBoxSize").SelectedItem = umfang.Key;
 						Element<Button>(dialog, "buttonCreate").PerformClick();

@@ -93,12 +93,12 @@ namespace Oklabi_NET
             return AnyType.Aus(l, true, true);
         }
 
-        /// <summary>Relations to key tables and to conceptual types with an identifying property (the network
-        /// objects) carry only the key; other relations only objects.</summary>
+        /// <summary>Relations to types with an identifying property (key tables and the network objects) carry
+        /// only the key; other relations only objects.</summary>
         public bool ErlaubtNurFachkennung(Eigenschaft p1)
         {
             Objektart z = p1 == null ? null : p1.GibAssoziation();
-            return z != null && (z.IstSchluesseltabelle() || z.IstKonzeptionell() && z.HatFachkennung());
+            return z != null && z.HatFachkennung();
         }
         public bool ErlaubtNurFachkennung(Enumerator p1) { return ErlaubtNurFachkennung(Von(p1)); }
         public bool ErlaubtNurFachobjekt(Eigenschaft p1) { return p1 != null && p1.GibAssoziation() != null && !ErlaubtNurFachkennung(p1); }
