@@ -181,9 +181,13 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void ExportMitProfilLässtNichtZugelasseneObjektartenAus()
 		{
-			string meldungen = Exportiere("t_profilexport", Steuerung("t_profilexport") + "\nprofil=true");
+			Datenbestand b = Beispielbestand();
+			Neu(b, "Strasse", "Strassenbezeichnung", "B 1", "OKSTRA_ID", "S1");
+			string meldungen = Exportiere("t_profilexport", Steuerung("t_profilexport") + "\nprofil=true", b);
 			Assert.Contains("Objektart Verwaltungsbezirk ist im Profil nicht unterstützt", meldungen);
 			Assert.Equal("netzknoten\nnullpunkt", Psql("SELECT table_name FROM information_schema.tables WHERE table_schema='t_profilexport' AND table_name IN ('netzknoten','nullpunkt','verwaltungsbezirk') ORDER BY 1"));
+			// das Beispielprofil verbietet Strasse.OKSTRA_ID (geerbt von OKSTRA_Objekt)
+			Assert.Equal("strassenbezeichnung", Psql("SELECT column_name FROM information_schema.columns WHERE table_schema='t_profilexport' AND table_name='strasse' AND column_name IN ('okstra_id','strassenbezeichnung')"));
 		}
 
 		[Fact]

@@ -13,7 +13,7 @@ namespace Oklabi_NET
 
         internal Wertart Art;
         internal int Min, Max;
-        Objektart herkunft;
+        Objektart herkunft, erreicht;
         XmlElement def;
         string name;
         int oid;
@@ -42,6 +42,11 @@ namespace Oklabi_NET
         }
 
         bool Flag(string a) { return def.GetAttribute(a) == "1"; }
+
+        /// <summary>The object type through which the property was reached: for an inherited one the subtype
+        /// whose property list held it (the profile judges it for that type).</summary>
+        internal Objektart Erreicht { get { return erreicht ?? herkunft; } }
+        internal Eigenschaft Geerbt(Objektart oa) { var e = (Eigenschaft)MemberwiseClone(); e.erreicht = oa; return e; }
 
         internal eGeoTyp GeoTyp
         {

@@ -12,6 +12,7 @@ namespace Oklabi_NET
         internal VersionsDef Vdef;
         internal XmlElement Definition;
         internal readonly List<Eigenschaft> Eigene = new List<Eigenschaft>();
+        readonly Dictionary<string, Eigenschaft> geerbt = new Dictionary<string, Eigenschaft>();
         string name, schema, basis;
         int oid;
 
@@ -39,15 +40,22 @@ namespace Oklabi_NET
 
         internal Objektart Basis { get { Objektart b; return basis.Length > 0 && Vdef.NachName.TryGetValue(basis, out b) ? b : null; } }
 
-        /// <summary>All properties, inherited first.</summary>
+        /// <summary>All properties, inherited first (as reached through this type, see Eigenschaft.Erreicht).</summary>
         internal List<Eigenschaft> Alle
         {
             get
             {
-                var l = Basis != null ? Basis.Alle : new List<Eigenschaft>();
+                var l = Basis != null ? Basis.Alle.ConvertAll(Geerbt) : new List<Eigenschaft>();
                 foreach (Eigenschaft e in Eigene) { l.RemoveAll(x => x.GibName() == e.GibName()); l.Add(e); }
                 return l;
             }
+        }
+
+        Eigenschaft Geerbt(Eigenschaft e)
+        {
+            Eigenschaft g;
+            lock (geerbt) if (!geerbt.TryGetValue(e.GibName(), out g)) geerbt[e.GibName()] = g = e.Geerbt(this);
+            return g;
         }
 
         internal bool IstVon(Objektart o) { for (Objektart a = this; a != null; a = a.Basis) if (a == o) return true; return false; }

@@ -78,11 +78,11 @@ namespace Oklabi_NET
 
         Art GibArt(Objektart oa) { Art a; return arten == null ? new Art() : oa != null && arten.TryGetValue(oa.GibName(), out a) ? a : null; }
         static Eigenschaft Von(Enumerator e) { return e == null || e.IstBeendet() ? null : e.Current as Eigenschaft; }
+        /// <summary>[min, max] of the property, as the profile sets it for the type it was reached through or its nearest base.</summary>
         int[] Kard(Eigenschaft e)
         {
-            Art a = e == null ? null : GibArt(e.GibObjektart());
             int[] k = null;
-            if (a != null) a.Eig.TryGetValue(e.GibName(), out k);
+            for (Objektart a = e.Erreicht; a != null && k == null; a = a.Basis) { Art x = GibArt(a); if (x != null) x.Eig.TryGetValue(e.GibName(), out k); }
             return new[] { k != null && k[0] >= 0 ? k[0] : e.Min, k != null && k[1] >= 0 ? k[1] : e.Max };
         }
         /// <summary>Entries of a key table the profile allows.</summary>
@@ -170,7 +170,7 @@ namespace Oklabi_NET
         public Version GibVersion() { return version; }
         public bool IstErweiterbar(Objektart p1) { return p1 != null && p1.IstErweiterbar() && IstZugelassen(p1); }
         public bool IstStandardprofil() { return arten == null; }
-        public bool IstZugelassen(Eigenschaft p1) { return p1 != null && IstZugelassen(p1.GibObjektart(), p1); }
+        public bool IstZugelassen(Eigenschaft p1) { return p1 != null && IstZugelassen(p1.Erreicht, p1); }
         /// <summary>The type, or one of its subtypes, is allowed.</summary>
         public bool IstZugelassen(Objektart p1)
         {
