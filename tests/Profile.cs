@@ -96,6 +96,13 @@ namespace OKSTRAWerkzeug.Tests
 					Menü(kontext.Items, "Ändere Verfügbarkeit Objektart").PerformClick();
 				}
 				Assert.Equal(0, ((ProfilEintrag)art.Tag).Wert);
+				// dasselbe in der Liste des Schemas: Block wieder verfügbar machen
+				baum.SelectedNode = nullpunkt.Parent;
+				ListView liste = Feld<ListView>(nav, "explorerDialogRegister");
+				liste.Items.Cast<ListViewItem>().First(i => i.Text == "Block").Selected = true;
+				liste.Focus();
+				kontext.Show(liste, System.Drawing.Point.Empty);
+				Menü(kontext.Items, "Ändere Verfügbarkeit Objektart").PerformClick();
 				// Bearbeiten > Prüfe Profil: Pruefung verlangt Art_Pruefung
 				ToolStripItemCollection menü = nav.MainMenuStrip.Items;
 				Menü(menü, "Bearbeiten", "Prüfe Profil").PerformClick();
@@ -118,6 +125,7 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.False(p.IstZugelassen(Objektart.Gib("Verwaltungsbezirk", v)));
 			Assert.True(p.IstZugelassen(Objektart.Gib("Art_Pruefung", v)));
 			Assert.True(p.IstZugelassen(Objektart.Gib("Strasse", v)));
+			Assert.True(p.IstZugelassen(Objektart.Gib("Block", v)));
 		}
 
 		static TreeNode Eintrag(TreeView baum, string schema, string text)

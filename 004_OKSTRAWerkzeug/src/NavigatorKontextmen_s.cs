@@ -381,8 +381,9 @@ namespace OKSTRAWerkzeug
                     bool oldflag = st.Flagge;
                     st.Flagge = !oldflag;
 
-                    // In tree mode the entry value follows the new flag. The colour uses the old
-                    // flag because it reports the state before the toggle.
+                    // In tree mode the entry value follows the new flag (in list mode the entry of
+                    // the type's node, below). The colour uses the old flag because it reports the
+                    // state before the toggle.
                     if (!alle_sichtbar) pe.Wert = (st.Flagge ? 1 : 0);
                     targetNode.ForeColor = (oldflag ? inactiveColor : explorerDialogBaum.ForeColor);
 
@@ -396,6 +397,8 @@ namespace OKSTRAWerkzeug
                             if (NavigatorObjekt.PrüfeTyp(parentobject, typeof(Objektart)))
                             {
                                 StatusListe st2 = (StatusListe)objektarten[((Objektart)parentobject).GibName()];
+                                // The profile writer reads the node's entry, not the list's flag.
+                                if (alle_sichtbar && st2 == st) (tn.Tag as ProfilEintrag).Wert = (st.Flagge ? 1 : 0);
                                 if (NavigatorObjekt.PrüfeTyp(targetObject, typeof(SortedList))) tn.ForeColor = (st2.Flagge ? explorerDialogBaum.ForeColor : inactiveColor);
                                 // The parent is shown as active if any child type is flagged. In
                                 // register mode every child is recoloured, so the loop runs to the
