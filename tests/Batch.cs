@@ -105,12 +105,14 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void KorrekturMigrationUndTransformation()
 		{
-			string aus = Lauf("-import", "-datei", Datei("a.xml"), "-k", "m", "-migriere", "1.014.0", "-transformiere", "GK3DHDN", "-export", "-datei", Datei("k.xml"));
+			string aus = Lauf("-import", "-datei", Datei("a.xml"), "-k", "m", "-migriere", "1.014.0", "-transformiere", "GK3DHDN", "-export", "-datei", Datei("k.xml"),
+				"-transformiere", "UTM32N", "-export", "-datei", Datei("u.xml"));
 			Assert.Contains("Korrektur der Station an Strassenpunkten mit Faktor 0.001 für 2 (von 2) ausgeführt", aus);
 			string xml = File.ReadAllText(Datei("k.xml"));
 			Assert.Contains("<okstra:Station>0.1255</okstra:Station>", xml);
 			Assert.Contains("okstra/1.014", xml);
 			Assert.Contains("srsName=\"urn:adv:crs:GK3_DHDN", xml);
+			Assert.Contains("srsName=\"urn:adv:crs:UTM32N\"", File.ReadAllText(Datei("u.xml")));
 		}
 
 		[Fact]

@@ -410,13 +410,15 @@ OBJEKT Nullpunkt N1
 			Assert.Null(tool.Bestand);
 
 			// Inhalte, die nicht zum Modell passen: geladen wird der Rest, das Laden meldet die Probleme.
-			string falsch = Xml.Replace("<okstra:Laenge>1250", "<okstra:Laenge>lang").Replace("okstra:Strassenpunkt", "okstra:Wegpunkt");
+			// Art_Pruefung ist erweiterbar: der neue Wert X wird ein Eintrag des Datenbestands.
+			string falsch = Xml.Replace("<okstra:Laenge>1250", "<okstra:Laenge>lang").Replace("okstra:Strassenpunkt", "okstra:Wegpunkt").Replace("<okstra:Art_Pruefung>H", "<okstra:Art_Pruefung>X");
 			List<string> meldungen = Lade(Datei("falsch.xml", falsch), t => DialogResult.No);
 			Assert.Contains("Bei der Validierung des XML-Datenformats sind Fehler gemeldet worden.", meldungen.Single());
-			Assert.Equal(3, tool.Bestand.GibAnzahl());
+			Assert.Equal(4, tool.Bestand.GibAnzahl());
 			string log = File.ReadAllText(Path.Combine(ordner, "falsch-laden.log"));
 			Assert.Contains("Wegpunkt", log);
 			Assert.Contains("Laenge", log);
+			Assert.DoesNotContain("Art_Pruefung", log);
 		}
 	}
 }

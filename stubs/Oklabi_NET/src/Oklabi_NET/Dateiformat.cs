@@ -74,11 +74,12 @@ namespace Oklabi_NET
             return VersionAusText("OKSTRA", i >= 0 ? ns.Substring(i + 1) : "");
         }
 
-        /// <summary>"urn:adv:crs:SYSTEM[*HOEHENSYSTEM]", or "" when the geometry has none.</summary>
+        /// <summary>"urn:adv:crs:SYSTEM[*HOEHENSYSTEM]" (each the name shown, the first of its line in eKoordRefSys), or "" when the geometry has none.</summary>
         internal static string SrsText(Geometrie g)
         {
             if (Transformierer.IstKeins(g.Krs) && Transformierer.IstKeins(g.Hoehe)) return "";
-            return "urn:adv:crs:" + g.Krs + (!Transformierer.IstKeins(g.Hoehe) ? "*" + g.Hoehe : "");
+            Func<eKoordRefSys, string> name = k => Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)k);
+            return "urn:adv:crs:" + name(g.Krs) + (!Transformierer.IstKeins(g.Hoehe) ? "*" + name(g.Hoehe) : "");
         }
 
         /// <summary>Reads "urn:adv:crs:A[*B]", "EPSG:n" or "urn:ogc:def:crs:EPSG::n" into the geometry.</summary>
@@ -118,8 +119,9 @@ namespace Oklabi_NET
             return string.Join(" ", teil.Select(c => Zahl(c[0]) + " " + Zahl(c[1]) + (z ? " " + Zahl(double.IsNaN(c[2]) ? 0 : c[2]) : "")));
         }
 
-        /// <summary>Converts a value text to what the property stores.</summary>
-        static object Wandle(Eigenschaft e, string t, Version v)
+        /// <summary>Converts a value text to what the property stores (a new value of an extensible key
+        /// table becomes an entry of the data set d, one per Kennung).</summary>
+        static object Wandle(Eigenschaft e, string t, Datenbestand d)
         {
             switch (e.Art)
             {
@@ -141,8 +143,14 @@ namespace Oklabi_NET
                     Objektart z = e.Ziel;
                     if (z != null && z.IstSchluesseltabelle())
                     {
-                        Fachobjekt k = z.GibEintrag(t.Trim());
+                        Fachobjekt k = z.GibEintrag(t.Trim()) ?? d.Objekte.FirstOrDefault(f => f.GibObjektart() == z && AnyType.Text(f.Liste("Kennung").FirstOrDefault()) == t.Trim());
                         if (k != null) return k;
+                        if (z.IstErweiterbar())
+                        {
+                            k = d.FuegeHinzu(z);
+                            k.Setze("Kennung", AnyType.Erzeuge(Wandle(Eigenschaft.Gib("Kennung", z), t.Trim(), d)));
+                            return k;
+                        }
                         throw Fehler.Neu("Schlüsseltabelle " + z.GibName() + " hat keinen Eintrag '" + t.Trim() + "'");
                     }
                     throw Fehler.Neu("Relation ohne Verweis");
@@ -241,7 +249,7 @@ namespace Oklabi_NET
                                     Melde(ref z.Schema, r.Ort + ": " + e.GibName() + " erwartet keine Geometrie vom Typ " + w.Geo.Typ);
                                 else werte.Add(w.Geo);
                             }
-                            else werte.Add(Wandle(e, w.Text ?? "", rb.Version));
+                            else werte.Add(Wandle(e, w.Text ?? "", d));
                         }
                         catch (Exception ex) { Melde(ref z.Schema, r.Ort + ": " + oa.GibName() + "." + e.GibName() + ": " + Ausnahme.GibAusnahmeText(ex)); }
                     }

@@ -117,7 +117,7 @@ namespace Oklabi_NET
             V(version, eEinstellung.dbSchemaVersion, eEinstellung.oklabiSchemaNr);
             V(datum, eEinstellung.releaseDatum, eEinstellung.herstellungDatum, eEinstellung.oklabiRevDatum, eEinstellung.AENDERUNGSDATUM);
             V(Datumstext(prog.Location), eEinstellung.OKSTRA_Programm_Datum);
-            V("ProjNET (Koordinatentransformation)\nMono.Data.Sqlite (SQLite-Zugriff)", eEinstellung.OPENSOURCE);
+            V("ProjNET (Koordinatentransformation)\nMono.Data.Sqlite (SQLite-Zugriff)\n", eEinstellung.OPENSOURCE);
         }
 
         private static string Datumstext(string datei)
