@@ -272,6 +272,12 @@ namespace OKSTRAWerkzeug.Tests
 			WähleDatei(datei);
 			Klicke("Nachbarstandards", "ISYBAU", "laden");
 			Assert.Equal(2, tool.Fremdbestand.GibAnzahl());
+			// Datei > Daten ausgeben... > XML-Format... mit "Fremddaten verpacken": S_1 steht beim verknüpften Objekt, H2 (andere Datei) nirgends
+			string aus = Path.Combine(ordner, "aus.xml");
+			MitEinstellung(eEinstellung.fremdDatenVerpacken, true, () => { WähleDatei(aus); Menü(tool.MainMenuStrip.Items, "Datei", "Daten ausgeben...", "XML-Format...").PerformClick(); });
+			string xml = File.ReadAllText(aus);
+			Assert.Contains("*KANAL.xml*S*1</okstra:Informationstext>\n    <Fremdobjekt Art=\"AbwassertechnischeAnlage\">\n      <Objektbezeichnung>S_1</Objektbezeichnung>\n      <Objektart>1</Objektart>", xml);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(xml, "<Fremdobjekt"));
 			Assert.Empty(meldungen);
 		}
 

@@ -23,6 +23,7 @@ namespace Oklabi_NET
                 string gen;
                 if (Metadaten.TryGetValue(eMetadaten.GENERATOR, out gen)) b.Append("GENERATOR " + gen + "\n");
                 int n = 0;
+                bool fremd = Umgebung.GibEinstellung<bool>(eEinstellung.fremdDatenVerpacken);
                 foreach (var p in inh.Objekte)
                 {
                     if (++n % 100 == 0) { Umgebung.Fortschritt(n, inh.Objekte.Count); if (Umgebung.IstAbgebrochen()) throw new Ausnahme("Das Entladen wurde vom Benutzer abgebrochen.", eMeldTyp.Warnung); }
@@ -43,6 +44,13 @@ namespace Oklabi_NET
                             }
                             else b.Append(" = " + CTEEingabeKonverter.Verschluessele(Dateiformat.WertText(o)));
                             b.Append("\n");
+                        }
+                    // "Fremddaten verpacken": the linked objects of a neighbouring standard (README)
+                    if (fremd)
+                        foreach (Fremdobjekt fo in p.Key.Fremdobjekte)
+                        {
+                            b.Append("  FREMDOBJEKT " + fo.Art + "\n");
+                            foreach (var w in fo.Werte) b.Append("    " + w.Key + " = " + CTEEingabeKonverter.Verschluessele(w.Value) + "\n");
                         }
                 }
                 Dateiformat.SchreibeMitPruefsumme(Ausgabe, b.ToString(), "", "");

@@ -30,6 +30,7 @@ namespace Oklabi_NET
             {
                 var rb = new RohBestand { Version = GibVersion(), Fbl = Kopf("FACHBEDEUTUNGEN"), Profil = Kopf("PROFIL") };
                 RohObjekt o = null;
+                bool fremd = false;
                 int nr = 0;
                 foreach (string zeile in Zeilen())
                 {
@@ -42,8 +43,10 @@ namespace Oklabi_NET
                         string[] t = s.Substring(7).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                         o = new RohObjekt { Art = t[0], Id = t.Length > 1 ? t[1] : null, Ort = ort };
                         rb.Objekte.Add(o);
+                        fremd = false;
                         continue;
                     }
+                    if (fremd |= s.StartsWith("FREMDOBJEKT ")) continue; // packed foreign data (README): not read back
                     int v = s.IndexOf("->"), g = s.IndexOf('=');
                     if (o == null || (v < 0 && g < 0)) { Dateiformat.Melde(ref z.Schema, ort + ": Zeile nicht verständlich: " + s); continue; }
                     if (v >= 0 && (g < 0 || v < g)) o.Werte.Add(new RohWert { Name = s.Substring(0, v).Trim(), Verweis = s.Substring(v + 2).Trim() });

@@ -45,6 +45,7 @@ namespace Oklabi_NET
                 string gen;
                 if (Metadaten.TryGetValue(eMetadaten.GENERATOR, out gen)) x.WriteAttributeString("Generator", gen);
                 int n = 0;
+                bool fremd = Umgebung.GibEinstellung<bool>(eEinstellung.fremdDatenVerpacken);
                 foreach (var p in inh.Objekte)
                 {
                     if (++n % 100 == 0) { Umgebung.Fortschritt(n, inh.Objekte.Count); if (Umgebung.IstAbgebrochen()) throw new Ausnahme("Das Entladen wurde vom Benutzer abgebrochen.", eMeldTyp.Warnung); }
@@ -63,6 +64,15 @@ namespace Oklabi_NET
                             }
                             else if (o is Geometrie g) SchreibeGeometrie(x, g);
                             else x.WriteString(Dateiformat.WertText(o));
+                            x.WriteEndElement();
+                        }
+                    // "Fremddaten verpacken": the linked objects of a neighbouring standard (README)
+                    if (fremd)
+                        foreach (Fremdobjekt fo in p.Key.Fremdobjekte)
+                        {
+                            x.WriteStartElement("Fremdobjekt");
+                            x.WriteAttributeString("Art", fo.Art);
+                            foreach (var w in fo.Werte) x.WriteElementString(w.Key, w.Value);
                             x.WriteEndElement();
                         }
                     x.WriteEndElement();

@@ -113,7 +113,7 @@ namespace Oklabi_NET
         RohObjekt LiesObjekt(XmlElement e, Dateiformat.Zaehler z)
         {
             var r = new RohObjekt { Art = e.LocalName, Id = e.GetAttribute("id", Gml), Ort = Ort(e) };
-            foreach (XmlElement p in e.ChildNodes.OfType<XmlElement>())
+            foreach (XmlElement p in e.ChildNodes.OfType<XmlElement>().Where(k => k.LocalName != "Fremdobjekt")) // packed foreign data (README): not read back
             {
                 var w = new RohWert { Name = p.LocalName };
                 XmlElement geo = p.ChildNodes.OfType<XmlElement>().FirstOrDefault();
