@@ -296,11 +296,13 @@ namespace OKSTRAWerkzeug.Tests
 			string[] texte = null;
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
-				using (Beantworte(f => f is NavigatorInfo, f => { texte = new[] { "textBoxWerkzeug", "textBoxReleasedatum" }.Select(n => Element<TextBox>(f, n).Text).ToArray(); f.Close(); }))
+				using (Beantworte(f => f is NavigatorInfo, f => { texte = new[] { "textBoxWerkzeug", "textBoxReleasedatum", "textBoxOpenSource" }.Select(n => Element<TextBox>(f, n).Text).ToArray(); f.Close(); }))
 					Menü(tool.MainMenuStrip.Items, "?", "Info...").PerformClick();
 				Beende(tool);
 			}
-			Assert.Equal(new[] { "Werkzeug-Version: " + w["releaseversion"] + " " + w["releasetyp"], "Verteilt am: " + w["releasedatum"] }, texte);
+			Assert.Equal(new[] { "Werkzeug-Version: " + w["releaseversion"] + " " + w["releasetyp"], "Verteilt am: " + w["releasedatum"] }, texte.Take(2));
+			// Open Source Versionen: je Paket eine Zeile
+			Assert.Contains("(SQLite-Zugriff)\r\nNpgsql:", texte[2]);
 		}
 	}
 }
