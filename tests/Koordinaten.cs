@@ -76,12 +76,12 @@ namespace OKSTRAWerkzeug.Tests
 			return Antworte(antwort, () => Menü(tool.MainMenuStrip.Items, pfad).PerformClick());
 		}
 
-		/// <summary>Hauptfenster (oder Batch-Formular), gezeigt wie beim Programmstart; danach Datei >
+		/// <summary>Hauptfenster, gezeigt wie beim Programmstart; danach Datei >
 		/// Beenden, das das Protokoll für das nächste Fenster freigibt.</summary>
-		static void Mit(bool batch, Action<OKSTRAWerkzeug> test)
+		static void Mit(Action<OKSTRAWerkzeug> test)
 		{
 			OKSTRAWerkzeug tool = null;
-			Antworte(DialogResult.OK, () => { tool = new OKSTRAWerkzeug(false, batch); tool.Show(); });
+			Antworte(DialogResult.OK, () => { tool = new OKSTRAWerkzeug(false); tool.Show(); });
 			try { test(tool); }
 			finally
 			{
@@ -93,7 +93,7 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void TransformierenGK3NachUTM32UndZurück()
 		{
-			Mit(false, tool =>
+			Mit(tool =>
 			{
 				tool.Bestand = Netz(2, eKoordRefSys.GK3_DHDN, gk3);
 				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Koordinatensystem...", "transformieren...", eKoordRefSys.UTM32N);
@@ -123,7 +123,7 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void InitialisierenBelegtNurPunkteOhneSystem()
 		{
-			Mit(false, tool =>
+			Mit(tool =>
 			{
 				Datenbestand d = Netz(2, eKoordRefSys.Unbestimmt, gk3[0]);
 				d.Vereinige(Netz(2, eKoordRefSys.GK3_DHDN, gk3[1]));
@@ -138,7 +138,7 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void AustauschenUndEntfernenÄndernKeineKoordinaten()
 		{
-			Mit(false, tool =>
+			Mit(tool =>
 			{
 				tool.Bestand = Netz(2, eKoordRefSys.UTM32N, gk3);
 				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Koordinatensystem...", "austauschen...", eKoordRefSys.GK3_DHDN);
@@ -153,7 +153,7 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void HöhensystemInitialisierenUndEntfernen()
 		{
-			Mit(false, tool =>
+			Mit(tool =>
 			{
 				tool.Bestand = Netz(2, eKoordRefSys.GK3_DHDN, gk3);
 				Klicke(tool, DialogResult.Yes, "Bearbeiten", "Höhensystem...", "initialisieren...", eKoordRefSys.DHHN92);
@@ -169,24 +169,18 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void HöhensystemWechselWirdGemeldetStattGerechnet()
 		{
-			Mit(true, tool =>
-			{
-				tool.Bestand = Netz(2, eKoordRefSys.GK3_DHDN, gk3);
-				tool.Bestand.InitialisiereHoehensystem(eKoordRefSys.DHHN92);
-				var texte = new List<string>();
-				var prot = new KopierProtokollant(null);
-				try { tool.transformBatch(eKoordRefSys.DHHN_2016, null); texte.AddRange(prot.GibFehlerliste(eMeldTyp.Fehler).Cast<string>()); }
-				finally { prot.Vernichte(); }
-				Assert.Contains(texte, t => t.Contains("Es gab Fehler bei der Transformation") && t.Contains("DHHN92"));
-				Assert.All(Punkte(tool), x => Assert.Equal(eKoordRefSys.DHHN92, x.GibHoehensystem()));
-				Assert.Equal(150.25, Punkte(tool)[1].Z());
-			});
+			string ein = Path.GetTempFileName() + ".cte", aus = ein + ".aus.cte";
+			File.WriteAllText(ein, "OKSTRA-CTE OKSTRA 2.021\nOBJEKT Netzknoten K1\n  Kennung = K1\n" +
+				"  Punktgeometrie = urn:adv:crs:GK3_DHDN*DHHN92;POINT Z (3534000 5687000 150.25)\n");
+			string text = Skript.Lauf("-import", "-datei", ein, "-format", "cte", "-transformiere", "DHHN_2016", "-export", "-datei", aus, "-format", "cte");
+			Assert.Contains("Es gab Fehler bei der Transformation", text);
+			Assert.Contains("GK3_DHDN*DHHN92;POINT (3534000 5687000 150.25)", File.ReadAllText(aus));
 		}
 
 		[Fact]
 		public void HöhensystemInVersion1WirdAbgelehnt()
 		{
-			Mit(false, tool =>
+			Mit(tool =>
 			{
 				tool.Bestand = Netz(1, eKoordRefSys.GK3_DHDN, gk3);
 				List<string> texte = Klicke(tool, DialogResult.OK, "Bearbeiten", "Höhensystem...", "initialisieren...", eKoordRefSys.DHHN92);
@@ -198,7 +192,7 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void VorgabeHöhenwertAnwenden()
 		{
-			Mit(false, tool =>
+			Mit(tool =>
 			{
 				tool.Bestand = Netz(2, eKoordRefSys.GK3_DHDN, gk3);
 				float alt = Umgebung.GibEinstellung<float>(eEinstellung.geometriehoeheVorgabeExport);
@@ -216,7 +210,7 @@ namespace OKSTRAWerkzeug.Tests
 			Directory.CreateDirectory(ordner);
 			try
 			{
-				Mit(false, tool =>
+				Mit(tool =>
 				{
 					Datenbestand d = Netz(1, eKoordRefSys.GK3_DHDN, gk3);
 					Oklabi_NET.Version v1 = d.GibVersion();
@@ -240,7 +234,7 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void KoordinatenreferenzsystemWählen()
 		{
-			Mit(false, tool =>
+			Mit(tool =>
 			{
 				Klicke(tool, DialogResult.OK, "Einstellungen", "Koordinatensystem", "Koordinatenreferenzsystem...", eKoordRefSys.UTM32N);
 				Assert.Equal(eKoordRefSys.UTM32N, tool.GewähltesKoordinatensystem);
