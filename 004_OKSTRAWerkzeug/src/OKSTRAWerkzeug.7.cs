@@ -625,29 +625,34 @@ namespace OKSTRAWerkzeug
 
 		#endregion Blockgröße Einstellen
 
+		// Länge des Meldungstexts, den textBoxMeldungen_TextChanged schon durchsucht hat
+		int meldungenGelesen = 0;
+
 		private void textBoxMeldungen_TextChanged(object sender, EventArgs e)
 		{
-			// Errors are detected by the exact message texts. Each flag is only ever set here,
-			// never cleared, and the whole text is scanned on every change.
-			if (!transFehlerGemeldet && textBoxMeldungen.Text.Contains("Es gab Fehler bei der Transformation"))
+			// Errors are detected by the exact message texts. Only the text added since the last
+			// change is scanned, so a load reports its own errors, not those of an earlier one.
+			string neu = textBoxMeldungen.Text.Substring(Math.Min(meldungenGelesen, textBoxMeldungen.TextLength));
+			meldungenGelesen = textBoxMeldungen.TextLength;
+			if (!transFehlerGemeldet && neu.Contains("Es gab Fehler bei der Transformation"))
 			{
 				transFehlerGemeldet = true;
 			}
-			if (!schemaFehlerGemeldet && textBoxMeldungen.Text.Contains("Es gab Fehler bei der Validierung"))
+			if (!schemaFehlerGemeldet && neu.Contains("Es gab Fehler bei der Validierung"))
 			{
 				schemaFehlerGemeldet = true;
 			}
 			if (!profilFehlerGemeldet && 
-				(    textBoxMeldungen.Text.Contains("Es gab Fehler beim Lesen des Profils")
-				  || textBoxMeldungen.Text.Contains("Es gab Fehler bei der Prüfung gegen das Profil")
+				(    neu.Contains("Es gab Fehler beim Lesen des Profils")
+				  || neu.Contains("Es gab Fehler bei der Prüfung gegen das Profil")
 				)
 			   )
 			{
 				profilFehlerGemeldet  = true;
 			}
 			if (!ladeFehlerGemeldet && 
-				(    textBoxMeldungen.Text.Contains("Es gab Fehler beim Laden der Daten")
-				  || textBoxMeldungen.Text.Contains("Es gab Fehler beim Zählen der Fachobjekte")
+				(    neu.Contains("Es gab Fehler beim Laden der Daten")
+				  || neu.Contains("Es gab Fehler beim Zählen der Fachobjekte")
 				)
 			   )
 			{
