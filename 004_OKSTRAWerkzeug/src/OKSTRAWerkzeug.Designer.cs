@@ -987,6 +987,8 @@ namespace OKSTRAWerkzeug
             this.patternToolStripTextBox.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.patternToolStripTextBox.Name = "patternToolStripTextBox";
             this.patternToolStripTextBox.Size = new System.Drawing.Size(116, 21);
+            // Mono bemisst die Box nach der bevorzugten Breite ihres Textfelds (leer: 0)
+            this.patternToolStripTextBox.TextBox.MinimumSize = this.patternToolStripTextBox.Size;
             this.patternToolStripTextBox.ToolTipText = "Suchmuster für Objektsuche";
             // 
             // imWerkzeugToolStripMenuItem
@@ -1108,6 +1110,8 @@ namespace OKSTRAWerkzeug
             // comboBoxBestände
             // 
             this.comboBoxBestände.DropDownWidth = 500;
+            // Nur Auswahl: Monos Textfeld in der 19 Pixel breiten Box bliebe mit Text beim Schließen in einer Endlosschleife
+            this.comboBoxBestände.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.comboBoxBestände.FormattingEnabled = true;
             this.comboBoxBestände.Location = new System.Drawing.Point(3, 3);
             this.comboBoxBestände.Margin = new System.Windows.Forms.Padding(1, 5, 1, 0);
