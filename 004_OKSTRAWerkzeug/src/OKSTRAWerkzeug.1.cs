@@ -79,6 +79,8 @@ namespace OKSTRAWerkzeug
 			{
 				dlg.Title = (speichern ? "Speichern" : "Öffnen") + titel;
 				dlg.Filter = filter;
+				// Ohne Ordner des Aufrufers im aktuellen Ordner beginnen (Mono beginnt sonst in $HOME/Desktop, auch wenn es ihn nicht gibt)
+				dlg.InitialDirectory = Directory.GetCurrentDirectory();
 				if (vorgabe != null && vorgabe.Length > 0 && !vorgabe.StartsWith("."))
 				{
 					dlg.FileName = Path.GetFileName(vorgabe);
@@ -105,6 +107,8 @@ namespace OKSTRAWerkzeug
 				bool mono = Type.GetType("Mono.Runtime") != null;
 				// Unter Mono mit "/" im Pfad: Programme finden so ihre Bibliotheken, Dateien ihr Anzeigeprogramm
 				if (mono) pfad = pfad.Replace('\\', '/');
+				// Eine Adresse ohne Schema, die keine Datei nennt (z. B. "www.okstra.de"), ist eine Web-Adresse
+				if (art.StartsWith("URL") && !pfad.Contains(":") && !Path.IsPathRooted(pfad) && !File.Exists(pfad)) pfad = "http://" + pfad;
 				if (art == "Werkzeug" || art == "Profileditor")
 				{
 					string args = "";
