@@ -441,6 +441,9 @@ namespace OKSTRAWerkzeug
 			if (geöffnet)
 			{	geöffnet = false;
 				Close();
+				// Mono schließt kein Fenster, solange ein anderes modales aktiv ist (Klick in den
+				// Einstellungsdialog): dann wie Close freigeben, der Fokus geht an die editierte Liste
+				if (!IsDisposed) { Dispose(); editiertesFeld.ListView?.Focus(); }
 				NachOben();
 
                 if (!nurLesen)

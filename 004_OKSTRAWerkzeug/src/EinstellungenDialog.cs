@@ -147,7 +147,7 @@ namespace OKSTRAWerkzeug
                                 {
                                     tool.SetzeProtokoll(true);
                                 }
-                                else if (einstellung.Setzung == eEinstellung.Informationsbox)
+                                else if (einstellung.Setzung == eEinstellung.infoboxAnzeigen)
                                 {
                                     tool.ZeigeInfoBox();
                                 }

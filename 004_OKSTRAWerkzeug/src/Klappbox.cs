@@ -46,6 +46,7 @@ namespace OKSTRAWerkzeug
 			comboBox1.Select();
 			comboBox1.Focus();
 			Show();
+			Activate(); // wie unter Windows aktiv (Mono aktiviert es neben einem modalen Dialog nicht)
 		}
 
 		#endregion

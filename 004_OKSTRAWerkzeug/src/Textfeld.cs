@@ -117,6 +117,7 @@ namespace OKSTRAWerkzeug
 			textBox1.Select ();
 			textBox1.Focus ();
 			Show();
+			Activate(); // wie unter Windows aktiv (Mono aktiviert es neben einem modalen Dialog nicht)
 		}
 
 		#endregion

@@ -256,8 +256,8 @@ namespace Oklabi_NET
                 default: t = typeof(eKoordRefSys); break;
             }
             if (!Enum.IsDefined(t, p2)) return "<" + p2 + ">";
-            // eKoordRefSys has aliases: the name declared first is shown
-            return t == typeof(eKoordRefSys) ? t.GetFields(BindingFlags.Public | BindingFlags.Static).First(f => (int)f.GetValue(null) == p2).Name : Enum.GetName(t, p2);
+            // eKoordRefSys and eTyp have aliases: the name declared first is shown
+            return t == typeof(eKoordRefSys) || t == typeof(eTyp) ? t.GetFields(BindingFlags.Public | BindingFlags.Static).First(f => (int)f.GetValue(null) == p2).Name : Enum.GetName(t, p2);
         }
 
         internal static bool ErweiterungenAktiv;

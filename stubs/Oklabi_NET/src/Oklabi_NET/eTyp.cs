@@ -10,6 +10,9 @@ namespace Oklabi_NET
         // several spellings for the same kind). The first name of each group is the one
         // the stand-in reports. The database jobs: export INTEGER/ZAHL/DEZIMALZAHL/ZAHLGROSS/ZEIT and
         // import INTEGER/FLIESSKOMMAZAHL/REAL/GANZE_ZAHL/DATUMZEIT are int/float/double/long/date.
+        // The settings dialog picks its editor by Kolben (bool) and TextLang/TextWähler/Uri/Guid
+        // (string/int/double/float), the kinds of the settings; the text field opens for
+        // Zeichenkette/Ganzzahl/Profil/ObjektSymbolID, so double and float settings open it too.
         Nichts = 0,
         Zeichenkette = 1,
         Zdt = 2,
@@ -128,10 +131,10 @@ namespace Oklabi_NET
         enumeration = 28,
         Flaeche = 30,
         Flaechenliste = 31,
-        Guid = 32,
+        Guid = Gleitpunktzahl,
         ID = 33,
         Ignoriert = 34,
-        Kolben = 35,
+        Kolben = Wahrheitswert,
         KURZTEXT = Zeichenkette,
         Kurztext = 37,
         kWertebereichTyp = 38,
@@ -144,9 +147,9 @@ namespace Oklabi_NET
         Linienliste = 45,
         N = 46,
         N_Dim = 47,
-        ObjektSymbolID = 49,
+        ObjektSymbolID = Gleitpunktzahl,
         Oklabidatei = 50,
-        Profil = 51,
+        Profil = BereichFlt,
         Punktgeometrie = 52,
         Punktgeometrieliste = 53,
         schluesselString = 54,
@@ -155,13 +158,13 @@ namespace Oklabi_NET
         string255 = 57,
         StringGeo = 58,
         TDatenart = 59,
-        TextLang = 60,
+        TextLang = Zeichenkette,
         textref = 61,
-        TextWähler = 62,
+        TextWähler = Zdt,
         TFolgeObjekt = 63,
         Trefferliste = Fachobjekt,
         UNSIGNED_INTEGER = 65,
-        Uri = 66,
+        Uri = BereichFlt,
         Volumen = 67,
         Volumenliste = 68,
         XlinkReference = 69,
