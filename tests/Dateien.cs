@@ -32,10 +32,8 @@ namespace OKSTRAWerkzeug.Tests
 			this.antwort = antwort ?? (t => DialogResult.OK);
 			this.sonst = sonst;
 			this.dateien = new Queue<string>(dateien);
-			// Monos Dateidialog bleibt hängen, wenn sein zuletzt benutzter Ordner gelöscht wurde.
-			Type konfig = typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig");
-			if (konfig != null && !Directory.Exists(konfig.GetMethod("GetValue").Invoke(null, new object[] { "FileDialog", "LastFolder" }) as string ?? ""))
-				konfig.GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetTempPath() });
+			// Wie für einen neuen Benutzer: Monos Dateidialog kennt keinen zuletzt benutzten Ordner
+			typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", "" });
 			uhr = new System.Threading.Timer(Takt, null, 100, 100);
 		}
 
@@ -344,6 +342,9 @@ OBJEKT Nullpunkt N1
 			ComboBox combo = Element<ComboBox>(tool, "comboBoxBestände");
 			Assert.Equal(2, combo.Items.Count);
 			Assert.Equal(3, tool.Bestand.GibAnzahl());
+			// gewählt wie mit der Maus: Fenster sichtbar, Fokus in der Klappliste
+			tool.Show();
+			combo.Focus();
 			combo.SelectedIndex = combo.Items.Cast<string>().ToList().FindIndex(s => !s.StartsWith("-->"));
 			Assert.Equal(5, tool.Bestand.GibAnzahl());
 
@@ -362,6 +363,10 @@ OBJEKT Nullpunkt N1
 			Assert.Equal(0, weg.GibAnzahl());
 			Assert.Equal(5, tool.Bestand.GibAnzahl());
 			Assert.Single(tool.BestandListe);
+
+			// Datei > Beenden nach der Wahl in der Klappliste beendet das Programm (unter Mono hing es)
+			Klicke("Datei", "Beenden");
+			Assert.True(tool.IsDisposed);
 		}
 
 		/// <summary>Klickt auf Abbrechen, sobald das Hauptfenster den Ladevorgang meldet.</summary>
@@ -419,6 +424,8 @@ OBJEKT Nullpunkt N1
 			Assert.Contains("Wegpunkt", log);
 			Assert.Contains("Laenge", log);
 			Assert.DoesNotContain("Art_Pruefung", log);
+			// Das nächste, fehlerfreie Laden meldet nicht die Fehler des vorigen
+			Assert.Empty(Lade(Datei("netz.xml", Xml)));
 		}
 	}
 }

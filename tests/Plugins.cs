@@ -242,7 +242,9 @@ namespace OKSTRAWerkzeug.Tests
 			Datenbestand b = Bestand();
 			Fachobjekt a12 = Neu(b, "allgemeines_Punktobjekt", "Signatur", "A12"), b7 = Neu(b, "allgemeines_Punktobjekt", "Signatur", "B7"), a3 = Neu(b, "allgemeines_Punktobjekt", "Signatur", "A3");
 			Neu(b, "Netzknoten", "Kennung", "A1");
-			Werkzeug(b);
+			Werkzeug(b).Show();
+			// Das Suchfeld in der Menüleiste ist so breit, wie der Designer es anlegt
+			Assert.Equal(116, tool.MainMenuStrip.Items.OfType<ToolStripTextBox>().Single().Width);
 			Assert.Equal(new object[] { a12, a3 }, Suche(@"^A\d+$", "positiv"));
 			Navigator.SchließeNavigator(true);
 			Assert.Equal(new object[] { b7 }, Suche(@"^A\d+$", "negativ"));

@@ -163,23 +163,48 @@ namespace OKSTRAWerkzeug.Tests
 		[Fact]
 		public void UmgebungÜbernimmtGeänderteEinstellung()
 		{
-			bool vorher = Umgebung.GibEinstellung<bool>(eEinstellung.schluesseltabellenPruefen);
+			float höhe = Umgebung.GibEinstellung<float>(eEinstellung.geometriehoeheVorgabeExport);
+			bool infoSichtbar = true;
 			using (OKSTRAWerkzeug tool = new OKSTRAWerkzeug(false))
 			{
+				tool.Show();
 				try
 				{
-					// Wert in der Liste geändert, dann "Übernehmen" und "Abbrechen"
+					// Doppelklick auf den Wert: Ja/Nein in der Klappbox, Zahl im Textfeld; dann "Übernehmen" und "Abbrechen"
 					Umgebungsdialog(tool, dialog =>
 					{
-						Zeile(dialog, eEinstellung.schluesseltabellenPruefen).Setting = !vorher;
+						Editiere(dialog, eEinstellung.infoboxAnzeigen, "Nein");
+						Editiere(dialog, eEinstellung.geometriehoeheVorgabeExport, "12,5");
 						Element<Button>(dialog, "buttonÜbernehmen").PerformClick();
+						infoSichtbar = Feld<Panel>(tool, "panelInfoBoxOben").Visible;
 						Element<Button>(dialog, "buttonAbbrechen").PerformClick();
 					});
-					Assert.Equal(!vorher, Umgebung.GibEinstellung<bool>(eEinstellung.schluesseltabellenPruefen));
+					Assert.False(infoSichtbar);
+					Assert.Equal(12.5f, Umgebung.GibEinstellung<float>(eEinstellung.geometriehoeheVorgabeExport));
 				}
-				finally { Umgebung.SetzeEinstellung<bool>(eEinstellung.schluesseltabellenPruefen, vorher); }
+				finally
+				{
+					Umgebung.SetzeEinstellung<bool>(eEinstellung.infoboxAnzeigen, true);
+					Umgebung.SetzeEinstellung<float>(eEinstellung.geometriehoeheVorgabeExport, höhe);
+				}
 				Beende(tool);
 			}
+		}
+
+		/// <summary>Doppelklick auf den Wert der Einstellung, Eingabe in das geöffnete Editierfeld.</summary>
+		static void Editiere(Form dialog, eEinstellung e, string wert)
+		{
+			ListView liste = Element<ListView>(dialog, "listViewEinstellungen");
+			liste.SelectedItems.Clear();
+			liste.Items.Cast<ListViewItem>().First(z => (z.Tag as Einstellung)?.Setzung == e).Selected = true;
+			liste.Focus();
+			// eine Meldung „Wert kann nicht editiert werden.“ wird bestätigt
+			using (Beantworte(f => f.Text == "Information", f => f.DialogResult = DialogResult.OK))
+				Rufe(dialog, "EditiereWert", liste, EventArgs.Empty);
+			EditierFeld feld = Feld<EditierFeld>(dialog, "editBox");
+			if (feld is Klappbox) Feld<ComboBox>(feld, "comboBox1").SelectedItem = wert;
+			else if (feld != null) Feld<TextBox>(feld, "textBox1").Text = wert;
+			feld?.Schließe();
 		}
 
 		[Fact]
@@ -193,13 +218,17 @@ namespace OKSTRAWerkzeug.Tests
 				{
 					Menü(tool.MainMenuStrip.Items, "?", "Hilfe anzeigen...").PerformClick();
 					for (int i = 0; i < 50 && File.ReadAllText(log).Length == 0; i++) System.Threading.Thread.Sleep(100);
+					// ? > OKSTRA® im Web...: die Adresse ohne Schema geht als Web-Adresse an den Browser
+					Menü(tool.MainMenuStrip.Items, "?", "OKSTRA® im Web...").PerformClick();
+					for (int i = 0; i < 50 && File.ReadAllLines(log).Length < 2; i++) System.Threading.Thread.Sleep(100);
 				}
 				finally { Environment.SetEnvironmentVariable("XDG_OPEN_LOG", null); }
 				Beende(tool);
 			}
-			string geöffnet = File.ReadAllText(log).Trim().Replace('\\', '/');
-			Assert.EndsWith("OKSTRAWerkzeug.htm", geöffnet);
-			Assert.True(File.Exists(geöffnet));
+			string[] geöffnet = File.ReadAllLines(log);
+			Assert.EndsWith("OKSTRAWerkzeug.htm", geöffnet[0]);
+			Assert.True(File.Exists(geöffnet[0]));
+			Assert.Equal("http://www.okstra.de", geöffnet[1]);
 		}
 
 		[Fact]
