@@ -170,17 +170,23 @@ namespace OKSTRAWerkzeug.Tests
 				tool.Show();
 				try
 				{
-					// Doppelklick auf den Wert: Ja/Nein in der Klappbox, Zahl im Textfeld; dann "Übernehmen" und "Abbrechen"
+					// Doppelklick auf den Wert: Ja/Nein in der Klappbox, Zahl im Textfeld; "Übernehmen" bei offenem Editierfeld,
+					// dann Buchstaben in der Zahl und "Speichern & Schließen"
+					float übernommen = 0;
 					Umgebungsdialog(tool, dialog =>
 					{
 						Editiere(dialog, eEinstellung.infoboxAnzeigen, "Nein");
 						Editiere(dialog, eEinstellung.geometriehoeheVorgabeExport, "12,5");
 						Element<Button>(dialog, "buttonÜbernehmen").PerformClick();
 						infoSichtbar = Feld<Panel>(tool, "panelInfoBoxOben").Visible;
-						Element<Button>(dialog, "buttonAbbrechen").PerformClick();
+						übernommen = Umgebung.GibEinstellung<float>(eEinstellung.geometriehoeheVorgabeExport);
+						Editiere(dialog, eEinstellung.geometriehoeheVorgabeExport, "abc");
+						Element<Button>(dialog, "buttonSchliessen").PerformClick();
 					});
 					Assert.False(infoSichtbar);
+					Assert.Equal(12.5f, übernommen);
 					Assert.Equal(12.5f, Umgebung.GibEinstellung<float>(eEinstellung.geometriehoeheVorgabeExport));
+					Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is EditierFeld && f.Visible);
 				}
 				finally
 				{
@@ -191,7 +197,7 @@ namespace OKSTRAWerkzeug.Tests
 			}
 		}
 
-		/// <summary>Doppelklick auf den Wert der Einstellung, Eingabe in das geöffnete Editierfeld.</summary>
+		/// <summary>Doppelklick auf den Wert der Einstellung, Eingabe in das geöffnete Editierfeld; es bleibt offen.</summary>
 		static void Editiere(Form dialog, eEinstellung e, string wert)
 		{
 			ListView liste = Element<ListView>(dialog, "listViewEinstellungen");
@@ -204,7 +210,6 @@ namespace OKSTRAWerkzeug.Tests
 			EditierFeld feld = Feld<EditierFeld>(dialog, "editBox");
 			if (feld is Klappbox) Feld<ComboBox>(feld, "comboBox1").SelectedItem = wert;
 			else if (feld != null) Feld<TextBox>(feld, "textBox1").Text = wert;
-			feld?.Schließe();
 		}
 
 		[Fact]

@@ -166,6 +166,7 @@ namespace OKSTRAWerkzeug
         }
         private void buttonSchliessen_Click(object sender, EventArgs e)
         {
+            SchließeEditierfeld(sender, e); // Mono meldet den Klick vor der Aktivierung des Dialogs
             if (bCleanup)
             {
                 // Cleared first so that a FormClosing raised while closing, which routes to the
@@ -178,12 +179,14 @@ namespace OKSTRAWerkzeug
         }
         private void buttonÜbernehmen_Click(object sender, EventArgs e)
         {
+            SchließeEditierfeld(sender, e); // Mono meldet den Klick vor der Aktivierung des Dialogs
             Übernimm(false);
             // Takes a new snapshot after applying, so the bold marks are cleared.
             Aktualisiere(true);
         }
         private void buttonAbbrechen_Click(object sender, EventArgs e)
         {
+            SchließeEditierfeld(sender, e); // Mono meldet den Klick vor der Aktivierung des Dialogs
             if (bCleanup)
             {
                 bCleanup = false;
@@ -317,6 +320,7 @@ namespace OKSTRAWerkzeug
 
         private void buttonVorgabe_Click(object sender, EventArgs e)
         {
+            SchließeEditierfeld(sender, e); // Mono meldet den Klick vor der Aktivierung des Dialogs
             if (listViewEinstellungen.SelectedItems != null && listViewEinstellungen.SelectedItems.Count > 0)
             {
                 ListViewItem item = listViewEinstellungen.SelectedItems[0];

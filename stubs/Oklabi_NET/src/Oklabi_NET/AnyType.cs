@@ -44,7 +44,8 @@ namespace Oklabi_NET
             if (typeof(T) == typeof(Koordinate) && Werte.Count >= 2 && !(Werte[0] is Koordinate))
                 return (T)(object)Koordinate.Erzeuge(Wandle<double>(Werte[0]), Wandle<double>(Werte[1]),
                     Werte.Count > 2 ? Wandle<double>(Werte[2]) : double.NaN, eKoordRefSys.Keine);
-            return Werte.Count == 0 ? default(T) : Wandle<T>(Werte[0]);
+            // An empty value gives null; asked as a number or truth value it throws, as unboxing nothing does.
+            return Werte.Count == 0 ? (T)(object)null : Wandle<T>(Werte[0]);
         }
         /// <summary>T2 = ArrayList: the values in order; T2 = Hashtable: value -> position.</summary>
         public T2 Gib<T1, T2>()
