@@ -141,15 +141,15 @@ namespace Testdaten
                         // Without a profile range the counts are 1 to 3 for klein, 3 to 10 for
                         // mittel and 7 to 29 for groß, because Next excludes its upper bound. With
                         // a range, wertMax itself is likewise never drawn.
-                        St = this.random.Next(wertMin == int.MinValue ? 1 : wertMin, wertMax == int.MaxValue ? 4 : wertMax);
+                        St = this.random.Next(wertMin == int.MinValue ? 1 : wertMin, wertMax == int.MaxValue ? Math.Max(4, wertMin + 1) : wertMax);
                         break;
 
                     case Datenumfang.mittel:
-                        St = this.random.Next(wertMin == int.MinValue ? 3 : wertMin, wertMax == int.MaxValue ? 11 : wertMax);
+                        St = this.random.Next(wertMin == int.MinValue ? 3 : wertMin, wertMax == int.MaxValue ? Math.Max(11, wertMin + 1) : wertMax);
                         break;
 
                     case Datenumfang.groß:
-                        St = this.random.Next(wertMin == int.MinValue ? 7 : wertMin, wertMax == int.MaxValue ? 30 : wertMax);
+                        St = this.random.Next(wertMin == int.MinValue ? 7 : wertMin, wertMax == int.MaxValue ? Math.Max(30, wertMin + 1) : wertMax);
                         break;
                 }
             }
