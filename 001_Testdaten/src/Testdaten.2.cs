@@ -161,7 +161,7 @@ namespace Testdaten
                     ulong uborderOffset = 1;
                     if (infLower)
                     {
-                        vUnsignedBounds.Add((infUpper ? 0 : (ulong)upperBand[0]) - 4711);
+                        vUnsignedBounds.Add((infUpper || (ulong)upperBand[0] < 4711) ? 0 : (ulong)upperBand[0] - 4711);
                     }
                     else
                     {
