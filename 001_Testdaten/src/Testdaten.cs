@@ -433,6 +433,8 @@ namespace Testdaten
 
           // Pops the property pushed before the value loop.
           eigList.RemoveAt(0);
+          if (!rv)
+            break;
         } // end of if
       } // end of foreach
 
