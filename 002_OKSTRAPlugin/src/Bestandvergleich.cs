@@ -107,8 +107,8 @@ namespace OKSTRAPlugin
 				Umgebung.Melde(-1, "Erstelle Übersicht der enthaltenen Fachobjekte...", eMeldTyp.Hinweis, eProtokollTyp.Log);
 				Umgebung.Melde(-1, "", eMeldTyp.Hinweis, eProtokollTyp.Daten);
 				Umgebung.Melde(-1, "Vergleiche Datenbestände zur Version " + vNew.GibText(true), eMeldTyp.Hinweis, eProtokollTyp.Daten);
-				Umgebung.Melde(-1, "   1. Datenquelle: " + dqNew.Name, eMeldTyp.Hinweis, eProtokollTyp.Daten);
-				Umgebung.Melde(-1, "   2. Datenquelle: " + dqOld.Name, eMeldTyp.Hinweis, eProtokollTyp.Daten);
+				Umgebung.Melde(-1, "   1. Datenquelle: " + (dqNew != null ? dqNew.Name : ""), eMeldTyp.Hinweis, eProtokollTyp.Daten);
+				Umgebung.Melde(-1, "   2. Datenquelle: " + (dqOld != null ? dqOld.Name : ""), eMeldTyp.Hinweis, eProtokollTyp.Daten);
 				Umgebung.Melde(-1, "", eMeldTyp.Hinweis, eProtokollTyp.Daten);
 				Umgebung.Melde(-1, "Übersicht der enthaltenen Fachobjekte:", eMeldTyp.Hinweis, eProtokollTyp.Daten);
 				int count = masterOa.Count;
@@ -319,6 +319,7 @@ namespace OKSTRAPlugin
 			catch (Exception ex)
 			{
 				string emsg = ex.Message;
+				OKSTRAWerkzeug.OKSTRAWerkzeug.MessageBoxShow("Der Vergleich wurde wegen eines Fehlers beendet:\n" + emsg, "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.No);
 			}
 			finally{	
 				Umgebung.Melde(-1, "", eMeldTyp.Hinweis, eProtokollTyp.Log);
@@ -582,7 +583,7 @@ namespace OKSTRAPlugin
 					// and counts as different here.
 					if (visited.ContainsKey(ident1)) return;
 					visited.Add(ident1, ident2);
-					if (visited.ContainsKey(ident2)) return;
+					if (visited.ContainsKey(ident2)) { visited.Remove(ident1); return; }
 					visited.Add(ident2, ident1);
 					try
 					{
