@@ -652,7 +652,7 @@ namespace OKSTRAPlugin
             // 
             // DBAuswahl
             // 
-            this.AcceptButton = this.buttonAbbrechen;
+            this.AcceptButton = this.buttonSchliessen;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(404, 274);
