@@ -134,13 +134,14 @@ namespace OKSTRAPlugin
 				{
 					// An upper-case letter anywhere makes the whole name quoted, because
 					// PostgreSQL folds unquoted identifiers to lower case. A leading digit or
-					// underscore is rejected.
+					// underscore is rejected, and so is any character other than a letter, digit,
+					// underscore or $.
 					if ('A' <= c && c <= 'Z')
 						quot = "\"";
 					else
 						if (index == 0 && ('0' <= c && c <= '9' || '_' == c)) bValid = false;
 					else
-						if ('a' > c && c > 'z' && '_' != c) bValid = false;
+						if (!char.IsLetterOrDigit(c) && '_' != c && '$' != c) bValid = false;
 					if (!bValid) throw new Exception("Name für neues Datenbankschema ist unzulässig: " + value);
 					index++;
 				}
@@ -589,7 +590,7 @@ namespace OKSTRAPlugin
 						{
 							val = val.Substring(0, val.Length - suffix.Length);
 							Objektart oart = Objektart.Gib(val, vers);
-							if (oart.IstKonfiguriert())
+							if (oart != null && oart.IstKonfiguriert())
 							{
 								if (oart.IstInstanzierbar() &&
 									(bKeyTable || !oart.IstSchluesseltabelle()))
@@ -1162,7 +1163,7 @@ namespace OKSTRAPlugin
 		{
 			// The fields reset below make the next Verbinde read the metadata again and check for
 			// the metadata table anew. Encoding, profile name and the GUID flag keep their values.
-			Schreibe(enc, fblVersion == null);
+			Schreibe(enc, fblVersion != null);
 			Verbindung = null;
 			OkstraVersion = null;
 			dimension = 3;
