@@ -227,10 +227,8 @@ namespace OKSTRAPlugin
                 verb.UseThreads = v.UseThreads;
                 if (v.pgVerbindung != null) //offene Verbindung im Original
                 {
-                    // This opens with the values currently held in the shared db_parameter, which
-                    // overwrite the fields copied above. If the last dialog was cancelled nothing
-                    // is opened, and the result is ignored.
-                    verb.PGÖffne(false);  //keine Dialog, tut dennoch die meiste Arbeit
+                    // This opens with the fields copied above; the result is ignored.
+                    verb.PGÖffne(verb.pg_server, verb.pg_datenbank, verb.pg_port, verb.pg_username, verb.pg_password);  //keine Dialog, tut dennoch die meiste Arbeit
                 }
             }
             return verb;
@@ -654,7 +652,7 @@ namespace OKSTRAPlugin
                 return null;
 
             // The password is enclosed in single quotes within the connection string.
-            String strCon = "Server=" + server + ";Database=" + datenbank + ";Port=" + port + ";User Id=" + user + ";Password='" + pass + "'";
+            String strCon = "Server=" + server + ";Database=" + datenbank + ";Port=" + port + ";User Id=" + user + ";Password='" + pass.Replace("'", "''") + "'";
             NpgsqlConnection nConn = new NpgsqlConnection(strCon);
             return nConn;
         }
