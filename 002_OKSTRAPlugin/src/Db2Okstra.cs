@@ -239,6 +239,7 @@ namespace OKSTRAPlugin
 
             metadata = new DBMetadaten();
             metadata.DbSchema = "";
+            keyMap.Clear();
 
             Ergebnis = null;
             DBVerbindung dbConnection = null;
@@ -653,6 +654,14 @@ namespace OKSTRAPlugin
             listInfo.Add(info);
             _ressourceGuard.ReleaseMutex();
         }
+        // Takes every slot of the semaphore once and gives them back, which returns only when no
+        // row is queued or still being processed by a worker.
+        private void waitForWorkers()
+        {
+            for (int k = 0; k < _maxList; k++)
+                _threadPool.WaitOne();
+            _threadPool.Release(_maxList);
+        }
         // Threads
         private void Worker()
         {
@@ -873,8 +882,8 @@ namespace OKSTRAPlugin
                 }
                 // Key tables are loaded only for keys that processed objects put into keyMap.
                 // Queued rows therefore have to be worked off first; the wait polls the queue once
-                // per second for at most 5 seconds and then reports what is still queued.
-                if (m_bUseThreads && this.keyMap.Count > 0)
+                // per second for at most 5 seconds and then waits until no row is queued or in processing.
+                if (m_bUseThreads)
                 {
                     int cnt;
                     // Anzahl subtrahieren
@@ -890,6 +899,7 @@ namespace OKSTRAPlugin
                         cnt = listInfo.Count;
                         _ressourceGuard.ReleaseMutex();
                     }
+                    waitForWorkers();
                     _ressourceGuard.WaitOne();
                     cnt = listInfo.Count;
                     _ressourceGuard.ReleaseMutex();
@@ -934,7 +944,7 @@ namespace OKSTRAPlugin
                     }
                 }
                 // Verflechte below works on everything imported so far, so the queue is drained
-                // again, with the same 5 second limit, before it runs.
+                // again, and rows still in processing are awaited, before it runs.
                 if (m_bUseThreads)
                 {
                     int cnt;
@@ -951,6 +961,7 @@ namespace OKSTRAPlugin
                         cnt = listInfo.Count;
                         _ressourceGuard.ReleaseMutex();
                     }
+                    waitForWorkers();
                     _ressourceGuard.WaitOne();
                     cnt = listInfo.Count;
                     _ressourceGuard.ReleaseMutex();
@@ -973,7 +984,7 @@ namespace OKSTRAPlugin
                 if (m_bUseThreads)
                 {
                     // Workers still use importeur, so the queue is given up to 5 more seconds
-                    // before importeur is destroyed below.
+                    // and then rows in processing are awaited before importeur is destroyed below.
                     int cnt;
                     // Anzahl subtrahieren
                     _ressourceGuard.WaitOne();
@@ -988,6 +999,7 @@ namespace OKSTRAPlugin
                         cnt = listInfo.Count;
                         _ressourceGuard.ReleaseMutex();
                     }
+                    waitForWorkers();
                 }
                 try
                 {
@@ -1775,7 +1787,7 @@ namespace OKSTRAPlugin
                         case Aggregation.ohne:
                         default:
                             {
-                                Binaerdaten bd = EingabeKonverter.Dekodiere(((char[])val).ToString());
+                                Binaerdaten bd = EingabeKonverter.Dekodiere(new string((char[])val));
                                 wert = AnyType.Erzeuge(bd);
                             }
                             break;
@@ -1789,9 +1801,9 @@ namespace OKSTRAPlugin
                                     while (i < sl.Length)
                                     {
                                         if (i == 0)
-                                            wert = AnyType.Erzeuge(EingabeKonverter.Dekodiere(sl[i++].ToString()), agg == Aggregation.liste);
+                                            wert = AnyType.Erzeuge(EingabeKonverter.Dekodiere(new string(sl[i++])), agg == Aggregation.liste);
                                         else
-                                            wert.FuegeHinzu<Binaerdaten>(EingabeKonverter.Dekodiere(sl[i++].ToString()));
+                                            wert.FuegeHinzu<Binaerdaten>(EingabeKonverter.Dekodiere(new string(sl[i++])));
                                     }
                                 }
                             }
