@@ -120,8 +120,13 @@ namespace OKSTRAPlugin
 					{
 						string sQuelle = DaBasE::Umgebung.GibTextZuWert(DaBasE::eAufzaehlungen.Koord_Ref_Sys, int.Parse(asSring[0]));
 						string sZiel = DaBasE::Umgebung.GibTextZuWert(DaBasE::eAufzaehlungen.Koord_Ref_Sys, int.Parse(asSring[1]));
-						comboBoxExisting.Items.Add(sQuelle + pattern + sZiel);
-						mapGrid.Add(sQuelle + pattern + sZiel, asSring[2]);
+						if (mapGrid.ContainsKey(sQuelle + pattern + sZiel))
+							mapGrid[sQuelle + pattern + sZiel] += "," + asSring[2];
+						else
+						{
+							comboBoxExisting.Items.Add(sQuelle + pattern + sZiel);
+							mapGrid.Add(sQuelle + pattern + sZiel, asSring[2]);
+						}
 					}
 					catch(Exception ex)
 					{
@@ -461,10 +466,10 @@ namespace OKSTRAPlugin
 				// The setting is cleared first, so an empty mapGrid leaves it empty.
 				DaBasE::Umgebung.SetzeEinstellung<string>(DaBasE::eEinstellung.GridFiles, "");
 				SortedDictionary<string, string>.Enumerator i = mapGrid.GetEnumerator();
+				string speicherung = "";
+				string trenner = "";
 				while (i.MoveNext())
 				{
-					string speicherung = "";
-					string trenner = "";
 					string t = i.Current.Key;
 					string grids = i.Current.Value;
 					int iTrenner = t.IndexOf(pattern);
@@ -479,12 +484,12 @@ namespace OKSTRAPlugin
 							foreach (string s in asGrids)
 							{
 								speicherung = speicherung + trenner + ((int)mapSrs[t1]).ToString() + "@" + ((int)mapSrs[t2]).ToString() + "@" + s;
-								trenner = ",";
+								trenner = "&";
 							}
 						}
 					}
-					DaBasE::Umgebung.SetzeEinstellung<string>(DaBasE::eEinstellung.GridFiles, speicherung);
 				}
+				DaBasE::Umgebung.SetzeEinstellung<string>(DaBasE::eEinstellung.GridFiles, speicherung);
 			}
 			base.Speichere(o, a);
 		}
