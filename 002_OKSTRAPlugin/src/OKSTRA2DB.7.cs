@@ -280,7 +280,7 @@ public partial class Okstra2Db : IPlugin
                else if (ewkt.StartsWith("POLYGON" ))
                   ewkt = "MULTIPOLYGON(" + ewkt.Substring("POLYGON".Length) + ")";
             }
-            if (! o2db.TRANSFORM)
+            if (! o2db.TRANSFORM && ! copy)
             {
                // The source SRID is attached here. st_transform is added only when the target
                // differs and is not 0.
