@@ -232,7 +232,7 @@ namespace OKSTRAPlugin {
 						geom_omit = Geometriebezug(bUML, oa, null, objektartName, durchgang);
 						if(!geom_omit) {
 							bool noErr = PrüfeObjektartTabelle(this, verb, oa);
-							if(noErr) noErr |= FülleSpalten(verb, oa, objektartName);
+							if(noErr) noErr &= FülleSpalten(verb, oa, objektartName);
 							if(!noErr) return false;
 						}
 					}
@@ -537,6 +537,7 @@ namespace OKSTRAPlugin {
 				catch(Oklabi_NET.Ausnahme uml) {
 					string meldung = uml.GibMeldungstext();
 				}
+				return false;
 			}
 			finally {
 				// Runs on every exit. _importGuard serializes commits from parallel threads.
