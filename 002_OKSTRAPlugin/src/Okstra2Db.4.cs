@@ -617,8 +617,15 @@ namespace OKSTRAPlugin
 					}
 					// Objektart direct_position anlegen
 					if (_importGuard != null) _importGuard.WaitOne();
-					bool orientTabExists = PrüfeObjektartTabelle(this, verb, dpOa);
-					if (_importGuard != null) _importGuard.ReleaseMutex();
+					bool orientTabExists;
+					try
+					{
+						orientTabExists = PrüfeObjektartTabelle(this, verb, dpOa);
+					}
+					finally
+					{
+						if (_importGuard != null) _importGuard.ReleaseMutex();
+					}
 					if (!orientTabExists)
 						throw new Exception("Objektart direct_position konnte nicht erzeugt werden: Fehler bei Relation " + eig.GibName());
 					
@@ -890,7 +897,7 @@ namespace OKSTRAPlugin
 				zaehl=0;
 				while(dataReader.Read())
 				{
-					zaehl++;
+					zaehl = Convert.ToInt32(dataReader.GetValue(0));
 				}
 			}
 			dataReader.Close();
@@ -912,6 +919,8 @@ namespace OKSTRAPlugin
 			// is queued in postp and is checked again in a second pass with an empty recursion
 			// set. References queued during that second pass (postp1) are not followed.
 			Hashtable recurs = new Hashtable();
+			if (oa != null)
+				recurs.Add(oa.GibName(), 0);
 			List<string> postp = new List<string>();
 			bool _retVal = PrüfeObjektartTabelle(host, verb, oa, recurs, postp);
 			if (postp.Count > 0)
