@@ -200,9 +200,9 @@ namespace OKSTRAPlugin
                 if( objekt.GibObjektart().IstSchluesseltabelle() || objekt.GibObjektart().IstAufzaehlung() )
                 {
                     if(  copy | insert )
-                        res +=", false"; // Einfache Entries in den Schlüsseltabellen sollen schema=false kriegen
+                        res += copy ? "\tfalse" : ", false"; // Einfache Entries in den Schlüsseltabellen sollen schema=false kriegen
                     else
-                        res +=", schema=false"; // Einfache Entries in den Schlüsseltabellen sollen schema=false kriegen
+                        res +="schema=false"; // Einfache Entries in den Schlüsseltabellen sollen schema=false kriegen
                 }
 
                 foreach( PropertyValue pv in values )
@@ -214,7 +214,7 @@ namespace OKSTRAPlugin
                         // Fields are separated by a tab in COPY and by a comma otherwise.
                         if( res.Length > 0 )
                             res += copy ? "\t" : ", ";
-                        if( !insert )
+                        if( !insert && !copy )
                             res += pv.SpaltenName + "=";
                         res += resPv;
                     }
