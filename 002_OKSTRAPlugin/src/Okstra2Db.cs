@@ -712,6 +712,7 @@ namespace OKSTRAPlugin
             if (bestand == null)
             {
                 OKSTRAWerkzeug.OKSTRAWerkzeug.MessageBoxShow("Kein Datenbestand zur Übertragung vorhanden. Der Vorgang wird abgebrochen.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information, DialogResult.No);
+                this.UseThreads = false;
                 return ergebnis;
             }
 
@@ -740,6 +741,7 @@ namespace OKSTRAPlugin
                     if (fileName == null || fileName.Length == 0)
                     {
                         OKSTRAWerkzeug.OKSTRAWerkzeug.MessageBoxShow("Keine Steuerdatei ausgewählt. Der Vorgang wird abgebrochen.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information, DialogResult.No);
+                        this.UseThreads = false;
 
                         // das Plugin ist fertig
                         return ergebnis;
@@ -848,6 +850,7 @@ namespace OKSTRAPlugin
             if (!profileDialogNeeded && this.profil == null)
             {
                 _ = OKSTRAWerkzeug.OKSTRAWerkzeug.MessageBoxShow("Kein Profil ausgewählt. Der Vorgang wird abgebrochen.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information, DialogResult.No);
+                this.UseThreads = false;
 
                 // das Plugin ist fertig
                 return ergebnis;
