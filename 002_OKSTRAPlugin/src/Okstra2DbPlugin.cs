@@ -298,7 +298,7 @@ namespace OKSTRAPlugin
 					if( obj == null || obj.IstUnbelegt() )
 					{
 						strVal = "null";
-						if( hasFb ) strVal += "16,null";
+						if( hasFb ) strVal += insert ? ",16,null" : ",_fbid_=16,_fbtext_=null";
 						if( typ == eTyp.OBJEKTART )
 						{
 							Objektart assoziation = eig.GibAssoziation();
@@ -318,6 +318,8 @@ namespace OKSTRAPlugin
 								{
 									if( _keytableGuard != null )
 										_keytableGuard.WaitOne();
+									try
+									{
 									string keyName = assoziation.GibName();
 									bool multiple = eig.IstMehrwertig();
 									string fs = multiple ? "ARRAY[" : "";
@@ -356,8 +358,12 @@ namespace OKSTRAPlugin
 									{
 										strVal += "]";
 									}
+									}
+									finally
+									{
 									if( _keytableGuard != null )
 										_keytableGuard.ReleaseMutex();
+									}
 								}
 							}
 							else if( ( oaAssoziation || !eig.IstInvers() ) && !eig.IstKuenstlich() ) // nur ganz bestimmte Beziehungsarten
@@ -380,7 +386,7 @@ namespace OKSTRAPlugin
 							if( strVal.Length == 0 )
 							{
 								strVal = typ == eTyp.TEXT ? "''" : "null";
-								if( hasFb ) strVal += "16,null";
+								if( hasFb ) strVal += insert ? ",16,null" : ",_fbid_=16,_fbtext_=null";
 							}
 							else if( eig.IstMehrwertig() && strVal.IndexOf( "[" ) > 0 )
 							{
@@ -424,17 +430,17 @@ namespace OKSTRAPlugin
 													eBuLa = gibBundesland( fbListe, out fb_bundesland_id );
 												string fbWert = fbListe.GibText( str, gibFbGeoTyp( fObj, eig ), eBuLa ); // geometrisches Feld <> 0, voraussichtlich null
 												if( fbWert == null )
-													strVal += string.Format( ",{0},null", fb_bundesland_id );
+													strVal += string.Format( insert ? ",{0},null" : ",_fbid_={0},_fbtext_=null", fb_bundesland_id );
 												else
-													strVal += string.Format( ",{0},'{1}'", fb_bundesland_id, fbWert.Replace("'", "''") );
+													strVal += string.Format( insert ? ",{0},'{1}'" : ",_fbid_={0},_fbtext_='{1}'", fb_bundesland_id, fbWert.Replace("'", "''") );
 											}
 											catch( Exception )
 											{
-												strVal += string.Format( ",{0},null", fb_bundesland_id );
+												strVal += string.Format( insert ? ",{0},null" : ",_fbid_={0},_fbtext_=null", fb_bundesland_id );
 											}
 										}
 										else
-											strVal += string.Format( ",{0},null", fb_bundesland_id );
+											strVal += string.Format( insert ? ",{0},null" : ",_fbid_={0},_fbtext_=null", fb_bundesland_id );
 									}
 								}
 								else if( typ == eTyp.BOOLEAN )
@@ -589,8 +595,8 @@ namespace OKSTRAPlugin
 						{
 							if( typ != eTyp.BINAERDATEI )
 								strSqlGeom += insert ? ",:" + strNewKey : (strNewKey + "=:" + strNewKey + ",");
-							eTyp obTy = obj.GibTyp();
-							int anz = obj.GibAnzahl(); // bei Geometrie immer 1
+							eTyp obTy = obj != null ? obj.GibTyp() : typ;
+							int anz = obj != null ? obj.GibAnzahl() : 1; // bei Geometrie immer 1
 							if( anz > 1 )
 							{ // mehrwertig
 								Enumerator e = obj.GibEnumerator();
@@ -736,6 +742,7 @@ namespace OKSTRAPlugin
 											parameters[sName].Value = null;
 											break;
 									}
+									objArr = parameters.ContainsKey( sName ) ? parameters[sName].Value : null;
 								}
 								e.Vernichte();
 							}
@@ -770,7 +777,7 @@ namespace OKSTRAPlugin
 										parameters[sName].Value = strVal1;
 										break;
 									case eTyp.TEXT:
-										parameters[sName].Value = strVal;
+										parameters[sName].Value = obj.IstUnbelegt() ? null : ( strNewKey.Equals( FoIdentifizierer.OkstraId ) ? obj.Gib<string>().ToUpper() : obj.Gib<string>() );
 										break;
 									case eTyp.ZEIT:
 										Datum datum = obj.Gib<Datum>();
