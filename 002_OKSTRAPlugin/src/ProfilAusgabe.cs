@@ -1057,7 +1057,7 @@ namespace OKSTRAPlugin
                     if (isObjektart == 1)
                         trg_id = "'BY' || $T$.okstra_id";
                     else
-                        trg_id = "\"'" + oname_tname + ".' || $T$.oid\"";
+                        trg_id = "'" + oname_tname + ".' || $T$.oid";
                     string[] maps = new string[] { 
                         "<Table table_name=\"" + oname_tname + "\" target=\"" + target + "okstra:" + pname + "/@xlink:href\" value=\"" + trg_id + "\"/>",
                         "<Table table_name=\"" + oname_tname + "\" target=\"" + target + "okstra:" + pname + "/@Objektklasse\" value=\"" + oname + "\" value_type=\"constant\"/>",
@@ -1306,10 +1306,10 @@ namespace OKSTRAPlugin
                                     if (profil.IstZugelassen(oa_ref) && profil.IstZugelassen(oa_ref, prp)) {
                                         rangeOaArt.Insert(0, oa_ref);
                                     }
-                                    foreach (Objektart oax in rangeOaArt) {
-                                        if (profil.IstZugelassen(oax) && profil.IstZugelassen(oax, prp)) {
-                                            oaListe.Add(oax);
-                                        }
+                                }
+                                foreach (Objektart oax in rangeOaArt) {
+                                    if (profil.IstZugelassen(oax) && profil.IstZugelassen(oax, prp)) {
+                                        oaListe.Add(oax);
                                     }
                                 }
                                 foreach (Objektart oax in oaListe) {
