@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Windows.Forms;
 using Oklabi_NET;
 using OKSTRAWerkzeug;
@@ -59,7 +60,7 @@ namespace OKSTRAPlugin
                         {
                             // A comma is accepted as the decimal mark by turning it into a point
                             // before parsing.
-                            corr = double.Parse(par2.Replace(",", "."));
+                            corr = double.Parse(par2.Replace(",", "."), CultureInfo.InvariantCulture);
                         }
                     }
                     catch (Exception exc)
