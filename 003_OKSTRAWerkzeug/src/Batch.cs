@@ -364,6 +364,7 @@ namespace OKSTRAWerkzeug {
             {
                 // Taken on every call, because drawing the bar moves the cursor and must put it
                 // back here.
+                if (ConsoleEx.IsOutputRedirected) return;
                 cursorPosition = new Tuple<int, int>(Console.CursorLeft, Console.CursorTop);
                 if (force || width != Console.WindowWidth)
                 {
@@ -387,6 +388,7 @@ namespace OKSTRAWerkzeug {
             {
                 // The replaced watcher is notified first, so it still sees every report.
                 if (kanal2 != null) kanal2.Melde(npercent, mode);
+                if (ConsoleEx.IsOutputRedirected) return;
                 adaptWindow(false);
                 string strText = "";
                 string strBS = m_b > 0 ? "".PadLeft(m_b, '\b') : "";
@@ -1355,6 +1357,7 @@ namespace OKSTRAWerkzeug {
                                 }
                             }
                         }
+                        return;
                     }
                     finally
                     {
