@@ -169,7 +169,14 @@ namespace OKSTRAWerkzeug
             // the fields directly would skip that.
             Profil = null;
             Fbliste = null;
-            Fbv = null;
+            try
+            {
+                Fbv = null;
+            }
+            catch (Exception exc)
+            {
+                Batch.Melde("Fehler bei Freigabe FBL-Version: " + Ausnahme.GibAusnahmeText(exc), eMeldTyp.Error);
+            }
         }
 
         /// <summary>
