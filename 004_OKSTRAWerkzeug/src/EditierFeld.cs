@@ -826,7 +826,7 @@ namespace OKSTRAWerkzeug
                                                 default : nochOk = false; break;
                                             }
 											if (nochOk)
-											{	neueg.Add(editierterEintrag.Besitzer.Minimum[1]);
+											{	neueg.Add(editierterEintrag.Besitzer.Maximum[1]);
                                                 nochOk = VergleicheGrenzen(neuerTyp, neueg, editierterEintrag.Besitzer.Minimum);
                                                 if (!nochOk) Fehlermeldung.Information("Unter- und Obergrenze passen nicht zusammen");
                                             }
@@ -1022,7 +1022,7 @@ namespace OKSTRAWerkzeug
 					try
 					{
 						if (allowAsterisk && wert.Trim().Equals("*"))
-							return AnyType.Erzeuge((ulong)(defNull ? 0 : isMax ? ulong.MaxValue : ulong.MinValue));
+							return AnyType.Erzeuge(defNull ? 0L : isMax ? long.MaxValue : long.MinValue);
 						return AnyType.Erzeuge(long.Parse(wert));
 					}
 					catch (Exception e) { string m = e.Message; }
