@@ -874,7 +874,7 @@ namespace OKSTRAWerkzeug
 
         public bool IstVerändert
         {
-            get { return object.Equals(m_Wert, m_Vorgabe); }
+            get { return !object.Equals(m_Wert, m_Vorgabe); }
         }
 
         /// <summary>
