@@ -174,7 +174,7 @@ namespace OKSTRAWerkzeug
 			if (prüfKnoten != null) {
 				// Wraps backwards: with 3 findings and index 0, the index becomes 3 and is then
 				// decremented to 2, the last one. With an empty list nothing is selected.
-				if (nodeIndex <= 0) nodeIndex = prüfKnoten.Count;
+				if (nodeIndex <= 0 || nodeIndex > prüfKnoten.Count) nodeIndex = prüfKnoten.Count;
 				if (nodeIndex > 0) {
 					explorerDialogBaum.Focus ();
 					TreeNode node = prüfKnoten[--nodeIndex];
