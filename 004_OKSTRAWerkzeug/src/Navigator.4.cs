@@ -149,12 +149,12 @@ namespace OKSTRAWerkzeug
                         if (NavigatorObjekt.PrüfeTyp(o, typeof(ProfilEintrag)))
                         {
                             pet = (ProfilEintrag)o;
-                            eig = (Eigenschaft)pet.Eintrag;
+                            eig = pet.Eintrag as Eigenschaft;
                         }
                         else
                         {
                             eig = o as Eigenschaft;
-                            if (p != null)
+                            if (p != null && eig != null)
                             {
                                 pet = new ProfilEintrag(eig, EintragArt.Eigenschaft);
                                 ArrayList kard = p.GibKardinalitaet(eig);
@@ -162,6 +162,7 @@ namespace OKSTRAWerkzeug
                                 pet.KardMax = (int)kard[1];
                             }
                         }
+                        if (eig == null) continue;
                         // The type view always hides artificial properties. It hides inverse ones
                         // unless inverse names are enabled, and implicit ones when implicit
                         // display is off.
