@@ -78,7 +78,7 @@ namespace OKSTRAWerkzeug
                             // A changed pattern becomes the text of bereichText; without one the
                             // element closes itself.
                             if (entry.Muster != eig.GibMuster())
-                                xz += string.Format(MyCultureInfo, ">{0}</bereichText>", entry.Muster);
+                                xz += string.Format(MyCultureInfo, ">{0}</bereichText>", EscapeSpecialChars(entry.Muster, true));
                             else
                                 xz += "/>";
                             sw.WriteLine(xz);
