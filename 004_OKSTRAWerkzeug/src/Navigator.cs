@@ -202,12 +202,12 @@ namespace OKSTRAWerkzeug
     {
         if (navigatorSingleton != null)
         {
-            // Outside schema mode the object view is rebuilt. In schema mode something happens
-            // only when profile editing is on. The wait cursor set below is reset after the
-            // rebuild.
+            // Outside schema mode the object view is rebuilt. In schema mode the profile view is
+            // rebuilt when profile editing is on; otherwise origin display and list are refreshed.
+            // The wait cursor set below is reset after the rebuild.
             if (!navigatorSingleton.schemaMode)
                 navigatorSingleton.InitialisiereDarstellung(navigatorSingleton.objektListe, null, null);
-            else if (navigatorSingleton.ProfilEditieren)
+            else
             {
                 NavigatorForm.ZeigeWarteCursor(navigatorSingleton, true);
                 if (!navigatorSingleton.ProfilEditieren)
