@@ -358,6 +358,7 @@ public class NavigatorForm : System.Windows.Forms.Form
 		if (File.Exists(dateiName))	{
 			// The control's name becomes the anchor, and only when the file exists.
 			if (control != null) dateiName += "#" + this.TrimName(control.Name);
+			Help.ShowHelp(this, dateiName);
 		}
 		else {
 			Fehlermeldung.Information("Die Hilfedatei '" + dateiName + "' ist nicht vorhanden.\nLeider kann " +
