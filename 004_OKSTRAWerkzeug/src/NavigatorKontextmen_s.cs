@@ -91,7 +91,7 @@ namespace OKSTRAWerkzeug
                     // The selection is moved off the node before it is removed: to the previous
                     // sibling or the parent, or at root level to the next node, then the previous
                     // one. If no node is left, the register is emptied.
-                    if (explorerDialogBaum.SelectedNode.Parent != null)
+                    if (targetNode.Parent != null)
                     {
                         TreeNode eltern = targetNode;
                         int nummer = eltern.Parent.Nodes.IndexOf(targetNode);
@@ -169,7 +169,7 @@ namespace OKSTRAWerkzeug
             }
             foreach (TreeNode node in list)
             {
-                node.Parent.Nodes.Remove(node);
+                nodes.Remove(node);
             }
         }
 
