@@ -100,8 +100,11 @@ namespace OKSTRAWerkzeug
         {
             PropertyInfo eigInfo = this.GetType().GetProperty(eigenschaft);
             if (eigInfo is null)
+            {
                 OKSTRAWerkzeug.MessageBoxShow("NavigatorObjekt: Gib(string ): Eigenschaft '" + eigenschaft +
                         "' in Objekt '" + this.GetType().Name + "' existiert nicht!"); // Systemgenerierter Fehler
+                return null;
+            }
 
             // A write-only property yields Type.Missing, which callers can tell apart from a null
             // value.
