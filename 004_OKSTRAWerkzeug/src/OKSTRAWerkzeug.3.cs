@@ -875,7 +875,7 @@ namespace OKSTRAWerkzeug
 						menu0.Click += (removeSRS_Click);
 						menu0.Tag = srs;
 					}
-					else if (srs != eKoordRefSys.ETRS89_UTM32 && OklabiObjekt.IstKoordRefSys(srs) && trafo2.IstUnterstuetzt(srs))
+					else if (srs != eKoordRefSys.ETRS89_UTM32 && OklabiObjekt.IstKoordRefSys(srs) && trafo2 != null && trafo2.IstUnterstuetzt(srs))
 					{
 						string text = Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)srs);
 						if (Umgebung.GibEinstellung<bool>(eEinstellung.amtlicher_EPSG_Bezeichner))
