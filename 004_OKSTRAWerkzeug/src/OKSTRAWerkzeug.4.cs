@@ -325,13 +325,13 @@ namespace OKSTRAWerkzeug
                         if (Komprimiere && !preFileName.ToLower().EndsWith(".xml"))
                             preFileName += ".xml";
                     // Prüfe ob Datei vorhanden, für IstBatch immer überschreiben
-                    if (!IstBatch && System.IO.File.Exists(preFileName + compressext) && MessageBoxShow("Wollen Sie die Datei überschreiben?", "Datei existiert",
+                    if (!IstBatch && System.IO.File.Exists(preFileName + (Komprimiere ? ".gz" : "")) && MessageBoxShow("Wollen Sie die Datei überschreiben?", "Datei existiert",
                         MessageBoxButtons.YesNo, MessageBoxIcon.Question, DialogResult.No) == DialogResult.No)
                     {
                         return;
                     }
-                    // ".gz" is appended only after the overwrite prompt, which tests preFileName
-                    // plus compressext instead.
+                    // ".gz" is appended only after the overwrite prompt, which already tests the
+                    // name as it will be written.
                     if (Komprimiere && !preFileName.ToLower().EndsWith(".gz"))
                         preFileName += ".gz";
                     export = DateiAusgabe.Erzeuge(preFileName);
