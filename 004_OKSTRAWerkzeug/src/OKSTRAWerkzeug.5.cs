@@ -669,7 +669,7 @@ namespace OKSTRAWerkzeug
 				if (!File.Exists(dir+name))
 					dir += @"\dok\";
 			} else if (hilfedatei.StartsWith("~\\")) {
-				dir = hilfedatei.Trim().Replace("~\\", Application.StartupPath);
+				dir = hilfedatei.Trim().Replace("~\\", Application.StartupPath.TrimEnd('\\') + @"\");
 				if (!dir.EndsWith(@"\"))
 					dir += @"\";
 			} else {
