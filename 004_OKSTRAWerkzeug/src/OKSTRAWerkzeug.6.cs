@@ -181,10 +181,11 @@ namespace OKSTRAWerkzeug
 						Umgebung.Melde(-1, "", eMeldTyp.Text, eProtokollTyp.Protokoll);
 					}
 				}
-				GewählteFBListe =
-					(tss != null && tss.Tag != null) ?
-					tss.Tag as Fachbedeutungsliste :
-					null;
+				if (tss.Tag is Fachbedeutungsliste)
+					GewählteFBListe =
+						(tss != null && tss.Tag != null) ?
+						tss.Tag as Fachbedeutungsliste :
+						null;
 			}
 		}
 		private void OhneFBListe_Click(object sender, System.EventArgs e)
