@@ -918,7 +918,7 @@ namespace OKSTRAWerkzeug
 				{
 					try
 					{
-						IEnumerator iter = bestandListe.GetEnumerator();
+						IEnumerator iter = new ArrayList(bestandListe).GetEnumerator();
 						while (iter.MoveNext())
 						{
 							Datenbestand bestand = null;
