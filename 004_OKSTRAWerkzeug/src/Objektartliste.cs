@@ -107,7 +107,7 @@ namespace OKSTRAWerkzeug
 					}
 					// The count is cut to int for display only.
 					int count = (int)bestand.GibAnzahlObjekte(s);
-					listViewObjektarten.Items.Add(new ListViewItem(new string[]{s, count.ToString()}));
+					ListViewItem item = listViewObjektarten.Items.Add(new ListViewItem(new string[]{s, count.ToString()}));
 
 					String schema = oa.GibSchemaname();
 					// && binds tighter than ||, so with bFachID every row starts checked.
@@ -120,10 +120,10 @@ namespace OKSTRAWerkzeug
 					schema.IndexOf("Geometrieschema") < 0 && // weitere Geometrieschemata nicht anzeigen
 					s.IndexOf("direct_position") < 0; // direct_Positionen nicht anzeigen
 
-					listViewObjektarten.Items[listViewObjektarten.Items.Count - 1].Checked = bHaken;
+					item.Checked = bHaken;
 					// Filter and Liste cast this Tag back to Objektart, so every row must carry
 					// one.
-					listViewObjektarten.Items[listViewObjektarten.Items.Count - 1].Tag = oa;
+					item.Tag = oa;
 
 				}
 			}
@@ -148,9 +148,9 @@ namespace OKSTRAWerkzeug
 				{
 					Oklabi_NET.Objektart oa = Oklabi_NET.Objektart.Gib(s, vsn);
 					int count = (int)konverter.GibAnzahlObjekte(s);
-					listViewObjektarten.Items.Add(new ListViewItem(new string[]{s, count.ToString()}));
-					listViewObjektarten.Items[listViewObjektarten.Items.Count - 1].Checked = true;
-					listViewObjektarten.Items[listViewObjektarten.Items.Count - 1].Tag = oa;
+					ListViewItem item = listViewObjektarten.Items.Add(new ListViewItem(new string[]{s, count.ToString()}));
+					item.Checked = true;
+					item.Tag = oa;
 				}
 			}
 			// Every row is checked, but Abgebrochen is true as in the Datenbestand variant, so the
@@ -211,9 +211,9 @@ namespace OKSTRAWerkzeug
 												Oklabi_NET.Objektart oa = Oklabi_NET.Objektart.Gib(text, vsn);
 												// The file gives no instance counts, so the Anzahl
 												// column stays blank.
-												listViewObjektarten.Items.Add(new ListViewItem(new string[]{text," "}));
-												listViewObjektarten.Items[listViewObjektarten.Items.Count - 1].Checked = true;
-												listViewObjektarten.Items[listViewObjektarten.Items.Count - 1].Tag = oa;
+												ListViewItem item = listViewObjektarten.Items.Add(new ListViewItem(new string[]{text," "}));
+												item.Checked = true;
+												item.Tag = oa;
 												oaListe[text] = oa;
 											}
 										}
