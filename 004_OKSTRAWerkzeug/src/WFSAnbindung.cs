@@ -156,7 +156,7 @@ namespace OKSTRAWerkzeug
             {
                 if (request.ToLower() == "getfeature")
                 {
-                    string version = comboBoxVsn.SelectedItem.ToString() ?? "";
+                    string version = comboBoxVsn.SelectedItem?.ToString() ?? comboBoxVsn.Text ?? "";
                     string wfsns = wfsNamespace(version);
                     Oklabi_NET.Version v = (Oklabi_NET.Version)((SortedList)comboBoxVersion.Tag)[comboBoxVersion.Items[comboBoxVersion.SelectedIndex]];
                     string vns = v.GibFachdatenmodell().GibEigenschaft(eModelleigenschaft.Namensraum, v);
@@ -208,7 +208,7 @@ namespace OKSTRAWerkzeug
                 }
                 else if (request.ToLower() == "getcapabilities")
                 {
-                    string version = comboBoxVsn.SelectedItem.ToString() ?? "";
+                    string version = comboBoxVsn.SelectedItem?.ToString() ?? comboBoxVsn.Text ?? "";
                     string wfsns = wfsNamespace(version);
                     parameter = "<GetCapabilities service=\"WFS\" xmlns=\"" + wfsns + "\"/>";
                 }
@@ -276,7 +276,7 @@ namespace OKSTRAWerkzeug
                         {
                             eingabe.SetzeUser("");
                             eingabe.SetzePassword("");
-                            parameters = parameters + "USER=" + textBoxUser.Text + "&PASSWORD=" + textBoxPassword.Text + "&";
+                            parameters = parameters + "USER=" + Uri.EscapeDataString(textBoxUser.Text) + "&PASSWORD=" + Uri.EscapeDataString(textBoxPassword.Text) + "&";
                         }
                         else // Auth. per Header
                         {
@@ -308,16 +308,20 @@ namespace OKSTRAWerkzeug
                         cancelled = false;
                         // Block the caller until the download finishes, but keep pumping messages
                         // so the Close button stays live and can request cancellation.
+                        groupBox1.Enabled = groupBox2.Enabled = groupBox3.Enabled = groupBox4.Enabled = groupBox5.Enabled = groupBox6.Enabled = groupBox7.Enabled = groupBox8.Enabled = false;
                         while (backgroundWorker1.IsBusy)
                         {
                             Application.DoEvents();
                         }
+                        groupBox1.Enabled = groupBox2.Enabled = groupBox3.Enabled = groupBox4.Enabled = groupBox5.Enabled = groupBox6.Enabled = groupBox7.Enabled = groupBox8.Enabled = true;
                         // Any message from the service is reported. The password is masked first
-                        // so it never appears in the log or the dialog.
+                        // so it never appears in the log or the dialog, also in its URL-encoded form.
                         if (meldung.Length > 0)
                         {
                             if (textBoxPassword.Text.Trim().Length > 0 && meldung.Contains(textBoxPassword.Text))
                                 meldung = meldung.Replace(textBoxPassword.Text, "****");
+                            if (textBoxPassword.Text.Trim().Length > 0)
+                                meldung = meldung.Replace(Uri.EscapeDataString(textBoxPassword.Text), "****");
                             string meld = "Beim Zugriff auf den Dienst per HTTP GET ist folgende Meldung aufgetreten:\n" + meldung;
                             Umgebung.Melde(-1, meld, eMeldTyp.Fehler, eProtokollTyp.keins);
                             Fehlermeldung.Warnung(meld);
@@ -381,7 +385,7 @@ namespace OKSTRAWerkzeug
                             // User and password parameters are added only if at least one of them
                             // is non-empty after trimming.
                             if (u.Length > 0 || p.Length > 0)
-                                parameters = parameters + "USER=" + u + "&PASSWORD=" + p + "&";
+                                parameters = parameters + "USER=" + Uri.EscapeDataString(u) + "&PASSWORD=" + Uri.EscapeDataString(p) + "&";
                         }
                         else // Auth. per Header
                         {
@@ -401,6 +405,8 @@ namespace OKSTRAWerkzeug
                             {
                                 if (textBoxPassword.Text.Trim().Length > 0 && meld.Contains(textBoxPassword.Text))
                                     meld = meld.Replace(textBoxPassword.Text, "****");
+                                if (textBoxPassword.Text.Trim().Length > 0)
+                                    meld = meld.Replace(Uri.EscapeDataString(textBoxPassword.Text.Trim()), "****");
                                 Fehlermeldung.Information("Beim Zugriff auf den Dienst per HTTP GET ist folgende Meldung aufgetreten:\n" + meld);
                             }
                         }
@@ -695,6 +701,8 @@ namespace OKSTRAWerkzeug
         /// <param name="e"></param>
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
+            Invoke((MethodInvoker)delegate
+            {
             ZeigeWarteCursor(this, true);
             buttonCapabilities.Enabled = buttonGetData.Enabled = buttonReset.Enabled = buttonLesen.Enabled = buttonShowCaps.Enabled = false;
             buttonClose.Text = "Abbrechen";
@@ -705,6 +713,7 @@ namespace OKSTRAWerkzeug
                 werkzeug.Fortschritt.Maximum = 100;
                 werkzeug.Fortschritt.Value = 0;
             }
+            });
 
             // The message is read back by the Datei getter after its wait loop ends. An empty
             // string means no problem was reported.
