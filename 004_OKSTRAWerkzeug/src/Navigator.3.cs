@@ -533,6 +533,11 @@ namespace OKSTRAWerkzeug
                 if (Object.Equals(border[0], int.MaxValue) || Object.Equals(border[0], int.MinValue))
                     return "*";
             }
+            else if (Object.Equals(t, typeof(long)))
+            {
+                if (Object.Equals(border[0], long.MaxValue) || Object.Equals(border[0], long.MinValue))
+                    return "*";
+            }
             else if (Object.Equals(t, typeof(UInt64)))
             {
                 if (Object.Equals(border[0], UInt64.MaxValue) || Object.Equals(border[0], 0UL))
