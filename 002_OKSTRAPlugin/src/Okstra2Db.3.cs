@@ -217,10 +217,11 @@ namespace OKSTRAPlugin
                             setActive.Add(threadId);
                         _threadGuard.ReleaseMutex();
 
-                        processNext(info);
+                        bool ok = processNext(info);
 
                         _threadGuard.WaitOne();
                         setActive.Remove(threadId);
+                        if (!ok) m_bSuccess = false;
                         _threadGuard.ReleaseMutex();
                     }
                     catch (Exception e)
