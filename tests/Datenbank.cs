@@ -148,6 +148,21 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 		[Fact]
+		public void ExportLegtSelbstbezüglicheObjektartAnUndSchreibtLeereFachbedeutung()
+		{
+			// Nullpunkt vor (ohne) Netzknoten: seine Tabelle wird über hat_Nachfolger_hist_Objekt (auf Nullpunkt) nur einmal angelegt;
+			// ein Punktobjekt ohne fachliche_Bedeutung bekommt _fbid_ 16
+			Version v = Version.Erzeuge(2, 21, 0);
+			Datenbestand b = Datenbestand.Erzeuge(v);
+			b.FuegeHinzu(Objektart.Gib("Nullpunkt", v)).Setze("Kennung", AnyType.Erzeuge("A"));
+			b.FuegeHinzu(Objektart.Gib("allgemeines_Punktobjekt", v)).Setze("Punktgeometrie", AnyType.Erzeuge(Geometrie.Erzeuge(eGeoTyp.Punkt, eKoordRefSys.EPSG25832, "POINT (362000 5610000 100)")));
+			string meldungen = Exportiere("t_zyklus", null, b);
+			Assert.DoesNotContain("Fehler", meldungen);
+			Assert.Equal("A", Psql("SELECT kennung FROM t_zyklus.nullpunkt"));
+			Assert.Equal("16|", Psql("SELECT _fbid_, _fbtext_ FROM t_zyklus.allgemeines_punktobjekt"));
+		}
+
+		[Fact]
 		public void ImportLiestDenBestandZurück()
 		{
 			Exportiere("t_import");
