@@ -297,6 +297,17 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 		[Fact]
+		public void LöscheObjektUnterEinerRelation()
+		{
+			// das Objekt steht auch als eigener Knoten oben im Baum
+			Öffne();
+			baum.SelectedNode = Kind(Knoten(knoten), "hat_Nullpunkt").Nodes[0];
+			Eintrag(Kontextmenü(baum), "Lösche Objekt").PerformClick();
+			Assert.Null(b.Suche(nullpunkt.Gib("InternId").Gib<string>()));
+			Assert.DoesNotContain(baum.Nodes.Cast<TreeNode>(), n => n.Text.StartsWith("Nullpunkt"));
+		}
+
+		[Fact]
 		public void LöscheAttributwert()
 		{
 			Öffne();
