@@ -71,6 +71,31 @@ namespace OKSTRAWerkzeug.Tests
 		}
 
 		[Fact]
+		public void MindestanzahlÜberDemUmfangOhneHöchstanzahl()
+		{
+			// eine Kopie des Beispielprofils verlangt mindestens 5 Strassenpunkte, ohne Höchstanzahl; "klein" erzeugte sonst höchstens 3
+			string d = Path.Combine(Path.GetTempPath(), "Mindestprofil.xml");
+			File.WriteAllText(d, File.ReadAllText(Path.Combine("oklabi", "profile", "Beispielprofil.xml")).Replace(
+				"<objektart name=\"Nullpunktort\" weg=\"1\"/>", "<objektart name=\"Nullpunktort\" weg=\"1\"/><objektart name=\"Strassenpunkt\" min=\"5\"/>"));
+			Profil.SetzeProfildatei(d);
+			ToolStripMenuItem profile = Menü(tool.MainMenuStrip.Items, "Einstellungen", "Profile...");
+			profile.ShowDropDown();
+			Menü(profile.DropDownItems, "Profildatei Mindestprofil.xml ...", "Beispielprofil").PerformClick();
+			Erzeuge(dialog =>
+			{
+				Element<ComboBox>(dialog, "comboBoxSchema").SelectedItem = "Strassennetz";
+				ComboBox art = Element<ComboBox>(dialog, "comboBoxObjektart");
+				art.SelectedItem = art.Items.Cast<string>().Single(a => a.TrimStart('*', ' ') == "Strassenpunkt");
+				if (!((string)art.SelectedItem).StartsWith("* "))
+					Element<Button>(dialog, "buttonWahl").PerformClick();
+				Element<ComboBox>(dialog, "comboBoxSize").SelectedItem = "klein";
+				Element<Button>(dialog, "buttonCreate").PerformClick();
+			});
+			Assert.Empty(meldungen);
+			Assert.True(tool.Bestand.GibAnzahlObjekte("Strassenpunkt") >= 5);
+		}
+
+		[Fact]
 		public void AbbrechenErzeugtNichts()
 		{
 			string protokoll = Path.GetTempFileName();
