@@ -313,11 +313,17 @@ namespace OKSTRAWerkzeug.Tests
 					quelle = (string)q.SelectedItem; ziel = (string)z.SelectedItem;
 					WähleDatei(gsb);
 					Element<Button>(f, "buttonWahl").PerformClick();
+					// ein zweites Paar: beide werden gespeichert, durch "&" getrennt
+					q.SelectedIndex = 2; z.SelectedIndex = 1;
+					WähleDatei(gsb);
+					Element<Button>(f, "buttonWahl").PerformClick();
 					Element<Button>(f, "buttonSchließen").PerformClick();
 				});
 				Menü(tool.MainMenuStrip.Items, "Einstellungen", "Koordinatensystem", "Gitterdatei...").PerformClick();
-				string[] teile = Umgebung.GibEinstellung<string>(eEinstellung.GridFiles).Split('@');
-				Assert.Equal(3, teile.Length);
+				string[] paare = Umgebung.GibEinstellung<string>(eEinstellung.GridFiles).Split('&');
+				Assert.Equal(2, paare.Length);
+				Assert.All(paare, paar => Assert.Equal(3, paar.Split('@').Length));
+				string[] teile = paare.Select(paar => paar.Split('@')).Single(t => Umgebung.GibTextZuWert(eAufzaehlungen.Koord_Ref_Sys, int.Parse(t[0])) == quelle);
 				Assert.Equal(quelle, Umgebung.GibTextZuWert(eAufzaehlungen.Koord_Ref_Sys, int.Parse(teile[0])));
 				Assert.Equal(ziel, Umgebung.GibTextZuWert(eAufzaehlungen.Koord_Ref_Sys, int.Parse(teile[1])));
 				Assert.Equal(gsb, teile[2]);
