@@ -93,6 +93,13 @@ namespace OKSTRAWerkzeug.Tests
 			Assert.Equal(new[] { 3.125, 1.25 }, new[] { p.Gib("Station").Gib<double>(), ep.Gib("Station").Gib<double>() });
 			Klicke("Korrekturen", "Stationierung korrigieren", "km -> m");
 			Assert.Equal(new[] { 3125.0, 1250.0 }, new[] { p.Gib("Station").Gib<double>(), ep.Gib("Station").Gib<double>() });
+			// auf einem deutsch eingestellten Rechner (Punkt als Tausendertrenner)
+			System.Globalization.CultureInfo kultur = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			Suchtext = "0,5";
+			try { Klicke("Korrekturen", "Stationierung korrigieren", "Faktor"); }
+			finally { System.Threading.Thread.CurrentThread.CurrentCulture = kultur; }
+			Assert.Equal(new[] { 1562.5, 625.0 }, new[] { p.Gib("Station").Gib<double>(), ep.Gib("Station").Gib<double>() });
 		}
 
 		[Fact]
