@@ -46,12 +46,12 @@ namespace OKSTRAWerkzeug.Tests
 			return item;
 		}
 
-		/// <summary>Einstellungen > Profile... öffnen (liest die Profile), dann Profildatei Beispielprofil.xml ... > Beispielprofil.</summary>
-		public static void WähleBeispielprofil(OKSTRAWerkzeug tool)
+		/// <summary>Einstellungen > Profile... öffnen (liest die Profile), dann Profildatei Beispielprofil.xml (oder datei) ... > Beispielprofil.</summary>
+		public static void WähleBeispielprofil(OKSTRAWerkzeug tool, string datei = "Beispielprofil.xml")
 		{
 			ToolStripMenuItem profile = Menü(tool.MainMenuStrip.Items, "Einstellungen", "Profile...");
 			profile.ShowDropDown();
-			Menü(profile.DropDownItems, "Profildatei Beispielprofil.xml ...", "Beispielprofil").PerformClick();
+			Menü(profile.DropDownItems, "Profildatei " + datei + " ...", "Beispielprofil").PerformClick();
 		}
 
 		public static IEnumerable<Control> Alle(Control c) { foreach (Control k in c.Controls) { yield return k; foreach (Control x in Alle(k)) yield return x; } }

@@ -31,6 +31,22 @@ namespace OKSTRAWerkzeug.Tests
 				Menü(tool.MainMenuStrip.Items, "Bearbeiten", "Plugins...", "Testdaten", "Erzeugen").PerformClick();
 		}
 
+		/// <summary>Erzeugt im Dialog Testdaten im Schema Strassennetz mit der Start-Objektart Strassenpunkt und dem Umfang.</summary>
+		void ErzeugeAbStrassenpunkt(string umfang)
+		{
+			Erzeuge(dialog =>
+			{
+				Element<ComboBox>(dialog, "comboBoxSchema").SelectedItem = "Strassennetz";
+				ComboBox art = Element<ComboBox>(dialog, "comboBoxObjektart");
+				art.SelectedItem = art.Items.Cast<string>().Single(a => a.TrimStart('*', ' ') == "Strassenpunkt");
+				// Wählen schaltet die Start-Objektart um; der Dialog merkt sich die letzte Wahl ("* ").
+				if (!((string)art.SelectedItem).StartsWith("* "))
+					Element<Button>(dialog, "buttonWahl").PerformClick();
+				Element<ComboBox>(dialog, "comboBoxSize").SelectedItem = umfang;
+				Element<Button>(dialog, "buttonCreate").PerformClick();
+			});
+		}
+
 		[Fact]
 		public void ErzeugtObjekteDerProfilartenJeNachUmfang()
 		{
@@ -43,17 +59,7 @@ namespace OKSTRAWerkzeug.Tests
 			foreach (var umfang in new Dictionary<string, int> { { "klein", 3 }, { "mittel", 10 }, { "groß", 29 } })
 				for (int i = 0; i < 8; i++)
 				{
-					Erzeuge(dialog =>
-					{
-						Element<ComboBox>(dialog, "comboBoxSchema").SelectedItem = "Strassennetz";
-						ComboBox art = Element<ComboBox>(dialog, "comboBoxObjektart");
-						art.SelectedItem = art.Items.Cast<string>().Single(a => a.TrimStart('*', ' ') == "Strassenpunkt");
-						// Wählen schaltet die Start-Objektart um; der Dialog merkt sich die letzte Wahl ("* ").
-						if (!((string)art.SelectedItem).StartsWith("* "))
-							Element<Button>(dialog, "buttonWahl").PerformClick();
-						Element<ComboBox>(dialog, "comboBoxSize").SelectedItem = umfang.Key;
-						Element<Button>(dialog, "buttonCreate").PerformClick();
-					});
+					ErzeugeAbStrassenpunkt(umfang.Key);
 					Datenbestand bestand = tool.Bestand;
 					Assert.Equal(profil.GibVersion().GibText(true), bestand.GibVersion().GibText(true));
 					Assert.Subset(new HashSet<string>(erlaubt), new HashSet<string>(bestand.GibObjektarten().Cast<string>()));
@@ -78,19 +84,8 @@ namespace OKSTRAWerkzeug.Tests
 			File.WriteAllText(d, File.ReadAllText(Path.Combine("oklabi", "profile", "Beispielprofil.xml")).Replace(
 				"<objektart name=\"Nullpunktort\" weg=\"1\"/>", "<objektart name=\"Nullpunktort\" weg=\"1\"/><objektart name=\"Strassenpunkt\" min=\"5\"/>"));
 			Profil.SetzeProfildatei(d);
-			ToolStripMenuItem profile = Menü(tool.MainMenuStrip.Items, "Einstellungen", "Profile...");
-			profile.ShowDropDown();
-			Menü(profile.DropDownItems, "Profildatei Mindestprofil.xml ...", "Beispielprofil").PerformClick();
-			Erzeuge(dialog =>
-			{
-				Element<ComboBox>(dialog, "comboBoxSchema").SelectedItem = "Strassennetz";
-				ComboBox art = Element<ComboBox>(dialog, "comboBoxObjektart");
-				art.SelectedItem = art.Items.Cast<string>().Single(a => a.TrimStart('*', ' ') == "Strassenpunkt");
-				if (!((string)art.SelectedItem).StartsWith("* "))
-					Element<Button>(dialog, "buttonWahl").PerformClick();
-				Element<ComboBox>(dialog, "comboBoxSize").SelectedItem = "klein";
-				Element<Button>(dialog, "buttonCreate").PerformClick();
-			});
+			WähleBeispielprofil(tool, "Mindestprofil.xml");
+			ErzeugeAbStrassenpunkt("klein");
 			Assert.Empty(meldungen);
 			Assert.True(tool.Bestand.GibAnzahlObjekte("Strassenpunkt") >= 5);
 		}
