@@ -881,32 +881,11 @@ namespace OKSTRAPlugin
                     }
                 }
                 // Key tables are loaded only for keys that processed objects put into keyMap.
-                // Queued rows therefore have to be worked off first; the wait polls the queue once
-                // per second for at most 5 seconds and then waits until no row is queued or in processing.
+                // Queued rows therefore have to be worked off first: the wait ends when no row is
+                // queued or in processing.
                 if (m_bUseThreads)
                 {
-                    int cnt;
-                    // Anzahl subtrahieren
-                    _ressourceGuard.WaitOne();
-                    cnt = listInfo.Count;
-                    _ressourceGuard.ReleaseMutex();
-                    int maxcheck = 5;
-                    while (cnt > 0 && maxcheck > 0)
-                    {
-                        Thread.Sleep(1000);
-                        maxcheck--;
-                        _ressourceGuard.WaitOne();
-                        cnt = listInfo.Count;
-                        _ressourceGuard.ReleaseMutex();
-                    }
                     waitForWorkers();
-                    _ressourceGuard.WaitOne();
-                    cnt = listInfo.Count;
-                    _ressourceGuard.ReleaseMutex();
-                    if (cnt > 0)
-                    {
-                        Umgebung.Melde(-1, "Anzahl offene Threads vor Export der Schlüsseltabellen: " + cnt, eMeldTyp.FEHLER, eProtokollTyp.KEINE);
-                    }
                 }
                 // len and i are counted up for key tables as well, but only the per-row counters
                 // feed the progress display.
@@ -947,28 +926,7 @@ namespace OKSTRAPlugin
                 // again, and rows still in processing are awaited, before it runs.
                 if (m_bUseThreads)
                 {
-                    int cnt;
-                    // Anzahl subtrahieren
-                    _ressourceGuard.WaitOne();
-                    cnt = listInfo.Count;
-                    _ressourceGuard.ReleaseMutex();
-                    int maxcheck = 5;
-                    while (cnt > 0 && maxcheck > 0)
-                    {
-                        Thread.Sleep(1000);
-                        maxcheck--;
-                        _ressourceGuard.WaitOne();
-                        cnt = listInfo.Count;
-                        _ressourceGuard.ReleaseMutex();
-                    }
                     waitForWorkers();
-                    _ressourceGuard.WaitOne();
-                    cnt = listInfo.Count;
-                    _ressourceGuard.ReleaseMutex();
-                    if (cnt > 0)
-                    {
-                        Umgebung.Melde(-1, "Anzahl offene Threads vor Nachbehandlung des Datenbestands: " + cnt, eMeldTyp.FEHLER, eProtokollTyp.KEINE);
-                    }
                 }
                 Umgebung.Melde(-1, "Nachbehandlung Datenbestand... ", eMeldTyp.KEINE_MELDUNG, eProtokollTyp.KEINE_ZEITMARKEN);
                 // Verflechte runs only after all object classes and key tables have been read.
@@ -983,22 +941,8 @@ namespace OKSTRAPlugin
                 // wir wollen nicht riskieren, evtl noch bis zum Ende des Programmlaufs durchzuschleifen, um alle Threads zu beenden
                 if (m_bUseThreads)
                 {
-                    // Workers still use importeur, so the queue is given up to 5 more seconds
-                    // and then rows in processing are awaited before importeur is destroyed below.
-                    int cnt;
-                    // Anzahl subtrahieren
-                    _ressourceGuard.WaitOne();
-                    cnt = listInfo.Count;
-                    _ressourceGuard.ReleaseMutex();
-                    int maxcheck = 5;
-                    while (cnt > 0 && maxcheck > 0)
-                    {
-                        Thread.Sleep(1000);
-                        maxcheck--;
-                        _ressourceGuard.WaitOne();
-                        cnt = listInfo.Count;
-                        _ressourceGuard.ReleaseMutex();
-                    }
+                    // Workers still use importeur, so queued rows and rows in processing are
+                    // awaited before importeur is destroyed below.
                     waitForWorkers();
                 }
                 try
