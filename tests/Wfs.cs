@@ -22,6 +22,7 @@ namespace OKSTRAWerkzeug.Tests
 		readonly Process server;
 		readonly string url;
 		readonly OKSTRAWerkzeug tool;
+		bool brichDownloadAb; // drückt "Abbrechen", sobald der Download per GET läuft
 
 		public Wfs()
 		{
@@ -75,6 +76,8 @@ namespace OKSTRAWerkzeug.Tests
 					Element<RadioButton>(f, post ? "radioButtonPOST" : "radioButtonGet").Checked = true;
 					Element<NumericUpDown>(f, "numericUpDown1").Value = höchstzahl;
 					Element<ComboBox>(f, "comboBoxVersion").SelectedItem = "OKSTRA-2.021";
+					Button schließen = Element<Button>(f, "buttonClose");
+					schließen.TextChanged += (s, e) => { if (brichDownloadAb && schließen.Text == "Abbrechen") schließen.PerformClick(); };
 					Element<Button>(f, "buttonCapabilities").PerformClick();
 					Element<Button>(f, "buttonLesen").PerformClick();
 					if (f.Visible) Element<Button>(f, "buttonClose").PerformClick();
@@ -116,6 +119,21 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			Assert.Empty(LadeVomWfs(url, false, 1, new List<string>(), "Pruefung"));
 			Assert.Equal(new[] { "PR1" }, Ids(tool.Bestand));
+		}
+
+		[Fact]
+		public void AbbruchDesDownloadsLädtNichts()
+		{
+			brichDownloadAb = true;
+			bool prüfeThreads = Control.CheckForIllegalCrossThreadCalls;
+			Control.CheckForIllegalCrossThreadCalls = true; // der Download-Thread darf kein Steuerelement anfassen
+			try
+			{
+				Assert.Equal(new[] { "Beim Zugriff auf den Dienst per HTTP GET ist folgende Meldung aufgetreten:\nAbbruch der Aktion. ",
+					"Es wurden keine Daten zum Einlesen gefunden." }, LadeVomWfs(url, false, 0, new List<string>(), "Pruefung"));
+			}
+			finally { Control.CheckForIllegalCrossThreadCalls = prüfeThreads; }
+			Assert.Null(tool.Bestand);
 		}
 
 		[Fact]

@@ -896,7 +896,9 @@ namespace OKSTRAPlugin
                                 {
                                     // A later Kennung is matched to a first-column row by position
                                     // only (colIndex). All Kennungen must therefore enumerate
-                                    // their values in the same order and with the same count.
+                                    // their values in the same order and with the same count. A value
+                                    // at a position without a first-column row (its OID shows as
+                                    // "???") only gives a warning.
                                     if (idvals.ContainsKey(colIndex))
                                     {	// presume, that order of enumeration is unchanged
                                         //	Baue Quasi-Update-Klausel und setze dieses Kennung in die richtige Spalte
@@ -910,7 +912,7 @@ namespace OKSTRAPlugin
                                     }
                                     else
                                     {
-                                        string errorMsg = "Schlüsseltabelle " + oaName + " Eintrag mehrdeutig: (" + idvalsPrev[colIndex] + " | " + eCode + ")";
+                                        string errorMsg = "Schlüsseltabelle " + oaName + " Eintrag mehrdeutig: (" + (idvalsPrev.ContainsKey(colIndex) ? idvalsPrev[colIndex] : theOid) + " | " + eCode + ")";
                                         Oklabi_NET.Umgebung.Melde(-1, errorMsg, Oklabi_NET.eMeldTyp.MT_WARNUNG, Oklabi_NET.eProtokollTyp.PT_PROZESS);
                                         valIsNew = false;
                                     }
@@ -953,7 +955,7 @@ namespace OKSTRAPlugin
                                     }
                                     else
                                     {
-                                        string errorMsg = "Schlüsseltabelle " + oaName + " Eintrag mehrdeutig: (" + idvalsPrev[colIndex] + " | " + eCode + ")";
+                                        string errorMsg = "Schlüsseltabelle " + oaName + " Eintrag mehrdeutig: (" + (idvalsPrev.ContainsKey(colIndex) ? idvalsPrev[colIndex] : theOid) + " | " + eCode + ")";
                                         Oklabi_NET.Umgebung.Melde(-1, errorMsg, Oklabi_NET.eMeldTyp.MT_WARNUNG, Oklabi_NET.eProtokollTyp.PT_PROZESS);
                                         valIsNew = false;
 

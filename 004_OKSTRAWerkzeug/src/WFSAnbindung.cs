@@ -550,7 +550,7 @@ namespace OKSTRAWerkzeug
                             Fehlermeldung.Information("Multiple FeatureType-Namen werden nur mit dem POST-Protokoll unterstützt.");
                         else
                         {
-                            string pfad = Datei.GibPfadname();
+                            string pfad = Datei?.GibPfadname();
                             if (!File.Exists(pfad))
                                 Fehlermeldung.Information("Es wurden keine Daten zum Einlesen gefunden.");
                             else
@@ -670,7 +670,7 @@ namespace OKSTRAWerkzeug
             {
                 // Lets the user adjust the type selection before the data is fetched and shown.
                 OaListe.ZeigeAn();
-                string pfad = Datei.GibPfadname();
+                string pfad = Datei?.GibPfadname();
                 if (File.Exists(pfad))
                     werkzeug.ZeigeDateiAn(pfad, "URL");
                 else
@@ -703,21 +703,23 @@ namespace OKSTRAWerkzeug
         {
             Invoke((MethodInvoker)delegate
             {
-            ZeigeWarteCursor(this, true);
-            buttonCapabilities.Enabled = buttonGetData.Enabled = buttonReset.Enabled = buttonLesen.Enabled = buttonShowCaps.Enabled = false;
-            buttonClose.Text = "Abbrechen";
-            navigatorFormTip.SetToolTip(buttonClose, "Download abbrechen");
-            if (werkzeug != null)
-            {
-                werkzeug.Fortschritt.Minimum = 0;
-                werkzeug.Fortschritt.Maximum = 100;
-                werkzeug.Fortschritt.Value = 0;
-            }
+                ZeigeWarteCursor(this, true);
+                buttonCapabilities.Enabled = buttonGetData.Enabled = buttonReset.Enabled = buttonLesen.Enabled = buttonShowCaps.Enabled = false;
+                buttonClose.Text = "Abbrechen";
+                navigatorFormTip.SetToolTip(buttonClose, "Download abbrechen");
+                if (werkzeug != null)
+                {
+                    werkzeug.Fortschritt.Minimum = 0;
+                    werkzeug.Fortschritt.Maximum = 100;
+                    werkzeug.Fortschritt.Value = 0;
+                }
             });
 
             // The message is read back by the Datei getter after its wait loop ends. An empty
             // string means no problem was reported.
             meldung = eingabe.GibFehlermeldung();
+            // The library call cannot be interrupted. A cancel pressed meanwhile discards its result.
+            e.Cancel = backgroundWorker1.CancellationPending;
         }
 
         /// <summary>
@@ -732,7 +734,7 @@ namespace OKSTRAWerkzeug
             if (e.Error != null) meldung = "Fehler beim Laden der Daten. " + meldung;
             if (e.Cancelled)
             {
-                cancelled = false;
+                cancelled = true;
                 meldung = "Abbruch der Aktion. " + meldung;
             }
             // Resets the progress bar and restores the button state and Close caption set in
