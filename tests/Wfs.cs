@@ -22,7 +22,7 @@ namespace OKSTRAWerkzeug.Tests
 		readonly Process server;
 		readonly string url;
 		readonly OKSTRAWerkzeug tool;
-		bool brichDownloadAb; // drückt "Abbrechen", sobald der Download per GET läuft
+		Action<Form> einstellen; // stellt den Dialog beim nächsten Laden nach den Vorgaben noch weiter ein
 
 		public Wfs()
 		{
@@ -76,8 +76,8 @@ namespace OKSTRAWerkzeug.Tests
 					Element<RadioButton>(f, post ? "radioButtonPOST" : "radioButtonGet").Checked = true;
 					Element<NumericUpDown>(f, "numericUpDown1").Value = höchstzahl;
 					Element<ComboBox>(f, "comboBoxVersion").SelectedItem = "OKSTRA-2.021";
-					Button schließen = Element<Button>(f, "buttonClose");
-					schließen.TextChanged += (s, e) => { if (brichDownloadAb && schließen.Text == "Abbrechen") schließen.PerformClick(); };
+					einstellen?.Invoke(f);
+					einstellen = null;
 					Element<Button>(f, "buttonCapabilities").PerformClick();
 					Element<Button>(f, "buttonLesen").PerformClick();
 					if (f.Visible) Element<Button>(f, "buttonClose").PerformClick();
@@ -119,21 +119,41 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			Assert.Empty(LadeVomWfs(url, false, 1, new List<string>(), "Pruefung"));
 			Assert.Equal(new[] { "PR1" }, Ids(tool.Bestand));
+			// ohne die Höchstzahl in den Parametern noch einmal mit denselben Objektarten: neu geholt
+			einstellen = f => { TextBox t = Element<TextBox>(f, "textBoxParameter"); t.Text = t.Text.Replace("COUNT=1&", ""); };
+			Assert.Empty(LadeVomWfs(url, false, 1, new List<string>(), "Pruefung"));
+			Assert.Equal(new[] { "PR1", "PR2" }, Ids(tool.Bestand));
+		}
+
+		/// <summary>Tut tu mit dem Dialog, sobald sein Schließen-Knopf während des Downloads "Abbrechen" heißt.</summary>
+		void WährendDesDownloads(Action<Form, Button> tu)
+		{
+			einstellen = f =>
+			{
+				Button schließen = Element<Button>(f, "buttonClose");
+				EventHandler h = null;
+				h = (s, e) => { if (schließen.Text == "Abbrechen") { schließen.TextChanged -= h; tu(f, schließen); } };
+				schließen.TextChanged += h;
+			};
 		}
 
 		[Fact]
 		public void AbbruchDesDownloadsLädtNichts()
 		{
-			brichDownloadAb = true;
 			bool prüfeThreads = Control.CheckForIllegalCrossThreadCalls;
 			Control.CheckForIllegalCrossThreadCalls = true; // der Download-Thread darf kein Steuerelement anfassen
 			try
 			{
+				WährendDesDownloads((f, schließen) => schließen.PerformClick());
 				Assert.Equal(new[] { "Beim Zugriff auf den Dienst per HTTP GET ist folgende Meldung aufgetreten:\nAbbruch der Aktion. ",
 					"Es wurden keine Daten zum Einlesen gefunden." }, LadeVomWfs(url, false, 0, new List<string>(), "Pruefung"));
+				Assert.Null(tool.Bestand);
+				// das Schließfeld des Fensters während des Downloads
+				WährendDesDownloads((f, schließen) => f.Close());
+				Assert.Empty(LadeVomWfs(url, false, 0, new List<string>(), "Pruefung"));
+				Assert.Null(tool.Bestand);
 			}
 			finally { Control.CheckForIllegalCrossThreadCalls = prüfeThreads; }
-			Assert.Null(tool.Bestand);
 		}
 
 		[Fact]

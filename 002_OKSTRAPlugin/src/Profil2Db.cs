@@ -419,8 +419,8 @@ namespace OKSTRAPlugin
 
 
 					Objektart o = (Objektart)eoa.Current;
-					// Conceptual and enumeration types never get tables.
-					if (o.IstKonzeptionell() || o.IstAufzaehlung())
+					// Conceptual, enumeration and non-instantiable types never get tables.
+					if (o.IstKonzeptionell() || o.IstAufzaehlung() || !o.IstInstanzierbar())
 						continue;	// Nicht in Listen aufführen
 
 					// Geometry schema types and direct_position get tables only when

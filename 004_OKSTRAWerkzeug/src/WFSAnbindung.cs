@@ -553,7 +553,7 @@ namespace OKSTRAWerkzeug
                             string pfad = Datei?.GibPfadname();
                             if (!File.Exists(pfad))
                                 Fehlermeldung.Information("Es wurden keine Daten zum Einlesen gefunden.");
-                            else
+                            else if (!Geschlossen) // A dialog closed during the download stays cancelled.
                             {
                                 cancelled = false;
                                 Abgebrochen = false;
@@ -636,6 +636,11 @@ namespace OKSTRAWerkzeug
         {
             Datei = null;
             textBoxParameter.Text = getParameter("GetFeature", new ArrayList());
+        }
+        private void textBoxParameter_TextChanged(object sender, EventArgs e)
+        {
+            // Edited parameters, also those a WFS version change writes, make a new data request.
+            Datei = null;
         }
 
         /// <summary>
@@ -895,6 +900,7 @@ namespace OKSTRAWerkzeug
             this.textBoxParameter.Name = "textBoxParameter";
             this.textBoxParameter.Size = new System.Drawing.Size(422, 116);
             this.textBoxParameter.TabIndex = 0;
+            this.textBoxParameter.TextChanged += new System.EventHandler(this.textBoxParameter_TextChanged);
             this.navigatorFormTip.SetToolTip(this.textBoxParameter, "Parameter für Anfrage an den Dienst");
             // 
             // groupBox3
