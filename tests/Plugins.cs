@@ -12,7 +12,7 @@ using static OKSTRAWerkzeug.Tests.Hilfen;
 namespace OKSTRAWerkzeug.Tests
 {
 	/// <summary>
-	/// Die Plugins aus 002 (Korrekturen, Vergleiche, Verschmelzung, Suche, Nachbarstandards, Ausgabe,
+	/// Die Plugins aus OKSTRAPlugin (Korrekturen, Vergleiche, Verschmelzung, Suche, Nachbarstandards, Ausgabe,
 	/// Gitterdatei), jeweils mit Klick auf ihren Menüeintrag im Hauptfenster auf einem dafür gebauten Datenbestand.
 	/// Dialoge werden, sobald sie stehen, über ihre eigenen Elemente bedient.
 	/// </summary>
