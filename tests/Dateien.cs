@@ -62,7 +62,7 @@ namespace OKSTRAWerkzeug.Tests
 				{
 					if (neu)
 					{
-						string text = (string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
+						string text = Feld<string>(f, "msgbox_text");
 						Meldungen.Add(text);
 						antworten[f] = antwort(text).ToString();
 					}
@@ -364,7 +364,7 @@ OBJEKT Nullpunkt N1
 			Assert.Equal(5, tool.Bestand.GibAnzahl());
 			Assert.Single(tool.BestandListe);
 
-			// Datei > Beenden nach der Wahl in der Klappliste beendet das Programm (unter Mono hing es)
+			// Datei > Beenden nach der Wahl in der Klappliste beendet das Programm
 			Klicke("Datei", "Beenden");
 			Assert.True(tool.IsDisposed);
 		}

@@ -10,7 +10,7 @@ using static OKSTRAWerkzeug.Tests.Hilfen;
 namespace OKSTRAWerkzeug.Tests
 {
 	/// <summary>
-	/// Bearbeiten > Migrieren, Koordinatensystem, Höhensystem, Vorgabe Höhenwert (G15–G18) und
+	/// Bearbeiten > Migrieren, Koordinatensystem, Höhensystem, Vorgabe Höhenwert und
 	/// Einstellungen > Koordinatensystem. Die Daten werden im Code erzeugt und dem Formular
 	/// übergeben; Rückfragen beantwortet ein Zeitgeber.
 	/// </summary>

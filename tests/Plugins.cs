@@ -331,7 +331,6 @@ namespace OKSTRAWerkzeug.Tests
 				Assert.Equal(2, paare.Length);
 				Assert.All(paare, paar => Assert.Equal(3, paar.Split('@').Length));
 				string[] teile = paare.Select(paar => paar.Split('@')).Single(t => Umgebung.GibTextZuWert(eAufzaehlungen.Koord_Ref_Sys, int.Parse(t[0])) == quelle);
-				Assert.Equal(quelle, Umgebung.GibTextZuWert(eAufzaehlungen.Koord_Ref_Sys, int.Parse(teile[0])));
 				Assert.Equal(ziel, Umgebung.GibTextZuWert(eAufzaehlungen.Koord_Ref_Sys, int.Parse(teile[1])));
 				Assert.Equal(gsb, teile[2]);
 			});

@@ -13,7 +13,7 @@ using static OKSTRAWerkzeug.Tests.Hilfen;
 namespace OKSTRAWerkzeug.Tests
 {
 	/// <summary>
-	/// Bearbeiten > Prüfen... (G13) und Bearbeiten > Grafisch darstellen... (G14): Datenbestände werden
+	/// Bearbeiten > Prüfen... und Bearbeiten > Grafisch darstellen...: Datenbestände werden
 	/// mit dem Modell gebaut und dem Hauptfenster gegeben; was ZeigeDateiAn öffnet, schreibt der
 	/// xdg-open-Stand-in (stubs/xdg-open, von test.sh vorn in PATH) in die Datei XDG_OPEN_LOG.
 	/// </summary>

@@ -11,8 +11,8 @@ using static OKSTRAWerkzeug.Tests.Hilfen;
 namespace OKSTRAWerkzeug.Tests
 {
 	/// <summary>
-	/// SQLite/SpatiaLite-Datenbanken: Daten ausgeben (G6), Daten laden (G3), Protokoll-Varianten,
-	/// Tabellen für ein Profil anlegen (G8). Die Tabellen werden mit dem sqlite3-Befehl gelesen.
+	/// SQLite/SpatiaLite-Datenbanken: Daten ausgeben, Daten laden, Protokoll-Varianten,
+	/// Tabellen für ein Profil anlegen. Die Tabellen werden mit dem sqlite3-Befehl gelesen.
 	/// </summary>
 	public class SQLite : IDisposable
 	{

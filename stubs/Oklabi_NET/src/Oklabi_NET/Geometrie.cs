@@ -121,14 +121,14 @@ namespace Oklabi_NET
             bool z = Punkte.Any(c => !double.IsNaN(c[2]));
             Func<double[], string> p = c => c[0].ToString("R", inv) + " " + c[1].ToString("R", inv) + (z ? " " + (double.IsNaN(c[2]) ? 0 : c[2]).ToString("R", inv) : "");
             Func<List<double[]>, string> t = l => "(" + string.Join(", ", l.Select(p)) + ")";
-            string k = ""; // 3D without the " Z" tag, as the callers expect ("POINT(x y z)")
+            // 3D is written without the " Z" tag, as the callers expect ("POINT (x y z)")
             if (IstLeer()) return (Typ == eGeoTyp.Punkt ? "POINT" : Typ == eGeoTyp.Flaeche ? "POLYGON" : Typ == eGeoTyp.MultiLinie ? "MULTILINESTRING" : "LINESTRING") + " EMPTY";
             switch (Typ)
             {
-                case eGeoTyp.Punkt: return "POINT" + k + " " + t(Teile[0]);
-                case eGeoTyp.Linie: return "LINESTRING" + k + " " + t(Teile[0]);
-                case eGeoTyp.Flaeche: return "POLYGON" + k + " (" + string.Join(", ", Teile.Select(t)) + ")";
-                default: return "MULTILINESTRING" + k + " (" + string.Join(", ", Teile.Select(t)) + ")";
+                case eGeoTyp.Punkt: return "POINT " + t(Teile[0]);
+                case eGeoTyp.Linie: return "LINESTRING " + t(Teile[0]);
+                case eGeoTyp.Flaeche: return "POLYGON (" + string.Join(", ", Teile.Select(t)) + ")";
+                default: return "MULTILINESTRING (" + string.Join(", ", Teile.Select(t)) + ")";
             }
         }
         /// <summary>The line with extra positions inserted so that no step is longer than p1.</summary>

@@ -24,14 +24,9 @@ namespace Oklabi_NET
         static List<VersionsDef> versionen;
         static readonly object sperre = new object();
 
-        internal static string Datenordner
-        {
-            get { return Path.Combine(Path.GetDirectoryName(typeof(Umgebung).Assembly.Location), "oklabi"); }
-        }
-
         internal static List<VersionsDef> Versionen
         {
-            get { lock (sperre) { if (versionen == null) versionen = Lade(Path.Combine(Datenordner, "schema.xml")); return versionen; } }
+            get { lock (sperre) { if (versionen == null) versionen = Lade(Path.Combine(Umgebung.Datenordner, "schema.xml")); return versionen; } }
         }
 
         internal static VersionsDef Finde(string modell, int h, int u, int w)
@@ -102,22 +97,18 @@ namespace Oklabi_NET
 
 namespace Oklabi_NET
 {
-    /// <summary>Builds an Ausnahme through its internal (text, schwere, ursache) constructor, which the
-    /// environment part of the stand-in supplies; without it an InvalidOperationException is used.</summary>
+    /// <summary>Builds the library's exception (Ausnahme) with severity Fehler.</summary>
     internal static class Fehler
     {
         internal static Exception Neu(string text, Exception ursache = null)
         {
-            var ctor = typeof(Ausnahme).GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,
-                null, new[] { typeof(string), typeof(eMeldTyp), typeof(Exception) }, null);
-            if (ctor != null) return (Exception)ctor.Invoke(new object[] { text, eMeldTyp.Fehler, ursache });
-            return new InvalidOperationException(text, ursache);
+            return new Ausnahme(text, eMeldTyp.Fehler, ursache);
         }
 
-        /// <summary>Umgebung.Melde, ignoring a failure of the message channel itself.</summary>
+        /// <summary>Umgebung.Melde as a data message.</summary>
         internal static void Melde(string text, eMeldTyp typ)
         {
-            try { Umgebung.Melde(-1, text, typ, eProtokollTyp.Daten); } catch (NotImplementedException) { }
+            Umgebung.Melde(-1, text, typ, eProtokollTyp.Daten);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Oklabi_NET
             LiesEinstellungsdatei();
         }
 
-        private static void V(object wert, params eEinstellung[] namen)
+        private static void Vorgabe(object wert, params eEinstellung[] namen)
         {
             foreach (eEinstellung e in namen) vorgaben[e] = wert;
         }
@@ -53,7 +53,7 @@ namespace Oklabi_NET
             // Every setting not named below is a text with an empty default.
             foreach (eEinstellung e in Enum.GetValues(typeof(eEinstellung))) vorgaben[e] = "";
 
-            V(false, eEinstellung.DBExportInterneId, eEinstellung.DBExportTextpool, eEinstellung.ExpressGeometrieZugelassen,
+            Vorgabe(false, eEinstellung.DBExportInterneId, eEinstellung.DBExportTextpool, eEinstellung.ExpressGeometrieZugelassen,
                 eEinstellung.PoolVolltexteinschränkungen,
                 eEinstellung.ProfilMitCTEDefaults, eEinstellung.WennMöglichCTE, eEinstellung.SUPPRESS_CTE,
                 eEinstellung.VerbindungZurDatenbankAktiv, eEinstellung.amtlicher_EPSG_Bezeichner, eEinstellung.bLokaleId,
@@ -70,7 +70,7 @@ namespace Oklabi_NET
                 eEinstellung.zeigeAufrufstapelBeiFehlern, eEinstellung.expressModell, eEinstellung.implizierteGeometrieFreigeben,
                 eEinstellung.referenzielleGeometrieBerueckichtigen, eEinstellung.formatUmlExport, eEinstellung.istBackend,
                 eEinstellung.Informationsbox, eEinstellung.Protokoll);
-            V(true, eEinstellung.BenutzeLokaleObjektIdentifikatoren, eEinstellung.GrafikAktiv, eEinstellung.MenuPluginsNutzen,
+            Vorgabe(true, eEinstellung.BenutzeLokaleObjektIdentifikatoren, eEinstellung.GrafikAktiv, eEinstellung.MenuPluginsNutzen,
                 eEinstellung.PROFIL_PRUEFEN, eEinstellung.UndoAktiv, eEinstellung.xmlValidierung,
                 eEinstellung.fachbedeutungslistenPruefen, eEinstellung.schluesseltabellenPruefen, eEinstellung.infoboxAnzeigen,
                 eEinstellung.epsgCodeAnzeigen, eEinstellung.SpatiaLiteUebernehmeKoordinatensystem,
@@ -78,46 +78,46 @@ namespace Oklabi_NET
                 eEinstellung.istFrontend);
 
             int kerne = Math.Max(1, Environment.ProcessorCount);
-            V(1, eEinstellung.FaktorDbServerZeitlimit, eEinstellung.anzahlNeueVersionen, eEinstellung.nr_DBZeitfaktor,
+            Vorgabe(1, eEinstellung.FaktorDbServerZeitlimit, eEinstellung.anzahlNeueVersionen, eEinstellung.nr_DBZeitfaktor,
                 eEinstellung.nr_DbToOKSTRA_threads, eEinstellung.faktorDBTimeout, eEinstellung.kanalAnzahl);
-            V(kerne, eEinstellung.MaximaleAnzahlThreads, eEinstellung.maxAnzahlNeueVersionen);
-            V(0, eEinstellung.iThreadZahl, eEinstellung.aufrufProtokollierungTiefe, eEinstellung.speicherverbrauchTiefe,
+            Vorgabe(kerne, eEinstellung.MaximaleAnzahlThreads, eEinstellung.maxAnzahlNeueVersionen);
+            Vorgabe(0, eEinstellung.iThreadZahl, eEinstellung.aufrufProtokollierungTiefe, eEinstellung.speicherverbrauchTiefe,
                 eEinstellung.LogPROJ, eEinstellung.LogGDAL, eEinstellung.kanalStandardnummer);
-            V(3, eEinstellung.geometriedimensionExport, eEinstellung.ausgabeGenauigkeit);
-            V(30, eEinstellung.kanalZeitsperre);
+            Vorgabe(3, eEinstellung.geometriedimensionExport, eEinstellung.ausgabeGenauigkeit);
+            Vorgabe(30, eEinstellung.kanalZeitsperre);
 
-            V(0.001, eEinstellung.REELLE_TOLERANZ, eEinstellung.genauigkeitFliesskommavergleich, eEinstellung.genauigkeitZahlen);
-            V(1e-6, eEinstellung.epsilonUnicode);
-            V(1.0, eEinstellung.eInterpolationsdistanz, eEinstellung.interpolationMaxAbstand);
-            V(0.0, eEinstellung.metrMindestLaengeDerZuLadendenLiniengeometrie);
-            V(0.0f, eEinstellung.geometriehoeheVorgabeExport);
+            Vorgabe(0.001, eEinstellung.REELLE_TOLERANZ, eEinstellung.genauigkeitFliesskommavergleich, eEinstellung.genauigkeitZahlen);
+            Vorgabe(1e-6, eEinstellung.epsilonUnicode);
+            Vorgabe(1.0, eEinstellung.eInterpolationsdistanz, eEinstellung.interpolationMaxAbstand);
+            Vorgabe(0.0, eEinstellung.metrMindestLaengeDerZuLadendenLiniengeometrie);
+            Vorgabe(0.0f, eEinstellung.geometriehoeheVorgabeExport);
 
-            V(Path.Combine(Datenordner, "profile"), eEinstellung.pfadProfile, eEinstellung.Profilordner);
-            V(Path.Combine(Datenordner, "fb"), eEinstellung.pfadFachbedeutungslisten);
-            V(Path.Combine(Datenordner, "schema"), eEinstellung.pfadXmlSchema);
-            V(Path.Combine(Datenordner, "gitter"), eEinstellung.pfadGitterdateien);
-            V(Datenordner, eEinstellung.pfadRessourcen, eEinstellung.pfadUmgebung);
-            V(Programmordner, eEinstellung.InstallDirOKSTRA);
-            V(temp, eEinstellung.pfadProtokolle);
-            V(Path.Combine(temp, "oklabi-protokoll.log"), eEinstellung.protokolldatei);
-            V(Path.Combine(temp, "oklabi-pruefung.log"), eEinstellung.xPruefLogDatei);
-            V(Path.Combine(temp, "oklabi-ausnahmen.log"), eEinstellung.nr_Ausnahmedatei);
+            Vorgabe(Path.Combine(Datenordner, "profile"), eEinstellung.pfadProfile, eEinstellung.Profilordner);
+            Vorgabe(Path.Combine(Datenordner, "fb"), eEinstellung.pfadFachbedeutungslisten);
+            Vorgabe(Path.Combine(Datenordner, "schema"), eEinstellung.pfadXmlSchema);
+            Vorgabe(Path.Combine(Datenordner, "gitter"), eEinstellung.pfadGitterdateien);
+            Vorgabe(Datenordner, eEinstellung.pfadRessourcen, eEinstellung.pfadUmgebung);
+            Vorgabe(Programmordner, eEinstellung.InstallDirOKSTRA);
+            Vorgabe(temp, eEinstellung.pfadProtokolle);
+            Vorgabe(Path.Combine(temp, "oklabi-protokoll.log"), eEinstellung.protokolldatei);
+            Vorgabe(Path.Combine(temp, "oklabi-pruefung.log"), eEinstellung.xPruefLogDatei);
+            Vorgabe(Path.Combine(temp, "oklabi-ausnahmen.log"), eEinstellung.nr_Ausnahmedatei);
 
-            V("EPSG:", eEinstellung.geometrieKoordinatensystemPraefix);
-            V("OKSTRA", eEinstellung.geometrieformat);
-            V("einfach", eEinstellung.prueferDebugLevel);
-            V("UTF-8", eEinstellung.encodingXmlExport);
-            V("Base64", eEinstellung.encodingBinaerdaten);
-            V("XML", eEinstellung.ausgabeFormat);
+            Vorgabe("EPSG:", eEinstellung.geometrieKoordinatensystemPraefix);
+            Vorgabe("OKSTRA", eEinstellung.geometrieformat);
+            Vorgabe("einfach", eEinstellung.prueferDebugLevel);
+            Vorgabe("UTF-8", eEinstellung.encodingXmlExport);
+            Vorgabe("Base64", eEinstellung.encodingBinaerdaten);
+            Vorgabe("XML", eEinstellung.ausgabeFormat);
 
             // Version texts describe the stand-in assembly itself.
             string standin = "Stand-in " + version;
-            V(standin, eEinstellung.releaseVersion, eEinstellung.bibliothekVersion, eEinstellung.oklabiVersionNr,
+            Vorgabe(standin, eEinstellung.releaseVersion, eEinstellung.bibliothekVersion, eEinstellung.oklabiVersionNr,
                 eEinstellung.Titel2, eEinstellung.OKSTRA_Programm_Kommentar);
-            V(version, eEinstellung.dbSchemaVersion, eEinstellung.oklabiSchemaNr);
-            V(datum, eEinstellung.releaseDatum, eEinstellung.herstellungDatum, eEinstellung.oklabiRevDatum, eEinstellung.AENDERUNGSDATUM);
-            V(Datumstext(prog.Location), eEinstellung.OKSTRA_Programm_Datum);
-            V("ProjNET (Koordinatentransformation)\nMono.Data.Sqlite (SQLite-Zugriff)\n", eEinstellung.OPENSOURCE);
+            Vorgabe(version, eEinstellung.dbSchemaVersion, eEinstellung.oklabiSchemaNr);
+            Vorgabe(datum, eEinstellung.releaseDatum, eEinstellung.herstellungDatum, eEinstellung.oklabiRevDatum, eEinstellung.AENDERUNGSDATUM);
+            Vorgabe(Datumstext(prog.Location), eEinstellung.OKSTRA_Programm_Datum);
+            Vorgabe("ProjNET (Koordinatentransformation)\nMono.Data.Sqlite (SQLite-Zugriff)\n", eEinstellung.OPENSOURCE);
         }
 
         private static string Datumstext(string datei)

@@ -88,9 +88,9 @@ namespace Oklabi_NET
         {
             string gml = XMLMultiEingabeKonverter.Gml;
             bool z = g.Punkte.Any(c => !double.IsNaN(c[2]));
-            string[] art = g.Typ == eGeoTyp.Punkt ? new[] { "Point" } : g.Typ == eGeoTyp.Flaeche ? new[] { "Polygon" }
-                : g.Typ == eGeoTyp.MultiLinie ? new[] { "MultiCurve" } : new[] { "LineString" };
-            x.WriteStartElement("gml", art[0], gml);
+            string art = g.Typ == eGeoTyp.Punkt ? "Point" : g.Typ == eGeoTyp.Flaeche ? "Polygon"
+                : g.Typ == eGeoTyp.MultiLinie ? "MultiCurve" : "LineString";
+            x.WriteStartElement("gml", art, gml);
             string srs = Dateiformat.SrsText(g);
             if (srs.Length > 0) x.WriteAttributeString("srsName", srs);
             x.WriteAttributeString("srsDimension", z ? "3" : "2");
