@@ -566,7 +566,7 @@ namespace OKSTRAWerkzeug
                         // catch below. No event is sent and the cell keeps the typed text.
                         AnyType neuerInhalt = WandleWert(neuerWert, false, false, false, ref valid, ref wrapString);
                         try
-                        {   bool setob = true;
+                        {   bool gesetzt = true;
                             // Only these five types are stored. Any other setting type leaves the
                             // setting as it is and sends no event.
                             switch (editierteSetzung.Typ)
@@ -575,9 +575,9 @@ namespace OKSTRAWerkzeug
                                 case eTyp.Fließpunktzahl : editierteSetzung.Setting = neuerInhalt.Gib<double>(); break;
                                 case eTyp.Gleitpunktzahl : editierteSetzung.Setting = neuerInhalt.Gib<float>(); break;
                                 case eTyp.Textzeichenkette: editierteSetzung.Setting = neuerInhalt.Gib<string>(); break;
-                                default : setob = false; break;
+                                default : gesetzt = false; break;
                             }
-                            if (setob)
+                            if (gesetzt)
                             {
                                 EinstellungenDialog.SendeEinstellungEreignis(this, editierteSetzung);
                             }
@@ -698,8 +698,8 @@ namespace OKSTRAWerkzeug
                                         if (neuerInhalt.GibTyp() == eTyp.GanzeZahl)
                                         {
 											int l = neuerInhalt.Gib<int>();
-                                            Eigenschaft pjs = editierterEintrag.Eintrag as Eigenschaft;
-											eTyp typ = pjs != null ? pjs.GibTyp() : eTyp.Unbekannt;
+                                            Eigenschaft eig = editierterEintrag.Eintrag as Eigenschaft;
+											eTyp typ = eig != null ? eig.GibTyp() : eTyp.Unbekannt;
 											nochOk = false;
 											// Lengths apply to text attributes only. A new minimum
 											// must lie between the schema minimum and the current
@@ -707,8 +707,8 @@ namespace OKSTRAWerkzeug
 											// maximum 40 accept 2 to 40.
 											if (typ == eTyp.Textzeichenkette)
 											{
-                                                int stdMaxLaenge = pjs.GibLaenge();
-                                                int stdMinLaenge = pjs.GibLaengeMin();
+                                                int stdMaxLaenge = eig.GibLaenge();
+                                                int stdMinLaenge = eig.GibLaengeMin();
                                                 // A schema length and minimum of both 0 mean no
                                                 // length limit, taken as int.MaxValue.
                                                 if (stdMaxLaenge == 0 && stdMinLaenge == 0)
@@ -738,13 +738,13 @@ namespace OKSTRAWerkzeug
                                         if (neuerInhalt.GibTyp() == eTyp.GanzeZahl)
                                         {
 											int l = neuerInhalt.Gib<int>();
-                                            Eigenschaft pjs = editierterEintrag.Eintrag as Eigenschaft;
-											eTyp typ = pjs != null ? pjs.GibTyp() : eTyp.Unbekannt;
+                                            Eigenschaft eig = editierterEintrag.Eintrag as Eigenschaft;
+											eTyp typ = eig != null ? eig.GibTyp() : eTyp.Unbekannt;
 											nochOk = false;
 											if (typ == eTyp.Textzeichenkette)
 											{
-                                                int stdMaxLaenge = pjs.GibLaenge();
-												int stdMinLaenge = pjs.GibLaengeMin();
+                                                int stdMaxLaenge = eig.GibLaenge();
+												int stdMinLaenge = eig.GibLaengeMin();
                                                 if (stdMaxLaenge == 0 && stdMinLaenge == 0)
                                                     stdMaxLaenge = int.MaxValue;
                                                 int aktMinLaenge = editierterEintrag.Besitzer == null ? stdMinLaenge : editierterEintrag.Besitzer.MinLaenge;
@@ -761,8 +761,8 @@ namespace OKSTRAWerkzeug
 											{
                                                 // For decimal attributes only the schema maximum
                                                 // caps the value; there is no lower limit.
-                                                int stdMaxLaenge = pjs.GibLaenge();
-                                                int stdMinLaenge = pjs.GibLaengeMin();
+                                                int stdMaxLaenge = eig.GibLaenge();
+                                                int stdMinLaenge = eig.GibLaengeMin();
                                                 if (stdMaxLaenge == 0 && stdMinLaenge == 0)
                                                     stdMaxLaenge = int.MaxValue;
                                                 int grenze = stdMaxLaenge;

@@ -305,9 +305,9 @@ namespace OKSTRAWerkzeug
             if (editBox != null)
             {
                 // Activation caused by an edit box itself must not close the open edit box.
-                Type aufloeser = sender.GetType();
-                if (aufloeser != typeof(EditierFeld)
-                  && !aufloeser.IsSubclassOf(typeof(EditierFeld)))
+                Type senderTyp = sender.GetType();
+                if (senderTyp != typeof(EditierFeld)
+                  && !senderTyp.IsSubclassOf(typeof(EditierFeld)))
                 {
                     if (editBox.Schließe())
                     {

@@ -470,7 +470,7 @@ namespace OKSTRAWerkzeug
       base.ÖffneInfo(sender, e);
     }
 
-    #region NEUER CODE
+    #region Fortschritt und Statustext
 
     [DefaultValue(1)]
     public int Fortschrittinkrement
@@ -577,6 +577,6 @@ namespace OKSTRAWerkzeug
         auffrischung= 0;
       }
     }
-		#endregion NEUER CODE
+		#endregion Fortschritt und Statustext
   }
 }

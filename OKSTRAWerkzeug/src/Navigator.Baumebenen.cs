@@ -315,11 +315,11 @@ namespace OKSTRAWerkzeug
       if (enumer == null || prop == null || eigList == null)
         return false;
       int oid = prop.GibOID();
-      int járas = 0;
-      bool vanOidCurrent = false;
+      int position = 0;
+      bool erstesIstProp = false;
       if (eigList.Count > 0 && eigList[0].GibOID() == oid)
-        vanOidCurrent = true;
-      bool van_saját_eg_azonosító = false;
+        erstesIstProp = true;
+      bool propGefunden = false;
       // eigList holds the property path from the lowest level up, with the topmost property last;
       // callers put the property being tested at index 0. Matching starts at the second-to-last
       // entry and walks backwards while the enumerator runs forwards, so entries only count when
@@ -330,55 +330,55 @@ namespace OKSTRAWerkzeug
       // the enumerator was built from and is not searched for.
       int treffer = 1;
       int endIndex = -1;
-      Eigenschaft optionallyLoaded;
-      List<Eigenschaft> eigenschafták = new List<Eigenschaft>();
-      List<int> propertyterminak = new List<int>();
+      Eigenschaft eig;
+      List<Eigenschaft> eigenschaften = new List<Eigenschaft>();
+      List<int> oidPositionen = new List<int>();
       enumer.ZumAnfang();
       while (enumer.MoveNext())
       {
-        optionallyLoaded = (Eigenschaft)enumer.Current;
-        eigenschafták.Add(optionallyLoaded);
-        if (optionallyLoaded.GibOID() == oid)
-          propertyterminak.Add(járas);
+        eig = (Eigenschaft)enumer.Current;
+        eigenschaften.Add(eig);
+        if (eig.GibOID() == oid)
+          oidPositionen.Add(position);
         if (i > -1)
         {
-          if (optionallyLoaded.GibOID() == eigList[i].GibOID())
+          if (eig.GibOID() == eigList[i].GibOID())
           {
             i--;
             ++treffer;
             if (treffer == eigList.Count)
             {
-              endIndex = járas;
+              endIndex = position;
             }
           }
         }
-        else if (!vanOidCurrent && !van_saját_eg_azonosító)
+        else if (!erstesIstProp && !propGefunden)
         {
-          if (optionallyLoaded.GibOID() == oid)
+          if (eig.GibOID() == oid)
           {
-            van_saját_eg_azonosító = true;
+            propGefunden = true;
             ++treffer;
             if (treffer == eigList.Count + 1)
             {
-              endIndex = járas;
+              endIndex = position;
             }
           }
         }
-        ++járas;
+        ++position;
       }
       // The result can be true only if prop's OID occurred somewhere in the enumeration and the
       // path match set endIndex.
-      int index = propertyterminak.Count > 0 ? endIndex : -1;
+      int index = oidPositionen.Count > 0 ? endIndex : -1;
       if (index == -1)
         return false;
       // On true, the enumerator is left standing on the matched entry. Callers pass the same
       // enumerator on to profile queries afterwards.
       enumer.ZumAnfang();
-      járas = 0;
+      position = 0;
       while (enumer.MoveNext())
       {
-        optionallyLoaded = (Eigenschaft)enumer.Current;
-        if (járas++ == index)
+        eig = (Eigenschaft)enumer.Current;
+        if (position++ == index)
           return true;
       }
       return false;
@@ -427,7 +427,7 @@ namespace OKSTRAWerkzeug
         bool rekursiv = tool != null ? tool.ZeigeRekursive : false;
         bool zeigeFehler = tool != null ? tool.ZeigeFehler : false;
         // einschränkende Enumeratoren für Profileigenschaften
-        Oklabi_NET.Eigenschaft preev = null;
+        Oklabi_NET.Eigenschaft wurzelEigenschaft = null;
         Enumerator eigEnum = null;
         // Hilfsliste zur Behandlung mehrstufiger Profileigenschaften
         // z.B. von zugelassenen Objektarten für zugelassene Objektart
@@ -490,7 +490,7 @@ namespace OKSTRAWerkzeug
                 if (klassenFilter)
                 {
                   // Profileigenschaften auf Objektart für jede Eigenschaft erfragen
-                  eigEnum = this.GibEigenschaftsEnumerator(knoten, prof, ref preev, out eigList);
+                  eigEnum = this.GibEigenschaftsEnumerator(knoten, prof, ref wurzelEigenschaft, out eigList);
                 }
               }
             }
@@ -560,12 +560,12 @@ namespace OKSTRAWerkzeug
                     // eigList stays the bare path for the next property in the loop. Keep insert
                     // and remove paired.
                     if (eigList != null) eigList.Insert(0, ei);
-                    bool restEg = IstInEnumerator(eigEnum, ei, eigList);
+                    bool imEnumerator = IstInEnumerator(eigEnum, ei, eigList);
                     if (eigList != null) eigList.RemoveAt(0);
                     ProfilEintrag neu = new ProfilEintrag(ei, EintragArt.Eigenschaft);
                     //Rückgabe: kardmin, kardmax, kannfehlen, kardfehler
 
-                    ArrayList kard = restEg ?
+                    ArrayList kard = imEnumerator ?
                         prof.GibKardinalitaet(eigEnum) :
                         prof.GibKardinalitaet(ei);
                     neu.KardMin = (int)kard[0];
@@ -578,25 +578,25 @@ namespace OKSTRAWerkzeug
                     {
                       case eTyp.Ganzzahl :
                       case eTyp.Gleitkommazahl:
-                      neu.Maximum = restEg ?
+                      neu.Maximum = imEnumerator ?
                               prof.GibObergrenze(eigEnum) :
                               prof.GibObergrenze(ei);
-                      neu.Minimum = restEg ?
+                      neu.Minimum = imEnumerator ?
                               prof.GibUntergrenze(eigEnum) :
                               prof.GibUntergrenze(ei);
                         break;
                       case eTyp.StringGeo :
                       case eTyp.SQLString :
-                        neu.Maximum = restEg ?
+                        neu.Maximum = imEnumerator ?
                                 prof.GibObergrenze(eigEnum) :
                                 prof.GibObergrenze(ei);
-                        neu.Minimum = restEg ?
+                        neu.Minimum = imEnumerator ?
                                 prof.GibUntergrenze(eigEnum) :
                                 prof.GibUntergrenze(ei);
-                        neu.MaxLaenge = restEg ?
+                        neu.MaxLaenge = imEnumerator ?
                                 prof.GibLaenge(eigEnum) :
                                 prof.GibLaenge(ei);
-                        neu.MinLaenge = restEg ?
+                        neu.MinLaenge = imEnumerator ?
                                 prof.GibLaengeMin(eigEnum) :
                                 prof.GibLaengeMin(ei);
                         // Same 0/0 normalisation as when a length is edited; String properties are
@@ -605,19 +605,19 @@ namespace OKSTRAWerkzeug
                           neu.MaxLaenge = int.MaxValue; // Konsistenz
                         break;
                       case eTyp.String :
-                        neu.Muster = restEg ?
+                        neu.Muster = imEnumerator ?
                             prof.GibMuster(eigEnum) :
                             prof.GibMuster(ei);
-                        neu.MinLaenge = restEg ?
+                        neu.MinLaenge = imEnumerator ?
                                 prof.GibLaengeMin(eigEnum) :
                                 prof.GibLaengeMin(ei);
-                        neu.MaxLaenge = restEg ?
+                        neu.MaxLaenge = imEnumerator ?
                                 prof.GibLaenge(eigEnum) :
                                 prof.GibLaenge(ei);
                         break;
                       case eTyp.Fachobjekt :
                         Verweistyp fachart = Verweistyp.Unbekannt;
-                        if(restEg)
+                        if(imEnumerator)
                         {
                           // Enumerator-mehrstufige Eigenschaft
                           if (prof.ErlaubtNurFachkennung(eigEnum))
@@ -728,7 +728,7 @@ namespace OKSTRAWerkzeug
               if(e.GibTyp() == eTyp.Fachobjekt)
               {
                 Objektart assoc = e.GibAssoziation();
-                eigEnum = this.GibEigenschaftsEnumerator(knoten, prof, ref preev, out eigList);
+                eigEnum = this.GibEigenschaftsEnumerator(knoten, prof, ref wurzelEigenschaft, out eigList);
                 if(assoc.IstSchluesseltabelle()) // erzeuge Tabellenelemente
                 {
                   try

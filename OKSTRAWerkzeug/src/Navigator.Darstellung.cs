@@ -278,7 +278,7 @@ namespace OKSTRAWerkzeug
 											// Wert mirrors Flagge as boxed int 1 or 0.
 											// IstZugelassen compares it with Object.Equals against
 											// int 1, so it must stay a boxed int.
-											pEntr.Wert = (listeOa.Flagge? (object)1 : (object)0);
+											pEntr.Wert = (listeOa.Flagge? 1 : 0);
 											nNode1.Tag = pEntr;
 											if (!listeOa.Flagge) nNode1.ForeColor = inactiveColor;
 											ErstelleNächsteEbene(0, nNode1);
@@ -552,8 +552,8 @@ namespace OKSTRAWerkzeug
 				if (NavigatorObjekt.PrüfeTyp(node.Tag, typeof(ProfilEintrag)))
 				{
 					ProfilEintrag profEntry = node.Tag as ProfilEintrag;
-					bool flagge = Object.Equals(profEntry.Wert, (int)1);
-					if (bSet) profEntry.Wert = (bFlag? (int)1 : (int)0);
+					bool flagge = Object.Equals(profEntry.Wert, 1);
+					if (bSet) profEntry.Wert = (bFlag? 1 : 0);
 					return flagge;
 				}
 			}

@@ -205,8 +205,8 @@ namespace OKSTRAWerkzeug
             // Eintrag sichtbar machen, wenn es erlaubt ist...
             if (nav.bShowSrsFbvNodes)
             {
-                string srsName = version.GibText();
-                TreeNode fbvNode1 = new TreeNode(srsName);
+                string fbvName = version.GibText();
+                TreeNode fbvNode1 = new TreeNode(fbvName);
                 fbvNode1.Tag = new ProfilEintrag(version, EintragArt.FblVersion);
                 fbvNode.Nodes.Add(fbvNode1);
             }
@@ -626,7 +626,7 @@ namespace OKSTRAWerkzeug
                         // Main versions below 2 model a location as separate Punkt and
                         // direct_position objects linked by relations; from version 2 on a
                         // GeoPunkt is stored directly in the object's own geometry attribute.
-                        bool uo = vsn.GibHauptversion() < 2;
+                        bool altesModell = vsn.GibHauptversion() < 2;
 
                         // A given fObj is reused instead of adding a new object; NeueRelation
                         // passes the object it has just created.
@@ -637,7 +637,7 @@ namespace OKSTRAWerkzeug
                         if (lage != null)
                         {
                             // Punkt-Objekt neu erzeugen...
-                            if (uo)
+                            if (altesModell)
                             {
                                 Fachobjekt p = bestand.FuegeHinzu(Objektart.Gib("Punkt", vsn));
 
@@ -706,7 +706,7 @@ namespace OKSTRAWerkzeug
 
                         if (o != null)
                         {
-                            bool uo = vsn.GibHauptversion() < 2;
+                            bool altesModell = vsn.GibHauptversion() < 2;
 
                             try
                             {
@@ -729,7 +729,7 @@ namespace OKSTRAWerkzeug
                                         lastY = lage.Y();
                                         first = false;
 										
-										if(!uo)
+										if(!altesModell)
 										{
 											GeoPunkt geo = GeoPunkt.Erzeuge(lage);
 											geol = GeoLinie.Erzeuge(geo);
@@ -740,7 +740,7 @@ namespace OKSTRAWerkzeug
                                         double newX = lage.X();
                                         double newY = lage.Y();
 
-                                        if (uo)
+                                        if (altesModell)
                                         {
                                             Fachobjekt le = ErzeugeGeradesLinienelement(bestand, lastX, lastY, newX, newY);
                                             // The start of the next element is only tracked in the
@@ -768,7 +768,7 @@ namespace OKSTRAWerkzeug
                                 if (res != null)
                                 {
                                     // UKP: Linie erzeugen
-                                    if (uo)
+                                    if (altesModell)
                                     {
                                         Fachobjekt l = bestand.FuegeHinzu(Objektart.Gib("Linie", vsn));
 
@@ -783,7 +783,7 @@ namespace OKSTRAWerkzeug
                                         f.Setze("dargestellt_von_Linie", res);
                                     }
                                 }
- 								else if(!uo)
+ 								else if(!altesModell)
 								{
                                     res = AnyType.Erzeuge(geol);
 									
@@ -1023,7 +1023,7 @@ namespace OKSTRAWerkzeug
                         auswahl.Add(o.GibName().ToLower(),o);
                 }
 
-                ArrayList um1 = new ArrayList(auswahl.Count);
+                ArrayList menüEinträge = new ArrayList(auswahl.Count);
                 
                 IDictionaryEnumerator e1 = auswahl.GetEnumerator();
                 
@@ -1037,15 +1037,15 @@ namespace OKSTRAWerkzeug
                     // NeuerPunkt reads the type name back from this Tag.
                     neuPunktMenIt.Tag = o.GibName();
                     
-                    um1.Add(neuPunktMenIt);
+                    menüEinträge.Add(neuPunktMenIt);
                 }
 
                 // The menu is rebuilt on every opening, so items never pile up; the SortedList
                 // keeps them ordered by lower-case name.
                 kontextMenuNeuPunkt.DropDownItems.Clear();
 
-                if (um1.Count > 0)
-                    kontextMenuNeuPunkt.DropDownItems.AddRange((ToolStripMenuItem[])um1.ToArray(typeof(ToolStripMenuItem)));
+                if (menüEinträge.Count > 0)
+                    kontextMenuNeuPunkt.DropDownItems.AddRange((ToolStripMenuItem[])menüEinträge.ToArray(typeof(ToolStripMenuItem)));
             }
             catch(Exception ex)
 			{

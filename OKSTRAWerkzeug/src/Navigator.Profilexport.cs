@@ -461,11 +461,11 @@ namespace OKSTRAWerkzeug
                             if (!object.Equals(entries.Wert, 1))
                             {
                                 // konzeptionell, schauen ob die Objektart auch nicht doppelt benutzt wird
-                                string cna = oa.GibName();
+                                string oaName = oa.GibName();
                                 // An object type is listed only when its Wert is not 1 and
                                 // oaGültigkeit holds its name with the value true. A name missing
                                 // from the table counts as false.
-                                if (oaGültigkeit.ContainsKey(cna) && (bool)oaGültigkeit[cna])
+                                if (oaGültigkeit.ContainsKey(oaName) && (bool)oaGültigkeit[oaName])
                                 {
                                     if (bFirstOa)
                                     {
@@ -522,7 +522,7 @@ namespace OKSTRAWerkzeug
             // full entry, and only for an extendable table. Any other value, or 1 with bForbidden,
             // writes the identifier with weg="1", followed by the texts only when bFull and
             // bErweit are both set.
-            bool bKenung = false;
+            bool bKennung = false;
             // Bereichstabelle wird benutzt
             if (bForbidden || !object.Equals(entry.Wert, 1))
             {
@@ -534,7 +534,7 @@ namespace OKSTRAWerkzeug
                     // closing </wert>.
                     sw.WriteLine(ind + "<wert kennung=\"" + EscapeSpecialChars(fo.Gib("Fachkennung").Gib<string>(), true) + "\" weg=\"1\"" +
                         ((bFull && bErweit) ? ">" : "/>"));
-                    bKenung = true;
+                    bKennung = true;
                     bBeendet = !bFull;
                 }
                 else
@@ -549,7 +549,7 @@ namespace OKSTRAWerkzeug
             {
                 // When the weg line has already opened the element, no second opening tag is
                 // written.
-                if (!bKenung)
+                if (!bKennung)
                     sw.WriteLine(ind + "<wert kennung=\"" + EscapeSpecialChars(fo.Gib("Fachkennung").Gib<string>(), true) + "\">");
 
                 foreach (Eigenschaft eig in fo.GibObjektart().GibEigenschaften(true))
@@ -780,11 +780,11 @@ namespace OKSTRAWerkzeug
             sw.WriteLine("Datum: " + DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"));
 
             string sind = "";
-            ArrayList kartes = profil.GibKoordRefSys();
-            if (kartes.Count > 0)
+            ArrayList koordRefSysListe = profil.GibKoordRefSys();
+            if (koordRefSysListe.Count > 0)
             {
                 sind = "Koordinatenreferenzsystem(e): ";
-                foreach (eKoordRefSys krs in kartes)
+                foreach (eKoordRefSys krs in koordRefSysListe)
                 {
                     sw.WriteLine(sind + Umgebung.GibTextZuWert(eAufzaehlungen.KoordRefSys, (int)krs));
                     // Continuation lines use spaces as wide as the label, so the values line up in
@@ -855,7 +855,7 @@ namespace OKSTRAWerkzeug
 
                 // Schlüsseltabellen
                 sw.WriteLine("Schlüsseltabellen:");
-                IDictionaryEnumerator sEnum = (IDictionaryEnumerator)slt.GetEnumerator();
+                IDictionaryEnumerator sEnum = slt.GetEnumerator();
                 while (sEnum.MoveNext())
                 {
                     sw.WriteLine("Schema: " + sEnum.Key.ToString());
@@ -946,7 +946,7 @@ namespace OKSTRAWerkzeug
 
                 sw.WriteLine("Objektarten:");
                 // Objektarten ebenfalls nach dem Schemanamen sortiert ausgeben
-                sEnum = (IDictionaryEnumerator)lkt.GetEnumerator();
+                sEnum = lkt.GetEnumerator();
                 while (sEnum.MoveNext())
                 {
                     sw.WriteLine("Schema: " + sEnum.Key.ToString());

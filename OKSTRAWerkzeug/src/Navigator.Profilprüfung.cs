@@ -113,12 +113,12 @@ namespace OKSTRAWerkzeug
 			Oklabi_NET.Profil profil = Navigator.EditiertesProfil;
 			if (profil == null)
 				return "<unbekannt>";
-			string rueck = profil.GibName () + "(", dn = profil.GibDateiname(),
-				rs = Oklabi_NET.Umgebung.GibEinstellung<string> (Oklabi_NET.eEinstellung.Profilordner);
+			string dateiname = profil.GibDateiname(),
+				profilordner = Oklabi_NET.Umgebung.GibEinstellung<string> (Oklabi_NET.eEinstellung.Profilordner);
 			// Drops the profile-folder prefix from the file name: with folder "C:\P\" and file
 			// "C:\P\a.xml" the result is "Name(a.xml)". A file outside that folder keeps its full
 			// path.
-			return profil.GibName () + "(" + (dn.StartsWith (rs) ? dn.Substring (rs.Length) : dn) + ")";
+			return profil.GibName () + "(" + (dateiname.StartsWith (profilordner) ? dateiname.Substring (profilordner.Length) : dateiname) + ")";
 		}
 
 		private void prüfeToolStripMenuItem_Click (object sender, System.EventArgs e)
@@ -266,10 +266,10 @@ namespace OKSTRAWerkzeug
 					// cardinality 0.
 					ProfilEintrag pep = (ProfilEintrag)node.Parent.Tag;
 					if (pep.KardMin > 0 && dt.ZuPrüfen == false && dt.Diagnose.Length == 0 && IstZugelassen (ooa)) {
-						ArrayList docks = GibObjektartKnoten (ooa, true, false, null, false);
-						if (docks != null && docks.Count > 0) {
+						ArrayList definitionsKnoten = GibObjektartKnoten (ooa, true, false, null, false);
+						if (definitionsKnoten != null && definitionsKnoten.Count > 0) {
 							string par;
-							foreach (TreeNode ptn in docks) {
+							foreach (TreeNode ptn in definitionsKnoten) {
 								if (NavigatorObjekt.PrüfeTyp (ptn.Parent.Tag, typeof (ProfilEintrag)) == false
 									|| (ptn.Parent.Tag as ProfilEintrag).Typ == EintragArt.Eigenschaft)
 									continue;
@@ -390,13 +390,13 @@ namespace OKSTRAWerkzeug
 						if ((node.Parent.Tag as ProfilEintrag).Typ == EintragArt.Schema) {
 							datatypes.Add (node);
 						}
-						ArrayList nInDocks = GibObjektartKnoten (ooa, false, false, null, true);
+						ArrayList verwendungsKnoten = GibObjektartKnoten (ooa, false, false, null, true);
 						bool inUse = false;
-						string listInDocks = "";
+						string verwendungsListe = "";
 						// Caps both name lists at about 100 characters and then appends " ..."
 						// once.
 						int limit = 100;
-						foreach (TreeNode p in nInDocks) {
+						foreach (TreeNode p in verwendungsKnoten) {
 							if (NavigatorObjekt.PrüfeTyp (p.Tag, typeof (ProfilEintrag)) == false)
 								continue;
 							ProfilEintrag pe = (ProfilEintrag)p.Tag;
@@ -404,22 +404,22 @@ namespace OKSTRAWerkzeug
 								continue;
 							Oklabi_NET.Eigenschaft oeig = pe.Eintrag as Oklabi_NET.Eigenschaft;
 							Oklabi_NET.Objektart oa2 = oeig.GibObjektart ();
-							string comma = " " + oa2.GibName ();
+							string oaText = " " + oa2.GibName ();
 							// Use inside another data type does not count as use. Only a property
 							// of an allowed, non-conceptual Objektart with maximum cardinality
 							// above 0 does.
 							if (oa2.IstKonzeptionell ()) {
-								if (listInDocks.Length < limit) {
-									if (listInDocks.Contains (comma) == false)
-										listInDocks += comma;
-								} else if (listInDocks.EndsWith (" ...") == false)
-									listInDocks += " ...";
+								if (verwendungsListe.Length < limit) {
+									if (verwendungsListe.Contains (oaText) == false)
+										verwendungsListe += oaText;
+								} else if (verwendungsListe.EndsWith (" ...") == false)
+									verwendungsListe += " ...";
 							} else {
 								if (pe.KardMax > 0 && IstZugelassen (oa2)) {
 									inUse = true;
 									if (diagnosis.Length < limit) {
-										if (diagnosis.Contains (comma) == false)
-											diagnosis += comma;
+										if (diagnosis.Contains (oaText) == false)
+											diagnosis += oaText;
 									} else if (diagnosis.EndsWith (" ...") == false)
 										diagnosis += " ...";
 								}
@@ -428,8 +428,8 @@ namespace OKSTRAWerkzeug
 						// An unused data type gets the italic font but is not added to the
 						// findings list and keeps its icon.
 						if (inUse == false) {
-							if (listInDocks.Length > 0)
-								diagnosis = "Datentyp, ausschließlich benutzt in Datentyp" + listInDocks;
+							if (verwendungsListe.Length > 0)
+								diagnosis = "Datentyp, ausschließlich benutzt in Datentyp" + verwendungsListe;
 							else
 								diagnosis = "Datentyp, nicht in Benutzung";
 							// Benutzt is read by the Eigenschaft check of this node's children,
@@ -471,7 +471,7 @@ namespace OKSTRAWerkzeug
 
 						Oklabi_NET.Objektart rel = oeig.GibAssoziation ();
 						// partner object class is allowed
-						bool reltrue = IstZugelassen (rel);
+						bool relZugelassen = IstZugelassen (rel);
 						// No naming type needes to be allowed
 						bool konzept = rel.IstKonzeptionell();
 
@@ -482,7 +482,7 @@ namespace OKSTRAWerkzeug
 							// An abstract partner that is not allowed is acceptable if one of its
 							// child Objektart nodes is allowed. With identifiers permitted (beides
 							// or NurKennungen), any child Objektart is enough.
-							if (reltrue == false && rel.IstInstanzierbar () == false) {
+							if (relZugelassen == false && rel.IstInstanzierbar () == false) {
 								diagnosis = "Pflichtrelation, abstrakte Partner-Objektart ohne erlaubte Unter-Objektart";
 								if (NavigatorObjekt.PrüfeTyp (node.Tag, typeof (ProfilEintrag))
 									&& (node.Tag as ProfilEintrag).Typ == EintragArt.Eigenschaft) {
@@ -503,14 +503,14 @@ namespace OKSTRAWerkzeug
 										continue;
 									ProfilEintrag dt2 = (ProfilEintrag)ch.Tag;
 									if (dt2.Typ == EintragArt.Objektart && (IstZugelassen (dt2.Eintrag as Oklabi_NET.Objektart) || overrule)) {
-										reltrue = true;
+										relZugelassen = true;
 										break;
 									}
 								}
 							}
 							// The recorded names are later matched against node texts, so they
 							// must equal the text of the definition nodes.
-							if (reltrue == false) {
+							if (relZugelassen == false) {
 								string name = rel.GibName ();
 								// store partner class in mandatory types, if it is a datatype or a keytable
 								if (konzept && mandatoryTypes.Contains (name) == false)
@@ -670,9 +670,9 @@ namespace OKSTRAWerkzeug
 										continue;
 									ProfilEintrag koa = (ProfilEintrag)chn.Tag;
 									Oklabi_NET.Objektart koa2 = koa.Eintrag as Oklabi_NET.Objektart;
-									ArrayList nInDocks = GibObjektartKnoten (koa2, true, false, null, false);
-									if (nInDocks != null && nInDocks.Count > 0) {
-										foreach (TreeNode p in nInDocks) {
+									ArrayList verwendungsKnoten = GibObjektartKnoten (koa2, true, false, null, false);
+									if (verwendungsKnoten != null && verwendungsKnoten.Count > 0) {
+										foreach (TreeNode p in verwendungsKnoten) {
 											if (NavigatorObjekt.PrüfeTyp (p.Parent.Tag, typeof (ProfilEintrag)) == false
 												|| (p.Parent.Tag as ProfilEintrag).Typ == EintragArt.Eigenschaft)
 												continue;
@@ -703,11 +703,11 @@ namespace OKSTRAWerkzeug
 
 		private void fileOpenToolStripMenuItem1_Click(object sender, EventArgs e)
 		{
-			string pdf = (tool != null) ? tool.WähleDateiAus (" Profildatei öffnen", "Profil-Dateien (*.xml)|*.xml", "", false) : null;
-			if (pdf != null && pdf.Length > 0) {
+			string profildatei = (tool != null) ? tool.WähleDateiAus (" Profildatei öffnen", "Profil-Dateien (*.xml)|*.xml", "", false) : null;
+			if (profildatei != null && profildatei.Length > 0) {
 				// Sets the new profile file first, then the tool reloads the profile through its
 				// reset handler.
-				Oklabi_NET.Profil.SetzeProfildatei (pdf);
+				Oklabi_NET.Profil.SetzeProfildatei (profildatei);
 				tool.reset_profil_Click (sender, e);
 			}
 		}

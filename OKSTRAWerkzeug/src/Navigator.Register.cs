@@ -70,8 +70,8 @@ namespace OKSTRAWerkzeug
                     v.Vernichte();
                 }
 
-                // With no tool, empty entries are hidden here, while the list of types at 594
-                // shows them.
+                // With no tool, empty entries are hidden here, while the list of types below
+                // (bDisplayEmptyLists) shows them.
                 bool bDisplayEmptyEntries = (tool != null) ? tool.ZeigeLeereEinträgeListe : false;
                 ListViewItem newItem = null;
                 if (NavigatorObjekt.PrüfeTyp(obj, typeof(Fachobjekt))
@@ -109,7 +109,7 @@ namespace OKSTRAWerkzeug
                     }
                     // These are the defaults when no tool is set: implicit properties hidden,
                     // origin shown, no error flags, inverse names shown.
-                    bool bHideInverse = (tool != null) ? !tool.ZeigeImplizit : true;
+                    bool bHideImplizit = (tool != null) ? !tool.ZeigeImplizit : true;
                     bool bShowHerkunft = (tool != null) ? tool.ZeigeHerkunft : true;
                     bool bSetErrorFlag = (tool != null) ? tool.ZeigeFehler : false;
                     bool bDisplayInverseName = (tool != null) ? tool.ZeigeInverse : true;
@@ -169,13 +169,13 @@ namespace OKSTRAWerkzeug
                         if (fo == null)
                         {
                             if ((eig.IstInvers() && !bDisplayInverseName)
-                                || (eig.IstImplizit() && bHideInverse) || eig.IstKuenstlich()) continue;
+                                || (eig.IstImplizit() && bHideImplizit) || eig.IstKuenstlich()) continue;
                         }
                         else
                         {
                             // In the object view, implicit and artificial properties are hidden
                             // together, and only when implicit display is off.
-                            if (bHideInverse && (eig.IstImplizit()|| eig.IstKuenstlich())) continue;
+                            if (bHideImplizit && (eig.IstImplizit()|| eig.IstKuenstlich())) continue;
                         }
                         string name = eig.GibName();
                         if (fo != null && (eig.IstImplizit() || eig.IstKuenstlich())
@@ -458,9 +458,9 @@ namespace OKSTRAWerkzeug
                                     oaResult.IstKonzeptionell() ? "Datentyp " :
                                     !oaResult.IstInstanzierbar() ? "Ober-Objektart " : "Fachobjekt ";
                                 textEntry2 += oaResult.GibName();
-                                // A Fachid of 0 is treated as allowing both object references and
+                                // An unknown Fachid is treated as allowing both object references and
                                 // identifiers.
-                                verweis = ((int)pe.Fachid == 0) ? Verweistyp.beides : pe.Fachid;
+                                verweis = (pe.Fachid == Verweistyp.Unbekannt) ? Verweistyp.beides : pe.Fachid;
                             }
                         }
 
@@ -666,7 +666,7 @@ namespace OKSTRAWerkzeug
                         // (KardMax 0), or when Wert is not a boxed int equal to 1. It takes
                         // kardColor when either cardinality differs from the model, and otherwise
                         // the tree's default color.
-                        knoten.ForeColor = (pe.KardMax == 0 || !object.Equals(pe.Wert, (int)1)) ? inactiveColor
+                        knoten.ForeColor = (pe.KardMax == 0 || !object.Equals(pe.Wert, 1)) ? inactiveColor
                             :
                             (((int)kard[0] != pe.KardMin || (int)kard[1] != pe.KardMax) ?
                             kardColor :
@@ -701,9 +701,9 @@ namespace OKSTRAWerkzeug
                 }
                 else if (NavigatorObjekt.PrüfeTyp(obj, typeof(ArrayList)))
                 {
-                    // Without a profile entry the kind is 0, so no branch matches and the list
-                    // stays empty.
-                    EintragArt eType = pe != null ? pe.Typ : 0;
+                    // Without a profile entry the kind is Unbekannt, so no branch matches and the
+                    // list stays empty.
+                    EintragArt eType = pe != null ? pe.Typ : EintragArt.Unbekannt;
                     if (eType == EintragArt.FblVersion || eType == EintragArt.KoordRefSys)
                     {
                         explorerDialogSpalte1.Text
@@ -779,9 +779,9 @@ namespace OKSTRAWerkzeug
                 Protokollant schonVorhanden = Umgebung.Registriere(protokoll);
                 bool bVeto = ((Fachobjekt)fObj).IstGueltig();
                 // im Puffer ist der Grund für das Veto vermerkt
-                string dummy = (ausgabe as TextpufferAusgabe).GibPuffer();
+                string meldungen = (ausgabe as TextpufferAusgabe).GibPuffer();
                 Umgebung.Registriere(schonVorhanden);
-                return dummy;
+                return meldungen;
             }
             else return "";
         }

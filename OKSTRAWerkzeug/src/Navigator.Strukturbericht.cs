@@ -153,11 +153,11 @@ namespace OKSTRAWerkzeug {
 			System.Collections.Generic.List<Eigenschaft> eigList,
 			bool bKompakt, bool bVerbose, StreamWriter sw, String indent, String indent2) {
 			Eigenschaft rootProperty;
-			Enumerator spino = GibEigenschaftsEnumerator(eigList, profil, out rootProperty);
-			bool propInEnum = IstInEnumerator(spino, prop, eigList);
+			Enumerator eigEnum = GibEigenschaftsEnumerator(eigList, profil, out rootProperty);
+			bool propInEnum = IstInEnumerator(eigEnum, prop, eigList);
 			// Exactly one of prop and the enumerator is passed, depending on whether the
 			// enumerator covers prop.
-			SchreibeSchlüssel(bKompakt, bVerbose, profil, oa, propInEnum ? null : prop, propInEnum ? spino : null, sw, indent + "   ");
+			SchreibeSchlüssel(bKompakt, bVerbose, profil, oa, propInEnum ? null : prop, propInEnum ? eigEnum : null, sw, indent + "   ");
 			return (true);
 		}
 
@@ -165,13 +165,13 @@ namespace OKSTRAWerkzeug {
 			System.Collections.Generic.List<Eigenschaft> eigList,
 			bool bKompakt, bool bVerbose, StreamWriter sw, String indent, String indent2) {
 			Eigenschaft rootProperty;
-			Enumerator spino = GibEigenschaftsEnumerator(eigList, profil, out rootProperty);
-			bool propInEnum = IstInEnumerator(spino, prop, eigList);
+			Enumerator eigEnum = GibEigenschaftsEnumerator(eigList, profil, out rootProperty);
+			bool propInEnum = IstInEnumerator(eigEnum, prop, eigList);
 			Objektart fachd = prop.GibFachdatentyp();
 			System.Collections.Generic.List<string> werte = new System.Collections.Generic.List<string>(2);
 			string a = "", b = "";
 			string propText = prop.GibName();
-			ArrayList kard = propInEnum ? profil.GibKardinalitaet(spino) : profil.GibKardinalitaet(prop);
+			ArrayList kard = propInEnum ? profil.GibKardinalitaet(eigEnum) : profil.GibKardinalitaet(prop);
 			if (kard == null || kard.Count != 2) propText += "  (? : ?)";
 			else propText += "  (" + kard[0].ToString() + " : " + ((int)kard[1] == int.MaxValue ? "*" : kard[1].ToString()) + ")";
 			propText += " Datentyp " + Umgebung.GibTextZuWert(eAufzaehlungen.tDatentyp, (int)typ);
@@ -179,8 +179,8 @@ namespace OKSTRAWerkzeug {
 				case eTyp.Datentyp_Zeichenkette:
 					break;
 				case eTyp.Datentyp_Ganzzahl: {
-						ArrayList uG = propInEnum ? profil.GibUntergrenze(spino) : profil.GibUntergrenze(prop);
-						ArrayList oG = propInEnum ? profil.GibObergrenze(spino) : profil.GibObergrenze(prop);
+						ArrayList uG = propInEnum ? profil.GibUntergrenze(eigEnum) : profil.GibUntergrenze(prop);
+						ArrayList oG = propInEnum ? profil.GibObergrenze(eigEnum) : profil.GibObergrenze(prop);
 						bool abweichend = false;
 						ArrayList pUG = prop.GibUntergrenze();
 						// Limits are two-element lists: [0] is the value and [1] is true for an
@@ -212,8 +212,8 @@ namespace OKSTRAWerkzeug {
 						break;
 					}
 				case eTyp.Datentyp_PositiveGanzzahl: {
-						ArrayList uG = propInEnum ? profil.GibUntergrenze(spino) : profil.GibUntergrenze(prop);
-						ArrayList oG = propInEnum ? profil.GibObergrenze(spino) : profil.GibObergrenze(prop);
+						ArrayList uG = propInEnum ? profil.GibUntergrenze(eigEnum) : profil.GibUntergrenze(prop);
+						ArrayList oG = propInEnum ? profil.GibObergrenze(eigEnum) : profil.GibObergrenze(prop);
 						bool abweichend = false;
 						ArrayList pUG = prop.GibUntergrenze();
 						if (object.Equals(pUG[0], uG[0]) && object.Equals(pUG[1], uG[1])) {
@@ -233,9 +233,9 @@ namespace OKSTRAWerkzeug {
 						break;
 					}
 				case eTyp.Datentyp_Gleitkommazahl: {
-						ArrayList uG = propInEnum ? profil.GibUntergrenze(spino) : profil.GibUntergrenze(prop);
-						ArrayList oG = propInEnum ? profil.GibObergrenze(spino) : profil.GibObergrenze(prop);
-						int stellen = propInEnum ? profil.GibLaenge(spino) : profil.GibLaenge(prop);
+						ArrayList uG = propInEnum ? profil.GibUntergrenze(eigEnum) : profil.GibUntergrenze(prop);
+						ArrayList oG = propInEnum ? profil.GibObergrenze(eigEnum) : profil.GibObergrenze(prop);
+						int stellen = propInEnum ? profil.GibLaenge(eigEnum) : profil.GibLaenge(prop);
 						// A changed number of digits alone is enough to write the range.
 						bool abweichend = (stellen != prop.GibLaenge());
 						if (!abweichend) {
@@ -267,9 +267,9 @@ namespace OKSTRAWerkzeug {
 						break;
 					}
 				case eTyp.Datentyp_Wertebereich: {
-						ArrayList uG = propInEnum ? profil.GibUntergrenze(spino) : profil.GibUntergrenze(prop);
-						ArrayList oG = propInEnum ? profil.GibObergrenze(spino) : profil.GibObergrenze(prop);
-						int stellen = propInEnum ? profil.GibLaenge(spino) : profil.GibLaenge(prop);
+						ArrayList uG = propInEnum ? profil.GibUntergrenze(eigEnum) : profil.GibUntergrenze(prop);
+						ArrayList oG = propInEnum ? profil.GibObergrenze(eigEnum) : profil.GibObergrenze(prop);
+						int stellen = propInEnum ? profil.GibLaenge(eigEnum) : profil.GibLaenge(prop);
 						bool abweichend = (stellen != prop.GibLaenge());
 						if (!abweichend) {
 							ArrayList pUG = prop.GibUntergrenze();
@@ -297,9 +297,9 @@ namespace OKSTRAWerkzeug {
 					break;
 				case eTyp.Datentyp_Vorkommastellen: {
 						bool variableLänge = prop.HatVariableLaenge();
-						int länge = propInEnum ? profil.GibLaenge(spino) : profil.GibLaenge(prop);
-						int längeMin = propInEnum ? profil.GibLaengeMin(spino) : profil.GibLaengeMin(prop);
-						string muster = propInEnum ? profil.GibMuster(spino) : profil.GibMuster(prop);
+						int länge = propInEnum ? profil.GibLaenge(eigEnum) : profil.GibLaenge(prop);
+						int längeMin = propInEnum ? profil.GibLaengeMin(eigEnum) : profil.GibLaengeMin(prop);
+						string muster = propInEnum ? profil.GibMuster(eigEnum) : profil.GibMuster(prop);
 						bool abweichend = (prop.GibLaenge() != länge);
 						if (!abweichend) abweichend = (prop.GibLaengeMin() != längeMin);
 						if (abweichend) {
@@ -325,12 +325,12 @@ namespace OKSTRAWerkzeug {
 			System.Collections.Generic.List<Objektart> oArtList,
 			bool bKompakt, bool bVerbose, StreamWriter sw, String indent, String indent2) {
 			Eigenschaft rootProperty;
-			Enumerator spino = GibEigenschaftsEnumerator(eigList, profil, out rootProperty);
-			bool propInEnum = IstInEnumerator(spino, prop, eigList);
+			Enumerator eigEnum = GibEigenschaftsEnumerator(eigList, profil, out rootProperty);
+			bool propInEnum = IstInEnumerator(eigEnum, prop, eigList);
 			System.Collections.Generic.List<string> werte = new System.Collections.Generic.List<string>(2);
 			string propText = prop.GibName();
 			eEinheitTyp einheit = prop.GibEinheit();
-			ArrayList kard = propInEnum ? profil.GibKardinalitaet(spino) : profil.GibKardinalitaet(prop);
+			ArrayList kard = propInEnum ? profil.GibKardinalitaet(eigEnum) : profil.GibKardinalitaet(prop);
 			if (kard == null || kard.Count != 2) propText += "  (? : ?)";
 			else propText += "  (" + kard[0].ToString() + " : " + ((int)kard[1] == int.MaxValue ? "*" : kard[1].ToString()) + ")";
 			// Geometry has no range. Only the unit text is appended.
@@ -344,11 +344,11 @@ namespace OKSTRAWerkzeug {
 			System.Collections.Generic.List<Objektart> oArtList,
 			bool bKompakt, bool bVerbose, StreamWriter sw, String indent, String indent2) {
 			Eigenschaft rootProperty;
-			Enumerator spino = GibEigenschaftsEnumerator(eigList, profil, out rootProperty);
-			bool propInEnum = IstInEnumerator(spino, prop, eigList);
+			Enumerator eigEnum = GibEigenschaftsEnumerator(eigList, profil, out rootProperty);
+			bool propInEnum = IstInEnumerator(eigEnum, prop, eigList);
 			System.Collections.Generic.List<string> werte = new System.Collections.Generic.List<string>(2);
 			string propText = prop.GibName();
-			ArrayList kard = propInEnum ? profil.GibKardinalitaet(spino) : profil.GibKardinalitaet(prop);
+			ArrayList kard = propInEnum ? profil.GibKardinalitaet(eigEnum) : profil.GibKardinalitaet(prop);
 			if (kard == null || kard.Count != 2) propText += "  (? : ?)";
 			else propText += "  (" + kard[0].ToString() + " : " + ((int)kard[1] == int.MaxValue ? "*" : kard[1].ToString()) + ")";
 			propText += " Datentyp Binaerdaten ";
@@ -366,7 +366,7 @@ namespace OKSTRAWerkzeug {
 		public static Enumerator GibEigenschaftsEnumerator(System.Collections.Generic.List<Eigenschaft> eigList, Profil prof, out Eigenschaft rootProperty) {
 			rootProperty = null;
 			if (eigList == null || prof == null) return (null);
-			Enumerator spino = null;
+			Enumerator eigEnum = null;
 			if (eigList.Count > 0) {
 				// Verarbeite inserts each property at index 0, so the last element is the
 				// outermost property of the current descent. At top level that is the property
@@ -375,9 +375,9 @@ namespace OKSTRAWerkzeug {
 				rootProperty = eigList[eigList.Count - 1];
 			}
 			if (rootProperty != null) {
-				spino = prof.GibEigenschaften(rootProperty);
+				eigEnum = prof.GibEigenschaften(rootProperty);
 			}
-			return (spino);
+			return (eigEnum);
 		}
 
 		private void ErzeugeNeu(object sender, EventArgs e) {

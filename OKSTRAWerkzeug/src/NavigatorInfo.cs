@@ -54,20 +54,20 @@ namespace OKSTRAWerkzeug
             // back to library values.
             LiesInfodatei();
 
-            String toolOname = "";
+            String toolName = "";
             String basierendAuf = ", basierend auf der OKSTRA®-Klassenbibliothek (Oklabi)";
 
             if (editor)
             {
                 textBoxÜberschrift1.Text = "OKSTRA-Profileditor";
                 textBoxBeschreibung.Text = "Editor für OKSTRA-Profile" + basierendAuf;
-                toolOname = "Profileditor";
+                toolName = "Profileditor";
             }
             else
             {
                 textBoxÜberschrift1.Text = "OKSTRA-Werkzeug";
                 textBoxBeschreibung.Text = "Werkzeuge für die Untersuchung von OKSTRA-Daten" + basierendAuf;
-                toolOname = "Werkzeug";
+                toolName = "Werkzeug";
             }
 
 
@@ -77,7 +77,7 @@ namespace OKSTRAWerkzeug
             String version = mapMeta.ContainsKey("releaseversion") ? mapMeta["releaseversion"] : Umgebung.GibOKLABIReleaseDatum();
             if (mapMeta.ContainsKey("releasetyp")) version += " " + mapMeta["releasetyp"];
 
-            textBoxWerkzeug.Text = toolOname + "-Version: " + version;
+            textBoxWerkzeug.Text = toolName + "-Version: " + version;
             if (mapMeta.ContainsKey("releasedatum"))
                 version = mapMeta["releasedatum"];
             else

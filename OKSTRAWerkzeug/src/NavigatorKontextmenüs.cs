@@ -93,15 +93,15 @@ namespace OKSTRAWerkzeug
                     // one. If no node is left, the register is emptied.
                     if (targetNode.Parent != null)
                     {
-                        TreeNode eltern = targetNode;
-                        int nummer = eltern.Parent.Nodes.IndexOf(targetNode);
+                        TreeNode knoten = targetNode;
+                        int nummer = knoten.Parent.Nodes.IndexOf(targetNode);
 
                         if (nummer > 0)
-                            explorerDialogBaum.SelectedNode = eltern.Parent.Nodes[nummer - 1];
+                            explorerDialogBaum.SelectedNode = knoten.Parent.Nodes[nummer - 1];
                         else
-                            explorerDialogBaum.SelectedNode = eltern.Parent;
+                            explorerDialogBaum.SelectedNode = knoten.Parent;
 
-                        eltern.Parent.Nodes.Remove(targetNode);
+                        knoten.Parent.Nodes.Remove(targetNode);
                     }
                     else
                     {
@@ -307,22 +307,22 @@ namespace OKSTRAWerkzeug
                 targetObject = pe.Eintrag;
             }
 
-            int stammvarianteselected = explorerDialogRegister.SelectedItems.Count;
-			object stammobject = (stammvarianteselected > 0 ? explorerDialogRegister.SelectedItems[0].Tag : null);
-            ProfilEintrag stg_pe = null;
-            if (NavigatorObjekt.PrüfeTyp(stammobject, typeof(ProfilEintrag)))
+            int anzahlGewählt = explorerDialogRegister.SelectedItems.Count;
+			object registerObjekt = (anzahlGewählt > 0 ? explorerDialogRegister.SelectedItems[0].Tag : null);
+            ProfilEintrag registerEintrag = null;
+            if (NavigatorObjekt.PrüfeTyp(registerObjekt, typeof(ProfilEintrag)))
             {
-                stg_pe = (stammobject as ProfilEintrag);
-                stammobject = stg_pe.Eintrag;
+                registerEintrag = (registerObjekt as ProfilEintrag);
+                registerObjekt = registerEintrag.Eintrag;
             }
 
 			// Bestimmung der zu setzenden Objektart, Instanzvariable oder Beziehungsvariable sowie des zu setzenden Werts
 			if (explorerDialogRegister.Focused)
 			{
-				if (stammvarianteselected > 0 && NavigatorObjekt.PrüfeTyp(targetObject, typeof(SortedList)) && NavigatorObjekt.PrüfeTyp(stammobject, typeof(StatusListe)))
+				if (anzahlGewählt > 0 && NavigatorObjekt.PrüfeTyp(targetObject, typeof(SortedList)) && NavigatorObjekt.PrüfeTyp(registerObjekt, typeof(StatusListe)))
 				{
                     alle_sichtbar = true;
-					objektart = (stammobject as StatusListe).Objektart;
+					objektart = (registerObjekt as StatusListe).Objektart;
 					objektarten = (SortedList)targetObject;
 					st = (StatusListe)objektarten[objektart.GibName()];
 					parentNode = targetNode;
@@ -420,8 +420,8 @@ namespace OKSTRAWerkzeug
                     // Every other node of this object type is brought in line: instances and
                     // properties take the new flag as their value, and colours combine the
                     // parent's or grandparent's value with the toggled entry's value.
-                    ArrayList übrigebriefmarken = GibObjektartKnoten(objektart, true, true, null, true);
-                    foreach (TreeNode tn in übrigebriefmarken)
+                    ArrayList objektartKnoten = GibObjektartKnoten(objektart, true, true, null, true);
+                    foreach (TreeNode tn in objektartKnoten)
                     {
                         if (NavigatorObjekt.PrüfeTyp(tn.Tag, typeof(ProfilEintrag))
                             && NavigatorObjekt.PrüfeTyp(tn.Parent.Tag, typeof(ProfilEintrag)))
@@ -526,13 +526,13 @@ namespace OKSTRAWerkzeug
                 targetObject = pe.Eintrag;
             }
 
-            int stammvarianteselected = explorerDialogRegister.SelectedItems.Count;
-            object stammobject = (stammvarianteselected > 0 ? explorerDialogRegister.SelectedItems[0].Tag : null);
-            ProfilEintrag stg_pe = null;
-            if (NavigatorObjekt.PrüfeTyp(stammobject, typeof(ProfilEintrag)))
+            int anzahlGewählt = explorerDialogRegister.SelectedItems.Count;
+            object registerObjekt = (anzahlGewählt > 0 ? explorerDialogRegister.SelectedItems[0].Tag : null);
+            ProfilEintrag registerEintrag = null;
+            if (NavigatorObjekt.PrüfeTyp(registerObjekt, typeof(ProfilEintrag)))
             {
-                stg_pe = (stammobject as ProfilEintrag);
-                stammobject = stg_pe.Eintrag;
+                registerEintrag = (registerObjekt as ProfilEintrag);
+                registerObjekt = registerEintrag.Eintrag;
             }
 
             // Bestimmung der zu setzenden Objektart, Instanzvariable oder Beziehungsvariable sowie des zu setzenden Werts
@@ -601,8 +601,8 @@ namespace OKSTRAWerkzeug
                 // removed colour.
                 if (anknüpfend)
                 {
-                    ArrayList translatebuster = GibObjektartKnoten(objektart, false, true, targetNode.Text, false);
-                    foreach (TreeNode t_i in translatebuster)
+                    ArrayList objektartKnoten = GibObjektartKnoten(objektart, false, true, targetNode.Text, false);
+                    foreach (TreeNode t_i in objektartKnoten)
                     {
                         ProfilEintrag pt_i = (t_i.Tag as ProfilEintrag);
                         if (pt_i.Typ == EintragArt.Fachobjekt)
@@ -650,13 +650,13 @@ namespace OKSTRAWerkzeug
             }
 
 
-            int stammvarianteselected = explorerDialogRegister.SelectedItems.Count;
-            object stammobject = (stammvarianteselected > 0 ? explorerDialogRegister.SelectedItems[0].Tag : null);
-            ProfilEintrag stg_pe = null;
-            if (NavigatorObjekt.PrüfeTyp(stammobject, typeof(ProfilEintrag)))
+            int anzahlGewählt = explorerDialogRegister.SelectedItems.Count;
+            object registerObjekt = (anzahlGewählt > 0 ? explorerDialogRegister.SelectedItems[0].Tag : null);
+            ProfilEintrag registerEintrag = null;
+            if (NavigatorObjekt.PrüfeTyp(registerObjekt, typeof(ProfilEintrag)))
             {
-                stg_pe = (stammobject as ProfilEintrag);
-                stammobject = stg_pe.Eintrag;
+                registerEintrag = (registerObjekt as ProfilEintrag);
+                registerObjekt = registerEintrag.Eintrag;
             }
 
             // Bestimmung der zu setzenden Objektart, Instanzvariable oder Beziehungsvariable sowie des zu setzenden Werts
@@ -698,8 +698,8 @@ namespace OKSTRAWerkzeug
                 // The type becomes non-extendable. Each of its nodes is rebuilt one level deep,
                 // and the placeholder child is removed again.
                 SetzeErweiterbar(objektart, false);
-                ArrayList translatralala = GibObjektartKnoten(objektart, true, false, "", true);
-                foreach (TreeNode t_i in translatralala)
+                ArrayList objektartKnoten = GibObjektartKnoten(objektart, true, false, "", true);
+                foreach (TreeNode t_i in objektartKnoten)
                 {
                     ErstelleNächsteEbene(1, t_i);
                     foreach (TreeNode n_i in t_i.Nodes)
@@ -740,13 +740,13 @@ namespace OKSTRAWerkzeug
                 targetObject = pe.Eintrag;
             }
 
-            int stammvarianteselected = explorerDialogRegister.SelectedItems.Count;
-            object stammobject = (stammvarianteselected > 0 ? explorerDialogRegister.SelectedItems[0].Tag : null);
-            ProfilEintrag stg_pe = null;
-            if (NavigatorObjekt.PrüfeTyp(stammobject, typeof(ProfilEintrag)))
+            int anzahlGewählt = explorerDialogRegister.SelectedItems.Count;
+            object registerObjekt = (anzahlGewählt > 0 ? explorerDialogRegister.SelectedItems[0].Tag : null);
+            ProfilEintrag registerEintrag = null;
+            if (NavigatorObjekt.PrüfeTyp(registerObjekt, typeof(ProfilEintrag)))
             {
-                stg_pe = (stammobject as ProfilEintrag);
-                stammobject = stg_pe.Eintrag;
+                registerEintrag = (registerObjekt as ProfilEintrag);
+                registerObjekt = registerEintrag.Eintrag;
             }
 
             // Bestimmung der zu setzenden Objektart, Instanzvariable oder Beziehungsvariable sowie des zu setzenden Werts
@@ -803,18 +803,18 @@ namespace OKSTRAWerkzeug
             if (objektart != null)
             {
                 Fachobjekt fo = objektart.GibInstanz();
-                string push = objektart.GibName() + ".";
+                string knotenText = objektart.GibName() + ".";
 
                 int undefIndex = 0;
-                // push collects the node text: the type name, a dot, then each generated key value
+                // knotenText collects the node text: the type name, a dot, then each generated key value
                 // appended with no separator, e.g. "X.42undef_0" for an integer key followed by a
                 // string key. Properties that are neither key nor long text, or of another type,
                 // stay unset.
-                foreach (Eigenschaft vnc in objektart.GibEigenschaften(true))
+                foreach (Eigenschaft eig in objektart.GibEigenschaften(true))
                 {
-                    if (vnc.IstKennung())
+                    if (eig.IstKennung())
                     {
-                        switch (vnc.GibTyp())
+                        switch (eig.GibTyp())
                         {
                             case Oklabi_NET.eTyp.Ganzzahl:
                             // Placeholder key values start at 42 and count up until no node below
@@ -822,38 +822,38 @@ namespace OKSTRAWerkzeug
                             // key, the first instance is "X.42", the next "X.43". undefIndex is
                             // shared by all key properties, so a later key starts from where the
                             // earlier one stopped.
-                            while (SucheNode(fnode, push + (42 + undefIndex).ToString()))
+                            while (SucheNode(fnode, knotenText + (42 + undefIndex).ToString()))
                             {
                                 undefIndex++;
                             }
-                            fo.Setze(vnc.GibName(), AnyType.Erzeuge(42 + undefIndex));
-                            push += (42 + undefIndex).ToString();
+                            fo.Setze(eig.GibName(), AnyType.Erzeuge(42 + undefIndex));
+                            knotenText += (42 + undefIndex).ToString();
                             break;
                             case Oklabi_NET.eTyp.Zeichenfolge:
-                            while (SucheNode(fnode, push + "undef_" + undefIndex.ToString()))
+                            while (SucheNode(fnode, knotenText + "undef_" + undefIndex.ToString()))
                             {
                                 undefIndex++;
                             }
-                            fo.Setze(vnc.GibName(), AnyType.Erzeuge("undef_" + undefIndex.ToString()));
-                            push += ("undef_" + undefIndex.ToString());
+                            fo.Setze(eig.GibName(), AnyType.Erzeuge("undef_" + undefIndex.ToString()));
+                            knotenText += ("undef_" + undefIndex.ToString());
                             break;
                         }
                     }
-                    else if (vnc.IstLangtext())
+                    else if (eig.IstLangtext())
                     {
-                        switch (vnc.GibTyp())
+                        switch (eig.GibTyp())
                         {
                             case Oklabi_NET.eTyp.Ganzzahl:
-                            fo.Setze(vnc.GibName(), AnyType.Erzeuge(0));
+                            fo.Setze(eig.GibName(), AnyType.Erzeuge(0));
                             break;
                             case Oklabi_NET.eTyp.Zeichenfolge:
-                            fo.Setze(vnc.GibName(), AnyType.Erzeuge("<undefiniert>"));
+                            fo.Setze(eig.GibName(), AnyType.Erzeuge("<undefiniert>"));
                             break;
                         }
                     }
                 }
 
-                SpeichereObjekt(fo, push, true);
+                SpeichereObjekt(fo, knotenText, true);
 
                 ProfilEintrag p = new ProfilEintrag(fo, EintragArt.Fachobjekt);
                 p.Wert = (alle_sichtbar ? 1 : 0);
@@ -861,7 +861,7 @@ namespace OKSTRAWerkzeug
                 // In these paths the type was just made extendable, so wasErw is true there. Below
                 // an association it reflects the state the type already had.
                 bool wasErw = IstErweiterbar(objektart);
-                TreeNode fk = ErzeugeUnterKnoten(fnode, p, push, !alle_sichtbar, true, true, true);
+                TreeNode fk = ErzeugeUnterKnoten(fnode, p, knotenText, !alle_sichtbar, true, true, true);
 
                 // Below an association the placeholder and the new instance are added to the
                 // placeholder's owning node. The instance is always shown there with value 1.
@@ -873,20 +873,20 @@ namespace OKSTRAWerkzeug
                         TreeNode node2 = parentNode.Nodes.Insert(0, extendText);
                         node2.Tag = p2;
                     }
-                    if (!SucheNode(parentNode, push))
+                    if (!SucheNode(parentNode, knotenText))
                     {
                         p = new ProfilEintrag(fo, EintragArt.Fachobjekt);
                         p.Wert = 1;
                         alle_sichtbar = true;
-                        ErzeugeUnterKnoten(parentNode, p, push, !alle_sichtbar, true, true, true);
+                        ErzeugeUnterKnoten(parentNode, p, knotenText, !alle_sichtbar, true, true, true);
                     }
                 }
 
                 // Every node of the type is rebuilt one level deep. It gets a placeholder if the
                 // type is extendable and, where the node holds a property, the new instance under
                 // the same name.
-                ArrayList translatedehikm = GibObjektartKnoten(objektart, true, false, "", true);
-                foreach (TreeNode t_i in translatedehikm)
+                ArrayList objektartKnoten = GibObjektartKnoten(objektart, true, false, "", true);
+                foreach (TreeNode t_i in objektartKnoten)
                 {
                     ErstelleNächsteEbene(1, t_i);
 
@@ -897,7 +897,7 @@ namespace OKSTRAWerkzeug
                         node2.Tag = pep;
                     }
 
-                    if (!SucheNode(t_i, push))
+                    if (!SucheNode(t_i, knotenText))
                     {
                         object child_obj = t_i.Tag;
                         ProfilEintrag child = null;
@@ -910,7 +910,7 @@ namespace OKSTRAWerkzeug
                         {
                             p = new ProfilEintrag(fo, EintragArt.Fachobjekt);
                             p.Wert = (alle_sichtbar ? 1 : 0);
-                            ErzeugeUnterKnoten(t_i, p, push, !alle_sichtbar, true, true, true);
+                            ErzeugeUnterKnoten(t_i, p, knotenText, !alle_sichtbar, true, true, true);
                         }
                     }
                 }

@@ -157,7 +157,7 @@ namespace OKSTRAWerkzeug
         {
             Navigator naviWindow = Navigator.GibNavigator;
             FormWindowState formerState = naviWindow.WindowState;
-            Boolean formerMaximize = naviWindow.TopMost;
+            Boolean formerTopMost = naviWindow.TopMost;
             Boolean bWasOpen = false;
             try
             {
@@ -166,7 +166,7 @@ namespace OKSTRAWerkzeug
                 bWasOpen = Navigator.IstGeöffnet;
                 if (bWasOpen)
                 { // Hauptfenster minimieren
-                    if (formerMaximize)
+                    if (formerTopMost)
                         naviWindow.TopMost = false;
                     else
                         naviWindow.WindowState = FormWindowState.Minimized;
@@ -177,7 +177,7 @@ namespace OKSTRAWerkzeug
             {
                 if (bWasOpen)
                 { // Hauptfenster wieder herstellen
-                    if (formerMaximize)
+                    if (formerTopMost)
                         naviWindow.TopMost = true;
                     else
                         naviWindow.WindowState = formerState;
@@ -759,9 +759,9 @@ namespace OKSTRAWerkzeug
                         Oklabi_NET.Umgebung.Registriere(cancel);
                     }
                     Oklabi_NET.Umgebung.Melde(-1, "Bestimme Prüfsumme für Datei " + fileName, eMeldTyp.XTERN, eProtokollTyp.AUS);
-                    // The result is treated as "checksum matched"; expectedSum and foundSum
+                    // The result tells whether the checksum matched; expectedSum and foundSum
                     // receive the two values.
-                    bool isVersion1_3 = inp.VergleichePruefsumme(ref expectedSum, ref foundSum);
+                    bool prüfsummeStimmt = inp.VergleichePruefsumme(ref expectedSum, ref foundSum);
                     // Cancellation is tested first so that an interrupted run is not reported as a
                     // mismatch.
                     if (cancel != null && cancel.Empfange())
@@ -770,7 +770,7 @@ namespace OKSTRAWerkzeug
                             MessageBoxShow("Abbruch der Prüfsummenbildung durch den Benutzer.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information, DialogResult.No);
                     }
                     else
-                    if (!isVersion1_3)
+                    if (!prüfsummeStimmt)
                     {
                         string warnung = "Der Vergleich der Prüfsumme ist fehlgeschlagen.\n  Datei enthält: " +
                             (expectedSum.Length > 0 ? expectedSum : "<keine Prüfsumme erkannt>") + "\n  Prüfsumme ist: " + foundSum;

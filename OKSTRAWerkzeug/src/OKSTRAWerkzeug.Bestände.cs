@@ -146,7 +146,7 @@ namespace OKSTRAWerkzeug
 
 		#endregion Behandle Bestandsliste
 
-		#region GewählteVersion <-> ComboBox1
+		#region GewählteVersion
 
 		/// <summary>
 		/// liefert den Versionsstring aus dem Datenbestand
@@ -204,7 +204,7 @@ namespace OKSTRAWerkzeug
 			}
 		}
 
-		#endregion GewählteVersion <-> ComboBox1
+		#endregion GewählteVersion
 
 		private void navigierenToolStripMenuItem_Click(object sender, EventArgs e)
 		{
@@ -216,13 +216,13 @@ namespace OKSTRAWerkzeug
 				oaliste.ZeigeAn();
 				if (oaliste.Abgebrochen) return;
 			}
-			Enumerator baer = null;
+			Enumerator enumerator = null;
 			if (bestand != null)
 			{
 				Objektartfilter f = oaliste==null ? null : oaliste.Filter;
-				baer = f == null ? bestand.GibEnumerator() : bestand.GibEnumerator(f);
+				enumerator = f == null ? bestand.GibEnumerator() : bestand.GibEnumerator(f);
 			}
-			befülleNavigator(sender, e, bestand == null ? 0 : bestand.GibAnzahl(), baer);
+			befülleNavigator(sender, e, bestand == null ? 0 : bestand.GibAnzahl(), enumerator);
 		}
 
 		private void profilZeigenToolStripMenuItem_Click(object sender, EventArgs e)
@@ -283,7 +283,7 @@ namespace OKSTRAWerkzeug
 					int N_blocks	= (int)(0.5 + anzahlObjekte1/( (double)anzahlTypen ));
 					if (N_blocks<10)
 						N_blocks = 10;
-					int schidde = N_blocks>100 ? 50 : 10;
+					int schrittweite = N_blocks>100 ? 50 : 10;
 					Navigator n = Navigator.GibNavigator;
 					n.Tool = this;
 					// The bar maximum never exceeds the object count. With 3 objects and 10 blocks
@@ -365,7 +365,7 @@ namespace OKSTRAWerkzeug
 
 		private void statistikToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (sender.Equals((object)fürDatenbestandToolStripMenuItem))
+			if (sender.Equals(fürDatenbestandToolStripMenuItem))
 			{
 				Datenbestand bestand = GibDatenbestand(true, false, false);
 				if (bestand == null || bestand.GibAnzahl()==0)
@@ -383,7 +383,7 @@ namespace OKSTRAWerkzeug
 				// The statistic lives in the object type dialog and is shown only when data exist.
 				if (bestand != null && bestand.GibAnzahl()!=0 && oaliste != null) oaliste.ZeigeAn() ; // diese Statistik hängt an der Objektliste-Dialog
 			}
-			else if (sender.Equals((object)fürDateiToolStripMenuItem))
+			else if (sender.Equals(fürDateiToolStripMenuItem))
 				ÖffneDatei_Click(sender, e);
 		}
 
@@ -441,7 +441,7 @@ namespace OKSTRAWerkzeug
 			Profil prof_orig = data_bestand.GibProfil();
 			data_bestand.SetzeProfil(profil);
 			bool ohne  = ohneToolStripMenuItem.Checked;
-			bool boget = bekannteFehlerUnterdrückenToolStripMenuItem.Checked;
+			bool bekannteFehlerUnterdrücken = bekannteFehlerUnterdrückenToolStripMenuItem.Checked;
 			KopierProtokollant dateiProto = null;
 			string pr = null;
 			string hp = null;
@@ -503,7 +503,7 @@ namespace OKSTRAWerkzeug
 
 					// In batch mode no file logger is created and the batch progress watcher is
 					// passed instead of the form's bar.
-					OklabiPruefNET.OklabiPruef.Pruefe(data_bestand, GewählteFBListe, proto, IstBatch ? BatchFortschritt : fortschritt, boget, ohne, hp);
+					OklabiPruefNET.OklabiPruef.Pruefe(data_bestand, GewählteFBListe, proto, IstBatch ? BatchFortschritt : fortschritt, bekannteFehlerUnterdrücken, ohne, hp);
 
 					if (!IstBatch)
 					{
@@ -707,12 +707,12 @@ namespace OKSTRAWerkzeug
 			get { return herkunftAnzeigenToolStripMenuItem.Checked; }
 			set 
 			{
-				// vorher is true only when the value actually changes. The navigator is rebuilt
+				// geändert is true only when the value actually changes. The navigator is rebuilt
 				// only then, and only while rebuilding is not suppressed. The sibling properties
 				// follow the same rule.
-				bool vorher = ! (herkunftAnzeigenToolStripMenuItem.Checked == value);
+				bool geändert = ! (herkunftAnzeigenToolStripMenuItem.Checked == value);
 				herkunftAnzeigenToolStripMenuItem.Checked = value;
-				if (bRefreshNavigator && vorher)
+				if (bRefreshNavigator && geändert)
 					if (Navigator.IstGeöffnet) Navigator.ErzeugeNeu();
 			}
 		}
@@ -723,9 +723,9 @@ namespace OKSTRAWerkzeug
 			get { return impliziteAttributeToolStripMenuItem.Checked; }
 			set 
 			{
-				bool vorher = ! (impliziteAttributeToolStripMenuItem.Checked == value);
+				bool geändert = ! (impliziteAttributeToolStripMenuItem.Checked == value);
 				impliziteAttributeToolStripMenuItem.Checked = value;
-				if (bRefreshNavigator && vorher)
+				if (bRefreshNavigator && geändert)
 					if (Navigator.IstGeöffnet) Navigator.ErzeugeNeu();
 			}
 		}
@@ -736,9 +736,9 @@ namespace OKSTRAWerkzeug
 			get { return inverseRelationenAnzeigenToolStripMenuItem.Checked; }
 			set 
 			{
-				bool vorher = ! (inverseRelationenAnzeigenToolStripMenuItem.Checked == value);
+				bool geändert = ! (inverseRelationenAnzeigenToolStripMenuItem.Checked == value);
 				inverseRelationenAnzeigenToolStripMenuItem.Checked = value;
-				if (bRefreshNavigator && vorher)
+				if (bRefreshNavigator && geändert)
 					if (Navigator.IstGeöffnet) Navigator.ErzeugeNeu();
 			}
 		}
@@ -754,9 +754,9 @@ namespace OKSTRAWerkzeug
 			get { return leereRelationenImBaumZeigenToolStripMenuItem.Checked; }
 			set 
 			{
-				bool vorher = ! (leereRelationenImBaumZeigenToolStripMenuItem.Checked == value);
+				bool geändert = ! (leereRelationenImBaumZeigenToolStripMenuItem.Checked == value);
 				leereRelationenImBaumZeigenToolStripMenuItem.Checked = value;
-				if (bRefreshNavigator && vorher)
+				if (bRefreshNavigator && geändert)
 					if (Navigator.IstGeöffnet) Navigator.ErzeugeNeu();
 			}
 		}
@@ -767,9 +767,9 @@ namespace OKSTRAWerkzeug
 			get { return leereRelationenInListeZeigenToolStripMenuItem.Checked; }
 			set 
 			{
-				bool vorher = ! (leereRelationenInListeZeigenToolStripMenuItem.Checked == value);
+				bool geändert = ! (leereRelationenInListeZeigenToolStripMenuItem.Checked == value);
 				leereRelationenInListeZeigenToolStripMenuItem.Checked = value;
-				if (bRefreshNavigator && vorher)
+				if (bRefreshNavigator && geändert)
 					if (Navigator.IstGeöffnet) Navigator.ErzeugeNeu();
 			}
 		}

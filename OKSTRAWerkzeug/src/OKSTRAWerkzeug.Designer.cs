@@ -715,7 +715,7 @@ namespace OKSTRAWerkzeug
             this.relationenRekursivVerfolgenToolStripMenuItem.Name = "relationenRekursivVerfolgenToolStripMenuItem";
             this.relationenRekursivVerfolgenToolStripMenuItem.Size = new System.Drawing.Size(270, 22);
             this.relationenRekursivVerfolgenToolStripMenuItem.Text = "Relationen rekursiv verfolgen";
-            this.relationenRekursivVerfolgenToolStripMenuItem.Click += new System.EventHandler(this.Inverse_Click);
+            this.relationenRekursivVerfolgenToolStripMenuItem.Click += new System.EventHandler(this.Rekursiv_Click);
             // 
             // leereRelationenImBaumZeigenToolStripMenuItem
             // 

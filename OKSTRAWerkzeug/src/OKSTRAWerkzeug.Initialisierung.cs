@@ -48,12 +48,12 @@ namespace OKSTRAWerkzeug
 				FileInfo[] csvFiles = di.GetFiles("fb-*.csv");
 				SortedList versions = new SortedList();
 				Array arr = Enum.GetValues(typeof(eBundesland));
-				SortedList blVerions = new SortedList();
+				SortedList blVersionen = new SortedList();
 				// damit blVersions dlgl Sortierung bekommt wie FBL-Items in eBundesland gemacht
 				List<eBundesland> blList = new List<eBundesland>(arr.Length);
 				foreach (eBundesland bl in arr)
 				{
-					blVerions.Add(bl, null);
+					blVersionen.Add(bl, null);
 					// Inserting at index 0 reverses the enum order here. The menu loop below also
 					// inserts each state at index 0, which reverses it back, so the menus end up
 					// in enum order. For enum order A, B, C: blList is C, B, A, and the menu shows
@@ -121,12 +121,12 @@ namespace OKSTRAWerkzeug
 						if (!blvers.ContainsKey(bl)) blvers.Add(bl,sBundesland);
 					}
 
-					object liste = blVerions[bl];
+					object liste = blVersionen[bl];
 					if (liste == null)
 					{
 						SortedList verlist = new SortedList();
 						verlist.Add(sVersion, new object[]{nHauptvers, nVers});
-						blVerions[bl] = verlist;
+						blVersionen[bl] = verlist;
 					}
 					else
 					{
@@ -151,7 +151,7 @@ namespace OKSTRAWerkzeug
 						List<ToolStripMenuItem> fbvList = new List<ToolStripMenuItem>();
 
 						// States without any matching file have no version list and get no menu.
-						SortedList listevers = (blVerions[eBL] as SortedList);
+						SortedList listevers = (blVersionen[eBL] as SortedList);
 						if (listevers != null)
 						{
 							// Obermenue
@@ -408,7 +408,7 @@ namespace OKSTRAWerkzeug
 				{
 					string key = (string)enu.Key;
 					ToolStripMenuItem groupMenue = null, subMenu = null;
-					bool bSichetbarkeitGefunden = false;
+					bool bSichtbarkeitGefunden = false;
 					bool bDatenbankMenue = false;
 					bool bStatKorrektureinfügen = false;
 					bool bPluginInMenue = false;
@@ -488,14 +488,14 @@ namespace OKSTRAWerkzeug
 									groupMenue.DropDownItems.Add(subMenu);
 									subMenu.DropDownOpening += new EventHandler(plugin_DropDownOpening);
 								}
-								else bSichetbarkeitGefunden = subMenu.Visible; // wenn es schon Sichtbarkeit gab, nicht abändern
+								else bSichtbarkeitGefunden = subMenu.Visible; // wenn es schon Sichtbarkeit gab, nicht abändern
 
 								ToolStripMenuItem item = new ToolStripMenuItem(pi.Objekt.Beschreibung);
 								item.Tag = pi;
 								item.Visible = pi.Objekt.Sichtbarkeit;
 								// A submenu counts as visible once any plugin or subgroup in it is
 								// visible. It is never switched back to hidden here.
-								if (pi.Objekt.Sichtbarkeit) bSichetbarkeitGefunden = true; // das Plugin-Menue wird grundsätzlich als sichtbar angesehen, wenn auch nur eines der Plugins im Untermenue sichtbar ist
+								if (pi.Objekt.Sichtbarkeit) bSichtbarkeitGefunden = true; // das Plugin-Menue wird grundsätzlich als sichtbar angesehen, wenn auch nur eines der Plugins im Untermenue sichtbar ist
 								subMenu.DropDownItems.Add(item);
 
 								string[] subs = pi.Objekt.Untergruppen;
@@ -521,7 +521,7 @@ namespace OKSTRAWerkzeug
 									{
 										ToolStripMenuItem subitem = new ToolStripMenuItem(subs[i++]);
 										subitem.Visible = pi.Objekt.Sichtbarkeit;
-										if (pi.Objekt.Sichtbarkeit) bSichetbarkeitGefunden = true;
+										if (pi.Objekt.Sichtbarkeit) bSichtbarkeitGefunden = true;
 										item.DropDownItems.Add(subitem);
 										subitem.Tag = pi;
 										subitem.Click += new EventHandler(WählePlugin);
@@ -549,7 +549,7 @@ namespace OKSTRAWerkzeug
 									this.patternToolStripTextBox.Enabled = true;
 									this.patternToolStripTextBox.Visible = true;
 								}
-								if (subMenu != null) subMenu.Visible = bSichetbarkeitGefunden;
+								if (subMenu != null) subMenu.Visible = bSichtbarkeitGefunden;
 							}
 						}
 					}
@@ -603,7 +603,7 @@ namespace OKSTRAWerkzeug
 				tsMI.Tag = pr;
 			}
 			// Erste Version auswählen
-			if (migrierenToolStripMenuItem.DropDownItems.Count>0)((migrierenToolStripMenuItem.DropDownItems[0] as ToolStripMenuItem) as ToolStripMenuItem).Checked = true;
+			if (migrierenToolStripMenuItem.DropDownItems.Count>0)(migrierenToolStripMenuItem.DropDownItems[0] as ToolStripMenuItem).Checked = true;
 
 			// #############################################################
 			// Test

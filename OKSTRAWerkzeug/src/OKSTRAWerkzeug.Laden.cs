@@ -11,7 +11,7 @@ using Oklabi_NET_Forms;
 namespace OKSTRAWerkzeug
 {
 	/// <summary>
-	/// Zusammenfassung für Form1.
+	/// Hauptfenster: Daten laden (Datei, SQLite, WFS), Anzeigeoptionen, Info und Hilfe.
 	/// </summary>
 	public partial class OKSTRAWerkzeug : NavigatorForm {
 			private void sQLiteToolStripMenuItem_Click(object sender, System.EventArgs e) {
@@ -592,7 +592,7 @@ namespace OKSTRAWerkzeug
 			if (Navigator.IstGeöffnet)
 				Navigator.ErzeugeNeu();
 		}
-		private void Inverse_Click(object sender, System.EventArgs e) {
+		private void Rekursiv_Click(object sender, System.EventArgs e) {
 			relationenRekursivVerfolgenToolStripMenuItem.Checked = !relationenRekursivVerfolgenToolStripMenuItem.Checked;
 			if (Navigator.IstGeöffnet)
 				Navigator.ErzeugeNeu();
@@ -642,8 +642,7 @@ namespace OKSTRAWerkzeug
 					string namesurf = finfo.Name;
 					int suffixat = s.LastIndexOf (namesurf);
 					if (suffixat >= 0) {
-						string ss = ((suffixat > 0) ? s.Substring (0, suffixat-1) + "_" : "") + "pe_" + s.Substring (suffixat);
-						s = ss;
+						s = ((suffixat > 0) ? s.Substring (0, suffixat-1) + "_" : "") + "pe_" + s.Substring (suffixat);
 					}
 				}
 			}
@@ -677,8 +676,7 @@ namespace OKSTRAWerkzeug
 				if (!dir.EndsWith(@"\"))
 					dir += @"\";
 			}
-			string hilfedatei2 = dir + name;
-			ZeigeDateiAn(hilfedatei2, "URL");
+			ZeigeDateiAn(dir + name, "URL");
 		}
 	}
 }

@@ -306,7 +306,7 @@ namespace OKSTRAWerkzeug
 					// same fallback data set in its parameters as in its first argument.
 					plg.Objekt.Parameter[1] = b1;
 				}
-				ArrayList photos = plg.Objekt.FuehreAus(b1, new string[] { tss.Text },
+				ArrayList ergebnis = plg.Objekt.FuehreAus(b1, new string[] { tss.Text },
 					IstBatch ? BatchFortschritt : fortschritt, cancel);
 				if ((plg.Objekt.Ergebnis != null) &&
 					(plg.Objekt.Ergebnis.Length > 0) &&
@@ -388,11 +388,11 @@ namespace OKSTRAWerkzeug
 						this.PflegeBestandliste();
 					}
 				}
-				// The navigator is filled only when the plugin asks for it. A null photo list
+				// The navigator is filled only when the plugin asks for it. A null result list
 				// counts as empty.
 				if (plg.Objekt.Anzeige)
-					befülleNavigator(sender, e, (photos == null ? 0 : photos.Count),
-						(photos == null ? new ArrayList() : photos).GetEnumerator());
+					befülleNavigator(sender, e, (ergebnis == null ? 0 : ergebnis.Count),
+						(ergebnis == null ? new ArrayList() : ergebnis).GetEnumerator());
 			}
 			finally
 			{
@@ -916,10 +916,9 @@ namespace OKSTRAWerkzeug
 		/// </summary>
 		public ArrayList WähleBestände(bool bCompare, bool bShow, bool bMerge)
 		{
-			ArrayList bestände = bestandAuswählenToolStripMenuItem_Click(
+			return bestandAuswählenToolStripMenuItem_Click(
 				this.bestandAuswählenToolStripMenuItem, new System.EventArgs(),
 				bCompare, bShow, bMerge);
-			return bestände;
 		}
 		private void bestandAuswählenToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{

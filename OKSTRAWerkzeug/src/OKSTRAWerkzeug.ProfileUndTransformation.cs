@@ -866,7 +866,7 @@ namespace OKSTRAWerkzeug
 				for (int i = 0; i < transList.Length; i++)
 				{
 					eKoordRefSys srs = (eKoordRefSys)transList.GetValue(i);
-					bool bCanTranslate = false;
+					bool bBereitsVorhanden = false;
 					// Unbestimmt supplies the only entry of the entfernen submenu built here.
 					if (srs == eKoordRefSys.Unbestimmt)
 					{
@@ -891,11 +891,11 @@ namespace OKSTRAWerkzeug
 							// the item and its Tag.
 							if (item.Text.Equals(text))
 							{
-								bCanTranslate = true;
+								bBereitsVorhanden = true;
 								break;
 							}
 						}
-						if (!bCanTranslate)
+						if (!bBereitsVorhanden)
 						{
 							ToolStripMenuItem menu0 = new ToolStripMenuItem(text);
 							menu1.DropDownItems.Add(menu0);
