@@ -652,15 +652,15 @@ namespace OKSTRAWerkzeug {
                                     short_option = true;
                                     break;
                                 }
-                                string tnd = args[j++];
+                                string korrektur = args[j++];
                                 // Both targets are matched by prefix of the value. "m" gives "m"
                                 // and "k" or "km" gives "km". A value that fits both resolves to
                                 // "m_2_km".
-                                if ("m_2_km".StartsWith(tnd.ToLower()) || "km_2_m".StartsWith(tnd.ToLower())) {
-                                    string korr = "m_2_km".StartsWith(tnd.ToLower()) ? "m" : "km";
+                                if ("m_2_km".StartsWith(korrektur.ToLower()) || "km_2_m".StartsWith(korrektur.ToLower())) {
+                                    string korr = "m_2_km".StartsWith(korrektur.ToLower()) ? "m" : "km";
                                     oper.Korrektur = korr;
                                 } else {
-                                    Melde("Ungültiger Parameter für Korrektur angegeben " + tnd, eMeldTyp.Fehler);
+                                    Melde("Ungültiger Parameter für Korrektur angegeben " + korrektur, eMeldTyp.Fehler);
                                     b = false;
                                 }
                             } else if ("migriere".StartsWith(opt)) {
@@ -915,17 +915,17 @@ namespace OKSTRAWerkzeug {
                                     short_option = true;
                                     break;
                                 }
-                                string thds = args[j++];
+                                string threads = args[j++];
                                 if (oper != null) {
                                     try {
-                                        int tdss = int.Parse(thds);
-                                        if (oper.Threads >= 0 && (!(oper.Threads.Equals(tdss))))
+                                        int anzahlThreads = int.Parse(threads);
+                                        if (oper.Threads >= 0 && (!(oper.Threads.Equals(anzahlThreads))))
                                             Melde("Threadanzahl mehrfach angegeben, ignoriere " + 
                                                 oper.Threads.ToString(), eMeldTyp.Warnung);
-                                        oper.Threads = tdss;
+                                        oper.Threads = anzahlThreads;
                                     } catch (Exception ex) {
                                         string tmp = ex.Message;
-                                        Melde("Ungültige Threadanzahl angegeben: " + thds, eMeldTyp.Fehler);
+                                        Melde("Ungültige Threadanzahl angegeben: " + threads, eMeldTyp.Fehler);
                                         b = false;
                                     }
                                 } else {

@@ -38,15 +38,15 @@ namespace OKSTRAWerkzeug
                 {
                     // The operation uses -1 for "not set". Any value other than 1, including -1,
                     // asks for false here.
-                    if (!(alteEinst_bLokaleId == (oper.LokaleId == 1)))
+                    if (!(alteEinst_bLokaleId == (oper.LokaleId == Identifikatoren.KeepLocal)))
                     {
                         passeTemporärAn = true;
-                        Umgebung.SetzeEinstellung<bool>(eEinstellung.bLokaleId, oper.LokaleId == 1);
+                        Umgebung.SetzeEinstellung<bool>(eEinstellung.bLokaleId, oper.LokaleId == Identifikatoren.KeepLocal);
                     }
-                    if (!(alteEinst_bTextPool == (oper.Textpool == 1)))
+                    if (!(alteEinst_bTextPool == (oper.Textpool == Texte.KeepPool)))
                     {
                         passeTemporärAn = true;
-                        Umgebung.SetzeEinstellung<bool>(eEinstellung.bTextPool, oper.Textpool == 1);
+                        Umgebung.SetzeEinstellung<bool>(eEinstellung.bTextPool, oper.Textpool == Texte.KeepPool);
                     }
                 }
                 // -99 is the Operation default for "no thread count given". It maps to 0 both in

@@ -43,11 +43,11 @@ namespace OKSTRAWerkzeug
                     "\nreducegeometry=" + (oper.Reduzieren ? "true" : "false");
                 // The lokal and textpool lines are written only for the value 1. Otherwise the key
                 // is left out entirely.
-                if (oper.LokaleId == 1)
+                if (oper.LokaleId == Identifikatoren.KeepLocal)
                 {
                     dbConfig += "\nlokal=true";
                 }
-                if (oper.Textpool == 1)
+                if (oper.Textpool == Texte.KeepPool)
                 {
                     dbConfig += "\ntextpool=true";
                 }

@@ -32,8 +32,7 @@ namespace OKSTRAWerkzeug
                     "\nschema=" + (oper.Schema != null ? oper.Schema : "public") + "\nport=" + oper.Port.ToString() +
                     "\nuser=" + oper.User + "\npassword=" + oper.Pass + "\nthreads=" + (oper.Threads == -99 ? 0 : oper.Threads).ToString() +
                     "\nverbose=false";
-                Profil prof = oper.Profil;
-                tool.BatchDbImport(dbConfig, prof, oper.Fortschritt);
+                tool.BatchDbImport(dbConfig, oper.Profil, oper.Fortschritt);
                 return true;
             }
             catch (Exception exc)

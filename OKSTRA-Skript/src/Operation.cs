@@ -668,8 +668,8 @@ namespace OKSTRAWerkzeug
                         if (profildatei != null)
                         {
                             string profdName = aktProf.GibDateiname();
-                            System.IO.FileInfo apdf = new System.IO.FileInfo(profdName);
-                            if (apdf.FullName.Equals(profildatei.FullName))
+                            System.IO.FileInfo aktProfDatei = new System.IO.FileInfo(profdName);
+                            if (aktProfDatei.FullName.Equals(profildatei.FullName))
                                 if (nurProfildateinameAngegeben || aktProf.GibName().Equals(Profilname))
                                     if (profilZwischen == null)
                                         profilZwischen = aktProf;

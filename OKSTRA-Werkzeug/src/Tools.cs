@@ -76,7 +76,6 @@ namespace OKSTRAWerkzeug
                 Application.ThreadException += new ThreadExceptionEventHandler(RundownExceptionCatcher);
                 // Anwendung über den Fehler informieren
                 Exception e = ex.Exception;
-                Type t = e.GetType();
                 // Failures while locating or opening the error log are swallowed so the user
                 // dialog below still appears.
                 try

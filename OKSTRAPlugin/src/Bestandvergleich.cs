@@ -40,27 +40,27 @@ namespace OKSTRAPlugin
 			if (Parameter != null && Parameter.Length > 2 && Parameter[2] != null && Parameter[2].GetType()==typeof(Datenbestand)) bsOld		= (Datenbestand)Parameter[2];
 			Profil pr = null;
 			if (Parameter != null && Parameter.Length > 3 && Parameter[3] != null && Parameter[3].GetType()==typeof(Profil)) pr		= (Profil)Parameter[3];
-			OKSTRAWerkzeug.OKSTRAWerkzeug  hui = null;
-			if (Parameter != null && Parameter.Length > 4 && Parameter[4] != null && Parameter[4].GetType()==typeof(OKSTRAWerkzeug.OKSTRAWerkzeug)) hui		= (OKSTRAWerkzeug.OKSTRAWerkzeug)Parameter[4];
+			OKSTRAWerkzeug.OKSTRAWerkzeug  werkz = null;
+			if (Parameter != null && Parameter.Length > 4 && Parameter[4] != null && Parameter[4].GetType()==typeof(OKSTRAWerkzeug.OKSTRAWerkzeug)) werkz		= (OKSTRAWerkzeug.OKSTRAWerkzeug)Parameter[4];
 			try
 			{
 				OKSTRAWerkzeug.Datenquelle dqNew = null;
 				OKSTRAWerkzeug.Datenquelle dqOld = null;
-				if (hui != null)
+				if (werkz != null)
 				{
-					hui.MultiBestand = true;
+					werkz.MultiBestand = true;
 					// Asks repeatedly until at least two datasets are loaded or the user answers
 					// No.
-					while((hui.BestandListe == null || hui.BestandListe.Count<2)){
+					while((werkz.BestandListe == null || werkz.BestandListe.Count<2)){
 						if (OKSTRAWerkzeug.OKSTRAWerkzeug.MessageBoxShow("Es sind keine zwei Datenbestände geladen. Wollen Sie einen weiteren Datenbestand laden?", "Datenbestand laden?", MessageBoxButtons.YesNo, MessageBoxIcon.Question, DialogResult.No) == DialogResult.No) break;
-						hui.LadeOkstraDatei(this, null, null);
+						werkz.LadeOkstraDatei(this, null, null);
 					}
 				}
-				if (hui != null && hui.BestandListe != null && hui.BestandListe.Count>1)
+				if (werkz != null && werkz.BestandListe != null && werkz.BestandListe.Count>1)
 				{
 					// The first chosen source becomes the new (master) side, the second the old
 					// side. Chosen sources override the datasets passed in Parameter.
-					ArrayList liste = hui.WähleBestände(true, false, false);
+					ArrayList liste = werkz.WähleBestände(true, false, false);
 					if (liste != null && liste.Count>1)
 					{
 						dqNew = (OKSTRAWerkzeug.Datenquelle)liste[0];

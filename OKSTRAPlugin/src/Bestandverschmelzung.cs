@@ -907,7 +907,7 @@ namespace OKSTRAPlugin
 							Enumerator it = v.GibEnumerator();
 					        while ( it.MoveNext() )
 					        {
-				            	Fachobjekt fVal = (Fachobjekt)it.GibObjekt<Fachobjekt>();
+				            	Fachobjekt fVal = it.GibObjekt<Fachobjekt>();
 				            	// Empty sub-signatures are skipped so that unset or already
 				            	// visited objects add nothing.
 				            	string s = Signatur( fVal, cntrlMap );

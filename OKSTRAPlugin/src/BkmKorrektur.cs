@@ -38,7 +38,6 @@ namespace OKSTRAPlugin
             ArrayList argumentrückgabe = new ArrayList();
             if (bestand != null)
             {
-                string argument = (parms != null && parms.Length > 0) ? parms[0] : "";
 
                 try
                 {
@@ -89,13 +88,13 @@ namespace OKSTRAPlugin
                                     {
                                         continue;
                                     }
-                                    Enumerator aribtER = standortAttribut.GibEnumerator();
+                                    Enumerator referenzEnum = standortAttribut.GibEnumerator();
                                     Fachobjekt standort = null;
                                     // Only the first referenced object is followed. Any further
                                     // references are ignored.
-                                    while (aribtER.MoveNext())
+                                    while (referenzEnum.MoveNext())
                                     {
-                                        standort = (Fachobjekt)aribtER.Current;
+                                        standort = (Fachobjekt)referenzEnum.Current;
                                         break;
                                     }
                                     if (standort == null)
@@ -107,29 +106,29 @@ namespace OKSTRAPlugin
                                     {
                                         continue;
                                     }
-                                    aribtER = standortAttribut.GibEnumerator();
-                                    Fachobjekt stoBasis = null;
-                                    while (aribtER.MoveNext())
+                                    referenzEnum = standortAttribut.GibEnumerator();
+                                    Fachobjekt abschnittOderAst = null;
+                                    while (referenzEnum.MoveNext())
                                     {
-                                        stoBasis = (Fachobjekt)aribtER.Current;
+                                        abschnittOderAst = (Fachobjekt)referenzEnum.Current;
                                         break;
                                     }
-                                    if (stoBasis == null)
+                                    if (abschnittOderAst == null)
                                     {
                                         continue;
                                     }
                                     // The section-to-road attribute is named differently in major
                                     // version 1 than in later versions.
-                                    standortAttribut = stoBasis.Gib((hauptversion == 1 ? "gehoert_zu_Strasse" : "zu_Strasse"));
+                                    standortAttribut = abschnittOderAst.Gib((hauptversion == 1 ? "gehoert_zu_Strasse" : "zu_Strasse"));
                                     if (standortAttribut.IstUnbelegt() || standortAttribut.GibTyp() != eTyp.Fachtypanfang)
                                     {
                                         continue;
                                     }
-                                    aribtER = standortAttribut.GibEnumerator();
+                                    referenzEnum = standortAttribut.GibEnumerator();
                                     Fachobjekt strasse = null;
-                                    while (aribtER.MoveNext())
+                                    while (referenzEnum.MoveNext())
                                     {
-                                        strasse = (Fachobjekt)aribtER.Current;
+                                        strasse = (Fachobjekt)referenzEnum.Current;
                                         break;
                                     }
                                     if (strasse == null)
@@ -153,17 +152,17 @@ namespace OKSTRAPlugin
                                         AnyType blocknummer = AnyType.Erzeuge("00000000");
                                         block.Setze("Blocknummer", blocknummer);
                                         blocknummer.Vernichte();
-                                        AnyType arbeitsSeite = AnyType.Erzeuge(strasse);
-                                        block.FuegeHinzu("auf_Strasse", arbeitsSeite);
-                                        arbeitsSeite.Vernichte();
+                                        AnyType strasseWert = AnyType.Erzeuge(strasse);
+                                        block.FuegeHinzu("auf_Strasse", strasseWert);
+                                        strasseWert.Vernichte();
                                         // Block verbuchen
                                         blöcke[intern] = block;
                                     }
                                     // The record is linked to the block before the block has been
                                     // moved into the collection.
-                                    AnyType blockernummer = AnyType.Erzeuge(block);
-                                    fo.FuegeHinzu("in_Block",blockernummer);
-                                    blockernummer.Vernichte();
+                                    AnyType blockWert = AnyType.Erzeuge(block);
+                                    fo.FuegeHinzu("in_Block",blockWert);
+                                    blockWert.Vernichte();
                                     // Counts only records that actually received a block.
                                     anzahl++;
                                 }

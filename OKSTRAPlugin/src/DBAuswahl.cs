@@ -84,7 +84,7 @@ namespace OKSTRAPlugin
                 if (listeEinst != null && listeEinst.Count > 0)
                 {
                     // When a setting was stored several times, the last entry wins.
-                    eintrag = (((string)listeEinst[listeEinst.Count - 1]).ToLower());
+                    eintrag = (listeEinst[listeEinst.Count - 1].ToLower());
                     // Any other value leaves the current encoding selection unchanged.
                     if (eintrag == "utf8" || eintrag == "utf-8") comboBoxKodierung.SelectedIndex = 0;
                     else if (eintrag == "latin1" || eintrag == "iso-8859-1") comboBoxKodierung.SelectedIndex = 1;
@@ -94,7 +94,7 @@ namespace OKSTRAPlugin
                 {
                     // A value that does not parse falls back to 2; any parsed value other than 3
                     // also yields 2D via the setter.
-                    try { Dimension = Int32.Parse((string)listeEinst[listeEinst.Count - 1]); }
+                    try { Dimension = Int32.Parse(listeEinst[listeEinst.Count - 1]); }
                     catch (Exception e)
                     {
                         string dummy = e.Message;
@@ -106,13 +106,12 @@ namespace OKSTRAPlugin
                 {
                     try
                     {
-                        int refsys = Int32.Parse((string)listeEinst[listeEinst.Count - 1]);
+                        int refsys = Int32.Parse(listeEinst[listeEinst.Count - 1]);
                         // A stored system is applied only when its text contains no "<"; otherwise
                         // the current selection stays.
                         if (Umgebung.GibTextZuWert(eAufzaehlungen.KoordRefSys, refsys).IndexOf("<") < 0)
                         {
-                            eKoordRefSys refSys = (eKoordRefSys)refsys;
-                            comboBoxSRS.SelectedValue = refSys;
+                            comboBoxSRS.SelectedValue = (eKoordRefSys)refsys;
                         }
                     }
                     catch (Exception e)
@@ -124,7 +123,7 @@ namespace OKSTRAPlugin
                 listeEinst = meta.GibBenutzerEinstellung("genericgeometry");
                 if (listeEinst != null && listeEinst.Count > 0)
                 {
-                    eintrag = (((string)listeEinst[listeEinst.Count - 1]).ToLower());
+                    eintrag = (listeEinst[listeEinst.Count - 1].ToLower());
                     // Accepts "1", "t", "j", "ja" or "true" in any case; every other value
                     // unchecks the box.
                     checkBoxGeometry.Checked = eintrag == "1" || eintrag == "t" || eintrag == "j" || eintrag == "ja" || eintrag == "true";
@@ -132,13 +131,13 @@ namespace OKSTRAPlugin
                 listeEinst = meta.GibBenutzerEinstellung("express");
                 if (listeEinst != null && listeEinst.Count > 0)
                 {
-                    eintrag = (((string)listeEinst[listeEinst.Count - 1]).ToLower());
+                    eintrag = (listeEinst[listeEinst.Count - 1].ToLower());
                     checkBoxExpress.Checked = eintrag == "1" || eintrag == "t" || eintrag == "j" || eintrag == "ja" || eintrag == "true";
                 }
                 listeEinst = meta.GibBenutzerEinstellung("reducegeometry");
                 if (listeEinst != null && listeEinst.Count > 0)
                 {
-                    eintrag = (((string)listeEinst[listeEinst.Count - 1]).ToLower());
+                    eintrag = (listeEinst[listeEinst.Count - 1].ToLower());
                     checkBoxGeoReduz.Checked = eintrag == "1" || eintrag == "t" || eintrag == "j" || eintrag == "ja" || eintrag == "true";
                 }
                 // The stored "overwrite" flag only decides whether an existing log file is
@@ -147,7 +146,7 @@ namespace OKSTRAPlugin
                 listeEinst = meta.GibBenutzerEinstellung("overwrite");
                 if (listeEinst != null && listeEinst.Count > 0)
                 {
-                    eintrag = (((string)listeEinst[listeEinst.Count - 1]).ToLower());
+                    eintrag = (listeEinst[listeEinst.Count - 1].ToLower());
                     overwrite = eintrag == "1" || eintrag == "t" || eintrag == "j" || eintrag == "ja" || eintrag == "true";
                 }
                 
@@ -155,7 +154,7 @@ namespace OKSTRAPlugin
                 eintrag = "";
                 if (listeEinst != null && listeEinst.Count > 0)
                 {
-                    eintrag = ((string)listeEinst[listeEinst.Count - 1]).Trim();
+                    eintrag = (listeEinst[listeEinst.Count - 1]).Trim();
                     FileInfo fi = new FileInfo(eintrag);
                     try
                     {

@@ -545,9 +545,7 @@ namespace OKSTRAPlugin
         
         public NpgsqlCommand GetStatement(string sql)
         {
-            NpgsqlCommand statement = new NpgsqlCommand(sql, PGVerbindung);
-
-            return statement;
+            return new NpgsqlCommand(sql, PGVerbindung);
         }
 
         public int PGDatenÄndern(NpgsqlCommand befehl)

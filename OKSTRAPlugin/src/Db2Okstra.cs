@@ -686,7 +686,7 @@ namespace OKSTRAPlugin
                 }
                 if (listInfo.Count > 0)
                 {
-                    Objektinformation info = (Objektinformation)listInfo[0];
+                    Objektinformation info = listInfo[0];
                     listInfo.RemoveAt(0);
                     int tid = Thread.CurrentThread.ManagedThreadId;
                     DBVerbindung v = mapConnection[tid];
@@ -1146,11 +1146,11 @@ namespace OKSTRAPlugin
             AnyType id = null;
             AnyType wert = null;
             string idWert = "";
-            string objArtName = "";
+            string objektId = "";
             int poid = info.OA.GibOID();
-            string stmt_name = info.OA.GibName();
+            string objArtName = info.OA.GibName();
             Fachobjekt obj = null;
-            string tmp = "";
+            string suchKennung = "";
             for (int i = 0; i < info.Count; i++)
             {
                 Eigenschaft e = info.getProperty(i);
@@ -1166,9 +1166,9 @@ namespace OKSTRAPlugin
                         // The object id is the OID of the object class and the oid value joined by
                         // a dot. With class OID 17 and oid "abc", id is "17.abc" and the
                         // namespaced name searched later is "Oklabi.17.abc".
-                        objArtName = poid.ToString() + "." + idWert;
-                        id = AnyType.Erzeuge(objArtName);
-                        tmp = NAMESP + "." + objArtName;
+                        objektId = poid.ToString() + "." + idWert;
+                        id = AnyType.Erzeuge(objektId);
+                        suchKennung = NAMESP + "." + objektId;
                     }
                     continue;
                 }
@@ -1192,7 +1192,7 @@ namespace OKSTRAPlugin
                         if (_importGuard != null) _importGuard.WaitOne();
                         try
                         {
-                            info.Importeur.Uebernimm(NAMESP, id, stmt_name, eName, wert, false, true);
+                            info.Importeur.Uebernimm(NAMESP, id, objArtName, eName, wert, false, true);
                         }
                         finally
                         {
@@ -1204,7 +1204,7 @@ namespace OKSTRAPlugin
                         if (_importGuard != null) _importGuard.WaitOne();
                         try
                         {
-                            info.Importeur.Verknuepfe(NAMESP, id, stmt_name, eName,
+                            info.Importeur.Verknuepfe(NAMESP, id, objArtName, eName,
                                                     NAMESP, wert, assoz.GibName(), true);
                         }
                         finally
@@ -1227,7 +1227,7 @@ namespace OKSTRAPlugin
                             {
                                 string text = en.GibObjekt<string>();
                                 AnyType any = AnyType.Erzeuge( text );
-                                info.Importeur.Verknuepfe(NAMESP, id, stmt_name, eName,
+                                info.Importeur.Verknuepfe(NAMESP, id, objArtName, eName,
                                                             NAMESP, any, assozName, true);
                                 any.Vernichte();
                                 en.Weiter();
@@ -1246,15 +1246,15 @@ namespace OKSTRAPlugin
             }
             // Relations are read after all columns of the row, since they need id. A relation
             // problem makes the result false but does not undo the attributes already imported.
-            if (!exportiereRelationen(info.Verbindung, info.Version, idWert, stmt_name, info.OA, info.Importeur, id, info.Properties))
+            if (!exportiereRelationen(info.Verbindung, info.Version, idWert, objArtName, info.OA, info.Importeur, id, info.Properties))
             {
                 allesOk = false;
             }
             // obj is still null at this point in every case, so this always searches the object by
             // its namespaced name when an oid was found.
-            if (obj == null && tmp.Length > 0)
+            if (obj == null && suchKennung.Length > 0)
             {
-                obj = info.Bestand.Suche(tmp);
+                obj = info.Bestand.Suche(suchKennung);
                 if (obj != null)
                 {
                     obj.SetzeReferenz(false);
@@ -1801,15 +1801,14 @@ namespace OKSTRAPlugin
                         Objektart oa, DBImporteur imp, AnyType id, Hashtable properties)
         {
             bool allesOk = true;
-            // This flag is true while every role is known and turns false at the first unknown
-            // role. falscheZielobjekteBelegt is the reverse and turns true at the first unfit
-            // target.
-            bool falscheEigenschaftenBelegt = true;
+            // alleRollenBekannt turns false at the first unknown role, falscheZielobjekteBelegt
+            // turns true at the first unfit target.
+            bool alleRollenBekannt = true;
             bool falscheZielobjekteBelegt = false;
-            string fe = null;
-            string tochButsnish = "";
-            string fehlentscheidung = "";
-            string schluss = "";
+            string unbekannteRollen = null;
+            string verlangteZielart = "";
+            string falscheZiele = "";
+            string trenner = "";
             Npgsql.NpgsqlDataReader rs = null;
             // Quotes in id and class name are doubled so they stay inside the SQL literals. The
             // source match ignores case, and seqnr keeps the stored order of ordered relations.
@@ -1837,8 +1836,8 @@ namespace OKSTRAPlugin
                         string qsource = rs.GetString(3);  // ist objArtName
                         string qtarget = rs.GetString(4);
                         //das funktioniert nur, wenn properties vorher nach superclassen umgeformt ist.
-                        Eigenschaft egal = null;
-                        Objektart iufelg = null;
+                        Eigenschaft eig = null;
+                        Objektart assoziation = null;
 
                         bool wirdExportiert = true;
                         // properties holds only the explicit, non-artificial properties of the
@@ -1846,44 +1845,44 @@ namespace OKSTRAPlugin
                         // unknown.
                         if (!properties.ContainsKey(role))
                         {
-                            if (fe == null)
-                                fe = role;
-                            else fe += "," + role;
-                            tochButsnish = "";
-                            falscheEigenschaftenBelegt = false;
+                            if (unbekannteRollen == null)
+                                unbekannteRollen = role;
+                            else unbekannteRollen += "," + role;
+                            verlangteZielart = "";
+                            alleRollenBekannt = false;
                             wirdExportiert = false;
                         }
                         else
                         {
-                            egal = (Eigenschaft)properties[role];
-                            iufelg = egal.GibAssoziation();
-                            tochButsnish = iufelg == null ? "" : iufelg.GibName();
+                            eig = (Eigenschaft)properties[role];
+                            assoziation = eig.GibAssoziation();
+                            verlangteZielart = assoziation == null ? "" : assoziation.GibName();
                         }
                         Objektart targetKlass = Objektart.Gib(qtarget, oa.GibVersion());
                         string targetName = targetKlass.GibName();
                         // A target class that differs from the declared association is accepted
                         // when the association is one of its superclasses. Any other target is
                         // reported and not linked.
-                        if (tochButsnish.Length > 0 && tochButsnish != targetName)
+                        if (verlangteZielart.Length > 0 && verlangteZielart != targetName)
                         {
                             // Superklassen der Zielobjektart prüfen
                             ArrayList supers = new ArrayList();
                             Navigator.GibSuperklassen(targetKlass, ref supers);
-                            if (!supers.Contains(tochButsnish))
+                            if (!supers.Contains(verlangteZielart))
                             {
-                                fehlentscheidung += schluss + qtarget + "(verlangt:" + tochButsnish + ")";
-                                schluss = ", ";
+                                falscheZiele += trenner + qtarget + "(verlangt:" + verlangteZielart + ")";
+                                trenner = ", ";
                                 falscheZielobjekteBelegt = true;
                                 wirdExportiert = false;
                             }
                         }
                         // Relationen, deren Inverse geordnet ist, werden von der Gegenseite übernommen
-                        if (wirdExportiert && egal != null && !egal.IstGeordnet() && iufelg != null)
+                        if (wirdExportiert && eig != null && !eig.IstGeordnet() && assoziation != null)
                         {
-                            string inverse = egal.GibInverse();
+                            string inverse = eig.GibInverse();
 
-                            Eigenschaft iquelg = inverse.Length > 0 ? Eigenschaft.Gib(inverse, iufelg) : null;
-                            if (iquelg != null && iquelg.IstGeordnet())
+                            Eigenschaft inverseEig = inverse.Length > 0 ? Eigenschaft.Gib(inverse, assoziation) : null;
+                            if (inverseEig != null && inverseEig.IstGeordnet())
                                 wirdExportiert = false;
                         }
                         if (wirdExportiert)
@@ -1919,13 +1918,13 @@ namespace OKSTRAPlugin
             }
             // The message is written once per object, after the reader is closed, listing all
             // unknown roles and all unfit targets.
-            if (!falscheEigenschaftenBelegt || falscheZielobjekteBelegt)
+            if (!alleRollenBekannt || falscheZielobjekteBelegt)
             {
                 string meldung = "Probleme beim Auslesen von Relationen zum Fachobjekt mit der OID " + oid + ", Objektart " + oa.GibName();
-                if (!falscheEigenschaftenBelegt && fe != null)
-                    meldung += ", falsche Eigenschaftsnamen: " + fe;
-                if (falscheZielobjekteBelegt && fehlentscheidung != null)
-                    meldung += ", falsche Zielobjektart(en): " + fehlentscheidung;
+                if (!alleRollenBekannt && unbekannteRollen != null)
+                    meldung += ", falsche Eigenschaftsnamen: " + unbekannteRollen;
+                if (falscheZielobjekteBelegt && falscheZiele != null)
+                    meldung += ", falsche Zielobjektart(en): " + falscheZiele;
                 Umgebung.Melde(-1, meldung, eMeldTyp.ALLGEMEIN, eProtokollTyp.KEINE);
                 allesOk = false;
             }

@@ -6,7 +6,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Text;
 
-using DaBasE = Oklabi_NET;
 using OKSTRAW = OKSTRAWerkzeug;
 
 namespace OKSTRAPlugin
@@ -44,7 +43,7 @@ namespace OKSTRAPlugin
 		object[] parameter = null;
 		object[] ergebnis = null;
 
-		SortedDictionary<string, DaBasE::eKoordRefSys> mapSrs = new SortedDictionary<string, DaBasE::eKoordRefSys>();
+		SortedDictionary<string, Oklabi_NET.eKoordRefSys> mapSrs = new SortedDictionary<string, Oklabi_NET.eKoordRefSys>();
 		SortedDictionary<string, string> mapGrid = new SortedDictionary<string, string>();
 
 		string pattern = " : ";
@@ -63,8 +62,8 @@ namespace OKSTRAPlugin
 		/// </summary>
 		private void InitSrsAuswahl()
 		{
-			Array srs = Enum.GetValues(typeof(DaBasE::eKoordRefSys));
-			DaBasE::Transformierer transformierer = DaBasE::Umgebung.GibTransformierer();
+			Array srs = Enum.GetValues(typeof(Oklabi_NET.eKoordRefSys));
+			Oklabi_NET.Transformierer transformierer = Oklabi_NET.Umgebung.GibTransformierer();
 			int i = 0;
 			// Index 0 is a blank placeholder; the checks on Trim().Length and SelectedIndex > 0
 			// treat it as no selection.
@@ -72,11 +71,11 @@ namespace OKSTRAPlugin
 			comboBoxZiel.Items.Add(" ");
 			while (i < srs.Length)
 			{
-				DaBasE::eKoordRefSys t = (DaBasE::eKoordRefSys) srs.GetValue(i);
+				Oklabi_NET.eKoordRefSys t = (Oklabi_NET.eKoordRefSys) srs.GetValue(i);
 				bool unterstützt = false;
 				if (transformierer.IstUnterstuetzt(t))
 				{
-					string n = DaBasE::Umgebung.GibTextZuWert(DaBasE::eAufzaehlungen.Koord_Ref_Sys, (int) t);
+					string n = Oklabi_NET.Umgebung.GibTextZuWert(Oklabi_NET.eAufzaehlungen.Koord_Ref_Sys, (int) t);
 					// Several enum values can share one text; only the first is kept, and
 					// mapSrs.Add would throw on a repeated key.
 					foreach(Object o in comboBoxQuelle.Items)
@@ -104,7 +103,7 @@ namespace OKSTRAPlugin
 		/// </summary>
 		private void InitExisting()
 		{
-			string gitter = DaBasE::Umgebung.GibEinstellung<string>(DaBasE::eEinstellung.GridFiles);
+			string gitter = Oklabi_NET.Umgebung.GibEinstellung<string>(Oklabi_NET.eEinstellung.GridFiles);
 			mapGrid.Clear();
 			comboBoxExisting.Items.Clear();
 			comboBoxExisting.Items.Add(" ");
@@ -113,19 +112,19 @@ namespace OKSTRAPlugin
 			string[] grids = gitter.Split("&".ToCharArray());
 			foreach (string g in grids)
 			{
-				string[] asSring = g.Split("@".ToCharArray());
-				if (asSring.Length == 3)
+				string[] teile = g.Split("@".ToCharArray());
+				if (teile.Length == 3)
 				{
 					try
 					{
-						string sQuelle = DaBasE::Umgebung.GibTextZuWert(DaBasE::eAufzaehlungen.Koord_Ref_Sys, int.Parse(asSring[0]));
-						string sZiel = DaBasE::Umgebung.GibTextZuWert(DaBasE::eAufzaehlungen.Koord_Ref_Sys, int.Parse(asSring[1]));
+						string sQuelle = Oklabi_NET.Umgebung.GibTextZuWert(Oklabi_NET.eAufzaehlungen.Koord_Ref_Sys, int.Parse(teile[0]));
+						string sZiel = Oklabi_NET.Umgebung.GibTextZuWert(Oklabi_NET.eAufzaehlungen.Koord_Ref_Sys, int.Parse(teile[1]));
 						if (mapGrid.ContainsKey(sQuelle + pattern + sZiel))
-							mapGrid[sQuelle + pattern + sZiel] += "," + asSring[2];
+							mapGrid[sQuelle + pattern + sZiel] += "," + teile[2];
 						else
 						{
 							comboBoxExisting.Items.Add(sQuelle + pattern + sZiel);
-							mapGrid.Add(sQuelle + pattern + sZiel, asSring[2]);
+							mapGrid.Add(sQuelle + pattern + sZiel, teile[2]);
 						}
 					}
 					catch(Exception ex)
@@ -409,7 +408,7 @@ namespace OKSTRAPlugin
 			string item = comboBoxExisting.SelectedItem as string;
 			if (mapGrid.ContainsKey(item))
 			{
-				string sInstall = DaBasE::Umgebung.GibEinstellung<string>(DaBasE::eEinstellung.InstallDirOKSTRA);
+				string sInstall = Oklabi_NET.Umgebung.GibEinstellung<string>(Oklabi_NET.eEinstellung.InstallDirOKSTRA);
 				// The trailing backslash makes the stripped name relative, without a leading
 				// separator.
 				if (! sInstall.EndsWith("\\"))
@@ -464,7 +463,7 @@ namespace OKSTRAPlugin
 			if (base.Geändert)
 			{
 				// The setting is cleared first, so an empty mapGrid leaves it empty.
-				DaBasE::Umgebung.SetzeEinstellung<string>(DaBasE::eEinstellung.GridFiles, "");
+				Oklabi_NET.Umgebung.SetzeEinstellung<string>(Oklabi_NET.eEinstellung.GridFiles, "");
 				SortedDictionary<string, string>.Enumerator i = mapGrid.GetEnumerator();
 				string speicherung = "";
 				string trenner = "";
@@ -489,17 +488,17 @@ namespace OKSTRAPlugin
 						}
 					}
 				}
-				DaBasE::Umgebung.SetzeEinstellung<string>(DaBasE::eEinstellung.GridFiles, speicherung);
+				Oklabi_NET.Umgebung.SetzeEinstellung<string>(Oklabi_NET.eEinstellung.GridFiles, speicherung);
 			}
 			base.Speichere(o, a);
 		}
 
 		#region IPlugin member
 
-		public ArrayList FuehreAus(DaBasE::Datenbestand bestand, 
+		public ArrayList FuehreAus(Oklabi_NET.Datenbestand bestand, 
 									string[] parms, 
-									DaBasE::Fortschrittswaechter progress, 
-									DaBasE::Abbruchsignal cancel)
+									Oklabi_NET.Fortschrittswaechter progress, 
+									Oklabi_NET.Abbruchsignal cancel)
 		{
 			ArrayList meldungen = new ArrayList();
 
@@ -508,16 +507,16 @@ namespace OKSTRAPlugin
 			// Exact type checks: slot 1 or else 2 holds the data set, slot 3 the profile, slot 4
 			// the tool; subclasses are not accepted.
 			if (Parameter != null && Parameter.Length > 1 && Parameter[1] != null && 
-				Parameter[1].GetType() == typeof(DaBasE::Datenbestand))
-				bestand = (DaBasE::Datenbestand) Parameter[1];
+				Parameter[1].GetType() == typeof(Oklabi_NET.Datenbestand))
+				bestand = (Oklabi_NET.Datenbestand) Parameter[1];
 			if (bestand == null && Parameter != null && Parameter.Length > 2 && Parameter[2] != null && 
-				Parameter[2].GetType() == typeof(DaBasE::Datenbestand))
-				bestand = (DaBasE::Datenbestand) Parameter[2];
+				Parameter[2].GetType() == typeof(Oklabi_NET.Datenbestand))
+				bestand = (Oklabi_NET.Datenbestand) Parameter[2];
 
-			DaBasE::Profil profil = null;
+			Oklabi_NET.Profil profil = null;
 			if (Parameter != null && Parameter.Length > 3 && Parameter[3] != null &&
-				Parameter[3].GetType() == typeof(DaBasE::Profil))
-				profil = (DaBasE::Profil)Parameter[3];
+				Parameter[3].GetType() == typeof(Oklabi_NET.Profil))
+				profil = (Oklabi_NET.Profil)Parameter[3];
 
 			// Optionalen Übergabeparameter für OKSTRAWerkzeug beachten
 			tool = null;
@@ -547,29 +546,29 @@ namespace OKSTRAPlugin
 					sw.WriteLine();
 					try
 					{
-						DaBasE::ProjTransformierer pt = new DaBasE::ProjTransformierer();
-						DaBasE::Enumerator enu = bestand.GibEnumerator();
+						Oklabi_NET.ProjTransformierer pt = new Oklabi_NET.ProjTransformierer();
+						Oklabi_NET.Enumerator enu = bestand.GibEnumerator();
 						while (! enu.IstBeendet())
 						{
-							DaBasE::Fachobjekt fo = enu.GibObjekt<DaBasE::Fachobjekt>();
+							Oklabi_NET.Fachobjekt fo = enu.GibObjekt<Oklabi_NET.Fachobjekt>();
 							if (fo.GibObjektartname() == "allgemeines_Punktobjekt")
 							{
-								DaBasE::AnyType at = fo.Gib("Punktgeometrie");
+								Oklabi_NET.AnyType at = fo.Gib("Punktgeometrie");
 								if (! at.IstUnbelegt())
 								{
-									DaBasE::Geometrie geo = at.Gib<DaBasE::Geometrie>();
+									Oklabi_NET.Geometrie geo = at.Gib<Oklabi_NET.Geometrie>();
 									// The cast throws for any other geometry; any exception ends
 									// the whole run, rows already written stay, and finally closes
 									// the file.
-									DaBasE::GeoPunkt gp = (DaBasE::GeoPunkt) geo;
-									DaBasE::Koordinate koord_mit = DaBasE::Koordinate.Erzeuge(gp.X(), gp.Y(), gp.Z(), gp.GibKoordRefSys(), gp.GibHoehensystem());
+									Oklabi_NET.GeoPunkt gp = (Oklabi_NET.GeoPunkt) geo;
+									Oklabi_NET.Koordinate koord_mit = Oklabi_NET.Koordinate.Erzeuge(gp.X(), gp.Y(), gp.Z(), gp.GibKoordRefSys(), gp.GibHoehensystem());
 									// Both copies go through UTM32N to ETRS89_UTM32 and differ
 									// only in the last flag of the final step.
-									pt.Transformiere(koord_mit, DaBasE::eKoordRefSys.UTM32N, false);
-									pt.Transformiere(koord_mit, DaBasE::eKoordRefSys.ETRS89_UTM32, true);
-									DaBasE::Koordinate koord_ohne = DaBasE::Koordinate.Erzeuge(gp.X(), gp.Y(), gp.Z(), gp.GibKoordRefSys(), gp.GibHoehensystem());
-									pt.Transformiere(koord_ohne, DaBasE::eKoordRefSys.UTM32N, false);
-									pt.Transformiere(koord_ohne, DaBasE::eKoordRefSys.ETRS89_UTM32, false);
+									pt.Transformiere(koord_mit, Oklabi_NET.eKoordRefSys.UTM32N, false);
+									pt.Transformiere(koord_mit, Oklabi_NET.eKoordRefSys.ETRS89_UTM32, true);
+									Oklabi_NET.Koordinate koord_ohne = Oklabi_NET.Koordinate.Erzeuge(gp.X(), gp.Y(), gp.Z(), gp.GibKoordRefSys(), gp.GibHoehensystem());
+									pt.Transformiere(koord_ohne, Oklabi_NET.eKoordRefSys.UTM32N, false);
+									pt.Transformiere(koord_ohne, Oklabi_NET.eKoordRefSys.ETRS89_UTM32, false);
 									double dx = koord_mit.X() - koord_ohne.X();
 									double dy = koord_mit.Y() - koord_ohne.Y();
 									// Planar distance: dx 0.003 and dy 0.004 give 0.005.
@@ -587,7 +586,7 @@ namespace OKSTRAPlugin
 					}
 					catch (Exception ex)
 					{
-						string meldung = OKSTRAW::NavigatorObjekt.PrüfeTyp(ex, typeof(DaBasE::Ausnahme)) ? (ex as DaBasE::Ausnahme).GibMeldungstext() : ex.Message;
+						string meldung = OKSTRAW::NavigatorObjekt.PrüfeTyp(ex, typeof(Oklabi_NET.Ausnahme)) ? (ex as Oklabi_NET.Ausnahme).GibMeldungstext() : ex.Message;
 						OKSTRAW::OKSTRAWerkzeug.MessageBoxShow( "Fehler beim Test einer Gitterdatei, Meldung lautet:\n" + meldung,
 											"Fehler", MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.No);
 					}

@@ -66,7 +66,7 @@ namespace OKSTRAPlugin
                             int anzGesetzt = 0;
                             int anzGesamt = 0;
                             string objektartname = "";
-                            bool hatNichtshatNull = true;
+                            bool ohneIdFeld = true;
                             AnyType any = AnyType.Erzeuge("");
                             while (e.MoveNext())
                             {
@@ -80,19 +80,19 @@ namespace OKSTRAPlugin
                                 {
                                     // neuer Objektartname: prüfe, ob ID-Feld vorhanden
                                     objektartname = name;
-                                    hatNichtshatNull = true;
+                                    ohneIdFeld = true;
                                     foreach (Eigenschaft e1 in fob.GibObjektart().GibEigenschaften(true))
                                     {
                                         if (e1.GibName() != "ID" || e1.GibTyp() != eTyp.text) continue;
-                                        // hatNichtshatNull becomes false only when the type has a
+                                        // ohneIdFeld becomes false only when the type has a
                                         // text-typed property named ID; objects of any other type
                                         // are skipped.
-                                        hatNichtshatNull = false;
+                                        ohneIdFeld = false;
                                         break;
                                     }
                                 }
                                 // Reference objects are skipped.
-                                if (!hatNichtshatNull && !fob.IstReferenz())
+                                if (!ohneIdFeld && !fob.IstReferenz())
                                 {
                                     AnyType wert = fob.Gib("ID");
                                     if (wert.IstUnbelegt())

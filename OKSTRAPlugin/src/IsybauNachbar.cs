@@ -81,7 +81,7 @@ namespace OKSTRAPlugin
             string fn = "*" + fi.Name.ToLower() + "*";
 
             DateiEingabe ein = DateiEingabe.Erzeuge(dateiName);
-            Fremddatenbestand bfrmd = null;
+            Fremddatenbestand fremdbestand = null;
             int anz = 0;
             try
             {
@@ -89,8 +89,8 @@ namespace OKSTRAPlugin
                 {
                     // The inner catch blocks report and rethrow so that the outer catch releases
                     // the partly loaded data.
-                    bfrmd = IsybauObjekt.Importiere(ein);
-                    anz = bfrmd.GibAnzahl();
+                    fremdbestand = IsybauObjekt.Importiere(ein);
+                    anz = fremdbestand.GibAnzahl();
                 }
                 catch (System.Exception ex)
                 {
@@ -112,7 +112,7 @@ namespace OKSTRAPlugin
                             if (a.GibTyp() == eTyp.text)
                             {
                                 Enumerator enuan = a.GibEnumerator();
-                                ArrayList zusNK = new ArrayList();
+                                ArrayList zuVerknuepfen = new ArrayList();
                                 while (enuan.MoveNext())
                                 {
                                     string itxt = enuan.GibObjekt<string>();
@@ -123,25 +123,24 @@ namespace OKSTRAPlugin
                                     if (itxt.ToLower().IndexOf(fn) == 0)
                                     {
                                         string kennung = itxt.Substring(fn.Length).Replace("*", "_");
-                                        Fremdobjekt fnkfob = bfrmd.Suche(kennung);
-                                        if (fnkfob != null)
+                                        Fremdobjekt fremdobjekt = fremdbestand.Suche(kennung);
+                                        if (fremdobjekt != null)
                                         {
-                                            zusNK.Add(fnkfob);
+                                            zuVerknuepfen.Add(fremdobjekt);
                                             anz++;
                                         }
                                     }
                                 }
                                 // Links are made in both directions, and only after all text
                                 // entries of this object have been read.
-                                foreach (Fremdobjekt fnkfob in zusNK)
+                                foreach (Fremdobjekt fremdobjekt in zuVerknuepfen)
                                 {
-                                    fob.Verknuepfe(fnkfob);
-                                    fnkfob.Verknuepfe(fob);
+                                    fob.Verknuepfe(fremdobjekt);
+                                    fremdobjekt.Verknuepfe(fob);
                                 }
                             }
                         }
                     }
-                    anz = anz;
                 }
                 catch (System.Exception ex)
                 {
@@ -156,10 +155,10 @@ namespace OKSTRAPlugin
                 // Errors are only logged and do not reach the caller. The loaded data is released
                 // and set to null, so the tool is then given no foreign data set.
                 Umgebung.Melde(-1, ex.Message, eMeldTyp.warnung, eProtokollTyp.versteckt);
-                if (bfrmd != null)
+                if (fremdbestand != null)
                 {
-                    bfrmd.Vernichte();
-                    bfrmd = null;
+                    fremdbestand.Vernichte();
+                    fremdbestand = null;
                 }
             }
             finally
@@ -168,7 +167,7 @@ namespace OKSTRAPlugin
                 if (ein != null) ein.Vernichte();
             }
             // On success the tool keeps the loaded data set; after a failure it gets null.
-            okstraWerk.Fremdbestand = bfrmd;
+            okstraWerk.Fremdbestand = fremdbestand;
 
             return retVal;
         }

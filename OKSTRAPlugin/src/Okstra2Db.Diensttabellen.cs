@@ -471,7 +471,7 @@ namespace OKSTRAPlugin
             // reserved-name test in this direction.
             if (!okstra2Db && name.Contains("_minus_"))
                 return name.Replace("_minus_", "-");
-            // Reservierte Namen: #111
+            // Reservierte Namen
             else if (reservedNames.Contains(name.ToLower()))
             {
                 if (okstra2Db)

@@ -244,7 +244,7 @@ namespace OKSTRAPlugin
                 if( relations == null )
                     relations = new List<Relation>();
 
-                string id,rid,oid;
+                string id,rid,quelle;
 
                 int internId = objekt.GibInternId();
                 // An intern id of 0 means there is none. The identifier is used only when
@@ -266,7 +266,7 @@ namespace OKSTRAPlugin
                     id = internId.ToString();
                 }
 
-                oid = objekt.GibObjektartname().ToLower();
+                quelle = objekt.GibObjektartname().ToLower();
 
                 // seqId counts only the targets accepted by the profile, so sequence numbers stay
                 // contiguous per role.
@@ -302,7 +302,7 @@ namespace OKSTRAPlugin
                         // enumerator still advances.
                         if( o2db.profil == null || o2db.profil.IstZugelassen<Oklabi_NET.Objektart>( targetObj.GibObjektart(), prop ) )
                         {
-                            relations.Add( new Relation( id, prop.GibName(), id, rid, seqId++, oid, targetObj.GibObjektartname().ToLower() ) );
+                            relations.Add( new Relation( id, prop.GibName(), id, rid, seqId++, quelle, targetObj.GibObjektartname().ToLower() ) );
                         }
 
                         listIt.Weiter();
@@ -815,7 +815,7 @@ namespace OKSTRAPlugin
                         Oklabi_NET.Enumerator it = vals.GibEnumerator();
                         while (!it.IstBeendet())
                         {
-                            Oklabi_NET.Fachobjekt objIt = (Oklabi_NET.Fachobjekt)it.GibObjekt<Oklabi_NET.Fachobjekt>();
+                            Oklabi_NET.Fachobjekt objIt = it.GibObjekt<Oklabi_NET.Fachobjekt>();
 
                             Oklabi_NET.AnyType valsArr = objIt.Gib(altColName);
                             Oklabi_NET.eTyp myEigTyp = valsArr.GibTyp();

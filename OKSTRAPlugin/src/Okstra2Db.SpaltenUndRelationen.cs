@@ -641,7 +641,6 @@ namespace OKSTRAPlugin
 						koord = Oklabi_NET.Koordinate.Erzeuge(koord.X(), koord.Y(), koord.Z(), koord_srs);
 					}
 					string[] srsDefinition = WandleSRS(koord_srs);
-					string pgKoord = "";
 					string pgGeom = "";
 					string pgDatum = "";
 					string pgSystem = "";
@@ -693,11 +692,11 @@ namespace OKSTRAPlugin
 					// to the rows whose Kennung matches, instead of as text.
 					if (srsDefinition != null && ver.GibHauptversion() == 1 && ver.GibUnterversion() == 15)
 					{
-						Oklabi_NET.Objektart systemOa = Objektart.Gib("geodaetisches_datum", ver);
-						pgDatum = "(SELECT OID FROM " + GibTabellenname(metadata, systemOa) + tabSuffix +
+						Oklabi_NET.Objektart datumOa = Objektart.Gib("geodaetisches_datum", ver);
+						pgDatum = "(SELECT OID FROM " + GibTabellenname(metadata, datumOa) + tabSuffix +
 								" WHERE Kennung='" + srsDefinition[2] + "')";
-						Oklabi_NET.Objektart datumOa = Objektart.Gib("koordinatensystem", ver);
-						pgSystem = "(SELECT OID FROM " + GibTabellenname(metadata, datumOa) + tabSuffix +
+						Oklabi_NET.Objektart systemOa = Objektart.Gib("koordinatensystem", ver);
+						pgSystem = "(SELECT OID FROM " + GibTabellenname(metadata, systemOa) + tabSuffix +
 								" WHERE Kennung='" + srsDefinition[3] + "')";
 					}
 					
@@ -762,9 +761,9 @@ namespace OKSTRAPlugin
 		private string SchreibeRelation(DBVerbindung verb, string zwTab, string sid, Fachobjekt src, Oklabi_NET.Eigenschaft eig, Fachobjekt trg, int zähl, bool bSingle)
 		{
 			string retVal = "";
-			int external_id = trg.GibInternId();
+			int trg_internId = trg.GibInternId();
 			string tid = "";
-			if (external_id == 0)
+			if (trg_internId == 0)
 			{
 				if (useInternalId)
 					tid = trg.GibIdentifizierer().ToString();
@@ -772,7 +771,7 @@ namespace OKSTRAPlugin
 					throw new Exception("Ungültige ID für Zielobjekt in Relation " + eig.GibName());
 			}
 			else
-				tid = external_id.ToString();
+				tid = trg_internId.ToString();
 			int iVorhanden = IstRelationVorhanden(verb, zwTab, sid, tid, src, eig, trg);
 			// For single relations, a row already present means nothing is written. A row is
 			// written only when the count is zero, or always when bSingle is false.
@@ -866,8 +865,7 @@ namespace OKSTRAPlugin
 					// Wert müsste nur einmal gelesen werden
 					try
 					{
-						string a = dataReader.GetValue(0).ToString();
-						_anzahl = Int32.Parse(a);
+						_anzahl = Int32.Parse(dataReader.GetValue(0).ToString());
 					}
 					catch (Exception e) { string error = e.Message; }
 					break;
@@ -959,9 +957,9 @@ namespace OKSTRAPlugin
 			}
 			ArrayList properties = oa.GibEigenschaften(true);
 			bool hatMultiGeo = false;
-			Oklabi_NET.Eigenschaft[] ase = host.GibSpalten(oa, properties, out hatMultiGeo);
+			Oklabi_NET.Eigenschaft[] spalten = host.GibSpalten(oa, properties, out hatMultiGeo);
 
-			foreach (Oklabi_NET.Eigenschaft prop in ase)
+			foreach (Oklabi_NET.Eigenschaft prop in spalten)
 			{
 				if (prop.GibTyp() == eTyp.Objekt && !prop.IstInvers())
 				{

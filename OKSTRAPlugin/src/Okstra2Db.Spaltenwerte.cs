@@ -483,7 +483,7 @@ public class OKSTRA_ID: IPlugin
                   int anz_total = 0;
                   int anz_changed = 0;
                   string aktuelle_objektart = "";
-                  bool hatUnterstructure = false;
+                  bool hatOkstraId = false;
                   while(fo.MoveNext())
                   {
                      anz_total++;
@@ -497,12 +497,12 @@ public class OKSTRA_ID: IPlugin
                         aktuelle_objektart = s;
                         Objektart oa = o.GibObjektart();
                         ArrayList eigenschaften = oa.GibEigenschaften(true);
-                        hatUnterstructure = false;
+                        hatOkstraId = false;
                         foreach (Eigenschaft ef in eigenschaften)
                         {
                            if (ef.GibName().Equals( "OKSTRA_ID" ))
                            {
-                              hatUnterstructure = true;
+                              hatOkstraId = true;
                               break;
                            }
                         }
@@ -510,7 +510,7 @@ public class OKSTRA_ID: IPlugin
                      
                      // Objects of types without OKSTRA_ID are skipped but still counted in the
                      // total.
-                     if (! hatUnterstructure)
+                     if (! hatOkstraId)
                         continue;
                      AnyType t = o.Gib( "OKSTRA_ID" );
                      if (bSetzen)

@@ -407,7 +407,7 @@ namespace OKSTRAPlugin
         /// <summary>
         /// Initialisiert die Arbeitsgegenstände.
         /// </summary>
-        /// <param name="bUseThreads">keine Treads benutzen</param>
+        /// <param name="bUseThreads">Threads benutzen</param>
         private void init(bool bUseThreads)
         {
             this.m_bUseThreads = bUseThreads;
@@ -967,8 +967,7 @@ namespace OKSTRAPlugin
 
                 // die aktuelle Fachbedeutungsliste und Version
                 ArrayList versionen = null;
-                Datenbestand bstand = bestand;
-                okVersion = bstand.GibVersion();
+                okVersion = bestand.GibVersion();
                 string aktVerString = okVersion.GibText();
                 bool hatZwischentabelle = this.metadata.HatZwischentabelle || this.metadata.HatZwischentabellensicht;
                 // In the old format, finding the current version among those stored in the
@@ -1085,7 +1084,7 @@ namespace OKSTRAPlugin
                 {
                     try
                     {
-                        fbVersion = bstand.GibFblVersion();
+                        fbVersion = bestand.GibFblVersion();
                         if (fbVersion != null)
                         {
                             fbVerString = fbVersion.GibText();
@@ -1153,13 +1152,13 @@ namespace OKSTRAPlugin
                 }
 
                 // globale IDs, fehlende ID erzeugen
-                if (!this.useInternalId && !this.BestimmeObjektIds(ref verb, bstand, progress))
+                if (!this.useInternalId && !this.BestimmeObjektIds(ref verb, bestand, progress))
                 {
                     return ergebnis;
                 }
 
                 // alle Datensätze eintragen
-                if (!this.UebertrageDatenbestand(ref verb, auswahl, bstand, okVersion, progress, cancel))
+                if (!this.UebertrageDatenbestand(ref verb, auswahl, bestand, okVersion, progress, cancel))
                 {
                     return ergebnis;
                 }
@@ -1186,12 +1185,12 @@ namespace OKSTRAPlugin
             }
             catch (Exception ex)
             {
-                bool a1 = OKSTRAWerkzeug.NavigatorObjekt.PrüfeTyp(ex, typeof(Ausnahme));
-                string s = (a1) ? (ex as Ausnahme).GibMeldungstext() : ex.Message;
+                bool istAusnahme = OKSTRAWerkzeug.NavigatorObjekt.PrüfeTyp(ex, typeof(Ausnahme));
+                string s = (istAusnahme) ? (ex as Ausnahme).GibMeldungstext() : ex.Message;
                 string st = null;
                 // The stack trace is appended only when it is non-empty and not the placeholder
                 // text.
-                if (a1)
+                if (istAusnahme)
                 {
                     st = (ex as Ausnahme).GibStackTrace();
                     if (st.Length > 0 && st != "Kein StackTrace vorhanden.")

@@ -32,8 +32,7 @@ namespace OKSTRAPlugin
 
 			Umgebung.Melde(-1, "Datenbank aufräumen...", eMeldTyp.light, eProtokollTyp.detail);
 
-            String query = GibTabellensuffix(meta, bestandVersion);
-            String zwName = verb.Zwischentabelle + query;
+            String zwName = verb.Zwischentabelle + GibTabellensuffix(meta, bestandVersion);
 
 			verb.DBMetadaten.LiesTabellennamen(ENCODING);
 	        if(verb.DBMetadaten.TabelleVorhanden(zwName, ENCODING))
@@ -45,7 +44,7 @@ namespace OKSTRAPlugin
 				try
 				{
 					ok = verb.PGDatenÄndern("DELETE FROM " + 
-						           ((object)meta == null ? zwName : meta.GibTabelle(zwName)) + ";");
+						           (meta == null ? zwName : meta.GibTabelle(zwName)) + ";");
 					if (ok < 0)
 					{
 						OKSTRAWerkzeug.OKSTRAWerkzeug.MessageBoxShow(
@@ -360,17 +359,17 @@ namespace OKSTRAPlugin
                     if (e is Ausnahme)
                     {
                         msg += (e as Ausnahme).GibMeldungstext();
-                        var swere = (e as Ausnahme).GibSchwere();
+                        var schwere = (e as Ausnahme).GibSchwere();
                         // The stack trace is attached only for Ausnahme with unspecified or no
                         // severity, and always for other exceptions.
-                        if (swere.Equals(eMeldTyp.NichtSpezifiziert) ||
-                            swere.Equals(eMeldTyp.keine))
+                        if (schwere.Equals(eMeldTyp.NichtSpezifiziert) ||
+                            schwere.Equals(eMeldTyp.keine))
                                 stackTrace = (e as Ausnahme).GibStackTrace();
                     }
                     else
                     {
 	                    msg += e.Message;
-                        try{ stackTrace = e.StackTrace; }catch (Exception mist) { string s = mist.Message; }
+                        try{ stackTrace = e.StackTrace; }catch (Exception e2) { string s = e2.Message; }
                     }
 
                     if (stackTrace.Length > 0)     msg += ", Aufruf: " + stackTrace;

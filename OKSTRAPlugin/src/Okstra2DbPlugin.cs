@@ -129,7 +129,7 @@ namespace OKSTRAPlugin
 			if( (createInsertCommand || createUpdateCommand) && createCommandPara )
 				parameters = new SortedList<string, NpgsqlParameter>();
 			int ii = 0;
-			bool oaAssoziation = oa.GibVersion().GibModellierung().Equals( eModellierung.MUML );
+			bool istMUML = oa.GibVersion().GibModellierung().Equals( eModellierung.MUML );
 			if( insert )
 			{ // INSERT
 				strNewKey = "INSERT INTO " + GibTabellenname( metadata, oa ) + " (OID";
@@ -366,7 +366,7 @@ namespace OKSTRAPlugin
 									}
 								}
 							}
-							else if( ( oaAssoziation || !eig.IstInvers() ) && !eig.IstKuenstlich() ) // nur ganz bestimmte Beziehungsarten
+							else if( ( istMUML || !eig.IstInvers() ) && !eig.IstKuenstlich() ) // nur ganz bestimmte Beziehungsarten
 							{
 								if( assoziation.GibSchemaname().IndexOf( "Geometrieschema" ) < 0 || EXPRESSGEOM )
 									if( (profil != null && profil.IstZugelassen( assoziation )) || profil == null )

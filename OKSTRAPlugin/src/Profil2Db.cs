@@ -140,7 +140,7 @@ namespace OKSTRAPlugin
 			// Datenbankmetadaten untersuchen...
 			metadata = new DBMetadaten();
 			// ENCODING is passed by ref and may be replaced with the value found in the database.
-			bool altesFormat = metadata.Verbinde(verb, ref ENCODING);
+			bool hatTabellen = metadata.Verbinde(verb, ref ENCODING);
 			
 			// Lies verfügbare OKSTRA-Versionen
 			ArrayList okstraVersion = metadata.gibVersionen(verb, verb.Zwischentabelle, ENCODING);
@@ -256,10 +256,10 @@ namespace OKSTRAPlugin
 			{
 				if (reset)
 				{
-				String tab1 = "", tab2 = "";
+				String indexDef = "", indexDrop = "";
 					// Lösche alle Tabellendefinitionen der Objektarten und lege die Zwischentabelle an
-				String anl = Okstra2Db.ErzeugeZwischentabellendefinition(metadata, version, ENCODING, ref tab1, ref tab2);	// Name der Zwischentabelle wird immer erzeugt
-					anl += "\n" + tab1;
+				String anl = Okstra2Db.ErzeugeZwischentabellendefinition(metadata, version, ENCODING, ref indexDef, ref indexDrop);	// Name der Zwischentabelle wird immer erzeugt
+					anl += "\n" + indexDef;
 
 				String anl2 = Okstra2Db.ErzeugeRelationstripel(metadata, version, ENCODING);
 				

@@ -134,7 +134,7 @@ namespace OKSTRAPlugin
             string oname = o.GibName();
             if (!dictOart.ContainsKey(oname))
                 dictOart.Add(oname, Guid.NewGuid().ToString());
-            string guid = (string)dictOart[oname];
+            string guid = dictOart[oname];
 
             sw.WriteLine(indent + "<propertyGroup>");
             sw.WriteLine(indent + indent + "<guid>" + guid + "</guid>");
@@ -252,7 +252,7 @@ namespace OKSTRAPlugin
             string key = oname + ":" + ename;
             if (!dictEig.ContainsKey(key))
                 dictEig.Add(key, Guid.NewGuid().ToString());
-            string guid = (string)dictEig[key];
+            string guid = dictEig[key];
 
             sb.AppendLine(indent + "<property>");
             sb.AppendLine(indent + indent + "<guid>" + guid + "</guid>");
@@ -320,7 +320,7 @@ namespace OKSTRAPlugin
             sb.AppendLine(indent + indent + "<dataType>" + dt + "</dataType>");
             sb.AppendLine(indent + indent + "<dynamicProperty>no</dynamicProperty>");
             if (istSys) {
-                List<AnyType> lengekatt = new List<AnyType>();
+                List<AnyType> wertlisten = new List<AnyType>();
                 int maxAnzahl = -1;
                 bool failed = false;
                 AnyType atab = null;
@@ -330,22 +330,22 @@ namespace OKSTRAPlugin
                 // Langtext column of the target.
                 if (e.IstKennung()) {
                     atab = oa_ref.GibKennungen();
-                    lengekatt.Add(atab);
+                    wertlisten.Add(atab);
                     maxAnzahl = atab.GibAnzahl();
                 }
                 else if (etyp != eTyp.ObjektVerweis) {
                     atab = e.GibTabellenwerte();
-                    lengekatt.Add(atab);
+                    wertlisten.Add(atab);
                     maxAnzahl = atab.GibAnzahl();
                 }
                 else {
                     // we try to use the longest list of 'Langtext'
                     foreach (Eigenschaft ep in oa_ref.GibEigenschaften(true)) {
                         if (ep.IstLangtext()) {
-                            lengekatt.Add(ep.GibTabellenwerte());
+                            wertlisten.Add(ep.GibTabellenwerte());
                         }
                     }
-                    foreach (AnyType a in lengekatt) {
+                    foreach (AnyType a in wertlisten) {
                         if (atab == null)
                             atab = a;
                         if (maxAnzahl == -1)
@@ -370,24 +370,24 @@ namespace OKSTRAPlugin
                     // With several lists, each possible value joins the entries at the same index,
                     // each quoted with '' doubling and XML-escaped. Example: lists ["a","b"] and
                     // ["x","y"] give "'a', 'x'" and "'b', 'y'".
-                    bool withLangtext = lengekatt.Count > 1, withValue = withLangtext;
+                    bool withLangtext = wertlisten.Count > 1, withValue = withLangtext;
                     Enumerator enumval = atab.GibEnumerator();
                     int idx = 0;
                     while (!enumval.IstBeendet()) {
                         it = "";
                         sep = "";
-                        value = (string)enumval.GibObjekt<string>();
+                        value = enumval.GibObjekt<string>();
                         if (withLangtext) {
                             it += sep + "'" + value.Replace("'", "''").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "'";
                             sep = ", ";
                             bool isKennung = true;
                             // The first list is atab itself and was already written above, so it
                             // is skipped.
-                            foreach (AnyType a in lengekatt) {
+                            foreach (AnyType a in wertlisten) {
                                 if (isKennung)
                                     isKennung = false;
                                 else {
-                                    value = (string)a.GibBei<string>(idx);
+                                    value = a.GibBei<string>(idx);
                                     it += sep + "'" + value.Replace("'", "''").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") + "'";
                                 }
                             }
@@ -549,8 +549,8 @@ namespace OKSTRAPlugin
                 usedDataTypes.Clear();
 
             List<string> filter = new List<string>();
-            SortedList hxslist = new SortedList();
-            SortedList hxslist_kt = new SortedList();
+            SortedList objektartenJeSchema = new SortedList();
+            SortedList schlüsseltabellenJeSchema = new SortedList();
             Enumerator enumOArt = null;
             Oklabi_NET.Version version = profil.GibVersion();
             // Lattice modelling leaves out the Linienfunktion key table, the geometry schema and
@@ -572,13 +572,13 @@ namespace OKSTRAPlugin
                     }
                     if (oa.IstSchluesseltabelle()) {
                         if (!isLattice || !"Linienfunktion".Equals(oa.GibName())) {
-                            if (hxslist_kt.ContainsKey(schemaname)) {
-                                (hxslist_kt[schemaname] as ArrayList).Add(oa);
+                            if (schlüsseltabellenJeSchema.ContainsKey(schemaname)) {
+                                (schlüsseltabellenJeSchema[schemaname] as ArrayList).Add(oa);
                             }
                             else {
                                 ArrayList larr = new ArrayList();
                                 larr.Add(oa);
-                                hxslist_kt.Add(schemaname, larr);
+                                schlüsseltabellenJeSchema.Add(schemaname, larr);
                             }
                         }
                     }
@@ -589,12 +589,12 @@ namespace OKSTRAPlugin
                             // "OKSTRA" and form one list. The sorted keys fix the output order.
                             if (!sortBySchema && !schemaname.Contains("Datentypen"))
                                 schemaname = "OKSTRA";
-                            if (hxslist.ContainsKey(schemaname)) {
-                                (hxslist[schemaname] as ArrayList).Add(oa);
+                            if (objektartenJeSchema.ContainsKey(schemaname)) {
+                                (objektartenJeSchema[schemaname] as ArrayList).Add(oa);
                             } else {
                                 ArrayList larr = new ArrayList();
                                 larr.Add(oa);
-                                hxslist.Add(schemaname, larr);
+                                objektartenJeSchema.Add(schemaname, larr);
                             }
                         }
                     }
@@ -602,9 +602,9 @@ namespace OKSTRAPlugin
 
                 StringBuilder sbMapping = null;
                 if(okstra2merkmale) {
-                    if (hxslist.ContainsKey("Datentypen")) {
+                    if (objektartenJeSchema.ContainsKey("Datentypen")) {
                         // Datentypen zum Schluss schreiben ==> benötigen NoSQL-Abbildung
-                        hxslist["ZZZDatentypen"] = hxslist["Datentypen"];
+                        objektartenJeSchema["ZZZDatentypen"] = objektartenJeSchema["Datentypen"];
                     }
                 }
                 else
@@ -650,9 +650,9 @@ namespace OKSTRAPlugin
                 StringBuilder vsb = new StringBuilder();
 
                 // Key tables come first, so their entries precede the object types in every file.
-                IDictionaryEnumerator hdit_kt = hxslist_kt.GetEnumerator();
-                while (hdit_kt.MoveNext()) {
-                    IEnumerator ien = (hdit_kt.Value as ArrayList).GetEnumerator();
+                IDictionaryEnumerator schlüsseltabellenEnum = schlüsseltabellenJeSchema.GetEnumerator();
+                while (schlüsseltabellenEnum.MoveNext()) {
+                    IEnumerator ien = (schlüsseltabellenEnum.Value as ArrayList).GetEnumerator();
                     while (ien.MoveNext()) {
                         Objektart oa = (Objektart)ien.Current;
                         int isObjektart = GibObjektartInfo(oa);
@@ -688,11 +688,11 @@ namespace OKSTRAPlugin
                     sw2.WriteLine(indent + "<!-- Objektarten: -->");
                 }
 
-                IDictionaryEnumerator hdit = hxslist.GetEnumerator();
+                IDictionaryEnumerator objektartenEnum = objektartenJeSchema.GetEnumerator();
                 String lastgi = "";
                 bool silentMerkmale = false;
-                while (hdit.MoveNext()) {
-                    schemaname = hdit.Key.ToString();
+                while (objektartenEnum.MoveNext()) {
+                    schemaname = objektartenEnum.Key.ToString();
                     if (!schemaname.Contains("Datentypen")) {
                         if (!okstra2merkmale) {
                             if (sortBySchema)
@@ -703,7 +703,7 @@ namespace OKSTRAPlugin
                     else if(okstra2merkmale)
                         silentMerkmale = schemaname.Equals("Datentypen");
 
-                    IEnumerator ien = (hdit.Value as ArrayList).GetEnumerator();
+                    IEnumerator ien = (objektartenEnum.Value as ArrayList).GetEnumerator();
                     while (ien.MoveNext()) {
                         Objektart oa = (Objektart)ien.Current;
                         int isObjektart = GibObjektartInfo(oa);
@@ -1214,7 +1214,7 @@ namespace OKSTRAPlugin
             string oaname = oname.ToLower();
             string pname = prop.GibName();
             string saname = "-additional";
-            bool bok = false;      
+            bool erstesAuftreten = false;      
 
             if (level == 0) {
                 // The "-additional" entry in abstract_refs marks a data type whose
@@ -1222,7 +1222,7 @@ namespace OKSTRAPlugin
                 // gets exactly one block however many properties use it.
                 if (oa.IstKonzeptionell() && !abstract_refs.Contains(oname + saname) && level == 0) {
                     abstract_refs.Add(oname + saname);
-                    bok = true;
+                    erstesAuftreten = true;
                     if(!okstra2merkmale & writeMappings)
                         sw.WriteLine(indent + "<!-- Datentyp: " + oname + " erstes Auftreten -->");
                 }
@@ -1236,7 +1236,7 @@ namespace OKSTRAPlugin
                 }
             }
 
-            if (bok) {
+            if (erstesAuftreten) {
                 if (!okstra2merkmale) {
                     am.AppendLine("");
                     am.AppendLine(indent + "<AdditionalMappings>");
@@ -1246,7 +1246,7 @@ namespace OKSTRAPlugin
             }
 
             List<Objektart> additionalMappings = new List<Objektart>();
-            if (bok) {
+            if (erstesAuftreten) {
                 bool emptyKtypes = true;
                 foreach (Eigenschaft ep in oa.GibEigenschaften(true)) {
                     if (!ep.IstImplizit() && !ep.IstKuenstlich()) {
@@ -1267,7 +1267,7 @@ namespace OKSTRAPlugin
                 if (!prp.IstImplizit() && !prp.IstKuenstlich()) {
                     string target1 = "";
                     if (eTyp.ObjektVerweis.Equals(prp.GibTyp())) {
-                        if (bok || !oa.IstKonzeptionell()) { 
+                        if (erstesAuftreten || !oa.IstKonzeptionell()) { 
                             Objektart oa_ref = prp.GibAssoziation();
                             if (oa_ref.IstSchluesseltabelle()) {
                                 if (oa_ref.IstErweiterbar())
@@ -1277,7 +1277,7 @@ namespace OKSTRAPlugin
                             }
                             else if (oa_ref.IstKonzeptionell()) {
                                 if (profil.IstZugelassen(oa_ref)) {
-                                    // At level + 1, bok stays false and the type is conceptual.
+                                    // At level + 1, erstesAuftreten stays false and the type is conceptual.
                                     // This call therefore only counts the visit in recursion and
                                     // writes nothing; the lines for this reference follow below.
                                     SchreibeDatentyp(profil, oArt, oa_ref, prp, level + 1, target1, nlist, abstract_refs, sw, true, sw_gi, am, vt, indent, indent2, recursion);
@@ -1313,7 +1313,7 @@ namespace OKSTRAPlugin
                                     }
                                 }
                                 foreach (Objektart oax in oaListe) {
-                                    SchreibeRelation(oax, prp, target1, nlist, abstract_refs, sw, am, bok, indent, indent2);
+                                    SchreibeRelation(oax, prp, target1, nlist, abstract_refs, sw, am, erstesAuftreten, indent, indent2);
                                 }
                             }
                         }
@@ -1321,7 +1321,7 @@ namespace OKSTRAPlugin
                     }
                     else if (oa.IstKonzeptionell()) {
                         if (!okstra2merkmale) {
-                            if(bok)
+                            if(erstesAuftreten)
                                 am.AppendLine(indent2 + indent + "<Table table_name=\"" + oaname + "\" target=\"" + target1 + "okstra:" + prp.GibName() + "\" value=\"" + prp.GibName().ToLower() + "\"/>");
                         }
                         continue;
@@ -1350,7 +1350,7 @@ namespace OKSTRAPlugin
                 }
             }
 
-            if (bok) {
+            if (erstesAuftreten) {
 				if (!okstra2merkmale) {
                 	am.AppendLine(indent2 + "</Mappings>");
                 	am.AppendLine(indent + "</AdditionalMappings>");

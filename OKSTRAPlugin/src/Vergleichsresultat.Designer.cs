@@ -33,7 +33,7 @@ namespace OKSTRAPlugin
             this.listViewVergleich = new System.Windows.Forms.ListView();
             this.objDescr = new System.Windows.Forms.ColumnHeader();
             this.srcLeft = new System.Windows.Forms.ColumnHeader();
-            this.srcRite = new System.Windows.Forms.ColumnHeader();
+            this.srcRight = new System.Windows.Forms.ColumnHeader();
             this.compared = new System.Windows.Forms.ColumnHeader();
             this.panelKnöpfe = new System.Windows.Forms.Panel();
             this.labelHinweis = new System.Windows.Forms.Label();
@@ -68,7 +68,7 @@ namespace OKSTRAPlugin
             this.listViewVergleich.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this.objDescr,
             this.srcLeft,
-            this.srcRite,
+            this.srcRight,
             this.compared});
             this.listViewVergleich.Dock = System.Windows.Forms.DockStyle.Fill;
             this.listViewVergleich.FullRowSelect = true;
@@ -93,10 +93,10 @@ namespace OKSTRAPlugin
             this.srcLeft.Text = "1. Quelle";
             this.srcLeft.Width = 87;
             // 
-            // srcRite
+            // srcRight
             // 
-            this.srcRite.Text = "2. Quelle";
-            this.srcRite.Width = 87;
+            this.srcRight.Text = "2. Quelle";
+            this.srcRight.Width = 87;
             // 
             // compared
             // 
@@ -173,7 +173,7 @@ namespace OKSTRAPlugin
 		private System.Windows.Forms.ColumnHeader srcLeft;
         private System.Windows.Forms.Button buttonAbbrechen;
 		private System.Windows.Forms.Label labelHinweis;
-		private System.Windows.Forms.ColumnHeader srcRite;
+		private System.Windows.Forms.ColumnHeader srcRight;
 		private System.Windows.Forms.ColumnHeader compared;
 	}
 }

@@ -422,26 +422,26 @@ namespace Testdaten
                     int stringLength = isInEnumerator ? profil.GibLaenge(enumerator) : profil.GibLaenge(prop);
                     int stringLengthMin = isInEnumerator ? profil.GibLaengeMin(enumerator) : profil.GibLaengeMin(prop);
                     int stringLength0 = stringLength;
-                    List<int> sBorderOffset = new List<int>(2);
+                    List<int> grenzen = new List<int>(2);
                     if (variablelength)
                     {
                         // Mandatory properties and properties of key tables need one character
                         // more than the profile minimum. Example: a required property with minimum
                         // 0 needs at least 1.
-                        sBorderOffset.Add(stringLengthMin + ((prop.IstOptional() && !prop.GibObjektart().IstSchluesseltabelle()) ? 0 : 1));
-                        stringLengthMin = sBorderOffset[0];
+                        grenzen.Add(stringLengthMin + ((prop.IstOptional() && !prop.GibObjektart().IstSchluesseltabelle()) ? 0 : 1));
+                        stringLengthMin = grenzen[0];
                         // If the maximum is below the adjusted minimum, the maximum becomes
                         // minimum + 32. Example: minimum 1 and declared length 0 give 1..33.
-                        sBorderOffset.Add(stringLength < stringLengthMin ? stringLengthMin + 32 : stringLength);
-                        stringLength = sBorderOffset[1];
+                        grenzen.Add(stringLength < stringLengthMin ? stringLengthMin + 32 : stringLength);
+                        stringLength = grenzen[1];
                         // stringLength0 is the target length that the final truncation uses.
-                        stringLength0 = prms.Zufallswert(sBorderOffset);
+                        stringLength0 = prms.Zufallswert(grenzen);
                     }
                     else
                     {
                         stringLengthMin = stringLength;
                     }
-                    string stringString = isInEnumerator ?
+                    string muster = isInEnumerator ?
                         profil.GibMuster(enumerator) :
                         profil.GibMuster(prop);
                     string testString = "Sed ut perspiciatis, unde omnis iste natus error sit voluptatem accusantium doloremque laudantium, " +
@@ -463,14 +463,14 @@ namespace Testdaten
                     else
                     if (propObjektart != null && propObjektart.GibName().Equals("ASB_Datum"))
                     {
-                        sBorderOffset.Clear();
-                        sBorderOffset.Add(1900);
-                        sBorderOffset.Add(DateTime.Now.Year);
-                        int year = prms.Zufallswert(sBorderOffset);
-                        sBorderOffset.Clear();
-                        sBorderOffset.Add(1);
-                        sBorderOffset.Add(12);
-                        int month = prms.Zufallswert(sBorderOffset);
+                        grenzen.Clear();
+                        grenzen.Add(1900);
+                        grenzen.Add(DateTime.Now.Year);
+                        int year = prms.Zufallswert(grenzen);
+                        grenzen.Clear();
+                        grenzen.Add(1);
+                        grenzen.Add(12);
+                        int month = prms.Zufallswert(grenzen);
                         // Month.year with a zero-padded month. Example: 3 and 1987 give "03.1987".
                         sValue = (month < 10 ? "0" : "") + month.ToString()
                             + "." + year.ToString();
@@ -483,10 +483,10 @@ namespace Testdaten
                     {
                         // Nummer gets 3 zero-padded digits (000..999) and Numerierungsbezirk 4
                         // (0000..9999). Example: 7 gives "007".
-                        sBorderOffset.Clear();
-                        sBorderOffset.Add(0);
-                        sBorderOffset.Add(eigName.Equals("Nummer") ? 999 : 9999);
-                        int nummer = prms.Zufallswert(sBorderOffset);
+                        grenzen.Clear();
+                        grenzen.Add(0);
+                        grenzen.Add(eigName.Equals("Nummer") ? 999 : 9999);
+                        int nummer = prms.Zufallswert(grenzen);
                         sValue = nummer.ToString(eigName.Equals("Nummer") ? "D3" : "D4");
                     }
                     else
@@ -495,10 +495,10 @@ namespace Testdaten
                         // A suffix of the sample text starting at a random offset of at least the
                         // minimum length. It can be shorter than the minimum, which the loop below
                         // makes up.
-                        sBorderOffset.Clear();
-                        sBorderOffset.Add(stringLengthMin);
-                        sBorderOffset.Add(testString.Length);
-                        int start = prms.Zufallswert(sBorderOffset);
+                        grenzen.Clear();
+                        grenzen.Add(stringLengthMin);
+                        grenzen.Add(testString.Length);
+                        int start = prms.Zufallswert(grenzen);
                         sValue = testString.Substring(start);
                     }
                     // Appends the whole sample at most three times. It stops early once the target
@@ -541,11 +541,11 @@ namespace Testdaten
                         border.Clear();
                         border.Add(0);
                         border.Add(59);
-                        int secunds = prms.Zufallswert(border);
+                        int sekunden = prms.Zufallswert(border);
                         DateTime now = DateTime.Now;
                         value = AnyType.Erzeuge(Datum.Erzeuge(
                             now.Year, now.Month, now.Day,
-                            hour, minutes, secunds, 0));
+                            hour, minutes, sekunden, 0));
                     }
                     else
                     {
@@ -582,7 +582,7 @@ namespace Testdaten
         /// Belegt ein ASB_Datum mit einem zufälligen Datum
         /// </summary>
         /// <param name="fObj">zu belegendes Fachobjekt</param>
-        bool VerabeiteDatum(Fachobjekt fObj)
+        bool VerarbeiteDatum(Fachobjekt fObj)
         {
             // Objects of other types are left untouched, and true is returned anyway.
             if (fObj.GibObjektartname().Equals("ASB_Datum"))
@@ -611,12 +611,12 @@ namespace Testdaten
                 Fachobjekt corrObj = null;
                 while (enumerator.MoveNext())
                 {
-                    Fachobjekt spok = enumerator.GibObjekt<Fachobjekt>();
+                    Fachobjekt eintrag = enumerator.GibObjekt<Fachobjekt>();
                     if (firstObj == null)
                     {
-                        firstObj = spok;
+                        firstObj = eintrag;
                     }
-                    AnyType keyVal = spok.Gib("Kennung");
+                    AnyType keyVal = eintrag.Gib("Kennung");
                     // An integer Kennung is compared numerically. A string Kennung is compared
                     // with the month without a leading zero, so "3" matches but "03" does not.
                     if (keyVal.GibTyp().Equals(eTyp.INTEGER))
@@ -627,13 +627,13 @@ namespace Testdaten
                         }
                         else
                         {
-                            corrObj = spok;
+                            corrObj = eintrag;
                             break;
                         }
                     }
                     if (month.ToString().Equals(keyVal.Gib<string>()))
                     {
-                        corrObj = spok;
+                        corrObj = eintrag;
                         break;
                     }
                 }

@@ -99,7 +99,7 @@ namespace Testdaten
       {
         // Warte-Cursor aktivieren?
         if (parentForm != null)
-          NavigatorForm.ZeigeWarteCursor((NavigatorForm)parentForm, true);
+          NavigatorForm.ZeigeWarteCursor(parentForm, true);
 
         Umgebung.Melde(-1, "Bereite Auswahldialog vor...", (eMeldTyp)MeldenTyp.LOKAL, (eProtokollTyp)ProtMeldenTyp.MAXIMAL);
         prms = new DatenParameter(profil); // Konstruiere Parameter-Dialog
@@ -184,7 +184,7 @@ namespace Testdaten
       {
         // Warte-Cursor ggf. deaktivieren?
         if (parentForm != null)
-          NavigatorForm.ZeigeWarteCursor((NavigatorForm)parentForm, false);
+          NavigatorForm.ZeigeWarteCursor(parentForm, false);
 
         // The dialog is reset on every exit path, including cancel and exceptions.
         if (prms != null)
@@ -367,7 +367,7 @@ namespace Testdaten
       Objektart oArt = fObj.GibObjektart();
       // Date objects are filled separately and are never pushed on the type stack.
       if (oArt.GibName().Equals("ASB_Datum"))
-        return VerabeiteDatum(fObj);
+        return VerarbeiteDatum(fObj);
       // Objektart in die Liste der bearbeiteten Objektarten stellen
       int oaii = oaList.Count;
       oaList.Insert(0, oArt);
@@ -532,9 +532,9 @@ namespace Testdaten
           // No admitted subtype exists. The relation is only filled if the profile allows the key
           // (Fachkennung) alone; otherwise it is left unset.
           Eigenschaft tmp;
-          Enumerator o = GibEigenschaftsEnumerator(eigList, profil, out tmp);
-          bool liste2 = Navigator.IstInEnumerator(o, prop, eigList) ? profil.ErlaubtNurFachkennung(o) : profil.ErlaubtNurFachkennung(prop);
-          if (!liste2)
+          Enumerator eigEnum = GibEigenschaftsEnumerator(eigList, profil, out tmp);
+          bool nurFachkennung = Navigator.IstInEnumerator(eigEnum, prop, eigList) ? profil.ErlaubtNurFachkennung(eigEnum) : profil.ErlaubtNurFachkennung(prop);
+          if (!nurFachkennung)
             return true;
           // Es darf nur die Fachkennung verwendet werden!
           useOnlyFachkennung = true;
@@ -728,7 +728,6 @@ namespace Testdaten
       }
 
       AnyType rel = AnyType.Erzeuge(partner);
-      string property = prop.GibName();
       fObj.FuegeHinzu(propertyName, rel);
       ((OklabiObjekt)rel).Vernichte();
       // Reused partners are already filled. Only newly created partners are processed recursively
