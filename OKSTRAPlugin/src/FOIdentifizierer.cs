@@ -112,8 +112,8 @@ namespace OKSTRAPlugin
         {
             // The sequence name is resolved through the metadata table mapping, so it carries the
             // configured schema or prefix.
-            String tab = verb.DBMetadaten.GibTabelle(DBVerbindung.OidSequenz);
-            String sql = String.Format("SELECT nextval('{0}');", tab);
+            String sequenz = verb.DBMetadaten.GibTabelle(DBVerbindung.OidSequenz);
+            String sql = String.Format("SELECT nextval('{0}');", sequenz);
 
             // With a null encoding no SET client_encoding is prefixed; only the nextval statement
             // is sent.
@@ -137,7 +137,7 @@ namespace OKSTRAPlugin
             // setval with is_called true makes the next nextval return value+1. Example: nextval
             // gives 1000 and anzahl is 250, so the sequence is set to 1250, IDs 1000 to 1250 stay
             // reserved, and the next caller gets 1251.
-            sql = String.Format("SELECT setval('{0}', {1}, true);", tab, oid + anzahl);
+            sql = String.Format("SELECT setval('{0}', {1}, true);", sequenz, oid + anzahl);
             
             n = verb.PGDatenÄndern(sql);
             if (n < 0)

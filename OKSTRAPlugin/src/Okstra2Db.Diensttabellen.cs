@@ -177,8 +177,8 @@ namespace OKSTRAPlugin
                         oatype = -1;
                     else
                     {
-                        var oid = Eigenschaft.Gib("OKSTRA_ID", oa);
-                        oatype = (eTyp.ID).Equals(oid.GibTyp()) ? 1 : 0;
+                        var okstraIdEig = Eigenschaft.Gib("OKSTRA_ID", oa);
+                        oatype = (eTyp.ID).Equals(okstraIdEig.GibTyp()) ? 1 : 0;
                     }
                 }
                 catch (Exception ex)

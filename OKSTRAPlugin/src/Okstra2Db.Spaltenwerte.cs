@@ -62,10 +62,10 @@ public partial class Okstra2Db : IPlugin
                   if (id.GibTyp()== eTyp.eText && ! id.IstMehrwertig() )
                   {
                      string s_id = id.Gib<string>();
-                     string msg="";
+                     string key="";
                      // A column list is passed only when one is registered under this key table's
                      // name.
-                     sKey = o2db.IstVorhanden(verb, in_any, oa, s_id, o2db.keytableSpalten.ContainsKey(sSchema)? (Eigenschaft[])o2db.keytableSpalten[sSchema]: null, ref msg);
+                     sKey = o2db.IstVorhanden(verb, in_any, oa, s_id, o2db.keytableSpalten.ContainsKey(sSchema)? (Eigenschaft[])o2db.keytableSpalten[sSchema]: null, ref key);
                   }
 
                   if (sKey.Length == 0)
@@ -227,33 +227,33 @@ public partial class Okstra2Db : IPlugin
          string ewkt = "";   // WKT mit EPSG
          if(l>0)
          {
-            Geometrie dummy = null;
+            Geometrie transformiert = null;
             Geometrie d2 = null;
             // Reprojection runs here on the client when writing COPY data or when TRANSFORM is
             // set. Otherwise the server does it through st_transform below. It is skipped when the
             // source already matches the target or the target SRS is 0.
             if ((copy || o2db.TRANSFORM) && iepsg != o2db.SRS && o2db.SRS!= 0)
             {
-               dummy = g.Transformiere((eKoordRefSys)o2db.SRS);
+               transformiert = g.Transformiere((eKoordRefSys)o2db.SRS);
             }
             // For 2D columns the Z values are dropped. A transformed intermediate is destroyed
             // once its 2D copy exists.
             if (metadata.Dimension == 2)
             {
-               if (dummy != null)
+               if (transformiert != null)
                {
-                  d2 = dummy.Wandle2D();
-                  dummy.Vernichte();
+                  d2 = transformiert.Wandle2D();
+                  transformiert.Vernichte();
                }
                else
                   d2 = g.Wandle2D();
             }
-            else if(dummy!=null)
+            else if(transformiert!=null)
             { 
                // Ownership of the transformed geometry moves to d2, so it is destroyed exactly
                // once, below.
-               d2 = dummy;
-               dummy = null;
+               d2 = transformiert;
+               transformiert = null;
             }
 
             if(d2!=null)

@@ -119,7 +119,7 @@ namespace OKSTRAPlugin
 				insert = bCheck ? !IstVorhanden( verb, fObj, oa, strOID ) : true;
 			}
 			string strSql = "";
-			string strSqlGeom = "";
+			string strSqlAnweisung = "";
 			string strSqlSchluesselAufz = "";
 			string strNewKey = "";
 			bool prepareStmt = USE_PREPARED;
@@ -135,7 +135,7 @@ namespace OKSTRAPlugin
 				strNewKey = "INSERT INTO " + GibTabellenname( metadata, oa ) + " (OID";
 				strSql = strNewKey;
 				if( createInsertCommand )
-					strSqlGeom = strNewKey;
+					strSqlAnweisung = strNewKey;
 				if( createCommandPara )
 					parameters.Add( "OID", new NpgsqlParameter("OID", NpgsqlDbType.Text) );
 				if( mitKey )
@@ -143,7 +143,7 @@ namespace OKSTRAPlugin
 					strNewKey = ",SCHEMA";
 					strSql += strNewKey;
 					if( createInsertCommand )
-						strSqlGeom += strNewKey;
+						strSqlAnweisung += strNewKey;
 					if( createCommandPara )
 						parameters.Add( "SCHEMA", new NpgsqlParameter("SCHEMA", NpgsqlDbType.Boolean) );
 				}
@@ -195,7 +195,7 @@ namespace OKSTRAPlugin
 						strSql += "," + strNewKey;
 						if( hasFb ) strSql += ",_fbid_,_fbtext_";
 						if( createInsertCommand )
-							strSqlGeom += "," + strNewKey;
+							strSqlAnweisung += "," + strNewKey;
 						if( createCommandPara )
 							parameters.Add( strNewKey, new NpgsqlParameter(strNewKey, ndbt) );
 					}
@@ -205,7 +205,7 @@ namespace OKSTRAPlugin
 				if( prepareStmt )
 				{
 					if( createInsertCommand )
-						strSqlGeom += ") VALUES (:OID";
+						strSqlAnweisung += ") VALUES (:OID";
 					parameters["OID"].Value = strOID;
 				}
 				if( mitKey )
@@ -214,7 +214,7 @@ namespace OKSTRAPlugin
 					if( prepareStmt )
 					{
 						if( createInsertCommand )
-							strSqlGeom += ",:SCHEMA";
+							strSqlAnweisung += ",:SCHEMA";
 						parameters["SCHEMA"].Value = false;
 					}
 				}
@@ -224,7 +224,7 @@ namespace OKSTRAPlugin
 				strNewKey = "UPDATE " + GibTabellenname( metadata, oa ) + " SET ";
 				strSql = strNewKey;
 				if( createUpdateCommand )
-					strSqlGeom += strNewKey;
+					strSqlAnweisung += strNewKey;
 				if( createCommandPara )
 				{
 					parameters.Add( "OID", new NpgsqlParameter("OID", NpgsqlDbType.Text) );
@@ -497,7 +497,7 @@ namespace OKSTRAPlugin
 								if( geom != null && !geom.IstLeer() )
 								{
 									Geometrie tg = null;
-									Geometrie g3D = null;
+									Geometrie gAusgabe = null;
 									if( TRANSFORM && srs != SRS && SRS != 0 )
 									{ // vor der Umwandlung in 2D
 										tg = geom.Transformiere( (eKoordRefSys)SRS );
@@ -506,19 +506,19 @@ namespace OKSTRAPlugin
 									{ // 3D auf 2D umrechnen
 										if( tg != null )
 										{
-											g3D = tg.Wandle2D(); tg.Vernichte();
+											gAusgabe = tg.Wandle2D(); tg.Vernichte();
 										}
 										else
-											g3D = geom.Wandle2D();
+											gAusgabe = geom.Wandle2D();
 									}
 									else if( tg != null )
 									{ // keine 2D, aber transformiert
-										g3D = tg;
+										gAusgabe = tg;
 										tg = null;
 									}
-									if( g3D != null )
+									if( gAusgabe != null )
 									{
-										wkt = g3D.GibWKT(); g3D.Vernichte();
+										wkt = gAusgabe.GibWKT(); gAusgabe.Vernichte();
 									}
 									else
 										wkt = geom.GibWKT();
@@ -594,7 +594,7 @@ namespace OKSTRAPlugin
 						if( prepareStmt )
 						{
 							if( typ != eTyp.BINAERDATEI )
-								strSqlGeom += insert ? ",:" + strNewKey : (strNewKey + "=:" + strNewKey + ",");
+								strSqlAnweisung += insert ? ",:" + strNewKey : (strNewKey + "=:" + strNewKey + ",");
 							eTyp obTy = obj != null ? obj.GibTyp() : typ;
 							int anz = obj != null ? obj.GibAnzahl() : 1; // bei Geometrie immer 1
 							if( anz > 1 )
@@ -804,16 +804,16 @@ namespace OKSTRAPlugin
 				strNewKey = ")";
 				strSql += strNewKey;
 				if( createInsertCommand )
-					strSqlGeom += strNewKey;
+					strSqlAnweisung += strNewKey;
 			}
 			else
 			{ // UPDATE
 				strSql = strSql.TrimEnd( ',' );
-				strSqlGeom = strSqlGeom.TrimEnd( ',' );
+				strSqlAnweisung = strSqlAnweisung.TrimEnd( ',' );
 				strNewKey = " WHERE OID='" + strOID.Replace("'", "''") + "'";
 				strSql += strNewKey;
 				if( createUpdateCommand )
-					strSqlGeom += " WHERE OID=:OID";
+					strSqlAnweisung += " WHERE OID=:OID";
 			}
 			strSql = string.Format("/*SET client_encoding = '{0}';*/{1}{2};{1}{3}", ENCODING, "\n", strSql, strSqlSchluesselAufz);
 
@@ -821,7 +821,7 @@ namespace OKSTRAPlugin
 			{
 				if( insert )
 				{
-					insertOa = verb.GetStatement( strSqlGeom );
+					insertOa = verb.GetStatement( strSqlAnweisung );
 					var e = parameters.GetEnumerator();
 					while( e.MoveNext() )
 					{
@@ -831,7 +831,7 @@ namespace OKSTRAPlugin
 				}
 				else
 				{
-					updateOa = verb.GetStatement( strSqlGeom );
+					updateOa = verb.GetStatement( strSqlAnweisung );
 					var e = parameters.GetEnumerator();
 					while( e.MoveNext() )
 					{

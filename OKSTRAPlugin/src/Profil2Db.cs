@@ -143,9 +143,9 @@ namespace OKSTRAPlugin
 			bool hatTabellen = metadata.Verbinde(verb, ref ENCODING);
 			
 			// Lies verfügbare OKSTRA-Versionen
-			ArrayList okstraVersion = metadata.gibVersionen(verb, verb.Zwischentabelle, ENCODING);
+			ArrayList versionen = metadata.gibVersionen(verb, verb.Zwischentabelle, ENCODING);
 			Oklabi_NET.Version version = p.GibVersion();
-			String omInVersion = version.GibText();
+			String versionText = version.GibText();
 
 			bool tabellenNeu = metadata.HatZwischentabelle || metadata.HatZwischentabellensicht;
 			bool namenNeu = metadata.HatNamentabelle;
@@ -156,11 +156,11 @@ namespace OKSTRAPlugin
 			// relation table is dropped and rebuilt below.
 			if (metadata.AltesFormat)
 			{
-				if (okstraVersion.Count > 0)
+				if (versionen.Count > 0)
 				{
-					foreach(Oklabi_NET.Version v in okstraVersion)
+					foreach(Oklabi_NET.Version v in versionen)
 					{
-						if (v.GibText() == omInVersion)
+						if (v.GibText() == versionText)
 						{
 							tabellenNeu = true;	// Vorhandene Tabelle ist veraltet, sie wird daher neu gebildet
 						}
@@ -174,15 +174,15 @@ namespace OKSTRAPlugin
 			// Wähle die Optionen aus
 			// Erzeuge ein neues Auswahlformular und übergebe die OKSTRA- Versionen
 			
-			okstraVersion = new ArrayList();
+			versionen = new ArrayList();
 			// Only the profile's own version is offered in the dialog.
-			okstraVersion.Add(p.GibVersion());
+			versionen.Add(p.GibVersion());
 
 		DBAuswahl ausw = new DBAuswahl(verb.Beschreibung, reset, ows);
 			ausw.ExpressGeometrie = false;
 			
 			// Stelle die verfügbaren Versionen zur Auswahl
-			ausw.SetzeVersionen(okstraVersion);
+			ausw.SetzeVersionen(versionen);
 			ausw.Dimension = metadata.Dimension;
 
 			// Stelle die verfügbaren Kodierungen zur Auswahl

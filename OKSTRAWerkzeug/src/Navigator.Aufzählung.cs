@@ -34,11 +34,11 @@ namespace OKSTRAWerkzeug
                         foreach (TreeNode on in objektartenKnoten)
                         {
                             object tagOn = on.Tag;
-                            ProfilEintrag tIstSchemaKnoten = null;
+                            ProfilEintrag eintragOn = null;
                             if (NavigatorObjekt.PrüfeTyp(tagOn, typeof(ProfilEintrag)))
                             {
-                                tIstSchemaKnoten = tagOn as ProfilEintrag;
-                                tagOn = tIstSchemaKnoten.Eintrag;
+                                eintragOn = tagOn as ProfilEintrag;
+                                tagOn = eintragOn.Eintrag;
                             }
                             if (NavigatorObjekt.PrüfeTyp(tagOn, typeof(Objektart)))
                             {

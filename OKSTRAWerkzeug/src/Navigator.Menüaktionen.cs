@@ -72,9 +72,9 @@ namespace OKSTRAWerkzeug
         if (srcOArt.IstInstanzierbar()) oArten.Add(srcOArt.GibName().ToLower(), srcOArt);
         GibAlleUnterobjektarten(srcOArt.GibName(), version, false, ref oArten);
 
-        bool withRadioBlock = markiertItems != null && markiertItems.Count > 0;
-        System.Collections.ArrayList menu = new System.Collections.ArrayList(oArten.Count + (withRadioBlock ? 1 : 0));
-        if (withRadioBlock)
+        bool mitMarkierten = markiertItems != null && markiertItems.Count > 0;
+        System.Collections.ArrayList menu = new System.Collections.ArrayList(oArten.Count + (mitMarkierten ? 1 : 0));
+        if (mitMarkierten)
         {
           ToolStripMenuItem itemO = new ToolStripMenuItem("Markierte Objekte...");
           System.Collections.IDictionaryEnumerator en = markiertItems.GetEnumerator();
@@ -374,7 +374,7 @@ namespace OKSTRAWerkzeug
       export.Verschiebe(fObj);
       // With no tool, or with implicit properties hidden in the tool, artificial properties are
       // skipped below unless forced.
-      bool visualisieren = tool != null ? !tool.ZeigeImplizit : true;
+      bool verbergeKünstliche = tool != null ? !tool.ZeigeImplizit : true;
 
       System.Collections.ArrayList eigs = oArt.GibEigenschaften(true);
       foreach (Eigenschaft e in eigs)
@@ -406,7 +406,7 @@ namespace OKSTRAWerkzeug
         // Implicit ones are skipped only when not forced.
         if ((!force && e.IstImplizit()) || (eMod != eModellierung.Explizit && e.IstInvers()))
           continue;
-        if (!force && visualisieren && e.IstKuenstlich())
+        if (!force && verbergeKünstliche && e.IstKuenstlich())
           continue;
 
         AnyType val = fObj.Gib(eigName);

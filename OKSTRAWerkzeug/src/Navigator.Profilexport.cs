@@ -55,17 +55,17 @@ namespace OKSTRAWerkzeug
                 {
                     case eTyp.Zeichenkette:
                         int eigBereichLaenge = eig.GibLaenge();
-                        bool eigBereichLanExc = (entry.MaxLaenge != eigBereichLaenge);
+                        bool maxLaengeGeändert = (entry.MaxLaenge != eigBereichLaenge);
                         // For text, entry.MaxLaenge == int.MaxValue and a schema length of 0 both
                         // mean no limit. That pair is not treated as a change, so no maxlang is
                         // written.
-                        if (eigBereichLanExc && entry.MaxLaenge == int.MaxValue && eigBereichLaenge == 0)
-                            eigBereichLanExc = false;
+                        if (maxLaengeGeändert && entry.MaxLaenge == int.MaxValue && eigBereichLaenge == 0)
+                            maxLaengeGeändert = false;
 
                         // A change to the minimum length, maximum length or pattern opens the
                         // eigenschaft element with a bereichText child. Otherwise a single
                         // self-closing element is written.
-                        if ((entry.MinLaenge != eig.GibLaengeMin()) || eigBereichLanExc ||
+                        if ((entry.MinLaenge != eig.GibLaengeMin()) || maxLaengeGeändert ||
                             entry.Muster != eig.GibMuster()
                         )
                         {
@@ -73,7 +73,7 @@ namespace OKSTRAWerkzeug
                             string xz = ind + indent + "<bereichText";
                             if (entry.MinLaenge != eig.GibLaengeMin())
                                 xz += string.Format(MyCultureInfo, " minlang=\"{0:D}\"", entry.MinLaenge);
-                            if (eigBereichLanExc)
+                            if (maxLaengeGeändert)
                                 xz += string.Format(MyCultureInfo, " maxlang=\"{0:D}\"", entry.MaxLaenge);
                             // A changed pattern becomes the text of bereichText; without one the
                             // element closes itself.
@@ -381,14 +381,14 @@ namespace OKSTRAWerkzeug
                         // read, as in every tree walk in this file.
                         ErstelleNächsteEbene(1, child);
                         object obj = child.Tag;
-                        ProfilEintrag entries = null;
+                        ProfilEintrag eintrag = null;
                         if (NavigatorObjekt.PrüfeTyp(obj, typeof(ProfilEintrag)))
                         {
                             // A Tag is either a ProfilEintrag wrapping the model object in
                             // Eintrag, or the object itself. The type checks below go by the
                             // unwrapped object.
-                            entries = obj as ProfilEintrag;
-                            obj = entries.Eintrag;
+                            eintrag = obj as ProfilEintrag;
+                            obj = eintrag.Eintrag;
                         }
 
                         if (NavigatorObjekt.PrüfeTyp(obj, typeof(Objektart)))
@@ -447,18 +447,18 @@ namespace OKSTRAWerkzeug
                     {
                         ErstelleNächsteEbene(1, child);
                         object obj = child.Tag;
-                        ProfilEintrag entries = null;
+                        ProfilEintrag eintrag = null;
                         if (NavigatorObjekt.PrüfeTyp(obj, typeof(ProfilEintrag)))
                         {
-                            entries = obj as ProfilEintrag;
-                            obj = entries.Eintrag;
+                            eintrag = obj as ProfilEintrag;
+                            obj = eintrag.Eintrag;
                         }
 
                         if (NavigatorObjekt.PrüfeTyp(obj, typeof(Objektart)))
                         {
                             oa = obj as Objektart;
                             // soll nicht benutzt werden
-                            if (!object.Equals(entries.Wert, 1))
+                            if (!object.Equals(eintrag.Wert, 1))
                             {
                                 // konzeptionell, schauen ob die Objektart auch nicht doppelt benutzt wird
                                 string oaName = oa.GibName();
@@ -481,7 +481,7 @@ namespace OKSTRAWerkzeug
                                         sw.WriteLine(ind + indent + "<objektarten auswahl=\"alle\">");
                                     }
 
-                                    SchreibeObjektart(sw, ind + indent + indent, indent, child, entries, oa, false, false);
+                                    SchreibeObjektart(sw, ind + indent + indent, indent, child, eintrag, oa, false, false);
                                 }
                             }
                         }
@@ -619,7 +619,7 @@ namespace OKSTRAWerkzeug
         /// <returns>der Name des Profil oder "", wenn es nicht gefunden wird</returns>
         private string FindeProfil(TreeNodeCollection nodes, ref Profil prof)
         {
-            // Only the direct children are searched, and the first Profil wins. A set entries.Wert
+            // Only the direct children are searched, and the first Profil wins. A set eintrag.Wert
             // overrides the profile name and must be a string. When nothing is found, "" is
             // returned and prof stays unchanged.
             if (nodes != null)
@@ -628,18 +628,18 @@ namespace OKSTRAWerkzeug
                 {
                     ErstelleNächsteEbene(1, child);
                     object obj = child.Tag;
-                    ProfilEintrag entries = null;
+                    ProfilEintrag eintrag = null;
                     if (NavigatorObjekt.PrüfeTyp(obj, typeof(ProfilEintrag)))
                     {
-                        entries = obj as ProfilEintrag;
-                        obj = entries.Eintrag;
+                        eintrag = obj as ProfilEintrag;
+                        obj = eintrag.Eintrag;
                     }
 
                     if (NavigatorObjekt.PrüfeTyp(obj, typeof(Profil)))
                     {
                         prof = obj as Profil;
-                        if (entries.Wert != null)
-                            return (string)entries.Wert;
+                        if (eintrag.Wert != null)
+                            return (string)eintrag.Wert;
                         else
                             return prof.GibName();
                     }
@@ -662,11 +662,11 @@ namespace OKSTRAWerkzeug
                 {
                     ErstelleNächsteEbene(1, child);
                     object obj = child.Tag;
-                    ProfilEintrag entries = null;
+                    ProfilEintrag eintrag = null;
                     if (NavigatorObjekt.PrüfeTyp(obj, typeof(ProfilEintrag)))
                     {
-                        entries = obj as ProfilEintrag;
-                        obj = entries.Eintrag;
+                        eintrag = obj as ProfilEintrag;
+                        obj = eintrag.Eintrag;
                     }
 
                     // A schema node is recognised by an unwrapped Tag of type SortedList; nodes
@@ -693,14 +693,14 @@ namespace OKSTRAWerkzeug
                 foreach (TreeNode child in nodes)
                 {
                     ErstelleNächsteEbene(1, child);
-                    ProfilEintrag entries = null;
+                    ProfilEintrag eintrag = null;
                     if (NavigatorObjekt.PrüfeTyp(child.Tag, typeof(ProfilEintrag)))
                     {
-                        entries = child.Tag as ProfilEintrag;
+                        eintrag = child.Tag as ProfilEintrag;
                         // Unlike FindeSchemata, this goes by the type of the ProfilEintrag rather
                         // than the unwrapped object, so nodes whose Tag is not a ProfilEintrag are
                         // never returned.
-                        if (entries.Typ == EintragArt.FblVersion)
+                        if (eintrag.Typ == EintragArt.FblVersion)
                         {
                             fachbedeutungen.Add(child);
                         }
@@ -723,12 +723,12 @@ namespace OKSTRAWerkzeug
                 foreach (TreeNode child in nodes)
                 {
                     ErstelleNächsteEbene(1, child);
-                    ProfilEintrag entries = null;
+                    ProfilEintrag eintrag = null;
                     if (NavigatorObjekt.PrüfeTyp(child.Tag, typeof(ProfilEintrag)))
                     {
-                        entries = child.Tag as ProfilEintrag;
+                        eintrag = child.Tag as ProfilEintrag;
                         // Same rule as FindeFachbedeutungen, with EintragArt.KoordRefSys.
-                        if (entries.Typ == EintragArt.KoordRefSys)
+                        if (eintrag.Typ == EintragArt.KoordRefSys)
                         {
                             koordrefsys.Add(child);
                         }
@@ -779,28 +779,28 @@ namespace OKSTRAWerkzeug
             // Datum ausgeben
             sw.WriteLine("Datum: " + DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"));
 
-            string sind = "";
+            string vorspann = "";
             ArrayList koordRefSysListe = profil.GibKoordRefSys();
             if (koordRefSysListe.Count > 0)
             {
-                sind = "Koordinatenreferenzsystem(e): ";
+                vorspann = "Koordinatenreferenzsystem(e): ";
                 foreach (eKoordRefSys krs in koordRefSysListe)
                 {
-                    sw.WriteLine(sind + Umgebung.GibTextZuWert(eAufzaehlungen.KoordRefSys, (int)krs));
+                    sw.WriteLine(vorspann + Umgebung.GibTextZuWert(eAufzaehlungen.KoordRefSys, (int)krs));
                     // Continuation lines use spaces as wide as the label, so the values line up in
                     // one column.
-                    sind = "                              ";
+                    vorspann = "                              ";
                 }
             }
 
             ArrayList fblversions = profil.GibFblVersionen();
             if (fblversions != null && fblversions.Count > 0)
             {
-                sind = "Fachbedeutungsliste(n): ";
+                vorspann = "Fachbedeutungsliste(n): ";
                 foreach (FblVersion fbv in fblversions)
                 {
-                    sw.WriteLine(sind + fbv.GibText());
-                    sind = "                        ";
+                    sw.WriteLine(vorspann + fbv.GibText());
+                    vorspann = "                        ";
                 }
             }
 

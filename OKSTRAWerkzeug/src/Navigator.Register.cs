@@ -677,12 +677,12 @@ namespace OKSTRAWerkzeug
                 {
                     explorerDialogSpalte1.Text = "Objektart";
                     navigatorSpalte2.Text = "Typ";
-                    IDictionaryEnumerator hashtableEnumerator = ((SortedList)obj).GetEnumerator();
+                    IDictionaryEnumerator listenEnumerator = ((SortedList)obj).GetEnumerator();
                     // With no tool, empty lists are displayed.
                     bool bDisplayEmptyLists = tool != null ? tool.ZeigeLeereEinträgeListe : true;
-                    while (hashtableEnumerator.MoveNext())
+                    while (listenEnumerator.MoveNext())
                     {
-                        StatusListe sl = (StatusListe)hashtableEnumerator.Value;
+                        StatusListe sl = (StatusListe)listenEnumerator.Value;
                         if (bDisplayEmptyLists || sl.Flagge)
                         {
                             string typeName = "";
@@ -695,7 +695,7 @@ namespace OKSTRAWerkzeug
                                 else typeName = "Fachobjekt";
                             }
                             // Types whose flag is not set are greyed and marked.
-                            newItem = ErzeugeItem(sl.Flagge? explorerDialogRegister.ForeColor : inactiveColor, items, new ProfilEintrag(hashtableEnumerator.Value, EintragArt.Objektart), hashtableEnumerator.Key.ToString(), typeName, false, true, !sl.Flagge, true, !sl.Flagge);
+                            newItem = ErzeugeItem(sl.Flagge? explorerDialogRegister.ForeColor : inactiveColor, items, new ProfilEintrag(listenEnumerator.Value, EintragArt.Objektart), listenEnumerator.Key.ToString(), typeName, false, true, !sl.Flagge, true, !sl.Flagge);
                         }
                     }
                 }

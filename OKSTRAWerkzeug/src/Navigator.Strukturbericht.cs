@@ -115,19 +115,19 @@ namespace OKSTRAWerkzeug {
 				sw.WriteLine(indent + indent2 + msg);
 			}
 			foreach (Objektart uklasse in alleUnterklassen) {
-				string colon = null;
+				string einleitung = null;
 				zugelassen = relationInEnum ? profil.IstZugelassen(uklasse, eigEnum) : profil.IstZugelassen(uklasse, prop);
 				if (zugelassen) {
 					oaliste.Add(uklasse);
-					colon = "  erlaubt:  ";
+					einleitung = "  erlaubt:  ";
 				} else if (bVerbose && uklasse.IstInstanzierbar()) {
 					// Warnung, dass die Objektart nicht in einer Relation erlaubt ist
-					colon = "  verboten: ";
+					einleitung = "  verboten: ";
 				}
 				// Permitted and forbidden lines are written only in verbose mode. Forbidden ones
 				// are written only for instantiable types.
-				if (bVerbose && (colon != null)) {
-					string msg = colon + (uklasse.IstSchluesseltabelle() ? "Schlüsseltabelle " : (uklasse.IstKonzeptionell() ? "komplexer Datentyp " : "Objektart ")) + uklasse.GibName();
+				if (bVerbose && (einleitung != null)) {
+					string msg = einleitung + (uklasse.IstSchluesseltabelle() ? "Schlüsseltabelle " : (uklasse.IstKonzeptionell() ? "komplexer Datentyp " : "Objektart ")) + uklasse.GibName();
 					sw.WriteLine(indent + indent2 + msg);
 				}
 			}
@@ -593,30 +593,30 @@ namespace OKSTRAWerkzeug {
 							}
 						} else if (NavigatorObjekt.PrüfeTyp(selBaumTag, typeof(ArrayList)) && (selTreeNode.Text == "Koordinatenreferenzsystem")) {
 							if ((Tool != null) && (bAllowProfileEdit)) {
-								bool alt = true;
+								bool fehlt = true;
 								// The selection menu from Tool is added once and found again by
 								// its text on later openings. The reset loop above hides it each
 								// time.
 								foreach (ToolStripMenuItem item in explorerDialogKontextMenü.Items) {
 									if (item.Text == "Koordinatenreferenzsystem...") {
 										item.Available = true;
-										alt = false;
+										fehlt = false;
 										break;
 									}
 								}
-								if (alt) explorerDialogKontextMenü.Items.Add(Tool.GibKoordRefSystemAuswahlmenü(sender, e));
+								if (fehlt) explorerDialogKontextMenü.Items.Add(Tool.GibKoordRefSystemAuswahlmenü(sender, e));
 							}
 						} else if (NavigatorObjekt.PrüfeTyp(selBaumTag, typeof(ArrayList)) && (selTreeNode.Text == "Fachbedeutungen")) {
 							if ((Tool != null) && (bAllowProfileEdit)) {
-								bool alt = true;
+								bool fehlt = true;
 								foreach (ToolStripMenuItem item in explorerDialogKontextMenü.Items) {
 									if (item.Text == "Fachbedeutungen...") {
 										item.Available = true;
-										alt = false;
+										fehlt = false;
 										break;
 									}
 								}
-								if (alt) explorerDialogKontextMenü.Items.Add(Tool.GibFblVersionAuswahlmenü(sender, e));
+								if (fehlt) explorerDialogKontextMenü.Items.Add(Tool.GibFblVersionAuswahlmenü(sender, e));
 							}
 						} else if (NavigatorObjekt.PrüfeTyp(selBaumTag, typeof(eKoordRefSys))) {
 							kontextMenuSrsRemove.Available = bAllowProfileEdit;

@@ -589,7 +589,7 @@ namespace OKSTRAWerkzeug
     #region Kontextmenüaktionen
     private Hashtable oaNodeTable = null;
     private bool bProfClose = true;
-    private bool bShutup = false;
+    private bool bOhneSpeichern = false;
     private bool bUmlModelliert = false;
     #endregion
 

@@ -22,7 +22,7 @@ namespace OKSTRAWerkzeug
       if (!schliesst)
       {
         schliesst = true;
-        if( !bShutup ) SpeichereProfil(o, a);
+        if( !bOhneSpeichern ) SpeichereProfil(o, a);
         if (markiertItems != null) markiertItems.Clear();
         navigatorSingleton.schemaMode = false;
         SchließeNavigator(false);
@@ -35,7 +35,7 @@ namespace OKSTRAWerkzeug
       if (!schliesst)
       {
         schliesst = true;
-        if ( !bShutup ) SpeichereProfil(sender, e);
+        if ( !bOhneSpeichern ) SpeichereProfil(sender, e);
         if (markiertItems != null) markiertItems.Clear();
         if (prüfKnoten != null) prüfKnoten.Clear();
         if (datentypKnoten != null) datentypKnoten.Clear();
@@ -59,8 +59,8 @@ namespace OKSTRAWerkzeug
     ///
     private void beendenToolStripMenuItem_Click(object sender, EventArgs e)
     {
-      // bShutup makes Schließe skip the save prompt.
-      bShutup = true;
+      // bOhneSpeichern makes Schließe skip the save prompt.
+      bOhneSpeichern = true;
       Schließe(sender, e);
       }
     /// <summary>

@@ -309,11 +309,11 @@ namespace OKSTRAWerkzeug
 							// The schema location has the form "namespace path". The parts are
 							// separated by whitespace, so spaces in the path are escaped as %20.
 							// It is only set when the schema file exists locally.
-							string ods = vers.GibFachdatenmodell().GibEigenschaft(eModelleigenschaft.wri_SchemaDatei, vers);
-							bool odsgefunden = File.Exists(ods);
-							if (odsgefunden) {
+							string schemaDatei = vers.GibFachdatenmodell().GibEigenschaft(eModelleigenschaft.wri_SchemaDatei, vers);
+							bool schemaDateiGefunden = File.Exists(schemaDatei);
+							if (schemaDateiGefunden) {
 								string loc = vers.GibFachdatenmodell().GibEigenschaft(eModelleigenschaft.eNamensraum, vers) + " "
-									+ ods.Replace(" ", "%20");
+									+ schemaDatei.Replace(" ", "%20");
 								ek.SetzeSchemaLocation(loc);
 							}
 							vers.Vernichte ();
@@ -639,10 +639,10 @@ namespace OKSTRAWerkzeug
 				// "C:\logs_pe_pruef.log", and a bare "pruef.log" becomes "pe_pruef.log".
 				if (IstProfilEditor) {
 					FileInfo finfo = new FileInfo(s);
-					string namesurf = finfo.Name;
-					int suffixat = s.LastIndexOf (namesurf);
-					if (suffixat >= 0) {
-						s = ((suffixat > 0) ? s.Substring (0, suffixat-1) + "_" : "") + "pe_" + s.Substring (suffixat);
+					string dateiname = finfo.Name;
+					int namePosition = s.LastIndexOf (dateiname);
+					if (namePosition >= 0) {
+						s = ((namePosition > 0) ? s.Substring (0, namePosition-1) + "_" : "") + "pe_" + s.Substring (namePosition);
 					}
 				}
 			}

@@ -234,12 +234,12 @@ namespace OKSTRAWerkzeug
 
 		private void comboBoxBestände_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			// bMovingDomain keeps a nested SelectedIndexChanged from running the switch again.
+			// bWechsleBestand keeps a nested SelectedIndexChanged from running the switch again.
 			// Such an event can be raised while the switch runs, including from messages handled
 			// by DoEvents below, which runs while the flag is still set.
-			if(!this.bMovingDomain)
+			if(!this.bWechsleBestand)
 			{
-				this.bMovingDomain = true;
+				this.bWechsleBestand = true;
 				int i = this.comboBoxBestände.SelectedIndex;
 				if(this.bestandListe != null && this.bestandListe.Count > i)
 				{
@@ -259,7 +259,7 @@ namespace OKSTRAWerkzeug
 					}
 				}
 				System.Windows.Forms.Application.DoEvents();
-				this.bMovingDomain = false;
+				this.bWechsleBestand = false;
 			}
 		}
 
@@ -636,20 +636,20 @@ namespace OKSTRAWerkzeug
 						(x > 0 ? fi.Name.Substring(0, x) : fi.Name);
 			}
 			KopierProtokollant kp = null;
-			string kppf = (szBasename != null && szBasename.Length > 0) ?
+			string protokollDatei = (szBasename != null && szBasename.Length > 0) ?
 				szBasename :
 				"";
 			string szPointsOut = bPunkteOut ?
-				kppf + "-points.csv" :
+				protokollDatei + "-points.csv" :
 				null;
 			// The log goes to "<base name>-zeigen.log". It is only written when a base name
 			// exists, and it is opened for the user after a failed run.
-			kppf += "-zeigen.log";
+			protokollDatei += "-zeigen.log";
 			bool error = false;
 			try
 			{
 				if (szBasename != null && szBasename.Length > 0)
-					kp = new KopierProtokollant(kppf);
+					kp = new KopierProtokollant(protokollDatei);
 				fortschritt = new Oklabi_NET.ProgressBar(progressBar1, labelProgress);
 				Umgebung.Registriere(fortschritt);
 				Umgebung.Melde(-1, "Bereite Geometriedarstellung vor...", eMeldTyp.Text, eProtokollTyp.Protokoll);
@@ -690,7 +690,7 @@ namespace OKSTRAWerkzeug
 				if (kp != null) kp.Vernichte();
 			}
 			if (error)
-				ZeigeDateiAn(kppf, "Datei");
+				ZeigeDateiAn(protokollDatei, "Datei");
 		}
 
 		private void sVGDateiToolStripMenuItem_Click(object sender, System.EventArgs e)
@@ -844,14 +844,14 @@ namespace OKSTRAWerkzeug
 			NavigatorForm.ZeigeWarteCursor(this, true);
 			//Logdatei bereit machen
 			KopierProtokollant kp = null;
-			string kpn = (basename != null && basename.Length > 0 ?
+			string protokollDatei = (basename != null && basename.Length > 0 ?
 				basename :
 				"") + "-migrieren.log";
 			try
 			{
 				// The migration log is only written in interactive mode with a known base name.
 				if (!IstBatch && basename != null && basename.Length > 0)
-					kp = new KopierProtokollant(kpn);
+					kp = new KopierProtokollant(protokollDatei);
 				migrierend = true;
 				bestand1.Migriere(bestand1, zielVersion, bestand2);
 			}

@@ -227,7 +227,7 @@ namespace OKSTRAWerkzeug
 		// OKSTRA-WFS-Konfiguration
 		WFSAnbindung wfs				= null;
 		bool		 wfsEnabled			= true;
-		bool		 bMovingDomain		= false;
+		bool		 bWechsleBestand		= false;
 		string       knotenCaption		= "weitere Elemente zeigen";
 
 		/// <summary>

@@ -881,9 +881,9 @@ namespace Testdaten
                     }
                 }
             }
-            catch (Exception tchMax)
+            catch (Exception ex)
             {
-                string trash = tchMax.Message;
+                string trash = ex.Message;
             }
         }
 
@@ -920,9 +920,9 @@ namespace Testdaten
                     }
                 }
             }
-            catch (Exception tchMin)
+            catch (Exception ex)
             {
-                string trash = tchMin.Message;
+                string trash = ex.Message;
             }
         }
     }
