@@ -373,9 +373,9 @@ OBJEKT Nullpunkt N1
 		class Abbrecher : Protokollant
 		{
 			public Action Aktion;
-			public override void Melde(int p1, string p2, eMeldTyp p3)
+			public override void Melde(int nummer, string text, eMeldTyp typ)
 			{
-				if (p2.StartsWith("Lade Datenbestand aus Datei") && Aktion != null) { Action a = Aktion; Aktion = null; a(); }
+				if (text.StartsWith("Lade Datenbestand aus Datei") && Aktion != null) { Action a = Aktion; Aktion = null; a(); }
 			}
 		}
 

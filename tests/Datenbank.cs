@@ -36,7 +36,7 @@ namespace OKSTRAWerkzeug.Tests
 		sealed class Sammler : Protokollant
 		{
 			public readonly System.Text.StringBuilder Text = new System.Text.StringBuilder();
-			public override void Melde(int p1, string p2, eMeldTyp p3) { lock (Text) Text.AppendLine(p2); }
+			public override void Melde(int nummer, string text, eMeldTyp typ) { lock (Text) Text.AppendLine(text); }
 		}
 
 		static Datenbestand Beispielbestand()

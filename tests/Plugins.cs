@@ -219,7 +219,7 @@ namespace OKSTRAWerkzeug.Tests
 		{
 			readonly List<string> zeilen;
 			public Sammler(List<string> zeilen) { this.zeilen = zeilen; }
-			public override void Melde(int p1, string p2, eMeldTyp p3) { zeilen.Add(p2); }
+			public override void Melde(int nummer, string text, eMeldTyp typ) { zeilen.Add(text); }
 		}
 
 		[Fact]

@@ -13,10 +13,10 @@ namespace OklabiPruefNET
     {
         private readonly string datei;
 
-        public Geometrieanzeige(string p1)
+        public Geometrieanzeige(string dateiname)
         {
-            if (string.IsNullOrWhiteSpace(p1)) throw new Ausnahme("Es wurde keine SVG-Datei angegeben.", eMeldTyp.Fehler);
-            datei = Path.GetFullPath(Umgebung.Pfad(p1));
+            if (string.IsNullOrWhiteSpace(dateiname)) throw new Ausnahme("Es wurde keine SVG-Datei angegeben.", eMeldTyp.Fehler);
+            datei = Path.GetFullPath(Umgebung.Pfad(dateiname));
         }
 
         public void Zeige()

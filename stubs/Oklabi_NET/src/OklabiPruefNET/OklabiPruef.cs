@@ -18,19 +18,19 @@ namespace OklabiPruefNET
     {
         static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
-        /// <summary>Draws the points, lines and areas of one data set into the SVG file p3.</summary>
-        public static void ErzeugeSVG(Datenbestand p1, Fachbedeutungsliste p2, string p3, DateiProtokollant p4, ProgressBar p5, bool p6, string p7)
+        /// <summary>Draws the points, lines and areas of one data set into the SVG file svgDatei.</summary>
+        public static void ErzeugeSVG(Datenbestand datenbestand, Fachbedeutungsliste fachbedeutungsliste, string svgDatei, DateiProtokollant protokollant, ProgressBar fortschritt, bool einfach, string csvDatei)
         {
-            ErzeugeSVG(new ArrayList { p1 }, p2, p3, p4, p5, p6, p7);
+            ErzeugeSVG(new ArrayList { datenbestand }, fachbedeutungsliste, svgDatei, protokollant, fortschritt, einfach, csvDatei);
         }
 
-        /// <summary>Draws several data sets (one group and colour each) into the SVG file p3, y axis upwards.
-        /// p6: plain drawing without titles; p7: also writes every position into this CSV file.</summary>
-        public static void ErzeugeSVG(ArrayList p1, Fachbedeutungsliste p2, string p3, DateiProtokollant p4, ProgressBar p5, bool p6, string p7)
+        /// <summary>Draws several data sets (one group and colour each) into the SVG file svgDatei, y axis upwards.
+        /// einfach: plain drawing without titles; csvDatei: also writes every position into this CSV file.</summary>
+        public static void ErzeugeSVG(ArrayList datenbestaende, Fachbedeutungsliste fachbedeutungsliste, string svgDatei, DateiProtokollant protokollant, ProgressBar fortschritt, bool einfach, string csvDatei)
         {
-            var bestaende = (p1 ?? new ArrayList()).OfType<Datenbestand>().ToList();
+            var bestaende = (datenbestaende ?? new ArrayList()).OfType<Datenbestand>().ToList();
             if (bestaende.Count == 0) throw Fehler.Neu("Es wurde kein Datenbestand für die Grafik angegeben.");
-            if (string.IsNullOrWhiteSpace(p3)) throw Fehler.Neu("Es wurde keine SVG-Datei angegeben.");
+            if (string.IsNullOrWhiteSpace(svgDatei)) throw Fehler.Neu("Es wurde keine SVG-Datei angegeben.");
             var formen = new List<List<Form>>();
             int n = 0, gesamt = bestaende.Sum(b => b.GibAnzahl());
             Umgebung.Fortschritt(0, eFortTyp.Neue_Phase_Prozent);
@@ -41,7 +41,7 @@ namespace OklabiPruefNET
                 foreach (Fachobjekt f in b.Objekte)
                 {
                     if (Umgebung.IstAbgebrochen()) throw Fehler.Neu("Grafische Aufbereitung abgebrochen");
-                    Formen(f, stuetzpunkte, p6 ? null : p2, l);
+                    Formen(f, stuetzpunkte, einfach ? null : fachbedeutungsliste, l);
                     Umgebung.Fortschritt(++n, gesamt);
                 }
                 formen.Add(l);
@@ -72,36 +72,36 @@ namespace OklabiPruefNET
                 svg.AppendLine("</g>");
             }
             svg.AppendLine("</svg>");
-            File.WriteAllText(Umgebung.Pfad(p3), svg.ToString(), new UTF8Encoding(false));
-            if (!string.IsNullOrEmpty(p7)) SchreibePunkte(bestaende, p7);
+            File.WriteAllText(Umgebung.Pfad(svgDatei), svg.ToString(), new UTF8Encoding(false));
+            if (!string.IsNullOrEmpty(csvDatei)) SchreibePunkte(bestaende, csvDatei);
             Umgebung.Fortschritt(0, eFortTyp.Ende_Phase);
             var gezaehlt = formen.SelectMany(l => l).ToList();
-            Melde(p4, "Grafik " + p3 + ": " + gezaehlt.Count(s => s.Typ == eGeoTyp.Punkt) + " Punkte, " + gezaehlt.Count(s => s.Typ == eGeoTyp.Linie)
+            Melde(protokollant, "Grafik " + svgDatei + ": " + gezaehlt.Count(s => s.Typ == eGeoTyp.Punkt) + " Punkte, " + gezaehlt.Count(s => s.Typ == eGeoTyp.Linie)
                 + " Linien, " + gezaehlt.Count(s => s.Typ == eGeoTyp.Flaeche) + " Flächen", eMeldTyp.Info);
         }
 
-        /// <summary>Checks every object of p1: mandatory properties (cardinality from the profile, else the schema),
-        /// value types, key-table values (setting schluesseltabellenPruefen), relations to objects missing from p1,
-        /// object types and properties the data set's profile does not allow, and, unless p6 ("ohne Prüfung"),
-        /// the fachliche_Bedeutung against the code list p2: p5 ("einfache Prüfung") asks only that the key
-        /// exists, otherwise it must also fit the object's geometry type. p7: writes every position as CSV.</summary>
-        public static void Pruefe(Datenbestand p1, Fachbedeutungsliste p2, DateiProtokollant p3, Fortschrittswaechter p4, bool p5, bool p6, string p7)
+        /// <summary>Checks every object of datenbestand: mandatory properties (cardinality from the profile, else the schema),
+        /// value types, key-table values (setting schluesseltabellenPruefen), relations to objects missing from datenbestand,
+        /// object types and properties the data set's profile does not allow, and, unless ohnePruefung ("ohne Prüfung"),
+        /// the fachliche_Bedeutung against the code list fachbedeutungsliste: einfachePruefung ("einfache Prüfung") asks only that the key
+        /// exists, otherwise it must also fit the object's geometry type. csvDatei: writes every position as CSV.</summary>
+        public static void Pruefe(Datenbestand datenbestand, Fachbedeutungsliste fachbedeutungsliste, DateiProtokollant protokollant, Fortschrittswaechter fortschritt, bool einfachePruefung, bool ohnePruefung, string csvDatei)
         {
-            if (p1 == null) throw Fehler.Neu("Es wurde kein Datenbestand zur Prüfung angegeben.");
-            Profil profil = p1.GibProfil();
+            if (datenbestand == null) throw Fehler.Neu("Es wurde kein Datenbestand zur Prüfung angegeben.");
+            Profil profil = datenbestand.GibProfil();
             bool schluessel = Umgebung.GibEinstellung<bool>(eEinstellung.schluesseltabellenPruefen);
             eBundesland land;
-            if (p2 == null || !Enum.TryParse(p2.GibFblVersion().GibBundesland(), out land)) land = eBundesland.alle;
+            if (fachbedeutungsliste == null || !Enum.TryParse(fachbedeutungsliste.GibFblVersion().GibBundesland(), out land)) land = eBundesland.alle;
             int befunde = 0, n = 0;
-            // p3 joins the registered Protokollanten for the run; Umgebung.Melde hands each message to each one once.
-            Protokollant vorher = p3 != null ? Umgebung.Registriere(p3, eProtokollTyp.Datei) : null;
+            // protokollant joins the registered Protokollanten for the run; Umgebung.Melde hands each message to each one once.
+            Protokollant vorher = protokollant != null ? Umgebung.Registriere(protokollant, eProtokollTyp.Datei) : null;
             try
             {
-                if (p4 != null) p4.Melde(0, eFortTyp.Neue_Phase_Prozent);
-                foreach (Fachobjekt f in p1.Objekte.ToList())
+                if (fortschritt != null) fortschritt.Melde(0, eFortTyp.Neue_Phase_Prozent);
+                foreach (Fachobjekt f in datenbestand.Objekte.ToList())
                 {
                     if (Umgebung.IstAbgebrochen()) throw Fehler.Neu("Prüfung abgebrochen");
-                    if (p4 != null) p4.Melde(100 * n++ / Math.Max(1, p1.Objekte.Count), eFortTyp.Neue_Phase_Einheit);
+                    if (fortschritt != null) fortschritt.Melde(100 * n++ / Math.Max(1, datenbestand.Objekte.Count), eFortTyp.Neue_Phase_Einheit);
                     Objektart oa = f.GibObjektart();
                     if (oa == null || oa.IstSchluesseltabelle()) continue; // key-table entries are checked where they are used
                     Action<string> befund = t => { befunde++; Melde(null, oa.GibName() + " " + f.GmlId + ": " + t, eMeldTyp.Fehler); };
@@ -135,28 +135,28 @@ namespace OklabiPruefNET
                                 else if (profil != null && artErlaubt && profil.GibEintrag(zo, k) == null)
                                     befund("Wert '" + k + "' von " + name + " ist im Profil " + profil.GibName() + " nicht zugelassen");
                             }
-                            else if (zo == null || z.GibDatenbestand() != p1 || z.IstReferenz())
+                            else if (zo == null || z.GibDatenbestand() != datenbestand || z.IstReferenz())
                                 befund("Relation " + name + " verweist auf das fehlende Objekt " + z.GmlId);
                         }
                     }
-                    if (p2 != null && !p6)
+                    if (fachbedeutungsliste != null && !ohnePruefung)
                         foreach (object w in f.Liste("fachliche_Bedeutung"))
                         {
                             string k = AnyType.Text(w);
                             eGeoTyp g = Geometrietyp(f);
-                            bool irgendeine = new[] { eGeoTyp.Punkt, eGeoTyp.Linie, eGeoTyp.Flaeche }.Any(t => p2.GibText(k, t, land).Length > 0);
-                            if (!irgendeine) befund("Fachbedeutung '" + k + "' fehlt in der Liste " + p2.GibFblVersion().GibText());
-                            else if (!p5 && p2.GibText(k, g, land).Length == 0) befund("Fachbedeutung '" + k + "' passt nicht zur Geometrie " + Name(g));
+                            bool irgendeine = new[] { eGeoTyp.Punkt, eGeoTyp.Linie, eGeoTyp.Flaeche }.Any(t => fachbedeutungsliste.GibText(k, t, land).Length > 0);
+                            if (!irgendeine) befund("Fachbedeutung '" + k + "' fehlt in der Liste " + fachbedeutungsliste.GibFblVersion().GibText());
+                            else if (!einfachePruefung && fachbedeutungsliste.GibText(k, g, land).Length == 0) befund("Fachbedeutung '" + k + "' passt nicht zur Geometrie " + Name(g));
                         }
                 }
-                if (!string.IsNullOrEmpty(p7)) SchreibePunkte(new List<Datenbestand> { p1 }, p7);
-                Melde(null, "Prüfung von " + p1.Objekte.Count + " Objekten" + (profil != null ? " mit Profil " + profil.GibName() : "")
+                if (!string.IsNullOrEmpty(csvDatei)) SchreibePunkte(new List<Datenbestand> { datenbestand }, csvDatei);
+                Melde(null, "Prüfung von " + datenbestand.Objekte.Count + " Objekten" + (profil != null ? " mit Profil " + profil.GibName() : "")
                     + " beendet: " + befunde + " Befunde", eMeldTyp.Info);
             }
             finally
             {
-                if (p3 != null) Umgebung.Registriere(vorher, eProtokollTyp.Datei);
-                if (p4 != null) p4.Melde(100, eFortTyp.Ende_Phase);
+                if (protokollant != null) Umgebung.Registriere(vorher, eProtokollTyp.Datei);
+                if (fortschritt != null) fortschritt.Melde(100, eFortTyp.Ende_Phase);
             }
         }
 

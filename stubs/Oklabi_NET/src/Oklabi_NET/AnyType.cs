@@ -19,24 +19,24 @@ namespace Oklabi_NET
             return a;
         }
 
-        public static AnyType Erzeuge(object p1) { return Erzeuge(p1, false); }
-        public static AnyType Erzeuge(object p1, bool p2)
+        public static AnyType Erzeuge(object wert) { return Erzeuge(wert, false); }
+        public static AnyType Erzeuge(object wert, bool mehrwertig)
         {
-            var a = new AnyType { Mehrwertig = p2, Geordnet = p2 };
-            if (p1 is AnyType b) { a.Werte.AddRange(b.Werte); a.Mehrwertig |= b.Mehrwertig; }
-            else if (p1 != null) a.Werte.Add(p1);
+            var a = new AnyType { Mehrwertig = mehrwertig, Geordnet = mehrwertig };
+            if (wert is AnyType b) { a.Werte.AddRange(b.Werte); a.Mehrwertig |= b.Mehrwertig; }
+            else if (wert != null) a.Werte.Add(wert);
             return a;
         }
-        public void FuegeHinzu<T>(T p1)
+        public void FuegeHinzu<T>(T wert)
         {
-            if (p1 == null) return;
-            Werte.Add(p1);
+            if (wert == null) return;
+            Werte.Add(wert);
             if (Werte.Count > 1) Mehrwertig = true;
         }
-        /// <summary>Sets position p2 (appends when p2 is past the end).</summary>
-        public void FuegeHinzuBei<T>(T p1, int p2)
+        /// <summary>Sets position index (appends when index is past the end).</summary>
+        public void FuegeHinzuBei<T>(T wert, int index)
         {
-            if (p2 < Werte.Count) Werte[p2] = p1; else Werte.Add(p1);
+            if (index < Werte.Count) Werte[index] = wert; else Werte.Add(wert);
             if (Werte.Count > 1) Mehrwertig = true;
         }
         public T Gib<T>()
@@ -61,7 +61,7 @@ namespace Oklabi_NET
             return (T2)(object)l;
         }
         public int GibAnzahl() { return Werte.Count; }
-        public T GibBei<T>(int p1) { return Wandle<T>(Werte[p1]); }
+        public T GibBei<T>(int index) { return Wandle<T>(Werte[index]); }
         public Enumerator GibEnumerator() { return Enumerator.Aus(new ArrayList(Werte)); }
         public string GibText()
         {
@@ -73,8 +73,8 @@ namespace Oklabi_NET
         public bool IstGeordnet() { return Geordnet; }
         public bool IstMehrwertig() { return Mehrwertig || Werte.Count > 1; }
         public bool IstUnbelegt() { return Werte.Count == 0; }
-        /// <summary>Replaces the content by the single value p1.</summary>
-        public void Setze<T>(T p1) { Werte.Clear(); if (p1 != null) Werte.Add(p1); }
+        /// <summary>Replaces the content by the single value wert.</summary>
+        public void Setze<T>(T wert) { Werte.Clear(); if (wert != null) Werte.Add(wert); }
         protected AnyType() { }
 
         internal static eTyp TypVon(object o)

@@ -19,7 +19,7 @@ namespace Oklabi_NET
         internal FblVersion Fbl;
         internal readonly Dictionary<eMetadaten, string> Metadaten = new Dictionary<eMetadaten, string>();
         DateiAusgabe konkordanz;
-        string trenner = ";", klammer = "\"", kommentar = "#";
+        string trenner = ";", anfuehrung = "\"", kommentar = "#";
 
         /// <summary>What the writer gets: the objects in order with their gml:id in the file.</summary>
         internal class Inhalt
@@ -32,13 +32,13 @@ namespace Oklabi_NET
             internal void Zaehle(string s) { Weggelassen[s] = Weggelassen.ContainsKey(s) ? Weggelassen[s] + 1 : 1; }
         }
 
-        public virtual void Entlade(Datenbestand p1)
+        public virtual void Entlade(Datenbestand bestand)
         {
-            if (p1 == null) throw new Ausnahme("Es ist kein Datenbestand zum Entladen angegeben.", eMeldTyp.Fehler);
+            if (bestand == null) throw new Ausnahme("Es ist kein Datenbestand zum Entladen angegeben.", eMeldTyp.Fehler);
             Umgebung.Fortschritt(0, eFortTyp.Neue_Phase_Prozent);
-            var inh = new Inhalt { Bestand = p1, Profil = Profilerkennung ? p1.GibProfil() : null };
+            var inh = new Inhalt { Bestand = bestand, Profil = Profilerkennung ? bestand.GibProfil() : null };
             var liste = new List<Fachobjekt>();
-            foreach (Fachobjekt f in p1.Objekte)
+            foreach (Fachobjekt f in bestand.Objekte)
                 if (inh.Profil == null || inh.Profil.IstZugelassen(f)) liste.Add(f);
                 else inh.Zaehle("Objektart " + f.GibObjektartname() + " ist im Profil " + inh.Profil.GibName() + " nicht zugelassen");
             Func<Fachobjekt, int> nummer = f => f.Gib("Oklabinummer").Gib<int>();
@@ -61,7 +61,7 @@ namespace Oklabi_NET
                 konkordanz.SchreibeZeile(kommentar + " Konkordanz der gml:ids zu " + Ausgabe.GibBeschreibung());
                 konkordanz.SchreibeZeile(kommentar + " Objektart" + trenner + "gml:id im Datenbestand" + trenner + "gml:id in der Datei");
                 foreach (var p in inh.Objekte)
-                    konkordanz.SchreibeZeile(string.Join(trenner, new[] { p.Key.GibObjektartname(), p.Key.GmlId, p.Value }.Select(s => klammer + s + klammer)));
+                    konkordanz.SchreibeZeile(string.Join(trenner, new[] { p.Key.GibObjektartname(), p.Key.GmlId, p.Value }.Select(s => anfuehrung + s + anfuehrung)));
                 konkordanz.Leere();
             }
             Schreibe(inh);
@@ -70,16 +70,16 @@ namespace Oklabi_NET
             Umgebung.Fortschritt(0, eFortTyp.Ende_Phase);
         }
         /// <summary>Whether the file is written gzip-compressed.</summary>
-        public void Komprimiere(bool p1) { if (Ausgabe != null) Ausgabe.Komprimiert = p1; }
+        public void Komprimiere(bool komprimiert) { if (Ausgabe != null) Ausgabe.Komprimiert = komprimiert; }
         /// <summary>2: coordinates without height; 3: with height (a missing one gets the setting geometriehoeheVorgabeExport).</summary>
-        public void SetzeDimension(int p1) { Dimension = p1; }
+        public void SetzeDimension(int dimension) { Dimension = dimension; }
         /// <summary>FB version written into the file; without it the data set's own.</summary>
-        public void SetzeFblVersion(FblVersion p1) { Fbl = p1; }
-        /// <summary>Writes "type;old gml:id;new gml:id" lines (p2 separator, p3 quote, p4 comment mark) to p1.</summary>
-        public void SetzeKonkordanz(DateiAusgabe p1, string p2, string p3, string p4) { konkordanz = p1; trenner = p2 ?? ";"; klammer = p3 ?? ""; kommentar = p4 ?? "#"; }
-        public void SetzeMetadaten(eMetadaten p1, string p2) { Metadaten[p1] = p2; }
-        public void SetzeProfilerkennung(bool p1) { Profilerkennung = p1; }
-        public void SetzeSortierung(eSort p1) { Sortierung = p1; }
+        public void SetzeFblVersion(FblVersion fblVersion) { Fbl = fblVersion; }
+        /// <summary>Writes "type;old gml:id;new gml:id" lines (trennzeichen separator, anfuehrungszeichen quote, kommentarzeichen comment mark) to datei.</summary>
+        public void SetzeKonkordanz(DateiAusgabe datei, string trennzeichen, string anfuehrungszeichen, string kommentarzeichen) { konkordanz = datei; trenner = trennzeichen ?? ";"; anfuehrung = anfuehrungszeichen ?? ""; kommentar = kommentarzeichen ?? "#"; }
+        public void SetzeMetadaten(eMetadaten metadatum, string wert) { Metadaten[metadatum] = wert; }
+        public void SetzeProfilerkennung(bool aktiv) { Profilerkennung = aktiv; }
+        public void SetzeSortierung(eSort sortierung) { Sortierung = sortierung; }
         /// <summary>Nothing stays open after Entlade.</summary>
         public virtual void Vernichte() { }
         protected AusgabeKonverter() { }

@@ -28,16 +28,16 @@ namespace Oklabi_NET
         }
 
         /// <summary>The message text of a library exception, otherwise the exception's message; causes are appended.</summary>
-        public static string GibAusnahmeText(System.Exception p1)
+        public static string GibAusnahmeText(System.Exception ausnahme)
         {
-            if (p1 == null) return "";
+            if (ausnahme == null) return "";
             string s;
-            if (p1 is Ausnahme a) s = a.GibMeldungstext();
-            else if (p1 is NurLesen n) s = n.GibMeldungstext();
-            else if (p1 is ProfilFehler f) s = f.GibMeldungstext();
-            else s = p1.GetType().Name + ": " + p1.Message;
-            if (p1.InnerException != null && !(p1 is Ausnahme))
-                s += " (" + GibAusnahmeText(p1.InnerException) + ")";
+            if (ausnahme is Ausnahme a) s = a.GibMeldungstext();
+            else if (ausnahme is NurLesen n) s = n.GibMeldungstext();
+            else if (ausnahme is ProfilFehler f) s = f.GibMeldungstext();
+            else s = ausnahme.GetType().Name + ": " + ausnahme.Message;
+            if (ausnahme.InnerException != null && !(ausnahme is Ausnahme))
+                s += " (" + GibAusnahmeText(ausnahme.InnerException) + ")";
             return s;
         }
 

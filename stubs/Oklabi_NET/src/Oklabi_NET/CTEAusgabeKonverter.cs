@@ -8,7 +8,7 @@ namespace Oklabi_NET
     /// <summary>Writes the stand-in's CTE format (see CTEEingabeKonverter and the README), ending in the checksum line.</summary>
     public partial class CTEAusgabeKonverter
     {
-        public static AusgabeKonverter Erzeuge(DateiAusgabe p1) { return new Schreiber { Ausgabe = p1 }; }
+        public static AusgabeKonverter Erzeuge(DateiAusgabe datei) { return new Schreiber { Ausgabe = datei }; }
 
         internal class Schreiber : AusgabeKonverter
         {

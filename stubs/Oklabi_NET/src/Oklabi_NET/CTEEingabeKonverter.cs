@@ -14,15 +14,15 @@ namespace Oklabi_NET
     {
         internal const string Kennung = "OKSTRA-CTE";
 
-        public static CTEEingabeKonverter Erzeuge(DateiEingabe p1) { return new CTEEingabeKonverter { Eingabe = p1 }; }
+        public static CTEEingabeKonverter Erzeuge(DateiEingabe datei) { return new CTEEingabeKonverter { Eingabe = datei }; }
         /// <summary>The head line FACHBEDEUTUNGEN; null when the file names none.</summary>
         public FblVersion GibFblVersion()
         {
             string s = Fang(() => Kopf("FACHBEDEUTUNGEN"));
             return s == null ? null : FblVersion.Erzeuge(s);
         }
-        /// <summary>The data set of the file (p1, p2: no filter is applied).</summary>
-        public Datenbestand Lade(object p1, Objektartfilter p2)
+        /// <summary>The data set of the file (filter, objektartfilter: no filter is applied).</summary>
+        public Datenbestand Lade(object filter, Objektartfilter objektartfilter)
         {
             var z = new Dateiformat.Zaehler();
             Umgebung.Fortschritt(0, eFortTyp.Neue_Phase_Prozent);
@@ -62,7 +62,7 @@ namespace Oklabi_NET
             Umgebung.Fortschritt(0, eFortTyp.Ende_Phase);
             return d;
         }
-        public void SetzeProfilerkennung(bool p1) { Profilerkennung = p1; }
+        public void SetzeProfilerkennung(bool aktiv) { Profilerkennung = aktiv; }
         protected CTEEingabeKonverter() { }
 
         IEnumerable<string> Zeilen()

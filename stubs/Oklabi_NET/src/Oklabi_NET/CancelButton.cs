@@ -16,7 +16,7 @@ namespace Oklabi_NET
         private readonly Button knopf;
         private readonly Stopwatch uhr = Stopwatch.StartNew();
 
-        public CancelButton(System.Windows.Forms.Button p1) { knopf = p1; }
+        public CancelButton(System.Windows.Forms.Button schaltflaeche) { knopf = schaltflaeche; }
 
         public void Klick() { Gib(); }
 

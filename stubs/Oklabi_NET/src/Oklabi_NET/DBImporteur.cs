@@ -15,25 +15,25 @@ namespace Oklabi_NET
         private Datenbestand bestand;
         private readonly List<object[]> verknuepfungen = new List<object[]>();
 
-        public static DBImporteur Erzeuge(Datenbestand p1) { return new DBImporteur { bestand = p1 }; }
+        public static DBImporteur Erzeuge(Datenbestand datenbestand) { return new DBImporteur { bestand = datenbestand }; }
 
-        /// <summary>Sets property p4 of object p1.p2 (type p3) to the value p5; p6: add to the values present.</summary>
-        public void Uebernimm(string p1, AnyType p2, string p3, string p4, AnyType p5, bool p6, bool p7)
+        /// <summary>Sets property eigenschaft of object namensraum.id (type objektart) to the value wert; hinzufuegen: add to the values present.</summary>
+        public void Uebernimm(string namensraum, AnyType id, string objektart, string eigenschaft, AnyType wert, bool hinzufuegen, bool anlegen)
         {
-            Fachobjekt f = Objekt(p1, p2, p3);
+            Fachobjekt f = Objekt(namensraum, id, objektart);
             if (f.Bestand != bestand) return;  // ein Eintrag des Katalogs der Version bleibt, wie er ist
             f.SetzeReferenz(false);
-            if (p6) f.FuegeHinzu(p4, p5); else f.Setze(p4, p5);
+            if (hinzufuegen) f.FuegeHinzu(eigenschaft, wert); else f.Setze(eigenschaft, wert);
         }
         public void Verflechte()
         {
             foreach (object[] v in verknuepfungen) ((Fachobjekt)v[0]).FuegeHinzu((string)v[1], AnyType.Erzeuge(v[2]));
             verknuepfungen.Clear();
         }
-        /// <summary>Relates object p1.p2 (type p3) by role p4 to object p5.p6 (type p7).</summary>
-        public void Verknuepfe(string p1, AnyType p2, string p3, string p4, string p5, AnyType p6, string p7, bool p8)
+        /// <summary>Relates object namensraum.id (type objektart) by role rolle to object zielNamensraum.zielId (type zielObjektart).</summary>
+        public void Verknuepfe(string namensraum, AnyType id, string objektart, string rolle, string zielNamensraum, AnyType zielId, string zielObjektart, bool anlegen)
         {
-            verknuepfungen.Add(new object[] { Objekt(p1, p2, p3), p4, Objekt(p5, p6, p7) });
+            verknuepfungen.Add(new object[] { Objekt(namensraum, id, objektart), rolle, Objekt(zielNamensraum, zielId, zielObjektart) });
         }
         public void Vernichte() { verknuepfungen.Clear(); bestand = null; }
         protected DBImporteur() { }

@@ -17,10 +17,10 @@ namespace Oklabi_NET
         private eKodierung kodierung = eKodierung.UTF8;
         private bool? komprimiert;
 
-        public static DateiAusgabe Erzeuge(string p1)
+        public static DateiAusgabe Erzeuge(string dateiname)
         {
-            if (string.IsNullOrWhiteSpace(p1)) throw new Ausnahme("Es wurde kein Dateiname angegeben.", eMeldTyp.Fehler);
-            return new DateiAusgabe { beschreibung = p1 };
+            if (string.IsNullOrWhiteSpace(dateiname)) throw new Ausnahme("Es wurde kein Dateiname angegeben.", eMeldTyp.Fehler);
+            return new DateiAusgabe { beschreibung = dateiname };
         }
         protected DateiAusgabe() { }
 
@@ -53,7 +53,7 @@ namespace Oklabi_NET
             }
         }
 
-        public void SchreibeZeile(string p1) { Schreibe((p1 ?? "") + Environment.NewLine); }
+        public void SchreibeZeile(string zeile) { Schreibe((zeile ?? "") + Environment.NewLine); }
 
         /// <summary>Writes buffered text to the file.</summary>
         public void Leere() { lock (this) if (schreiber != null) schreiber.Flush(); }

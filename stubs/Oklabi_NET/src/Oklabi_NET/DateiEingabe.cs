@@ -15,23 +15,23 @@ namespace Oklabi_NET
     {
         private string beschreibung;
 
-        public static DateiEingabe Erzeuge(string p1)
+        public static DateiEingabe Erzeuge(string dateiname)
         {
-            if (string.IsNullOrWhiteSpace(p1)) throw new Ausnahme("Es wurde kein Dateiname angegeben.", eMeldTyp.Fehler);
-            if (!File.Exists(Umgebung.Pfad(p1))) throw new Ausnahme("Die Datei \"" + p1 + "\" existiert nicht.", eMeldTyp.Fehler);
-            return new DateiEingabe { beschreibung = p1 };
+            if (string.IsNullOrWhiteSpace(dateiname)) throw new Ausnahme("Es wurde kein Dateiname angegeben.", eMeldTyp.Fehler);
+            if (!File.Exists(Umgebung.Pfad(dateiname))) throw new Ausnahme("Die Datei \"" + dateiname + "\" existiert nicht.", eMeldTyp.Fehler);
+            return new DateiEingabe { beschreibung = dateiname };
         }
-        /// <summary>p1 = the checksum written in the file's last line ("PRUEFSUMME hex", "" if none),
-        /// p2 = the MD5 checksum of the (decompressed) bytes before that line; true if both agree.</summary>
-        public bool VergleichePruefsumme(ref string p1, ref string p2)
+        /// <summary>gelesenePruefsumme = the checksum written in the file's last line ("PRUEFSUMME hex", "" if none),
+        /// berechnetePruefsumme = the MD5 checksum of the (decompressed) bytes before that line; true if both agree.</summary>
+        public bool VergleichePruefsumme(ref string gelesenePruefsumme, ref string berechnetePruefsumme)
         {
             byte[] b = LiesBytes();
             int laenge;
             string summe;
             Dateiformat.TrennePruefsumme(b, out laenge, out summe);
-            p1 = summe;
-            p2 = Dateiformat.Pruefsumme(b, laenge);
-            return string.Equals(p1, p2, StringComparison.OrdinalIgnoreCase);
+            gelesenePruefsumme = summe;
+            berechnetePruefsumme = Dateiformat.Pruefsumme(b, laenge);
+            return string.Equals(gelesenePruefsumme, berechnetePruefsumme, StringComparison.OrdinalIgnoreCase);
         }
         /// <summary>Nothing stays open between reads, so there is nothing to release.</summary>
         public void Vernichte() { }

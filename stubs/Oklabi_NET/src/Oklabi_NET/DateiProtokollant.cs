@@ -10,20 +10,20 @@ namespace Oklabi_NET
     {
         private DateiAusgabe ausgabe;
 
-        public static DateiProtokollant Erzeuge(DateiAusgabe p1)
+        public static DateiProtokollant Erzeuge(DateiAusgabe datei)
         {
-            if (p1 == null) throw new Ausnahme("DateiProtokollant ohne Datei", eMeldTyp.Fehler);
-            return new DateiProtokollant { ausgabe = p1 };
+            if (datei == null) throw new Ausnahme("DateiProtokollant ohne Datei", eMeldTyp.Fehler);
+            return new DateiProtokollant { ausgabe = datei };
         }
         protected DateiProtokollant() { }
 
         public override eKodierung GibKodierung() { return ausgabe != null ? ausgabe.GibKodierung() : base.GibKodierung(); }
 
-        public override void Melde(int p1, string p2, eMeldTyp p3)
+        public override void Melde(int nummer, string text, eMeldTyp typ)
         {
             DateiAusgabe a = ausgabe;
-            if (a == null || string.IsNullOrEmpty(p2)) return;
-            a.SchreibeZeile(Zeile(p2, p3));
+            if (a == null || string.IsNullOrEmpty(text)) return;
+            a.SchreibeZeile(Zeile(text, typ));
             a.Leere();
         }
 

@@ -46,14 +46,14 @@ namespace Oklabi_NET
             foreach (Fachobjekt f in Objekte) foreach (var l in f.Werte.Values) foreach (object o in l) if (o is Geometrie g) yield return g;
         }
 
-        public int CompareTo(Datenbestand p1) { return p1 == null ? 1 : nr.CompareTo(p1.nr); }
-        public static Datenbestand Erzeuge(Version p1) { return ErzeugeIntern(p1.Definition); }
-        public Fachobjekt FuegeHinzu(Objektart p1) { return FuegeHinzu(p1, null); }
+        public int CompareTo(Datenbestand datenbestand) { return datenbestand == null ? 1 : nr.CompareTo(datenbestand.nr); }
+        public static Datenbestand Erzeuge(Version version) { return ErzeugeIntern(version.Definition); }
+        public Fachobjekt FuegeHinzu(Objektart objektart) { return FuegeHinzu(objektart, null); }
         public int GibAnzahl() { return Objekte.Count; }
-        public int GibAnzahlObjekte(string p1) { return MitSchluesseln().Count(f => f.GibObjektartname() == p1); }
+        public int GibAnzahlObjekte(string objektartname) { return MitSchluesseln().Count(f => f.GibObjektartname() == objektartname); }
         public string GibBeschreibung() { return "Datenbestand " + GibVersion().GibText(true) + ", " + Objekte.Count + " Objekte"; }
         public Enumerator GibEnumerator() { return Enumerator.Aus(new ArrayList(Objekte)); }
-        public Enumerator GibEnumerator(Objektartfilter p1) { return Enumerator.Aus(new ArrayList(MitSchluesseln().Where(f => f.HatTyp(p1)).ToList())); }
+        public Enumerator GibEnumerator(Objektartfilter filter) { return Enumerator.Aus(new ArrayList(MitSchluesseln().Where(f => f.HatTyp(filter)).ToList())); }
         /// <summary>The objects, then the key-table entries (of the version's catalogue) they refer to:
         /// the typed views (object types, counts, filtered enumeration) hold those entries as well.</summary>
         IEnumerable<Fachobjekt> MitSchluesseln()
@@ -73,49 +73,49 @@ namespace Oklabi_NET
         public ArrayList GibObjektarten() { return new ArrayList(MitSchluesseln().Select(f => f.GibObjektartname()).Distinct().ToList()); }
         public Profil GibProfil() { return profil; }
         /// <summary>A new data set holding a copy of every key-table entry of the version.</summary>
-        public static Datenbestand GibStandardbestand(Version p1)
+        public static Datenbestand GibStandardbestand(Version version)
         {
-            Datenbestand d = Erzeuge(p1);
-            foreach (Fachobjekt f in p1.Definition.Katalog.Objekte) d.Nimm(f.Kopiere(), true);
+            Datenbestand d = Erzeuge(version);
+            foreach (Fachobjekt f in version.Definition.Katalog.Objekte) d.Nimm(f.Kopiere(), true);
             return d;
         }
         public Version GibVersion() { return Version.Aus(Vdef); }
-        /// <summary>Labels the heights without a height system with p1 (no transformation); no system (Unbestimmt ...) removes every label (Keine).</summary>
-        public void InitialisiereHoehensystem(eKoordRefSys p1)
+        /// <summary>Labels the heights without a height system with hoehensystem (no transformation); no system (Unbestimmt ...) removes every label (Keine).</summary>
+        public void InitialisiereHoehensystem(eKoordRefSys hoehensystem)
         {
-            bool weg = Transformierer.IstKeins(p1);
-            if (weg) p1 = eKoordRefSys.Keine;
-            if (!weg) PruefeHoehensystem(p1);
-            if (weg || Transformierer.IstKeins(hoehe)) hoehe = p1;
-            foreach (Geometrie g in Geometrien()) if (weg || Transformierer.IstKeins(g.Hoehe)) g.SetzeHoehensystem(p1);
+            bool weg = Transformierer.IstKeins(hoehensystem);
+            if (weg) hoehensystem = eKoordRefSys.Keine;
+            if (!weg) PruefeHoehensystem(hoehensystem);
+            if (weg || Transformierer.IstKeins(hoehe)) hoehe = hoehensystem;
+            foreach (Geometrie g in Geometrien()) if (weg || Transformierer.IstKeins(g.Hoehe)) g.SetzeHoehensystem(hoehensystem);
         }
-        /// <summary>Labels the geometries without a reference system with p1 (no transformation); no system (Unbestimmt ...) removes every label (Keine).</summary>
-        public void InitialisiereKoordRefSys(eKoordRefSys p1)
+        /// <summary>Labels the geometries without a reference system with koordRefSys (no transformation); no system (Unbestimmt ...) removes every label (Keine).</summary>
+        public void InitialisiereKoordRefSys(eKoordRefSys koordRefSys)
         {
-            bool weg = Transformierer.IstKeins(p1);
-            if (weg) p1 = eKoordRefSys.Keine;
-            if (weg || Transformierer.IstKeins(krs)) krs = p1;
-            foreach (Geometrie g in Geometrien()) if (weg || Transformierer.IstKeins(g.Krs)) g.SetzeKoordRefSys(p1);
+            bool weg = Transformierer.IstKeins(koordRefSys);
+            if (weg) koordRefSys = eKoordRefSys.Keine;
+            if (weg || Transformierer.IstKeins(krs)) krs = koordRefSys;
+            foreach (Geometrie g in Geometrien()) if (weg || Transformierer.IstKeins(g.Krs)) g.SetzeKoordRefSys(koordRefSys);
         }
-        void PruefeHoehensystem(eKoordRefSys p1)
+        void PruefeHoehensystem(eKoordRefSys hoehensystem)
         {
-            if (OklabiObjekt.IstHoehensystem(p1) && GibVersion().GibHauptversion() < 2)
+            if (OklabiObjekt.IstHoehensystem(hoehensystem) && GibVersion().GibHauptversion() < 2)
                 throw Fehler.Neu("Höhensysteme gibt es erst ab OKSTRA-Version 2 (Datenbestand: " + GibVersion().GibText(true) + ")");
         }
-        /// <summary>Copies the objects of p1 into p3 (of version p2) by same-named types and properties;
+        /// <summary>Copies the objects of quellbestand into zielbestand (of version zielversion) by same-named types and properties;
         /// what cannot be carried over is reported through Umgebung.Melde.</summary>
-        public void Migriere(Datenbestand p1, Version p2, Datenbestand p3)
+        public void Migriere(Datenbestand quellbestand, Version zielversion, Datenbestand zielbestand)
         {
-            VersionsDef ziel = p2.Definition;
-            if (p3 == null || p3.Vdef != ziel) throw Fehler.Neu("Zielbestand hat nicht die Version " + p2.GibText(true));
+            VersionsDef ziel = zielversion.Definition;
+            if (zielbestand == null || zielbestand.Vdef != ziel) throw Fehler.Neu("Zielbestand hat nicht die Version " + zielversion.GibText(true));
             var abb = new Dictionary<Fachobjekt, Fachobjekt>();
             var fehlend = new SortedDictionary<string, int>();
             Action<string> zaehle = s => fehlend[s] = fehlend.ContainsKey(s) ? fehlend[s] + 1 : 1;
-            foreach (Fachobjekt f in p1.Objekte)
+            foreach (Fachobjekt f in quellbestand.Objekte)
             {
                 Objektart oa = Objektart.Finde(f.GibObjektartname(), ziel);
                 if (oa == null || oa.IstAbstrakt()) { zaehle("Objektart " + f.GibObjektartname() + " fehlt in der Zielversion"); continue; }
-                abb[f] = p3.FuegeHinzu(oa, f.GmlId);
+                abb[f] = zielbestand.FuegeHinzu(oa, f.GmlId);
             }
             foreach (var paar in abb)
             {
@@ -140,45 +140,45 @@ namespace Oklabi_NET
                 }
                 if (alt.IstReferenz()) neu.SetzeReferenz(true);
             }
-            p3.krs = p1.krs; p3.hoehe = p1.hoehe; p3.fbl = p1.fbl;
+            zielbestand.krs = quellbestand.krs; zielbestand.hoehe = quellbestand.hoehe; zielbestand.fbl = quellbestand.fbl;
             foreach (var m in fehlend)
-                Fehler.Melde("Migration nach " + p2.GibText(true) + ": " + m.Key + " (" + m.Value + "x)", eMeldTyp.Warnung);
-            Fehler.Melde("Migration nach " + p2.GibText(true) + ": " + abb.Count + " von " + p1.Objekte.Count + " Objekten übernommen", eMeldTyp.Information);
+                Fehler.Melde("Migration nach " + zielversion.GibText(true) + ": " + m.Key + " (" + m.Value + "x)", eMeldTyp.Warnung);
+            Fehler.Melde("Migration nach " + zielversion.GibText(true) + ": " + abb.Count + " von " + quellbestand.Objekte.Count + " Objekten übernommen", eMeldTyp.Information);
         }
-        public void SetzeFbl(Fachbedeutungsliste p1) { fbl = p1 == null ? null : p1.GibFblVersion(); }
-        public void SetzeProfil(Profil p1) { profil = p1; }
+        public void SetzeFbl(Fachbedeutungsliste fachbedeutungsliste) { fbl = fachbedeutungsliste == null ? null : fachbedeutungsliste.GibFblVersion(); }
+        public void SetzeProfil(Profil neuesProfil) { profil = neuesProfil; }
         /// <summary>Finds an object by its gml:id.</summary>
-        public Fachobjekt Suche(string p1) { Fachobjekt f; return p1 != null && nachId.TryGetValue(p1, out f) ? f : null; }
-        /// <summary>Transforms every geometry into p1 with ProjNET; geometries without a system are only labelled.
-        /// A height system p1 only labels heights without one: height systems cannot be converted here.
+        public Fachobjekt Suche(string gmlId) { Fachobjekt f; return gmlId != null && nachId.TryGetValue(gmlId, out f) ? f : null; }
+        /// <summary>Transforms every geometry into zielsystem with ProjNET; geometries without a system are only labelled.
+        /// A height system zielsystem only labels heights without one: height systems cannot be converted here.
         /// What cannot be transformed is left as it is and reported.</summary>
-        public void Transformiere(eKoordRefSys p1)
+        public void Transformiere(eKoordRefSys zielsystem)
         {
-            string ziel = Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)p1);
-            bool hoehen = OklabiObjekt.IstHoehensystem(p1);
-            if (!hoehen && !Transformierer.Erzeuge().IstUnterstuetzt(p1)) throw Fehler.Neu("Die Transformation nach " + ziel + " wird nicht unterstützt");
-            PruefeHoehensystem(p1);
+            string ziel = Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)zielsystem);
+            bool hoehen = OklabiObjekt.IstHoehensystem(zielsystem);
+            if (!hoehen && !Transformierer.Erzeuge().IstUnterstuetzt(zielsystem)) throw Fehler.Neu("Die Transformation nach " + ziel + " wird nicht unterstützt");
+            PruefeHoehensystem(zielsystem);
             List<Geometrie> alle = Geometrien().ToList();
             var fehler = new SortedDictionary<string, int>();
             Umgebung.Fortschritt(0, eFortTyp.Neue_Phase_Prozent);
             for (int i = 0; i < alle.Count && !Umgebung.IstAbgebrochen(); i++)
             {
                 string von = Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)(hoehen ? alle[i].Hoehe : alle[i].Krs));
-                if (!alle[i].TransformiereHier(p1)) fehler[von] = fehler.ContainsKey(von) ? fehler[von] + 1 : 1;
+                if (!alle[i].TransformiereHier(zielsystem)) fehler[von] = fehler.ContainsKey(von) ? fehler[von] + 1 : 1;
                 Umgebung.Fortschritt(i + 1, alle.Count);
             }
             Umgebung.Fortschritt(0, eFortTyp.Ende_Phase);
             foreach (var f in fehler)
                 Fehler.Melde("Es gab Fehler bei der Transformation: " + f.Value + " Geometrien in " + f.Key + " nicht nach " + ziel + " transformiert"
                     + (hoehen ? " (Höhensysteme werden nicht umgerechnet)" : " (nicht unterstützt)"), eMeldTyp.Fehler);
-            if (fehler.Count == 0) { if (hoehen) hoehe = p1; else krs = p1; }
+            if (fehler.Count == 0) { if (hoehen) hoehe = zielsystem; else krs = zielsystem; }
         }
-        /// <summary>Moves every object of p1 into this data set.</summary>
-        public void Vereinige(Datenbestand p1)
+        /// <summary>Moves every object of quellbestand into this data set.</summary>
+        public void Vereinige(Datenbestand quellbestand)
         {
-            if (p1 == null || p1 == this) return;
-            if (p1.Vdef != Vdef) throw Fehler.Neu("Datenbestände verschiedener Versionen können nicht vereinigt werden");
-            foreach (Fachobjekt f in p1.Objekte.ToList()) Nimm(f, true);
+            if (quellbestand == null || quellbestand == this) return;
+            if (quellbestand.Vdef != Vdef) throw Fehler.Neu("Datenbestände verschiedener Versionen können nicht vereinigt werden");
+            foreach (Fachobjekt f in quellbestand.Objekte.ToList()) Nimm(f, true);
         }
         /// <summary>Releases the data set: it forgets its objects.</summary>
         public void Vernichte()
@@ -187,7 +187,7 @@ namespace Oklabi_NET
             Objekte.Clear(); nachId.Clear();
         }
         /// <summary>Moves the object (with its values) from its data set, if any, into this one.</summary>
-        public void Verschiebe(Fachobjekt p1) { if (p1.Bestand != this) Nimm(p1, true); }
+        public void Verschiebe(Fachobjekt fachobjekt) { if (fachobjekt.Bestand != this) Nimm(fachobjekt, true); }
         /// <summary>Gives every coordinate without height the default height (setting geometriehoeheVorgabeExport).</summary>
         public void WendeVorgabeHoehenwertAn()
         {

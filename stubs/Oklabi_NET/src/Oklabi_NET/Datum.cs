@@ -16,9 +16,9 @@ namespace Oklabi_NET
         internal string GibText() { return wert.ToString(mitZeit ? "yyyy-MM-dd'T'HH:mm:ss" : "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture); }
         public override string ToString() { return GibText(); }
 
-        public static Datum Erzeuge(int p1, int p2, int p3) { return Aus(new DateTime(p1, p2, p3), false); }
+        public static Datum Erzeuge(int jahr, int monat, int tag) { return Aus(new DateTime(jahr, monat, tag), false); }
         /// <summary>With all time parts 0 it is a date (as the database import builds a date).</summary>
-        public static Datum Erzeuge(int p1, int p2, int p3, int p4, int p5, int p6, int p7) { return Aus(new DateTime(p1, p2, p3, p4, p5, p6, p7), (p4 | p5 | p6 | p7) != 0); }
+        public static Datum Erzeuge(int jahr, int monat, int tag, int stunde, int minute, int sekunde, int millisekunde) { return Aus(new DateTime(jahr, monat, tag, stunde, minute, sekunde, millisekunde), (stunde | minute | sekunde | millisekunde) != 0); }
         public int Jahr() { return wert.Year; }
         public int Minute() { return wert.Minute; }
         public int Monat() { return wert.Month; }

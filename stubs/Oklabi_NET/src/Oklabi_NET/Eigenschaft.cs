@@ -75,11 +75,11 @@ namespace Oklabi_NET
             return w;
         }
 
-        public int CompareTo(Eigenschaft p1) { return p1 == null ? 1 : p1 == this ? 0 : oid.CompareTo(p1.oid); }
-        public static Eigenschaft Gib(string p1, Objektart p2)
+        public int CompareTo(Eigenschaft eigenschaft) { return eigenschaft == null ? 1 : eigenschaft == this ? 0 : oid.CompareTo(eigenschaft.oid); }
+        public static Eigenschaft Gib(string eigenschaftsname, Objektart objektart)
         {
-            Eigenschaft e = p2 == null ? null : p2.Alle.Find(x => x.name == p1);
-            if (e == null) throw Fehler.Neu("Eigenschaft '" + p1 + "' gibt es bei " + (p2 == null ? "?" : p2.GibName()) + " nicht");
+            Eigenschaft e = objektart == null ? null : objektart.Alle.Find(x => x.name == eigenschaftsname);
+            if (e == null) throw Fehler.Neu("Eigenschaft '" + eigenschaftsname + "' gibt es bei " + (objektart == null ? "?" : objektart.GibName()) + " nicht");
             return e;
         }
         public ArrayList GibAggregatKardinalitaet() { return GibKardinalitaet(); }
@@ -109,11 +109,11 @@ namespace Oklabi_NET
         public ArrayList GibObergrenze() { return Grenze(int.MaxValue, double.MaxValue); }
         public Objektart GibObjektart() { return herkunft; }
         public int GibOID() { return oid; }
-        /// <summary>Property of a key table: its value in the entry with Kennung p1.</summary>
-        public AnyType GibTabellenwert(int p1) { return GibTabellenwert(p1.ToString()); }
-        public AnyType GibTabellenwert(string p1)
+        /// <summary>Property of a key table: its value in the entry with Kennung kennung.</summary>
+        public AnyType GibTabellenwert(int kennung) { return GibTabellenwert(kennung.ToString()); }
+        public AnyType GibTabellenwert(string kennung)
         {
-            Fachobjekt f = herkunft.GibEintrag(p1);
+            Fachobjekt f = herkunft.GibEintrag(kennung);
             return f == null ? AnyType.Erzeuge(null) : f.Gib(name);
         }
         /// <summary>Property of a key table: its values over all entries; key-table relation: the target's Kennungen.</summary>

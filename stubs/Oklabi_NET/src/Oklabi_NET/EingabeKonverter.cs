@@ -16,12 +16,12 @@ namespace Oklabi_NET
         List<KeyValuePair<string, long>> zaehlung;
 
         /// <summary>Base64 text to binary data.</summary>
-        public static Binaerdaten Dekodiere(string p1)
+        public static Binaerdaten Dekodiere(string text)
         {
-            try { return Binaerdaten.Aus(Convert.FromBase64String(p1 ?? "")); }
-            catch (FormatException) { throw new Ausnahme("Keine gültigen Binärdaten (Base64): " + p1, eMeldTyp.Fehler); }
+            try { return Binaerdaten.Aus(Convert.FromBase64String(text ?? "")); }
+            catch (FormatException) { throw new Ausnahme("Keine gültigen Binärdaten (Base64): " + text, eMeldTyp.Fehler); }
         }
-        public virtual long GibAnzahlObjekte(string p1) { var z = Zaehlung().Find(k => k.Key == p1); return z.Value; }
+        public virtual long GibAnzahlObjekte(string objektart) { var z = Zaehlung().Find(k => k.Key == objektart); return z.Value; }
         /// <summary>Names of the object types in the file, in first-seen order.</summary>
         public virtual ArrayList GibObjektarten() { return new ArrayList(Zaehlung().Select(k => k.Key).ToList()); }
         public virtual Version GibVersion()

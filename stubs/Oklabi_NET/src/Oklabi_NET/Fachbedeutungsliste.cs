@@ -16,10 +16,10 @@ namespace Oklabi_NET
         static ulong zaehler;
         readonly ulong id = ++zaehler;
 
-        public static Fachbedeutungsliste Erzeuge(FblVersion p1)
+        public static Fachbedeutungsliste Erzeuge(FblVersion fblVersion)
         {
-            var l = new Fachbedeutungsliste { version = p1 };
-            foreach (string datei in p1.Dateien())
+            var l = new Fachbedeutungsliste { version = fblVersion };
+            foreach (string datei in fblVersion.Dateien())
             {
                 string[] teile = Path.GetFileNameWithoutExtension(datei).Split('-');
                 string land = string.Join("-", teile, 1, teile.Length - 2);
@@ -35,15 +35,15 @@ namespace Oklabi_NET
         public FblVersion GibFblVersion() { return version; }
         public ulong GibIdentifizierer() { return id; }
         /// <summary>The text for the key and geometry type (an entry with empty type fits every type), preferring the state's entry; "" if none.</summary>
-        public string GibText(string p1, eGeoTyp p2, eBundesland p3)
+        public string GibText(string schluessel, eGeoTyp geoTyp, eBundesland bundesland)
         {
             string treffer = "";
             foreach (string[] z in zeilen)
             {
-                if (z[1] != p1) continue;
+                if (z[1] != schluessel) continue;
                 eGeoTyp g;
-                if (z[2].Length > 0 && !(Enum.TryParse(z[2], out g) && (g == p2 || (g == eGeoTyp.Linie && p2 == eGeoTyp.MultiLinie)))) continue;
-                if (z[0] == p3.ToString()) return z[3];
+                if (z[2].Length > 0 && !(Enum.TryParse(z[2], out g) && (g == geoTyp || (g == eGeoTyp.Linie && geoTyp == eGeoTyp.MultiLinie)))) continue;
+                if (z[0] == bundesland.ToString()) return z[3];
                 if (treffer.Length == 0) treffer = z[3];
             }
             return treffer;

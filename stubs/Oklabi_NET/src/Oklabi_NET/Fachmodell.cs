@@ -8,12 +8,12 @@ namespace Oklabi_NET
     {
         string name;
 
-        public static Fachmodell Gib(string p1) { return new Fachmodell { name = string.IsNullOrEmpty(p1) ? "OKSTRA" : p1 }; }
+        public static Fachmodell Gib(string modellname) { return new Fachmodell { name = string.IsNullOrEmpty(modellname) ? "OKSTRA" : modellname }; }
         /// <summary>Namensraum: the version's XML namespace from the schema; wri_SchemaDatei: the schema file name.</summary>
-        public string GibEigenschaft(eModelleigenschaft p1, Version p2)
+        public string GibEigenschaft(eModelleigenschaft eigenschaft, Version version)
         {
-            if (p1 == eModelleigenschaft.wri_SchemaDatei) return name.ToLower() + "-" + p2.GibText() + ".xsd";
-            return p2.Definition.Namensraum;
+            if (eigenschaft == eModelleigenschaft.wri_SchemaDatei) return name.ToLower() + "-" + version.GibText() + ".xsd";
+            return version.Definition.Namensraum;
         }
         public string GibName() { return name; }
         public void Vernichte() { }

@@ -32,45 +32,45 @@ namespace Oklabi_NET
         internal string GibInternIdText() { return GmlId; }
         internal List<object> Liste(string name) { List<object> l; return Werte.TryGetValue(name, out l) ? l : new List<object>(); }
 
-        public int CompareTo(object p1)
+        public int CompareTo(object objekt)
         {
-            var f = p1 as Fachobjekt;
+            var f = objekt as Fachobjekt;
             if (f == null) return 1;
             return f == this ? 0 : string.CompareOrdinal(GmlId, f.GmlId) != 0 ? string.CompareOrdinal(GmlId, f.GmlId) : nummer.CompareTo(f.nummer);
         }
         /// <summary>Adds values; on a single-valued property it replaces the value.</summary>
-        public void FuegeHinzu(string p1, AnyType p2)
+        public void FuegeHinzu(string name, AnyType wert)
         {
-            Eigenschaft e = Eigenschaft.Gib(p1, art);
-            var l = e.Max == 1 ? new List<object>() : new List<object>(Liste(p1));
-            foreach (object o in p2.Werte) if (!(e.Art == Eigenschaft.Wertart.Relation && l.Contains(o))) l.Add(o);
+            Eigenschaft e = Eigenschaft.Gib(name, art);
+            var l = e.Max == 1 ? new List<object>() : new List<object>(Liste(name));
+            foreach (object o in wert.Werte) if (!(e.Art == Eigenschaft.Wertart.Relation && l.Contains(o))) l.Add(o);
             SetzeListe(e, l);
         }
-        public AnyType Gib(string p1)
+        public AnyType Gib(string name)
         {
-            switch (p1)
+            switch (name)
             {
                 case "InternId": return AnyType.Erzeuge(GmlId);
                 case "Oklabinummer": return AnyType.Erzeuge(nummer);
                 case "Fachkennung":
-                    if (!art.Alle.Exists(x => x.GibName() == p1))
+                    if (!art.Alle.Exists(x => x.GibName() == name))
                     {
                         Eigenschaft k = art.Alle.Find(x => x.IstKennung());
                         return k == null || Liste(k.GibName()).Count == 0 ? AnyType.Erzeuge(null) : AnyType.Erzeuge(AnyType.Text(Liste(k.GibName())[0]));
                     }
                     break;
             }
-            Eigenschaft e = art.Alle.Find(x => x.GibName() == p1);
+            Eigenschaft e = art.Alle.Find(x => x.GibName() == name);
             if (e == null) return AnyType.Erzeuge(null);
-            return AnyType.Aus(Liste(p1), e.IstMehrwertig(), e.IstGeordnet());
+            return AnyType.Aus(Liste(name), e.IstMehrwertig(), e.IstGeordnet());
         }
         public int GibBenutzerattribut() { return (int)benutzer; }
         public Datenbestand GibDatenbestand() { return Bestand; }
-        /// <summary>The values (AnyType) of the set properties; p1 = true also lists the empty ones.</summary>
-        public ArrayList GibEigenschaften(bool p1)
+        /// <summary>The values (AnyType) of the set properties; mitLeeren = true also lists the empty ones.</summary>
+        public ArrayList GibEigenschaften(bool mitLeeren)
         {
             var l = new ArrayList();
-            foreach (Eigenschaft e in art.Alle) if (p1 || Liste(e.GibName()).Count > 0) l.Add(Gib(e.GibName()));
+            foreach (Eigenschaft e in art.Alle) if (mitLeeren || Liste(e.GibName()).Count > 0) l.Add(Gib(e.GibName()));
             return l;
         }
         /// <summary>Names of the set properties, in schema order.</summary>
@@ -79,8 +79,8 @@ namespace Oklabi_NET
         public Objektart GibObjektart() { return art; }
         public string GibObjektartname() { return art.GibName(); }
         public Version GibVersion() { return art.GibVersion(); }
-        public bool HatEigenschaft(string p1) { return art.Alle.Exists(x => x.GibName() == p1); }
-        public bool HatTyp(Objektartfilter p1) { return p1 == null || p1.Passt(art); }
+        public bool HatEigenschaft(string name) { return art.Alle.Exists(x => x.GibName() == name); }
+        public bool HatTyp(Objektartfilter filter) { return filter == null || filter.Passt(art); }
         /// <summary>Still in a data set (or free, not yet destroyed).</summary>
         public bool IstGueltig() { return art != null; }
         public bool IstReferenz() { return referenz; }
@@ -92,30 +92,30 @@ namespace Oklabi_NET
             k.benutzer = benutzer; k.referenz = referenz;
             return k;
         }
-        public void Loesche(string p1)
+        public void Loesche(string name)
         {
-            if (p1 == "Fachkennung" && !HatEigenschaft(p1)) return; // derived from the Kennung (see Gib), nothing stored
-            SetzeListe(Eigenschaft.Gib(p1, art), new List<object>());
+            if (name == "Fachkennung" && !HatEigenschaft(name)) return; // derived from the Kennung (see Gib), nothing stored
+            SetzeListe(Eigenschaft.Gib(name, art), new List<object>());
         }
-        public void Loesche(string p1, AnyType p2)
+        public void Loesche(string name, AnyType wert)
         {
-            var l = new List<object>(Liste(p1));
-            foreach (object o in p2.Werte) l.RemoveAll(x => Equals(x, o) || AnyType.Text(x) == AnyType.Text(o));
-            SetzeListe(Eigenschaft.Gib(p1, art), l);
+            var l = new List<object>(Liste(name));
+            foreach (object o in wert.Werte) l.RemoveAll(x => Equals(x, o) || AnyType.Text(x) == AnyType.Text(o));
+            SetzeListe(Eigenschaft.Gib(name, art), l);
         }
-        public void Setze(string p1, AnyType p2)
+        public void Setze(string name, AnyType wert)
         {
-            if (p1 == "InternId" || p1 == "Oklabinummer") throw Fehler.Neu(p1 + " ist nur lesbar");
-            if (p1 == "Fachkennung" && !HatEigenschaft(p1) && art.Alle.Exists(x => x.IstKennung())) p1 = art.Alle.Find(x => x.IstKennung()).GibName(); // as Gib reads it
-            SetzeListe(Eigenschaft.Gib(p1, art), p2 == null ? new List<object>() : new List<object>(p2.Werte));
+            if (name == "InternId" || name == "Oklabinummer") throw Fehler.Neu(name + " ist nur lesbar");
+            if (name == "Fachkennung" && !HatEigenschaft(name) && art.Alle.Exists(x => x.IstKennung())) name = art.Alle.Find(x => x.IstKennung()).GibName(); // as Gib reads it
+            SetzeListe(Eigenschaft.Gib(name, art), wert == null ? new List<object>() : new List<object>(wert.Werte));
         }
-        public void SetzeBenutzerattribut(long p1) { benutzer = p1; }
-        public void SetzeInternId(int p1) { internId = p1; }
+        public void SetzeBenutzerattribut(long wert) { benutzer = wert; }
+        public void SetzeInternId(int id) { internId = id; }
         /// <summary>Puts a new GUID text into OKSTRA_ID.</summary>
         public void SetzeOKSTRAID() { Setze("OKSTRA_ID", AnyType.Erzeuge(Guid.NewGuid().ToString())); }
-        public void SetzeReferenz(bool p1) { referenz = p1; }
+        public void SetzeReferenz(bool istReferenz) { referenz = istReferenz; }
         /// <summary>Links an object of a neighbouring standard (see Fremdobjekt.Verknuepfe for the other way).</summary>
-        public void Verknuepfe(Fremdobjekt p1) { if (!Fremdobjekte.Contains(p1)) Fremdobjekte.Add(p1); }
+        public void Verknuepfe(Fremdobjekt fremdobjekt) { if (!Fremdobjekte.Contains(fremdobjekt)) Fremdobjekte.Add(fremdobjekt); }
         internal readonly List<Fremdobjekt> Fremdobjekte = new List<Fremdobjekt>();
         protected Fachobjekt() { }
 

@@ -21,17 +21,17 @@ namespace Oklabi_NET
             return Directory.GetFiles(dir, "fb-" + (Land.Length > 0 ? Land + "-" : "*") + Haupt + Unter + ".csv");
         }
 
-        public static FblVersion Erzeuge(string p1)
+        public static FblVersion Erzeuge(string text)
         {
-            string[] t = (p1 ?? "").Trim().Split(' ');
+            string[] t = (text ?? "").Trim().Split(' ');
             int i = t[0].ToLower() == "fachbedeutungen" ? 1 : 0;
             string land = t.Length - i == 2 ? t[i] : "";
             string[] v = t[t.Length - 1].Split('.');
-            if (v.Length != 2) throw Fehler.Neu("Ungültige Fachbedeutungslisten-Version: " + p1);
+            if (v.Length != 2) throw Fehler.Neu("Ungültige Fachbedeutungslisten-Version: " + text);
             return Erzeuge(int.Parse(v[0]), int.Parse(v[1]), land);
         }
-        public static FblVersion Erzeuge(int p1, int p2) { return Erzeuge(p1, p2, ""); }
-        public static FblVersion Erzeuge(int p1, int p2, string p3) { return new FblVersion { Haupt = p1, Unter = p2, Land = p3 ?? "" }; }
+        public static FblVersion Erzeuge(int hauptversion, int unterversion) { return Erzeuge(hauptversion, unterversion, ""); }
+        public static FblVersion Erzeuge(int hauptversion, int unterversion, string land) { return new FblVersion { Haupt = hauptversion, Unter = unterversion, Land = land ?? "" }; }
         public string GibBundesland() { return Land; }
         public int GibHauptversion() { return Haupt; }
         public ulong GibIdentifizierer() { return id; }

@@ -9,7 +9,7 @@ namespace Oklabi_NET
     public partial class Fortschrittswaechter
     {
         public Fortschrittswaechter() { }
-        public virtual void Melde(int p1, eFortTyp p2) { }
+        public virtual void Melde(int prozent, eFortTyp typ) { }
         /// <summary>Stops being the registered watcher, if it is.</summary>
         public virtual void Vernichte() { Umgebung.Entferne(this); }
 

@@ -11,7 +11,7 @@ namespace Oklabi_NET
         internal readonly Dictionary<string, Fremdobjekt> Objekte = new Dictionary<string, Fremdobjekt>();
 
         public int GibAnzahl() { return Objekte.Count; }
-        public Fremdobjekt Suche(string p1) { Fremdobjekt f; return p1 != null && Objekte.TryGetValue(p1, out f) ? f : null; }
+        public Fremdobjekt Suche(string objektbezeichnung) { Fremdobjekt f; return objektbezeichnung != null && Objekte.TryGetValue(objektbezeichnung, out f) ? f : null; }
         public void Vernichte() { Objekte.Clear(); }
         internal Fremddatenbestand() { }
     }

@@ -12,7 +12,7 @@ namespace Oklabi_NET
         internal readonly Dictionary<string, string> Werte = new Dictionary<string, string>();
         internal readonly List<Fachobjekt> Verknuepft = new List<Fachobjekt>();
 
-        public void Verknuepfe(Fachobjekt p1) { if (!Verknuepft.Contains(p1)) Verknuepft.Add(p1); }
+        public void Verknuepfe(Fachobjekt fachobjekt) { if (!Verknuepft.Contains(fachobjekt)) Verknuepft.Add(fachobjekt); }
         internal Fremdobjekt() { }
     }
 }

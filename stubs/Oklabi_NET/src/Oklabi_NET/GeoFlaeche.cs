@@ -9,11 +9,11 @@ namespace Oklabi_NET
     public partial class GeoFlaeche : Geometrie
     {
         /// <summary>An area bounded by the line (closed if it is not).</summary>
-        public static GeoFlaeche Erzeuge(GeoLinie p1)
+        public static GeoFlaeche Erzeuge(GeoLinie linie)
         {
             var g = (GeoFlaeche)Neu(eGeoTyp.Flaeche);
-            g.Krs = p1.GibKoordRefSys(); g.Hoehe = p1.Hoehe;
-            var ring = p1.Punkte.Select(c => (double[])c.Clone()).ToList();
+            g.Krs = linie.GibKoordRefSys(); g.Hoehe = linie.Hoehe;
+            var ring = linie.Punkte.Select(c => (double[])c.Clone()).ToList();
             if (ring.Count > 0 && (ring[0][0] != ring[ring.Count - 1][0] || ring[0][1] != ring[ring.Count - 1][1])) ring.Add((double[])ring[0].Clone());
             g.Teile.Add(ring);
             return g;

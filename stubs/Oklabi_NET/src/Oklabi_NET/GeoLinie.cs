@@ -7,18 +7,18 @@ namespace Oklabi_NET
 {
     public partial class GeoLinie : Geometrie
     {
-        public static GeoLinie Erzeuge(GeoPunkt p1)
+        public static GeoLinie Erzeuge(GeoPunkt punkt)
         {
             var g = (GeoLinie)Neu(eGeoTyp.Linie);
-            g.Krs = p1.GibKoordRefSys(); g.Hoehe = p1.GibHoehensystem();
+            g.Krs = punkt.GibKoordRefSys(); g.Hoehe = punkt.GibHoehensystem();
             g.Teile.Add(new List<double[]>());
-            g.FuegeHinzu(p1);
+            g.FuegeHinzu(punkt);
             return g;
         }
-        public void FuegeHinzu(GeoPunkt p1)
+        public void FuegeHinzu(GeoPunkt punkt)
         {
             if (Teile.Count == 0) Teile.Add(new List<double[]>());
-            foreach (double[] c in p1.Punkte) Teile[Teile.Count - 1].Add((double[])c.Clone());
+            foreach (double[] c in punkt.Punkte) Teile[Teile.Count - 1].Add((double[])c.Clone());
         }
         public int GibAnzahlPunkte() { int n = 0; foreach (var t in Teile) n += t.Count; return n; }
         internal protected GeoLinie() { }

@@ -9,11 +9,11 @@ namespace Oklabi_NET
     {
         double[] P { get { return Teile.Count > 0 && Teile[0].Count > 0 ? Teile[0][0] : new[] { double.NaN, double.NaN, double.NaN }; } }
 
-        public static GeoPunkt Erzeuge(Koordinate p1)
+        public static GeoPunkt Erzeuge(Koordinate koordinate)
         {
             var g = (GeoPunkt)Neu(eGeoTyp.Punkt);
-            g.Krs = p1.GibKoordRefSys(); g.Hoehe = p1.GibHoehensystem();
-            g.Teile.Add(new List<double[]> { new[] { p1.X(), p1.Y(), p1.ZRoh } });
+            g.Krs = koordinate.GibKoordRefSys(); g.Hoehe = koordinate.GibHoehensystem();
+            g.Teile.Add(new List<double[]> { new[] { koordinate.X(), koordinate.Y(), koordinate.ZRoh } });
             return g;
         }
         public eKoordRefSys GibHoehensystem() { return Hoehe; }

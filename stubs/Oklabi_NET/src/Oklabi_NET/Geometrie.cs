@@ -34,32 +34,32 @@ namespace Oklabi_NET
         internal void SetzeKoordRefSys(eKoordRefSys k) { Krs = k; }
         internal void SetzeHoehensystem(eKoordRefSys k) { Hoehe = k; }
         internal void SetzeFehlendeHoehe(double z) { foreach (double[] c in Punkte) if (double.IsNaN(c[2])) c[2] = z; }
-        /// <summary>In place into p1: a reference system transforms the positions (without one they are only
+        /// <summary>In place into zielsystem: a reference system transforms the positions (without one they are only
         /// labelled), a height system labels heights without one (heights are never converted).
         /// False if that cannot be done.</summary>
-        internal bool TransformiereHier(eKoordRefSys p1)
+        internal bool TransformiereHier(eKoordRefSys zielsystem)
         {
-            if (OklabiObjekt.IstHoehensystem(p1))
+            if (OklabiObjekt.IstHoehensystem(zielsystem))
             {
-                if (Transformierer.IstKeins(Hoehe)) Hoehe = p1;
-                return OklabiObjekt.GibEpsgCode(Hoehe) == OklabiObjekt.GibEpsgCode(p1);
+                if (Transformierer.IstKeins(Hoehe)) Hoehe = zielsystem;
+                return OklabiObjekt.GibEpsgCode(Hoehe) == OklabiObjekt.GibEpsgCode(zielsystem);
             }
             Transformierer t = Transformierer.Erzeuge();
-            if (!Transformierer.IstKeins(Krs) && OklabiObjekt.GibEpsgCode(Krs) != OklabiObjekt.GibEpsgCode(p1))
+            if (!Transformierer.IstKeins(Krs) && OklabiObjekt.GibEpsgCode(Krs) != OklabiObjekt.GibEpsgCode(zielsystem))
             {
-                if (!t.IstUnterstuetzt(Krs) || !t.IstUnterstuetzt(p1)) return false;
-                foreach (double[] c in Punkte) Transformierer.Transformiere(Krs, p1, c);
+                if (!t.IstUnterstuetzt(Krs) || !t.IstUnterstuetzt(zielsystem)) return false;
+                foreach (double[] c in Punkte) Transformierer.Transformiere(Krs, zielsystem, c);
             }
-            Krs = p1;
+            Krs = zielsystem;
             return true;
         }
 
-        /// <summary>p3 is WKT: POINT, LINESTRING, MULTILINESTRING or POLYGON, 2D or 3D.</summary>
-        public static Geometrie Erzeuge(eGeoTyp p1, eKoordRefSys p2, string p3)
+        /// <summary>wkt is a WKT text: POINT, LINESTRING, MULTILINESTRING or POLYGON, 2D or 3D.</summary>
+        public static Geometrie Erzeuge(eGeoTyp geoTyp, eKoordRefSys koordRefSys, string wkt)
         {
-            Geometrie g = Neu(p1);
-            g.Krs = p2;
-            string s = (p3 ?? "").Trim();
+            Geometrie g = Neu(geoTyp);
+            g.Krs = koordRefSys;
+            string s = (wkt ?? "").Trim();
             int a = s.IndexOf('(');
             if (a >= 0)
             {
@@ -75,11 +75,11 @@ namespace Oklabi_NET
                     else zahlen.Add(double.Parse(w, inv));
                 }
                 g.Teile.RemoveAll(t => t.Count == 0);
-                if (p1 == eGeoTyp.Linie && kopf.StartsWith("MULTI") && g.Teile.Count > 1) g.Typ = eGeoTyp.MultiLinie; // one part is a line
+                if (geoTyp == eGeoTyp.Linie && kopf.StartsWith("MULTI") && g.Teile.Count > 1) g.Typ = eGeoTyp.MultiLinie; // one part is a line
             }
             return g;
         }
-        public static Geometrie Erzeuge(eGeoTyp p1, eKoordRefSys p2, string p3, eLinientyp p4) { return Erzeuge(p1, p2, p3); }
+        public static Geometrie Erzeuge(eGeoTyp geoTyp, eKoordRefSys koordRefSys, string wkt, eLinientyp linientyp) { return Erzeuge(geoTyp, koordRefSys, wkt); }
         /// <summary>Over the positions, as GeoPunkte.</summary>
         public Enumerator GibEnumerator()
         {
@@ -131,16 +131,16 @@ namespace Oklabi_NET
                 default: return "MULTILINESTRING (" + string.Join(", ", Teile.Select(t)) + ")";
             }
         }
-        /// <summary>The line with extra positions inserted so that no step is longer than p1.</summary>
-        public Geometrie Interpoliere(double p1)
+        /// <summary>The line with extra positions inserted so that no step is longer than abstand.</summary>
+        public Geometrie Interpoliere(double abstand)
         {
             Geometrie g = Kopiere();
-            if (p1 <= 0) return g;
+            if (abstand <= 0) return g;
             foreach (var t in g.Teile)
                 for (int i = t.Count - 1; i > 0; i--)
                 {
                     double[] a = t[i - 1], e = t[i];
-                    int n = (int)Math.Ceiling(Math.Sqrt(Math.Pow(e[0] - a[0], 2) + Math.Pow(e[1] - a[1], 2)) / p1);
+                    int n = (int)Math.Ceiling(Math.Sqrt(Math.Pow(e[0] - a[0], 2) + Math.Pow(e[1] - a[1], 2)) / abstand);
                     for (int j = n - 1; j >= 1; j--)
                     {
                         double f = (double)j / n;
@@ -150,13 +150,13 @@ namespace Oklabi_NET
             return g;
         }
         public bool IstLeer() { return !Punkte.Any(); }
-        /// <summary>A copy transformed into p1 (see TransformiereHier).</summary>
-        public Geometrie Transformiere(eKoordRefSys p1)
+        /// <summary>A copy transformed into zielsystem (see TransformiereHier).</summary>
+        public Geometrie Transformiere(eKoordRefSys zielsystem)
         {
             Geometrie g = Kopiere();
-            if (!g.TransformiereHier(p1))
-                throw Fehler.Neu("Es gab Fehler bei der Transformation: " + Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)(OklabiObjekt.IstHoehensystem(p1) ? Hoehe : Krs))
-                    + " nach " + Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)p1) + " wird nicht unterstützt");
+            if (!g.TransformiereHier(zielsystem))
+                throw Fehler.Neu("Es gab Fehler bei der Transformation: " + Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)(OklabiObjekt.IstHoehensystem(zielsystem) ? Hoehe : Krs))
+                    + " nach " + Umgebung.GibTextZuWert(eAufzaehlungen.eKoordRefSys, (int)zielsystem) + " wird nicht unterstützt");
             return g;
         }
         public void Vernichte() { }

@@ -20,12 +20,12 @@ namespace Oklabi_NET
         /// <summary>"" when the request succeeded.</summary>
         public string GibFehlermeldung() { Hole(); return fehler; }
         public string GibPfadname() { Hole(); return pfad; }
-        public void SetzePassword(string p1) { passwort = p1 ?? ""; }
-        public void SetzePayload(string p1) { payload = p1 ?? ""; }
-        public void SetzePostRequest(bool p1) { post = p1; }
-        public void SetzeRequest(string p1) { anfrage = p1 ?? ""; }
-        public void SetzeURL(string p1) { url = p1 ?? ""; }
-        public void SetzeUser(string p1) { benutzer = p1 ?? ""; }
+        public void SetzePassword(string kennwort) { passwort = kennwort ?? ""; }
+        public void SetzePayload(string inhalt) { payload = inhalt ?? ""; }
+        public void SetzePostRequest(bool aktiv) { post = aktiv; }
+        public void SetzeRequest(string anfragetext) { anfrage = anfragetext ?? ""; }
+        public void SetzeURL(string adresse) { url = adresse ?? ""; }
+        public void SetzeUser(string benutzername) { benutzer = benutzername ?? ""; }
         /// <summary>Deletes the answer file.</summary>
         public void Vernichte() { if (pfad != null && File.Exists(pfad)) File.Delete(pfad); }
         protected HttpEingabe() { }

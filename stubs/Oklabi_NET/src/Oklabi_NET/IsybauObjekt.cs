@@ -9,10 +9,10 @@ namespace Oklabi_NET
     {
         /// <summary>Reads an ISYBAU XML file (format in README.md): every element with a child
         /// Objektbezeichnung is one Fremdobjekt, found by that text.</summary>
-        public static Fremddatenbestand Importiere(DateiEingabe p1)
+        public static Fremddatenbestand Importiere(DateiEingabe datei)
         {
             var doc = new XmlDocument();
-            doc.LoadXml(p1.LiesText());
+            doc.LoadXml(datei.LiesText());
             var b = new Fremddatenbestand();
             foreach (XmlElement e in doc.SelectNodes("//*[*[local-name()='Objektbezeichnung']]"))
             {

@@ -12,9 +12,9 @@ namespace Oklabi_NET
         internal double ZRoh { get { return z; } }
         internal void Setze(double x, double y, eKoordRefSys krs, eKoordRefSys hoehe) { this.x = x; this.y = y; this.krs = krs; this.hoehe = hoehe; }
 
-        public static Koordinate Erzeuge(double p1, double p2, eKoordRefSys p3) { return new Koordinate { x = p1, y = p2, krs = p3 }; }
-        public static Koordinate Erzeuge(double p1, double p2, double p3, eKoordRefSys p4) { return new Koordinate { x = p1, y = p2, z = p3, krs = p4 }; }
-        public static Koordinate Erzeuge(double p1, double p2, double p3, eKoordRefSys p4, eKoordRefSys p5) { return new Koordinate { x = p1, y = p2, z = p3, krs = p4, hoehe = p5 }; }
+        public static Koordinate Erzeuge(double xWert, double yWert, eKoordRefSys koordRefSys) { return new Koordinate { x = xWert, y = yWert, krs = koordRefSys }; }
+        public static Koordinate Erzeuge(double xWert, double yWert, double zWert, eKoordRefSys koordRefSys) { return new Koordinate { x = xWert, y = yWert, z = zWert, krs = koordRefSys }; }
+        public static Koordinate Erzeuge(double xWert, double yWert, double zWert, eKoordRefSys koordRefSys, eKoordRefSys hoehensystem) { return new Koordinate { x = xWert, y = yWert, z = zWert, krs = koordRefSys, hoehe = hoehensystem }; }
         public eKoordRefSys GibHoehensystem() { return hoehe; }
         public eKoordRefSys GibKoordRefSys() { return krs; }
         /// <summary>"x y" or "x y z" (invariant culture).</summary>

@@ -12,14 +12,14 @@ namespace Oklabi_NET
     {
         private readonly Hoerer hoerer;
 
-        public KopierProtokollant(string p1)
+        public KopierProtokollant(string datei)
         {
             hoerer = new Hoerer();
-            if (!string.IsNullOrEmpty(p1))
+            if (!string.IsNullOrEmpty(datei))
             {
                 try
                 {
-                    DateiAusgabe a = DateiAusgabe.Erzeuge(p1);
+                    DateiAusgabe a = DateiAusgabe.Erzeuge(datei);
                     a.Oeffne();
                     hoerer.ausgabe = a;
                 }
@@ -32,16 +32,16 @@ namespace Oklabi_NET
             Umgebung.Abonniere(hoerer);
         }
 
-        /// <summary>Number of messages with the severity of p1 (Fehler, Warnung or Info).</summary>
-        public int GibFehlerzahl(eMeldTyp p1)
+        /// <summary>Number of messages with the severity of typ (Fehler, Warnung or Info).</summary>
+        public int GibFehlerzahl(eMeldTyp typ)
         {
-            lock (hoerer) return hoerer.Liste(Umgebung.Schwere(p1)).Count;
+            lock (hoerer) return hoerer.Liste(Umgebung.Schwere(typ)).Count;
         }
 
-        /// <summary>Texts of the messages with the severity of p1, in order of arrival.</summary>
-        public IEnumerable GibFehlerliste(eMeldTyp p1)
+        /// <summary>Texts of the messages with the severity of typ, in order of arrival.</summary>
+        public IEnumerable GibFehlerliste(eMeldTyp typ)
         {
-            lock (hoerer) return new List<string>(hoerer.Liste(Umgebung.Schwere(p1)));
+            lock (hoerer) return new List<string>(hoerer.Liste(Umgebung.Schwere(typ)));
         }
 
         public void Vernichte()
@@ -65,13 +65,13 @@ namespace Oklabi_NET
                 return l;
             }
 
-            public override void Melde(int p1, string p2, eMeldTyp p3)
+            public override void Melde(int nummer, string text, eMeldTyp typ)
             {
-                if (string.IsNullOrEmpty(p2)) return;
+                if (string.IsNullOrEmpty(text)) return;
                 lock (this)
                 {
-                    Liste(Umgebung.Schwere(p3)).Add(p2);
-                    if (ausgabe != null) { ausgabe.SchreibeZeile(Zeile(p2, p3)); ausgabe.Leere(); }
+                    Liste(Umgebung.Schwere(typ)).Add(text);
+                    if (ausgabe != null) { ausgabe.SchreibeZeile(Zeile(text, typ)); ausgabe.Leere(); }
                 }
             }
         }

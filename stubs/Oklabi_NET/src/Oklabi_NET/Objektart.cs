@@ -60,22 +60,22 @@ namespace Oklabi_NET
 
         internal bool IstVon(Objektart o) { for (Objektart a = this; a != null; a = a.Basis) if (a == o) return true; return false; }
 
-        public int CompareTo(Objektart p1) { return p1 == null ? 1 : string.CompareOrdinal(name, p1.name); }
+        public int CompareTo(Objektart objektart) { return objektart == null ? 1 : string.CompareOrdinal(name, objektart.name); }
         /// <summary>The object type of that name in the version (a name differing only in case, as
         /// database tables have it, also finds it), null if there is none (the callers test for null).</summary>
-        public static Objektart Gib(string p1, Version p2)
+        public static Objektart Gib(string objektartname, Version version)
         {
             Objektart oa;
-            if (p2 == null || p2.Def == null || p1 == null) return null;
-            if (p2.Def.NachName.TryGetValue(p1, out oa)) return oa;
-            foreach (var e in p2.Def.NachName) if (string.Equals(e.Key, p1, StringComparison.OrdinalIgnoreCase)) return e.Value;
+            if (version == null || version.Def == null || objektartname == null) return null;
+            if (version.Def.NachName.TryGetValue(objektartname, out oa)) return oa;
+            foreach (var e in version.Def.NachName) if (string.Equals(e.Key, objektartname, StringComparison.OrdinalIgnoreCase)) return e.Value;
             return null;
         }
         internal static Objektart Finde(string name, VersionsDef v) { Objektart oa; return v.NachName.TryGetValue(name, out oa) ? oa : null; }
         public ArrayList GibBasisobjektarten() { var l = new ArrayList(); for (Objektart a = Basis; a != null; a = a.Basis) l.Add(a); return l; }
         public Enumerator GibEigenschaften() { return Enumerator.Aus(Alle); }
         /// <summary>true: with inherited properties; false: only the type's own.</summary>
-        public ArrayList GibEigenschaften(bool p1) { return new ArrayList(p1 ? Alle : Eigene); }
+        public ArrayList GibEigenschaften(bool mitGeerbten) { return new ArrayList(mitGeerbten ? Alle : Eigene); }
         /// <summary>Key table: its entries (Fachobjekte).</summary>
         public AnyType GibEintraege()
         {
@@ -83,15 +83,15 @@ namespace Oklabi_NET
             foreach (Fachobjekt f in Vdef.Katalog.Objekte) if (f.GibObjektart() == this) l.Add(f);
             return AnyType.Aus(l, true, true);
         }
-        public Fachobjekt GibEintrag<T>(T p1)
+        public Fachobjekt GibEintrag<T>(T kennung)
         {
             foreach (Fachobjekt f in GibEintraege().Werte)
-                if (AnyType.Text(f.Gib("Kennung").Gib<object>()) == AnyType.Text(p1)) return f;
+                if (AnyType.Text(f.Gib("Kennung").Gib<object>()) == AnyType.Text(kennung)) return f;
             return null;
         }
         /// <summary>The type's own properties (the main schema only).</summary>
         public Enumerator GibEnumerator() { return Enumerator.Aus(Eigene); }
-        public static Enumerator GibEnumerator(Version p1) { return Enumerator.Aus(p1.Definition.Arten); }
+        public static Enumerator GibEnumerator(Version version) { return Enumerator.Aus(version.Definition.Arten); }
         public ulong GibIdentifizierer() { return (ulong)oid; }
         /// <summary>A new object of this type that belongs to no data set yet (Datenbestand.Verschiebe takes it in).</summary>
         public Fachobjekt GibInstanz() { return Fachobjekt.Neu(this, null); }
@@ -108,7 +108,7 @@ namespace Oklabi_NET
         {
             return HatGeometrie(eGeoTyp.Flaeche) ? eFbGeoTyp.Flaeche : HatGeometrie(eGeoTyp.Linie) ? eFbGeoTyp.Linie : HatGeometrie(eGeoTyp.Punkt) ? eFbGeoTyp.Punkt : eFbGeoTyp.Text;
         }
-        public T GibTypkennzeichner<T>(eTypkennzeichner p1) { return AnyType.Wandle<T>(Definition.GetAttribute(p1 == eTypkennzeichner.UOMURI ? "uom" : "einheit")); }
+        public T GibTypkennzeichner<T>(eTypkennzeichner kennzeichner) { return AnyType.Wandle<T>(Definition.GetAttribute(kennzeichner == eTypkennzeichner.UOMURI ? "uom" : "einheit")); }
         public ArrayList GibUnterobjektarten()
         {
             var l = new ArrayList();
@@ -119,15 +119,15 @@ namespace Oklabi_NET
         public bool HatFachbedeutung() { return Alle.Exists(e => e.GibName() == "fachliche_Bedeutung"); }
         public bool HatFachkennung() { return Alle.Exists(e => e.IstKennung()); }
         public bool HatGeometrie() { return Alle.Exists(e => e.GeoTyp != eGeoTyp.keine); }
-        public bool HatGeometrie(eGeoTyp p1) { return HatGeometrie(p1, true); }
-        /// <summary>p2: also count geometry reached through a relation to a geometry object (dargestellt_von_*).</summary>
-        public bool HatGeometrie(eGeoTyp p1, bool p2)
+        public bool HatGeometrie(eGeoTyp geoTyp) { return HatGeometrie(geoTyp, true); }
+        /// <summary>mitRelationen: also count geometry reached through a relation to a geometry object (dargestellt_von_*).</summary>
+        public bool HatGeometrie(eGeoTyp geoTyp, bool mitRelationen)
         {
             foreach (Eigenschaft e in Alle)
             {
-                if (e.GeoTyp == p1 || (p1 == eGeoTyp.MultiLinie && e.GeoTyp == eGeoTyp.Linie)) return true;
-                if (p2 && e.Art == Eigenschaft.Wertart.Relation && e.GibName().StartsWith("dargestellt_von_")
-                    && e.GibName().EndsWith(p1 == eGeoTyp.Punkt ? "Punkt" : p1 == eGeoTyp.Flaeche ? "Flaeche" : "Linie")) return true;
+                if (e.GeoTyp == geoTyp || (geoTyp == eGeoTyp.MultiLinie && e.GeoTyp == eGeoTyp.Linie)) return true;
+                if (mitRelationen && e.Art == Eigenschaft.Wertart.Relation && e.GibName().StartsWith("dargestellt_von_")
+                    && e.GibName().EndsWith(geoTyp == eGeoTyp.Punkt ? "Punkt" : geoTyp == eGeoTyp.Flaeche ? "Flaeche" : "Linie")) return true;
             }
             return false;
         }

@@ -13,14 +13,14 @@ namespace Oklabi_NET
         bool invertiert;
 
         public Objektartfilter() { }
-        public static Objektartfilter Erzeuge(ArrayList p1)
+        public static Objektartfilter Erzeuge(ArrayList objektarten)
         {
             var f = new Objektartfilter();
-            foreach (object o in p1) if (o is Objektart oa) f.FuegeHinzu(oa); else if (o != null) f.namen.Add(o.ToString());
+            foreach (object o in objektarten) if (o is Objektart oa) f.FuegeHinzu(oa); else if (o != null) f.namen.Add(o.ToString());
             return f;
         }
-        public void FuegeHinzu(Objektart p1) { if (p1 != null && !namen.Contains(p1.GibName())) namen.Add(p1.GibName()); }
-        public void Invertiere(bool p1) { invertiert = p1; }
+        public void FuegeHinzu(Objektart objektart) { if (objektart != null && !namen.Contains(objektart.GibName())) namen.Add(objektart.GibName()); }
+        public void Invertiere(bool aktiv) { invertiert = aktiv; }
         public void Vernichte() { }
 
         internal bool Passt(Objektart oa)

@@ -9,10 +9,10 @@ namespace Oklabi_NET
     {
         /// <summary>Resolves XML character references and entities (&amp;amp; &amp;#176; ...) and
         /// percent escapes (%C2%B0 ...); a '%' that starts no valid escape stays as it is.</summary>
-        public static string Unescape(string p1)
+        public static string Unescape(string text)
         {
-            if (string.IsNullOrEmpty(p1)) return p1 ?? "";
-            string s = p1.IndexOf('&') >= 0 ? WebUtility.HtmlDecode(p1) : p1;
+            if (string.IsNullOrEmpty(text)) return text ?? "";
+            string s = text.IndexOf('&') >= 0 ? WebUtility.HtmlDecode(text) : text;
             return s.IndexOf('%') >= 0 ? Uri.UnescapeDataString(s) : s;
         }
     }

@@ -95,56 +95,56 @@ namespace Oklabi_NET
 
         /// <summary>Relations to types with an identifying property (key tables and the network objects) carry
         /// only the key; other relations only objects.</summary>
-        public bool ErlaubtNurFachkennung(Eigenschaft p1)
+        public bool ErlaubtNurFachkennung(Eigenschaft eigenschaft)
         {
-            Objektart z = p1 == null ? null : p1.GibAssoziation();
+            Objektart z = eigenschaft == null ? null : eigenschaft.GibAssoziation();
             return z != null && z.HatFachkennung();
         }
-        public bool ErlaubtNurFachkennung(Enumerator p1) { return ErlaubtNurFachkennung(Von(p1)); }
-        public bool ErlaubtNurFachobjekt(Eigenschaft p1) { return p1 != null && p1.GibAssoziation() != null && !ErlaubtNurFachkennung(p1); }
-        public bool ErlaubtNurFachobjekt(Enumerator p1) { return ErlaubtNurFachobjekt(Von(p1)); }
-        public int GibAnzahlEintraege(Objektart p1) { return Eintraege(p1).GibAnzahl(); }
-        public int GibAnzahlEintraege(Objektart p1, Eigenschaft p2) { return GibEintraege(p1, p2).GibAnzahl(); }
-        public int GibAnzahlEintraege(Objektart p1, Enumerator p2) { return GibEintraege(p1, p2).GibAnzahl(); }
+        public bool ErlaubtNurFachkennung(Enumerator eigenschaftEnum) { return ErlaubtNurFachkennung(Von(eigenschaftEnum)); }
+        public bool ErlaubtNurFachobjekt(Eigenschaft eigenschaft) { return eigenschaft != null && eigenschaft.GibAssoziation() != null && !ErlaubtNurFachkennung(eigenschaft); }
+        public bool ErlaubtNurFachobjekt(Enumerator eigenschaftEnum) { return ErlaubtNurFachobjekt(Von(eigenschaftEnum)); }
+        public int GibAnzahlEintraege(Objektart schluesseltabelle) { return Eintraege(schluesseltabelle).GibAnzahl(); }
+        public int GibAnzahlEintraege(Objektart schluesseltabelle, Eigenschaft eigenschaft) { return GibEintraege(schluesseltabelle, eigenschaft).GibAnzahl(); }
+        public int GibAnzahlEintraege(Objektart schluesseltabelle, Enumerator eigenschaftEnum) { return GibEintraege(schluesseltabelle, eigenschaftEnum).GibAnzahl(); }
         public int GibAnzahlObjektarten() { return arten == null ? version.Definition.Arten.Count : arten.Count; }
         public string GibDateiname() { return datei ?? ""; }
         /// <summary>The allowed properties of the relation's target type.</summary>
-        public Enumerator GibEigenschaften(Eigenschaft p1) { return GibEigenschaften(p1.GibAssoziation()); }
-        public Enumerator GibEigenschaften(Objektart p1) { return Enumerator.Aus(p1 == null ? new List<Eigenschaft>() : p1.Alle.Where(e => IstZugelassen(p1, e)).ToList()); }
-        /// <summary>Allowed entries of the key table p1 (the target of p2 when p2 is a key-table relation).</summary>
-        public AnyType GibEintraege(Objektart p1, Eigenschaft p2)
+        public Enumerator GibEigenschaften(Eigenschaft relation) { return GibEigenschaften(relation.GibAssoziation()); }
+        public Enumerator GibEigenschaften(Objektart objektart) { return Enumerator.Aus(objektart == null ? new List<Eigenschaft>() : objektart.Alle.Where(e => IstZugelassen(objektart, e)).ToList()); }
+        /// <summary>Allowed entries of the key table schluesseltabelle (the target of eigenschaft when eigenschaft is a key-table relation).</summary>
+        public AnyType GibEintraege(Objektart schluesseltabelle, Eigenschaft eigenschaft)
         {
-            Objektart z = p2 != null && p2.GibAssoziation() != null && p2.GibAssoziation().IstSchluesseltabelle() ? p2.GibAssoziation() : p1;
+            Objektart z = eigenschaft != null && eigenschaft.GibAssoziation() != null && eigenschaft.GibAssoziation().IstSchluesseltabelle() ? eigenschaft.GibAssoziation() : schluesseltabelle;
             return Eintraege(z);
         }
-        public AnyType GibEintraege(Objektart p1, Enumerator p2) { return GibEintraege(p1, Von(p2)); }
-        public Fachobjekt GibEintrag<T>(Objektart p1, T p2)
+        public AnyType GibEintraege(Objektart schluesseltabelle, Enumerator eigenschaftEnum) { return GibEintraege(schluesseltabelle, Von(eigenschaftEnum)); }
+        public Fachobjekt GibEintrag<T>(Objektart schluesseltabelle, T kennung)
         {
-            return Eintraege(p1).Werte.Cast<Fachobjekt>().FirstOrDefault(f => AnyType.Text(f.Liste("Kennung").FirstOrDefault()) == AnyType.Text(p2));
+            return Eintraege(schluesseltabelle).Werte.Cast<Fachobjekt>().FirstOrDefault(f => AnyType.Text(f.Liste("Kennung").FirstOrDefault()) == AnyType.Text(kennung));
         }
         public ArrayList GibFblVersionen() { return new ArrayList(fbl); }
         public ulong GibIdentifizierer() { return id; }
-        public ArrayList GibKardinalitaet(Eigenschaft p1) { int[] k = Kard(p1); return new ArrayList { k[0], k[1] }; }
-        public ArrayList GibKardinalitaet(Enumerator p1) { return GibKardinalitaet(Von(p1)); }
+        public ArrayList GibKardinalitaet(Eigenschaft eigenschaft) { int[] k = Kard(eigenschaft); return new ArrayList { k[0], k[1] }; }
+        public ArrayList GibKardinalitaet(Enumerator eigenschaftEnum) { return GibKardinalitaet(Von(eigenschaftEnum)); }
         /// <summary>How many objects of the type the profile asks for: [min, max]; a type allowed only through its
         /// subtypes (an abstract base) [0, n], a type not allowed [0, 0].</summary>
-        public ArrayList GibKardinalitaet(Objektart p1) { Art a = GibArt(p1); return new ArrayList { a == null ? 0 : a.Min, a == null ? (IstZugelassen(p1) ? int.MaxValue : 0) : a.Max }; }
-        public AnyType GibKennungen(Objektart p1)
+        public ArrayList GibKardinalitaet(Objektart objektart) { Art a = GibArt(objektart); return new ArrayList { a == null ? 0 : a.Min, a == null ? (IstZugelassen(objektart) ? int.MaxValue : 0) : a.Max }; }
+        public AnyType GibKennungen(Objektart schluesseltabelle)
         {
-            return AnyType.Aus(Eintraege(p1).Werte.SelectMany(f => ((Fachobjekt)f).Liste("Kennung")), true, true);
+            return AnyType.Aus(Eintraege(schluesseltabelle).Werte.SelectMany(f => ((Fachobjekt)f).Liste("Kennung")), true, true);
         }
-        public AnyType GibKennungen(Objektart p1, Eigenschaft p2) { return GibKennungen(p2 != null && p2.GibAssoziation() != null ? p2.GibAssoziation() : p1); }
-        public AnyType GibKennungen(Objektart p1, Enumerator p2) { return GibKennungen(p1, Von(p2)); }
+        public AnyType GibKennungen(Objektart schluesseltabelle, Eigenschaft eigenschaft) { return GibKennungen(eigenschaft != null && eigenschaft.GibAssoziation() != null ? eigenschaft.GibAssoziation() : schluesseltabelle); }
+        public AnyType GibKennungen(Objektart schluesseltabelle, Enumerator eigenschaftEnum) { return GibKennungen(schluesseltabelle, Von(eigenschaftEnum)); }
         public ArrayList GibKoordRefSys() { return new ArrayList(krs); }
-        public int GibLaenge(Eigenschaft p1) { return p1 == null ? 0 : p1.GibLaenge(); }
-        public int GibLaenge(Enumerator p1) { return GibLaenge(Von(p1)); }
-        public int GibLaengeMin(Eigenschaft p1) { return p1 == null ? 0 : p1.GibLaengeMin(); }
-        public int GibLaengeMin(Enumerator p1) { return GibLaengeMin(Von(p1)); }
-        public string GibMuster(Eigenschaft p1) { return p1 == null ? "" : p1.GibMuster(); }
-        public string GibMuster(Enumerator p1) { return GibMuster(Von(p1)); }
+        public int GibLaenge(Eigenschaft eigenschaft) { return eigenschaft == null ? 0 : eigenschaft.GibLaenge(); }
+        public int GibLaenge(Enumerator eigenschaftEnum) { return GibLaenge(Von(eigenschaftEnum)); }
+        public int GibLaengeMin(Eigenschaft eigenschaft) { return eigenschaft == null ? 0 : eigenschaft.GibLaengeMin(); }
+        public int GibLaengeMin(Enumerator eigenschaftEnum) { return GibLaengeMin(Von(eigenschaftEnum)); }
+        public string GibMuster(Eigenschaft eigenschaft) { return eigenschaft == null ? "" : eigenschaft.GibMuster(); }
+        public string GibMuster(Enumerator eigenschaftEnum) { return GibMuster(Von(eigenschaftEnum)); }
         public string GibName() { return name; }
-        public ArrayList GibObergrenze(Eigenschaft p1) { return p1 == null ? new ArrayList { null, false } : p1.GibObergrenze(); }
-        public ArrayList GibObergrenze(Enumerator p1) { return GibObergrenze(Von(p1)); }
+        public ArrayList GibObergrenze(Eigenschaft eigenschaft) { return eigenschaft == null ? new ArrayList { null, false } : eigenschaft.GibObergrenze(); }
+        public ArrayList GibObergrenze(Enumerator eigenschaftEnum) { return GibObergrenze(Von(eigenschaftEnum)); }
         public Enumerator GibObjektarten()
         {
             return Enumerator.Aus(arten == null ? version.Definition.Arten : version.Definition.Arten.Where(o => arten.ContainsKey(o.GibName())).ToList());
@@ -164,54 +164,54 @@ namespace Oklabi_NET
             }
             return Enumerator.Aus(l);
         }
-        public static Profil GibStandardprofil(Version p1) { return new Profil { name = "Standardprofil", version = p1 }; }
-        public ArrayList GibUntergrenze(Eigenschaft p1) { return p1 == null ? new ArrayList { null, false } : p1.GibUntergrenze(); }
-        public ArrayList GibUntergrenze(Enumerator p1) { return GibUntergrenze(Von(p1)); }
+        public static Profil GibStandardprofil(Version modellversion) { return new Profil { name = "Standardprofil", version = modellversion }; }
+        public ArrayList GibUntergrenze(Eigenschaft eigenschaft) { return eigenschaft == null ? new ArrayList { null, false } : eigenschaft.GibUntergrenze(); }
+        public ArrayList GibUntergrenze(Enumerator eigenschaftEnum) { return GibUntergrenze(Von(eigenschaftEnum)); }
         public Version GibVersion() { return version; }
-        public bool IstErweiterbar(Objektart p1) { return p1 != null && p1.IstErweiterbar() && IstZugelassen(p1); }
+        public bool IstErweiterbar(Objektart objektart) { return objektart != null && objektart.IstErweiterbar() && IstZugelassen(objektart); }
         public bool IstStandardprofil() { return arten == null; }
-        public bool IstZugelassen(Eigenschaft p1) { return p1 != null && IstZugelassen(p1.Erreicht, p1); }
+        public bool IstZugelassen(Eigenschaft eigenschaft) { return eigenschaft != null && IstZugelassen(eigenschaft.Erreicht, eigenschaft); }
         /// <summary>The type, or one of its subtypes, is allowed.</summary>
-        public bool IstZugelassen(Objektart p1)
+        public bool IstZugelassen(Objektart objektart)
         {
-            if (p1 == null) return false;
-            if (arten == null || arten.ContainsKey(p1.GibName())) return true;
-            return p1.GibUnterobjektarten().Cast<Objektart>().Any(u => arten.ContainsKey(u.GibName()));
+            if (objektart == null) return false;
+            if (arten == null || arten.ContainsKey(objektart.GibName())) return true;
+            return objektart.GibUnterobjektarten().Cast<Objektart>().Any(u => arten.ContainsKey(u.GibName()));
         }
-        public bool IstZugelassen<T>(T p1)
+        public bool IstZugelassen<T>(T objekt)
         {
-            if (p1 is Fachobjekt f)
+            if (objekt is Fachobjekt f)
             {
                 if (!IstZugelassen(f.GibObjektart())) return false;
                 if (!f.GibObjektart().IstSchluesseltabelle()) return true;
                 return GibEintrag(f.GibObjektart(), AnyType.Text(f.Liste("Kennung").FirstOrDefault())) != null;
             }
-            return IstZugelassen(p1 as Objektart);
+            return IstZugelassen(objekt as Objektart);
         }
-        /// <summary>p2 a property of p1: allowed on it; p2 a relation of another type whose target p1 is (or
-        /// derives from): p1 allowed as its value, that is p2 allowed on its own type.</summary>
-        public bool IstZugelassen(Objektart p1, Eigenschaft p2)
+        /// <summary>eigenschaft a property of objektart: allowed on it; eigenschaft a relation of another type whose target objektart is (or
+        /// derives from): objektart allowed as its value, that is eigenschaft allowed on its own type.</summary>
+        public bool IstZugelassen(Objektart objektart, Eigenschaft eigenschaft)
         {
-            if (p2 == null || !IstZugelassen(p1)) return false;
+            if (eigenschaft == null || !IstZugelassen(objektart)) return false;
             if (arten == null) return true;
-            if (p2.GibAssoziation() != null && !p1.IstVon(p2.GibObjektart()) && p1.IstVon(p2.GibAssoziation())) return IstZugelassen(p2);
-            for (Objektart a = p1; a != null; a = a.Basis)
+            if (eigenschaft.GibAssoziation() != null && !objektart.IstVon(eigenschaft.GibObjektart()) && objektart.IstVon(eigenschaft.GibAssoziation())) return IstZugelassen(eigenschaft);
+            for (Objektart a = objektart; a != null; a = a.Basis)
             {
                 Art x;
                 int[] k;
-                if (arten.TryGetValue(a.GibName(), out x)) return !x.Eig.TryGetValue(p2.GibName(), out k) || k[1] != 0;
+                if (arten.TryGetValue(a.GibName(), out x)) return !x.Eig.TryGetValue(eigenschaft.GibName(), out k) || k[1] != 0;
             }
             return true;
         }
-        public bool IstZugelassen(Objektart p1, Enumerator p2) { return IstZugelassen(p1, Von(p2)); }
-        public bool IstZugelassen<T>(T p1, Eigenschaft p2)
+        public bool IstZugelassen(Objektart objektart, Enumerator eigenschaftEnum) { return IstZugelassen(objektart, Von(eigenschaftEnum)); }
+        public bool IstZugelassen<T>(T objekt, Eigenschaft eigenschaft)
         {
-            Objektart oa = p1 is Fachobjekt f ? f.GibObjektart() : p1 as Objektart;
-            return IstZugelassen(oa, p2);
+            Objektart oa = objekt is Fachobjekt f ? f.GibObjektart() : objekt as Objektart;
+            return IstZugelassen(oa, eigenschaft);
         }
-        public bool IstZugelassen<T>(T p1, Enumerator p2) { return IstZugelassen(p1, Von(p2)); }
+        public bool IstZugelassen<T>(T objekt, Enumerator eigenschaftEnum) { return IstZugelassen(objekt, Von(eigenschaftEnum)); }
         /// <summary>Adds a profile file to those GibProfile lists.</summary>
-        public static void SetzeProfildatei(string p1) { lock (zusatzDateien) if (!string.IsNullOrEmpty(p1) && !zusatzDateien.Contains(p1)) zusatzDateien.Add(p1); }
+        public static void SetzeProfildatei(string profildatei) { lock (zusatzDateien) if (!string.IsNullOrEmpty(profildatei) && !zusatzDateien.Contains(profildatei)) zusatzDateien.Add(profildatei); }
         public void Vernichte() { }
         protected Profil() { }
     }

@@ -16,28 +16,28 @@ namespace Oklabi_NET
         private readonly Label label;
         private bool labelErlaubt = true;
 
-        public ProgressBar(System.Windows.Forms.ProgressBar p1, System.Windows.Forms.Label p2)
+        public ProgressBar(System.Windows.Forms.ProgressBar balken, System.Windows.Forms.Label beschriftung)
         {
-            m_Progress = p1;
-            label = p2;
+            m_Progress = balken;
+            label = beschriftung;
         }
 
         /// <summary>Shows or hides the label; returns whether it was shown before.</summary>
-        public bool LabelSichtbar(bool p1)
+        public bool LabelSichtbar(bool sichtbar)
         {
             bool vorher = labelErlaubt && (label == null || label.Visible);
-            labelErlaubt = p1;
-            if (label != null) StatusText.Zeige(label, () => label.Visible = p1);
+            labelErlaubt = sichtbar;
+            if (label != null) StatusText.Zeige(label, () => label.Visible = sichtbar);
             return vorher;
         }
 
         public System.Windows.Forms.ProgressBar m_Progress { get; }
 
-        public override void Melde(int p1, eFortTyp p2)
+        public override void Melde(int prozentwert, eFortTyp typ)
         {
             System.Windows.Forms.ProgressBar bar = m_Progress;
-            int prozent = Math.Max(0, Math.Min(100, p1));
-            bool ende = IstEnde(p2);
+            int prozent = Math.Max(0, Math.Min(100, prozentwert));
+            bool ende = IstEnde(typ);
             StatusText.Zeige(bar, () =>
             {
                 int min = bar.Minimum, max = bar.Maximum;
@@ -49,7 +49,7 @@ namespace Oklabi_NET
             if (label != null)
                 StatusText.Zeige(label, () =>
                 {
-                    if (IstAnfang(p2) && labelErlaubt) label.Visible = true;
+                    if (IstAnfang(typ) && labelErlaubt) label.Visible = true;
                     string text = ende ? "" : prozent + " %";
                     if (label.Text == text) return;
                     label.Text = text;

@@ -11,18 +11,18 @@ namespace Oklabi_NET
         bool gitterGemeldet;
 
         public ProjTransformierer() { }
-        /// <summary>p3 asks for the grid file (setting GridFiles); ProjNET reads none, so the
+        /// <summary>mitGitterdatei asks for the grid file (setting GridFiles); ProjNET reads none, so the
         /// 7-parameter transformation is used either way and that is reported once.</summary>
-        public void Transformiere(Koordinate p1, eKoordRefSys p2, bool p3)
+        public void Transformiere(Koordinate koordinate, eKoordRefSys zielsystem, bool mitGitterdatei)
         {
-            if (p3 && !gitterGemeldet)
+            if (mitGitterdatei && !gitterGemeldet)
             {
                 gitterGemeldet = true;
                 Fehler.Melde("Gitterdateien werden nicht unterstützt: Transformation mit 7 Parametern", eMeldTyp.Warnung);
             }
-            Geometrie g = GeoPunkt.Erzeuge(p1).Transformiere(p2);
+            Geometrie g = GeoPunkt.Erzeuge(koordinate).Transformiere(zielsystem);
             double[] c = g.Punkte.First();
-            p1.Setze(c[0], c[1], g.Krs, g.Hoehe);
+            koordinate.Setze(c[0], c[1], g.Krs, g.Hoehe);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Oklabi_NET
     {
         public Protokollant() { }
         public virtual eKodierung GibKodierung() { return eKodierung.UTF8; }
-        public virtual void Melde(int p1, string p2, eMeldTyp p3) { }
+        public virtual void Melde(int nummer, string text, eMeldTyp typ) { }
         /// <summary>Takes this Protokollant out of every registration.</summary>
         public virtual void Vernichte() { Umgebung.Entferne(this); }
 

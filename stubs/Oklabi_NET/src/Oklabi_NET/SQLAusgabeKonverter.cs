@@ -15,30 +15,30 @@ namespace Oklabi_NET
         Fortschrittswaechter waechter;
         Abbruchsignal abbruch;
 
-        public void SchreibeTabellen(Profil p1)
+        public void SchreibeTabellen(Profil profil)
         {
             bool lokal = Umgebung.GibEinstellung<bool>(eEinstellung.bLokaleId), pool = Umgebung.GibEinstellung<bool>(eEinstellung.bTextPool);
-            Version v = p1.GibVersion();
+            Version v = profil.GibVersion();
             using (var db = new SqliteDatei(Datei, true, protokoll))
             {
                 db.Fuehre("BEGIN");
-                db.SchreibeMeta(Meta(v, lokal, pool, p1.GibName()), pool);
-                Enumerator arten = p1.GibObjektarten();
+                db.SchreibeMeta(Meta(v, lokal, pool, profil.GibName()), pool);
+                Enumerator arten = profil.GibObjektarten();
                 while (arten.MoveNext())
                 {
                     var oa = (Objektart)arten.Current;
                     if (!oa.IstInstanzierbar()) continue;
                     var eig = new List<Eigenschaft>();
-                    Enumerator e = p1.GibEigenschaften(oa);
+                    Enumerator e = profil.GibEigenschaften(oa);
                     while (e.MoveNext()) eig.Add((Eigenschaft)e.Current);
                     db.ErzeugeTabelle(oa, eig, lokal, pool);
                 }
                 db.Fuehre("COMMIT");
             }
         }
-        public void SetzeAbbruchsignal(CancelButton p1) { abbruch = p1; }
-        public void SetzeFortschrittswaechter(Fortschrittswaechter p1) { waechter = p1; }
-        public void SetzeProtokoll(DateiAusgabe p1) { protokoll = p1; }
+        public void SetzeAbbruchsignal(CancelButton abbruchsignal) { abbruch = abbruchsignal; }
+        public void SetzeFortschrittswaechter(Fortschrittswaechter fortschrittswaechter) { waechter = fortschrittswaechter; }
+        public void SetzeProtokoll(DateiAusgabe protokolldatei) { protokoll = protokolldatei; }
         protected SQLAusgabeKonverter() { }
 
         Dictionary<string, string> Meta(Version v, bool lokal, bool pool, string profil)

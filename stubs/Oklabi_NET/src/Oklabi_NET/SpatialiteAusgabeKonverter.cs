@@ -7,10 +7,10 @@ namespace Oklabi_NET
     /// <summary>The SQL output converter for a SpatiaLite (SQLite) file: see SQLAusgabeKonverter.</summary>
     public partial class SpatialiteAusgabeKonverter : SQLAusgabeKonverter
     {
-        public static AusgabeKonverter Erzeuge(string p1)
+        public static AusgabeKonverter Erzeuge(string dateiname)
         {
-            if (string.IsNullOrWhiteSpace(p1)) throw Fehler.Neu("Es wurde kein Dateiname angegeben.");
-            return new SpatialiteAusgabeKonverter { Datei = p1 };
+            if (string.IsNullOrWhiteSpace(dateiname)) throw Fehler.Neu("Es wurde kein Dateiname angegeben.");
+            return new SpatialiteAusgabeKonverter { Datei = dateiname };
         }
         protected SpatialiteAusgabeKonverter() { }
     }

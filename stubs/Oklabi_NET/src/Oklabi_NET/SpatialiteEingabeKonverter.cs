@@ -42,14 +42,14 @@ namespace Oklabi_NET
             return Version.Erzeuge(n[0], n[1], n.Length > 2 ? n[2] : 0, Fachmodell.Gib(modell));
         }
 
-        public static SpatialiteEingabeKonverter Erzeuge(string p1)
+        public static SpatialiteEingabeKonverter Erzeuge(string dateiname)
         {
-            if (string.IsNullOrWhiteSpace(p1)) throw Fehler.Neu("Es wurde kein Dateiname angegeben.");
-            return new SpatialiteEingabeKonverter { datei = p1 };
+            if (string.IsNullOrWhiteSpace(dateiname)) throw Fehler.Neu("Es wurde kein Dateiname angegeben.");
+            return new SpatialiteEingabeKonverter { datei = dateiname };
         }
         public FblVersion GibFblVersion() { string s; return Meta().TryGetValue("fbl", out s) ? FblVersion.Erzeuge(s) : null; }
 
-        public Datenbestand Lade(object p1, Objektartfilter p2)
+        public Datenbestand Lade(object filter, Objektartfilter objektartfilter)
         {
             using (var db = new SqliteDatei(datei, false, protokoll))
             {
@@ -77,7 +77,7 @@ namespace Oklabi_NET
                         Fehler.Melde("Tabelle " + name + " ist keine Objektart von " + v.GibText(true) + " und wird übergangen", eMeldTyp.Warnung);
                         continue;
                     }
-                    if (p2 != null && !p2.Passt(oa)) continue;
+                    if (objektartfilter != null && !objektartfilter.Passt(oa)) continue;
                     foreach (var z in db.Lies("SELECT * FROM " + SqliteDatei.Name(name)))
                     {
                         string id = AnyType.Text(z["oklabi_id"]);
@@ -160,10 +160,10 @@ namespace Oklabi_NET
                 return d;
             }
         }
-        public void SetzeAbbruchsignal(CancelButton p1) { abbruch = p1; }
-        public void SetzeFortschrittswaechter(ProgressBar p1) { waechter = p1; }
-        public void SetzeProfilerkennung(bool p1) { profilerkennung = p1; }
-        public void SetzeProtokoll(DateiAusgabe p1) { protokoll = p1; }
+        public void SetzeAbbruchsignal(CancelButton abbruchsignal) { abbruch = abbruchsignal; }
+        public void SetzeFortschrittswaechter(ProgressBar fortschrittswaechter) { waechter = fortschrittswaechter; }
+        public void SetzeProfilerkennung(bool aktiv) { profilerkennung = aktiv; }
+        public void SetzeProtokoll(DateiAusgabe protokolldatei) { protokoll = protokolldatei; }
         protected SpatialiteEingabeKonverter() { }
     }
 }

@@ -14,16 +14,16 @@ namespace Oklabi_NET
         private readonly TextBox meldungen;
         private readonly TextBox status;
 
-        public StatusText(System.Windows.Forms.TextBox p1, System.Windows.Forms.TextBox p2)
+        public StatusText(System.Windows.Forms.TextBox meldungsfeld, System.Windows.Forms.TextBox statusfeld)
         {
-            meldungen = p1;
-            status = p2;
+            meldungen = meldungsfeld;
+            status = statusfeld;
         }
 
-        public override void Melde(int p1, string p2, eMeldTyp p3)
+        public override void Melde(int nummer, string text, eMeldTyp typ)
         {
-            string text = p2 ?? "";
-            string zeile = Umgebung.Schwere(p3) > Umgebung.SchwereInfo ? Umgebung.Schwerewort(p3) + ": " + text : text;
+            text = text ?? "";
+            string zeile = Umgebung.Schwere(typ) > Umgebung.SchwereInfo ? Umgebung.Schwerewort(typ) + ": " + text : text;
             Zeige(meldungen, () =>
             {
                 if (text.Length == 0) return;

@@ -9,16 +9,16 @@ namespace Oklabi_NET
     {
         private Ausgabe ausgabe;
 
-        public static TextpufferProtokollant Erzeuge(Ausgabe p1)
+        public static TextpufferProtokollant Erzeuge(Ausgabe ziel)
         {
-            if (p1 == null) throw new Ausnahme("TextpufferProtokollant ohne Ausgabe", eMeldTyp.Fehler);
-            return new TextpufferProtokollant { ausgabe = p1 };
+            if (ziel == null) throw new Ausnahme("TextpufferProtokollant ohne Ausgabe", eMeldTyp.Fehler);
+            return new TextpufferProtokollant { ausgabe = ziel };
         }
         protected TextpufferProtokollant() { }
 
-        public override void Melde(int p1, string p2, eMeldTyp p3)
+        public override void Melde(int nummer, string text, eMeldTyp typ)
         {
-            if (ausgabe != null && !string.IsNullOrEmpty(p2)) ausgabe.SchreibeZeile(p2);
+            if (ausgabe != null && !string.IsNullOrEmpty(text)) ausgabe.SchreibeZeile(text);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Oklabi_NET
         };
         static readonly Dictionary<long, MathTransform> trafos = new Dictionary<long, MathTransform>();
 
-        public bool IstUnterstuetzt(eKoordRefSys p1) { return !OklabiObjekt.IstHoehensystem(p1) && systeme.ContainsKey(OklabiObjekt.GibEpsgCode(p1)); }
+        public bool IstUnterstuetzt(eKoordRefSys koordRefSys) { return !OklabiObjekt.IstHoehensystem(koordRefSys) && systeme.ContainsKey(OklabiObjekt.GibEpsgCode(koordRefSys)); }
         protected Transformierer() { }
 
         internal static Transformierer Erzeuge() { return new Transformierer(); }

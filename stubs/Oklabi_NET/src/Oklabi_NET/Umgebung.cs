@@ -185,43 +185,43 @@ namespace Oklabi_NET
             catch (UnauthorizedAccessException) { }
         }
 
-        public static T GibEinstellung<T>(eEinstellung p1)
+        public static T GibEinstellung<T>(eEinstellung einstellung)
         {
             object w;
             lock (sperre)
             {
-                if (!werte.TryGetValue(p1, out w))
-                    throw new Ausnahme("Unbekannte Einstellung " + (int)p1, eMeldTyp.Fehler);
+                if (!werte.TryGetValue(einstellung, out w))
+                    throw new Ausnahme("Unbekannte Einstellung " + (int)einstellung, eMeldTyp.Fehler);
             }
-            return (T)Wandle(p1, w, typeof(T));
+            return (T)Wandle(einstellung, w, typeof(T));
         }
 
-        public static void SetzeEinstellung<T>(eEinstellung p1, T p2)
+        public static void SetzeEinstellung<T>(eEinstellung einstellung, T wert)
         {
             lock (sperre)
             {
-                if (!vorgaben.ContainsKey(p1))
-                    throw new Ausnahme("Unbekannte Einstellung " + (int)p1, eMeldTyp.Fehler);
-                object neu = Wandle(p1, p2, vorgaben[p1].GetType());
+                if (!vorgaben.ContainsKey(einstellung))
+                    throw new Ausnahme("Unbekannte Einstellung " + (int)einstellung, eMeldTyp.Fehler);
+                object neu = Wandle(einstellung, wert, vorgaben[einstellung].GetType());
                 // Values the settings cannot take are limited or refused; the caller reads back.
-                switch (p1)
+                switch (einstellung)
                 {
                     case eEinstellung.anzahlNeueVersionen:
                         neu = Math.Max(1, Math.Min((int)neu, (int)werte[eEinstellung.maxAnzahlNeueVersionen]));
                         break;
                     case eEinstellung.geometriedimensionExport:
-                        if ((int)neu != 2 && (int)neu != 3) neu = werte[p1];
+                        if ((int)neu != 2 && (int)neu != 3) neu = werte[einstellung];
                         break;
                     case eEinstellung.interpolationMaxAbstand:
                     case eEinstellung.eInterpolationsdistanz:
-                        if (!((double)neu > 0)) neu = werte[p1];
+                        if (!((double)neu > 0)) neu = werte[einstellung];
                         break;
                     case eEinstellung.iThreadZahl:
                         neu = Math.Max(0, (int)neu);
                         break;
                 }
-                if (Equals(werte[p1], neu)) return;
-                werte[p1] = neu;
+                if (Equals(werte[einstellung], neu)) return;
+                werte[einstellung] = neu;
                 SchreibeEinstellungsdatei();
             }
         }
@@ -241,10 +241,10 @@ namespace Oklabi_NET
         public static string GibExpressVersion() { return "keines"; }
 
         /// <summary>Name of the enum value for the int; "&lt;n&gt;" if the enum has no such value.</summary>
-        public static string GibTextZuWert(eAufzaehlungen p1, int p2)
+        public static string GibTextZuWert(eAufzaehlungen aufzaehlung, int wert)
         {
             Type t;
-            switch (p1)
+            switch (aufzaehlung)
             {
                 case eAufzaehlungen.eBundesland: t = typeof(eBundesland); break;
                 case eAufzaehlungen.eEinstellung: t = typeof(eEinstellung); break;
@@ -255,16 +255,16 @@ namespace Oklabi_NET
                 case eAufzaehlungen.tEinheit: t = typeof(eEinheitTyp); break;
                 default: t = typeof(eKoordRefSys); break;
             }
-            if (!Enum.IsDefined(t, p2)) return "<" + p2 + ">";
+            if (!Enum.IsDefined(t, wert)) return "<" + wert + ">";
             // eKoordRefSys and eTyp have aliases: the name declared first is shown
-            return t == typeof(eKoordRefSys) || t == typeof(eTyp) ? t.GetFields(BindingFlags.Public | BindingFlags.Static).First(f => (int)f.GetValue(null) == p2).Name : Enum.GetName(t, p2);
+            return t == typeof(eKoordRefSys) || t == typeof(eTyp) ? t.GetFields(BindingFlags.Public | BindingFlags.Static).First(f => (int)f.GetValue(null) == wert).Name : Enum.GetName(t, wert);
         }
 
         internal static bool ErweiterungenAktiv;
         internal static bool Nebenlaeufig;
 
         public static void AktiviereErweiterungen() { ErweiterungenAktiv = true; }
-        public static void SetzeNebenlaeufigkeit(bool p1) { Nebenlaeufig = p1; }
+        public static void SetzeNebenlaeufigkeit(bool aktiv) { Nebenlaeufig = aktiv; }
 
         public static Transformierer GibTransformierer() { return Transformierer.Erzeuge(); }
 
@@ -309,13 +309,13 @@ namespace Oklabi_NET
             return s == SchwereFehler ? "Fehler" : s == SchwereWarnung ? "Warnung" : "Hinweis";
         }
 
-        public static void Melde(int p1, string p2) { Melde(p1, p2, eMeldTyp.Info, eProtokollTyp.Standard); }
-        public static void Melde(int p1, string p2, eMeldTyp p3) { Melde(p1, p2, p3, eProtokollTyp.Standard); }
+        public static void Melde(int nummer, string text) { Melde(nummer, text, eMeldTyp.Info, eProtokollTyp.Standard); }
+        public static void Melde(int nummer, string text, eMeldTyp typ) { Melde(nummer, text, typ, eProtokollTyp.Standard); }
 
         /// <summary>Passes the message to every registered Protokollant and every listener. A message
         /// sent while one is being passed on (from inside a Protokollant) is dropped, so that no
         /// Protokollant can loop.</summary>
-        public static void Melde(int p1, string p2, eMeldTyp p3, eProtokollTyp p4)
+        public static void Melde(int nummer, string text, eMeldTyp typ, eProtokollTyp protokollTyp)
         {
             if (imMelden) return;
             List<Protokollant> ziele = new List<Protokollant>();
@@ -331,7 +331,7 @@ namespace Oklabi_NET
             {
                 foreach (Protokollant p in ziele)
                 {
-                    try { p.Melde(p1, p2 ?? "", p3); }
+                    try { p.Melde(nummer, text ?? "", typ); }
                     catch (Exception) { /* a failing Protokollant must not stop the others or the caller */ }
                 }
             }
@@ -350,11 +350,11 @@ namespace Oklabi_NET
             }
         }
 
-        /// <summary>Registers p as the Protokollant without a type (null removes it); returns the one it replaces.</summary>
-        public static Protokollant Registriere(Protokollant p1) { return Setze(-1, p1); }
+        /// <summary>Registers protokollant as the Protokollant without a type (null removes it); returns the one it replaces.</summary>
+        public static Protokollant Registriere(Protokollant protokollant) { return Setze(-1, protokollant); }
 
-        /// <summary>Registers p for the type (null removes it); returns the one it replaces.</summary>
-        public static Protokollant Registriere(Protokollant p1, eProtokollTyp p2) { return Setze((int)p2, p1); }
+        /// <summary>Registers protokollant for the type (null removes it); returns the one it replaces.</summary>
+        public static Protokollant Registriere(Protokollant protokollant, eProtokollTyp protokollTyp) { return Setze((int)protokollTyp, protokollant); }
 
         /// <summary>Removes p from every registration and from the listeners (used by Protokollant.Vernichte).</summary>
         internal static void Entferne(Protokollant p)
@@ -378,13 +378,13 @@ namespace Oklabi_NET
         private static Abbruchsignal abbruchsignal;
 
         /// <summary>Sets the current progress watcher (null removes it); returns the previous one.</summary>
-        public static Fortschrittswaechter Registriere(Fortschrittswaechter p1)
+        public static Fortschrittswaechter Registriere(Fortschrittswaechter fortschrittswaechter)
         {
-            lock (sperre) { Fortschrittswaechter vorher = waechter; waechter = p1; return vorher; }
+            lock (sperre) { Fortschrittswaechter vorher = waechter; waechter = fortschrittswaechter; return vorher; }
         }
 
         /// <summary>Sets the current cancel signal (null removes it).</summary>
-        public static void Registriere(Abbruchsignal p1) { lock (sperre) abbruchsignal = p1; }
+        public static void Registriere(Abbruchsignal signal) { lock (sperre) abbruchsignal = signal; }
 
         internal static Fortschrittswaechter GibFortschrittswaechter() { lock (sperre) return waechter; }
         internal static Abbruchsignal GibAbbruchsignal() { lock (sperre) return abbruchsignal; }

@@ -22,11 +22,11 @@ namespace Oklabi_NET
             get { if (Def == null) throw Fehler.Neu("Unbekannte Version " + GibText(true)); return Def; }
         }
 
-        public static Version Erzeuge(int p1, int p2, int p3) { return Erzeuge(p1, p2, p3, Fachmodell.Gib("OKSTRA")); }
-        public static Version Erzeuge(int p1, int p2, int p3, Fachmodell p4)
+        public static Version Erzeuge(int hauptversion, int unterversion, int wartungsversion) { return Erzeuge(hauptversion, unterversion, wartungsversion, Fachmodell.Gib("OKSTRA")); }
+        public static Version Erzeuge(int hauptversion, int unterversion, int wartungsversion, Fachmodell fachmodell)
         {
-            string m = p4 == null ? "OKSTRA" : p4.GibName();
-            return new Version { haupt = p1, unter = p2, wartung = p3, modell = Fachmodell.Gib(m), Def = Schema.Finde(m, p1, p2, p3) };
+            string m = fachmodell == null ? "OKSTRA" : fachmodell.GibName();
+            return new Version { haupt = hauptversion, unter = unterversion, wartung = wartungsversion, modell = Fachmodell.Gib(m), Def = Schema.Finde(m, hauptversion, unterversion, wartungsversion) };
         }
         public static Enumerator GibEnumerator()
         {
@@ -42,18 +42,18 @@ namespace Oklabi_NET
         {
             return haupt + "." + unter.ToString("000") + (wartung != 0 ? "." + wartung : "") + (Def == null ? "?" : "");
         }
-        public string GibText(bool p1) { return p1 ? modell.GibName() + "-" + GibText() : GibText(); }
+        public string GibText(bool mitModell) { return mitModell ? modell.GibName() + "-" + GibText() : GibText(); }
         public int GibUnterversion() { return unter; }
         public bool HatFachbedeutung() { return modell.GibName() == "OKSTRA"; }
-        public bool IstGleich(Version p1)
+        public bool IstGleich(Version version)
         {
-            return p1 != null && p1.modell.GibName() == modell.GibName() && p1.haupt == haupt && p1.unter == unter && p1.wartung == wartung;
+            return version != null && version.modell.GibName() == modell.GibName() && version.haupt == haupt && version.unter == unter && version.wartung == wartung;
         }
-        public bool IstKleiner(Version p1)
+        public bool IstKleiner(Version version)
         {
-            if (haupt != p1.haupt) return haupt < p1.haupt;
-            if (unter != p1.unter) return unter < p1.unter;
-            return wartung < p1.wartung;
+            if (haupt != version.haupt) return haupt < version.haupt;
+            if (unter != version.unter) return unter < version.unter;
+            return wartung < version.wartung;
         }
         public Version Kopiere() { return new Version { Def = Def, haupt = haupt, unter = unter, wartung = wartung, modell = modell }; }
         /// <summary>Releases the handle; the version stays usable (callers keep using it afterwards).</summary>

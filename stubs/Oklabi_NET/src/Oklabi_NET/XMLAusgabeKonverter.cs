@@ -16,8 +16,8 @@ namespace Oklabi_NET
         const string Wfs = "http://www.opengis.net/wfs/2.0";
         bool wfsFormat;
 
-        public void EntladeWFSFormat(bool p1) { wfsFormat = p1; }
-        public static AusgabeKonverter Erzeuge(DateiAusgabe p1) { return new XMLAusgabeKonverter { Ausgabe = p1 }; }
+        public void EntladeWFSFormat(bool aktiv) { wfsFormat = aktiv; }
+        public static AusgabeKonverter Erzeuge(DateiAusgabe datei) { return new XMLAusgabeKonverter { Ausgabe = datei }; }
         protected XMLAusgabeKonverter() { }
 
         internal override void Schreibe(Inhalt inh)

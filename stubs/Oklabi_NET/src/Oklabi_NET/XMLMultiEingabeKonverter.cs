@@ -16,7 +16,7 @@ namespace Oklabi_NET
         string schemaLocation;
         int schemafehler;
 
-        public static XMLMultiEingabeKonverter Erzeuge(DateiEingabe p1) { return new XMLMultiEingabeKonverter { Eingabe = p1 }; }
+        public static XMLMultiEingabeKonverter Erzeuge(DateiEingabe datei) { return new XMLMultiEingabeKonverter { Eingabe = datei }; }
         /// <summary>Problems of the content against the model found by the last LadeDaten.</summary>
         public int GibAnzahlSchemafehler() { return schemafehler; }
         /// <summary>The root's attribute Fachbedeutungen; null when the file names none.</summary>
@@ -25,10 +25,10 @@ namespace Oklabi_NET
             string s = Fang(() => Wurzel().GetAttribute("Fachbedeutungen"));
             return s.Length == 0 ? null : FblVersion.Erzeuge(s);
         }
-        /// <summary>p1 is not needed: the version always comes from the namespace.</summary>
-        public Version GibVersion(bool p1) { return GibVersion(); }
-        /// <summary>Every data set of the file (p1, p2: no filter is applied).</summary>
-        public ArrayList LadeDaten(object p1, Objektartfilter p2)
+        /// <summary>ausNamensraum is not needed: the version always comes from the namespace.</summary>
+        public Version GibVersion(bool ausNamensraum) { return GibVersion(); }
+        /// <summary>Every data set of the file (filter, objektartfilter: no filter is applied).</summary>
+        public ArrayList LadeDaten(object filter, Objektartfilter objektartfilter)
         {
             var z = new Dateiformat.Zaehler();
             var l = new ArrayList();
@@ -49,9 +49,9 @@ namespace Oklabi_NET
             Umgebung.Fortschritt(0, eFortTyp.Ende_Phase);
             return l;
         }
-        public void SetzeProfilerkennung(bool p1) { Profilerkennung = p1; }
+        public void SetzeProfilerkennung(bool aktiv) { Profilerkennung = aktiv; }
         /// <summary>Kept for the file; the stand-in does not validate against an XSD.</summary>
-        public void SetzeSchemaLocation(string p1) { schemaLocation = p1; }
+        public void SetzeSchemaLocation(string schemaOrt) { schemaLocation = schemaOrt; }
         protected XMLMultiEingabeKonverter() { }
 
         XmlElement Wurzel()

@@ -22,13 +22,13 @@ namespace Oklabi_NET_Forms
         private string eingabeX = "", eingabeY = "", eingabeZ = "", eingabeVerlauf = "";
         private eKoordRefSys system = eKoordRefSys.ETRS89_UTM32;
 
-        public KoordinatenEingabe(string p1, bool p2)
+        public KoordinatenEingabe(string name, bool istLinie)
         {
-            titel = p1 ?? "";
-            linie = p2;
+            titel = name ?? "";
+            linie = istLinie;
         }
 
-        public void ShowDialog(System.Windows.Forms.IWin32Window p1)
+        public void ShowDialog(System.Windows.Forms.IWin32Window besitzer)
         {
             using (Form f = BaueDialog(out TextBox x, out TextBox y, out TextBox z, out TextBox verlauf, out ComboBox krs, out Button ok, out Label meldung))
             {
@@ -42,7 +42,7 @@ namespace Oklabi_NET_Forms
                     if (gut) { f.DialogResult = DialogResult.OK; f.Close(); }
                     else meldung.Text = fehler;
                 };
-                bestaetigt = f.ShowDialog(p1) == DialogResult.OK;
+                bestaetigt = f.ShowDialog(besitzer) == DialogResult.OK;
                 Uebernimm(x, y, z, verlauf, krs);
             }
         }
